@@ -1,0 +1,35 @@
+using Xamarin.Forms.Platform.Android.AppCompat;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using DalleNo.Droid.Renderers;
+using System.Reflection;
+
+namespace DalleNo.Droid.Renderers
+{
+	/// <summary>
+	/// On API 21 and later, clears the top padding that the base renderer adds for the status bar,
+	/// on both children.
+	/// </summary>
+	public class AppMasterDetailRenderer : MasterDetailPageRenderer
+	{
+		protected override void OnElementChanged(VisualElement oldElement, VisualElement newElement)
+		{
+			base.OnElementChanged(oldElement, newElement);
+			if(newElement == null)
+				return;
+
+			if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+			{
+				var child = GetChildAt(0);
+				var descendingContainer = GetChildAt(1);
+				// TopPadding is not public, so it is reached by reflection. A renamed property
+				// would make this null and throw.
+				var topPaddingField = child.GetType().GetRuntimeProperty("TopPadding");
+				int topPadding = (int)topPaddingField.GetValue(child);
+				topPaddingField.SetValue(descendingContainer, 0);
+				topPaddingField.SetValue(child, 0);
+			}
+		}
+	}
+
+}

@@ -1,0 +1,22 @@
+using Xamarin.Forms.Platform.Android;
+using DalleNo.Droid.Renderers;
+
+namespace DalleNo.Droid.Renderers
+{
+    /// <summary>
+    /// Removing the StateListAnimator on API 21 and later stops the default material elevation and
+    /// press animation.
+    /// </summary>
+    public class CustomButtonRenderer : ButtonRenderer
+    {
+        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Xamarin.Forms.Button> e)
+        {
+            base.OnElementChanged(e);
+            if (Control != null && (int)Android.OS.Build.VERSION.SdkInt >= 21)
+            {
+                Control.StateListAnimator = null;
+            }
+        }
+    }
+
+}

@@ -1,0 +1,39 @@
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Views;
+using DalleNo.Views.Controls;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace DalleNo.Droid.Renderers
+{
+    /// <summary>
+    /// Reflects touch state into the element's Pressed property.
+    /// </summary>
+    public class PressedReleasedControlRenderer : ViewRenderer
+    {
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            var res = base.OnTouchEvent(e);
+
+            // Every action except Down counts as a release, including Move and Cancel.
+            if (e.Action == MotionEventActions.Down)
+                SetPressed();
+            else
+                SetReleased();
+
+            return res;
+        }
+
+        private void SetPressed()
+        {
+            ((PressedReleasedControl)Element).Pressed = true;
+        }
+
+        private void SetReleased()
+        {
+            ((PressedReleasedControl)Element).Pressed = false;
+        }
+    }
+}

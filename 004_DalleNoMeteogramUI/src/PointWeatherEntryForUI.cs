@@ -1,0 +1,326 @@
+namespace DalleNo.Meteogram.UI
+{
+    using System;
+    using System.Collections;
+    using System.Diagnostics;
+    using Microsoft.FSharp.Core;
+    using DalleNo.SharedKernel; 
+
+    /// <summary>
+    /// Immutable forecast row. All eight values are set once in the constructor and are readonly,
+    /// so a row's hash stays stable while it sits in a dictionary or set.
+    /// </summary>
+    [CompilationMapping(SourceConstructFlags.RecordType)]
+    public sealed class PointWeatherEntryForUI : IEquatable<PointWeatherEntryForUI>, IStructuralEquatable
+    {
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal readonly DateEntry date;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal readonly TemperatureEntryForUI temperature;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal readonly string expect;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal readonly DalleNo.SharedKernel.Color background;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal readonly string pressureText;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal readonly string weatherImage;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal readonly string windImage;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal readonly PointMeteogramBuilder.PointWeatherRecord record;
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
+        public DateEntry Date
+        {
+            get
+            {
+                return this.date;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
+        public TemperatureEntryForUI Temperature
+        {
+            get
+            {
+                return this.temperature;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
+        public string Expect
+        {
+            get
+            {
+                return this.expect;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
+        public DalleNo.SharedKernel.Color Background
+        {
+            get
+            {
+                return this.background;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Field, 4)]
+        public string PressureText
+        {
+            get
+            {
+                return this.pressureText;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Field, 5)]
+        public string WeatherImage
+        {
+            get
+            {
+                return this.weatherImage;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Field, 6)]
+        public string WindImage
+        {
+            get
+            {
+                return this.windImage;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Field, 7)]
+        public PointMeteogramBuilder.PointWeatherRecord Record
+        {
+            get
+            {
+                return this.record;
+            }
+        }
+
+        /// <summary>
+        /// Values are stored as given and never checked, so any string may be null.
+        /// </summary>
+        public PointWeatherEntryForUI(DateEntry date, TemperatureEntryForUI temperature, string expect, DalleNo.SharedKernel.Color background, string pressureText, string weatherImage, string windImage, PointMeteogramBuilder.PointWeatherRecord record)
+        {
+            this.date = date;
+            this.temperature = temperature;
+            this.expect = expect;
+            this.background = background;
+            this.pressureText = pressureText;
+            this.weatherImage = weatherImage;
+            this.windImage = windImage;
+            this.record = record;
+        }
+
+        /// <summary>
+        /// This must cover exactly the eight values that Equals compares, or equal rows could land
+        /// in different hash buckets.
+        /// </summary>
+        public Int32 GetHashCode(IEqualityComparer comp)
+        {
+            if (this != null)
+            {
+                Int32 k = 0;
+                // Fields are mixed in reverse declaration order, Record first and Date last, so
+                // reordering these steps changes every hash. Each step computes k = -1640531527 +
+                // fieldHash + (k << 6) + (k >> 2). With k = 0 and a Record hash of 5, k becomes
+                // -1640531522.
+                k = (-1640531527 + (this.Record.GetHashCode(comp) + ((k << 6) + (k >> 2))));
+                Int32 j = -1640531527;
+                String WindImage = this.WindImage;
+                Int32 num;
+                // A null string adds 0, matching Equals, where two nulls compare equal. Rows that
+                // differ only by null versus an empty string can still hash differently.
+                if (WindImage != null)
+                {
+                    // Strings use their own hash and ignore comp. Equals also compares them
+                    // ordinally with String.Equals, so equal rows keep equal hashes.
+                    num = WindImage.GetHashCode();
+                }
+                else
+                {
+                    num = 0;
+                }
+                // Int32 arithmetic here is unchecked, so sums wrap instead of throwing, and k >> 2
+                // keeps the sign of a negative k. A row whose values are all large still gets a
+                // hash.
+                k = (j + (num + ((k << 6) + (k >> 2))));
+                Int32 j2 = -1640531527;
+                String WeatherImage = this.WeatherImage;
+                Int32 num2;
+                if (WeatherImage != null)
+                {
+                    num2 = WeatherImage.GetHashCode();
+                }
+                else
+                {
+                    num2 = 0;
+                }
+                k = (j2 + (num2 + ((k << 6) + (k >> 2))));
+                Int32 j3 = -1640531527;
+                String Pressure = this.PressureText;
+                Int32 num3;
+                if (Pressure != null)
+                {
+                    num3 = Pressure.GetHashCode();
+                }
+                else
+                {
+                    num3 = 0;
+                }
+                k = (j3 + (num3 + ((k << 6) + (k >> 2))));
+                Int32 j4 = -1640531527;
+                DalleNo.SharedKernel.Color Background = this.Background;
+                k = (j4 + (Background.GetHashCode(comp) + ((k << 6) + (k >> 2))));
+                Int32 j5 = -1640531527;
+                String Expect = this.Expect;
+                Int32 num4;
+                if (Expect != null)
+                {
+                    num4 = Expect.GetHashCode();
+                }
+                else
+                {
+                    num4 = 0;
+                }
+                k = (j5 + (num4 + ((k << 6) + (k >> 2))));
+                k = (-1640531527 + (this.Temperature.GetHashCode(comp) + ((k << 6) + (k >> 2))));
+                k = (-1640531527 + (this.Date.GetHashCode(comp) + ((k << 6) + (k >> 2))));
+                return k;
+            }
+            return 0;
+        }
+
+        public override Int32 GetHashCode()
+        {
+            // Uses the generic comparer so that dictionaries and sets using the default comparer
+            // agree with the comparer-based overload.
+            return this.GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+        }
+
+        /// <summary>
+        /// The check stops at the first value that differs, in declaration order. Any obj that is
+        /// not a PointWeatherEntryForUI, including null, gives false.
+        /// </summary>
+        public Boolean Equals(Object obj, IEqualityComparer comp)
+        {
+            if (this != null)
+            {
+                PointWeatherEntryForUI PointWeatherEntryForUI = obj as PointWeatherEntryForUI;
+                if (PointWeatherEntryForUI != null)
+                {
+                    DateEntry Date = this.Date;
+                    DateEntry Date2 = PointWeatherEntryForUI.Date;
+                    // Date, Temperature, Background and Record pass comp down, so a custom
+                    // comparer reaches their nested values. The strings are always compared
+                    // ordinally.
+                    if (Date.Equals(Date2, comp))
+                    {
+                        TemperatureEntryForUI Temperature = this.Temperature;
+                        TemperatureEntryForUI Temperature2 = PointWeatherEntryForUI.Temperature;
+                        if (Temperature.Equals(Temperature2, comp))
+                        {
+                            String Expect = this.Expect;
+                            String Expect2 = PointWeatherEntryForUI.Expect;
+                            if (String.Equals(Expect, Expect2))
+                            {
+                                DalleNo.SharedKernel.Color Background = this.Background;
+                                DalleNo.SharedKernel.Color Background2 = PointWeatherEntryForUI.Background;
+                                if (Background.Equals(Background2, comp))
+                                {
+                                    String Pressure = this.PressureText;
+                                    String Pressure2 = PointWeatherEntryForUI.PressureText;
+                                    if (String.Equals(Pressure, Pressure2))
+                                    {
+                                        String WeatherImage = this.WeatherImage;
+                                        String WeatherImage2 = PointWeatherEntryForUI.WeatherImage;
+                                        if (String.Equals(WeatherImage, WeatherImage2))
+                                        {
+                                            String WindImage = this.WindImage;
+                                            String WindImage2 = PointWeatherEntryForUI.WindImage;
+                                            if (String.Equals(WindImage, WindImage2))
+                                            {
+                                                PointMeteogramBuilder.PointWeatherRecord Record = this.Record;
+                                                PointMeteogramBuilder.PointWeatherRecord Record2 = PointWeatherEntryForUI.Record;
+                                                return Record.Equals(Record2, comp);
+                                            }
+                                            return false;
+                                        }
+                                        return false;
+                                    }
+                                    return false;
+                                }
+                                return false;
+                            }
+                            return false;
+                        }
+                        return false;
+                    }
+                    return false;
+                }
+                return false;
+            }
+            return obj == null;
+        }
+
+        /// <summary>
+        /// This is the typed equality used by collections. It compares the same eight values in the
+        /// same order as the comparer overload, but with each value's default Equals.
+        /// </summary>
+        public Boolean Equals(PointWeatherEntryForUI obj)
+        {
+            if (this != null)
+            {
+                // A null argument gives false.
+                if (obj != null)
+                {
+                    PointWeatherEntryForUI obj2 = obj;
+                    if (this.Date.Equals(obj2.Date))
+                    {
+                        if (this.Temperature.Equals(obj2.Temperature))
+                        {
+                            if (String.Equals(this.Expect, obj2.Expect))
+                            {
+                                if (this.Background.Equals(obj2.Background))
+                                {
+                                    if (String.Equals(this.PressureText, obj2.PressureText))
+                                    {
+                                        if (String.Equals(this.WeatherImage, obj2.WeatherImage))
+                                        {
+                                            if (String.Equals(this.WindImage, obj2.WindImage))
+                                            {
+                                                return this.Record.Equals(obj2.Record);
+                                            }
+                                            return false;
+                                        }
+                                        return false;
+                                    }
+                                    return false;
+                                }
+                                return false;
+                            }
+                            return false;
+                        }
+                        return false;
+                    }
+                    return false;
+                }
+                return false;
+            }
+            return obj == null;
+        }
+
+        public override Boolean Equals(Object obj)
+        {
+            // Anything that is not a PointWeatherEntryForUI, and null, gives false without calling
+            // the typed Equals.
+            PointWeatherEntryForUI PointWeatherEntryForUI = obj as PointWeatherEntryForUI;
+            return (PointWeatherEntryForUI != null) && this.Equals(PointWeatherEntryForUI);
+        }
+    }
+
+}

@@ -1,0 +1,18 @@
+using Microsoft.FSharp.Core;
+using DalleNo.Resources;
+using DalleNo.ViewModel;
+using System.Resources;
+using Xamarin.Forms;
+using Rg.Plugins.Popup.Extensions;
+
+namespace DalleNo.ViewModel.Dialogs
+{
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public class ShowInstructionDialog : ContentView
+    {        
+        /// <summary>
+        /// Internal, so code in this assembly can set the current step directly.
+        /// </summary>
+        internal int InstructionStepIndex;
+    }
+}

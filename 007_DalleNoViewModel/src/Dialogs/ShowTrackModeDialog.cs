@@ -1,0 +1,78 @@
+using System;
+using XLabs.Ioc;
+using DalleNo.SharedKernel;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Collections;
+using Xamarin.Forms;
+using DalleNo.SharedKernel.Generic;
+
+namespace DalleNo.ViewModel.Dialogs
+{
+  public class ShowTrackModeDialog : ContentView
+  {
+    /// <summary>
+    /// Call this again after the language changes, because the label text is only read when this
+    /// runs. Unlike the slider methods, a missing label is not caught here.
+    /// </summary>
+    public void InvalidateTextResources()
+    {
+      if (this.initStage < 1)
+        LanguagePrimitives.IntrinsicFunctions.FailInit();
+      ILocalize localize = Resolver.Resolve<ILocalize>();
+      string str = "SelectTrackMode";
+      (this.FindByName<Label>("selectTrackModeLabel")).Text = localize.GetString(str);
+    }
+
+    public void landscapeSlider()
+    {
+      if (this.initStage < 1)
+        LanguagePrimitives.IntrinsicFunctions.FailInit();
+      // A failed lookup is swallowed, and every step after it is skipped. The layout can therefore
+      // end half switched.
+      try
+      {
+        Slider findByName1 = this.FindByName<Slider>("slider");
+        findByName1.Rotation = 0.0;
+        findByName1.HeightRequest = 40.0;
+        (this.FindByName<StackLayout>("okStackLayout")).Spacing = 0.0;
+        this.FindByName<StackLayout>("okStackLayout").Padding = new Thickness(20.0, 0.0, 20.0, 0.0);
+        (this.FindByName<Label>("selectTrackModeLabel")).FontSize = 20.0;
+        this.FindByName<StackLayout>("header").Padding = new Thickness(5.0);
+      }
+      catch (Exception)
+      {
+      }
+    }
+
+    public void portraitSlider()
+    {
+      if (this.initStage < 1)
+        LanguagePrimitives.IntrinsicFunctions.FailInit();
+      try
+      {
+        Slider findByName1 = this.FindByName<Slider>("slider");
+        // -90 turns the slider upright in portrait, which is why it needs the taller 130 height
+        // instead of 40.
+        findByName1.Rotation = -90.0;
+        findByName1.HeightRequest = 130.0;
+        (this.FindByName<StackLayout>("okStackLayout")).Spacing = 6.0;
+        this.FindByName<StackLayout>("okStackLayout").Padding = new Thickness(20.0, 0.0, 20.0, 10.0);
+        (this.FindByName<Label>("selectTrackModeLabel")).FontSize = 22.0;
+        this.FindByName<StackLayout>("header").Padding = new Thickness(15.0);
+      }
+      catch (Exception)
+      {
+      }
+    }
+
+    internal FSharpMailboxProcessor<Tuple<double, double, double>> mailboxProcessor(Slider slider)
+    {
+      // Each call starts a new running agent tied to this slider. Passing null for the options
+      // means no cancellation token is given.
+      return FSharpMailboxProcessor<Tuple<double, double, double>>.Start(new DialogCallbacks.SliderBindings.SliderAgentStarter(slider), null);
+    }
+
+    internal int initStage;
+  }
+}

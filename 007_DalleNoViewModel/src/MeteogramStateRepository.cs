@@ -1,0 +1,446 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using FSharp.Data;
+using DalleNo.Meteogram;
+using DalleNo.Meteogram.UI;
+using DalleNo.SharedKernel;
+using DalleNo.SharedKernel.Generic;
+using Color = DalleNo.SharedKernel.Color;
+using Convert = System.Convert;
+using DateTime = System.DateTime;
+using Pressure = DalleNo.SharedKernel.Pressure;
+using Unit = Microsoft.FSharp.Core.Unit;
+
+namespace DalleNo.ViewModel
+{
+    [CompilationMapping(SourceConstructFlags.Module)]
+    public static partial class MeteogramStateRepository
+    {
+        [CompilationMapping(SourceConstructFlags.Value)]
+        internal static DalleNo.SharedKernel.Generic.ISettings settings
+        {
+            get
+            {
+                return global::DialogCallbacks.PathFlags.ResolvedSettings;
+            }
+        }
+
+        /// <summary>
+        /// Formatting with the invariant culture keeps the decimal point fixed, so 1.5 is stored as
+        /// "1.5" and never "1,5".
+        /// </summary>
+        public static void saveMeteogramSpeedToPersistence<a>(a speed)
+        {
+            MeteogramStateRepository.settings.SaveStringValue("MeteogramSpeed", string.Format(global::System.Globalization.CultureInfo.InvariantCulture, "{0}", speed));
+        }
+
+        /// <summary>
+        /// This must be parsed with the same invariant culture used when saving. It throws if the
+        /// key holds no valid number.
+        /// </summary>
+        public static double getMeteogramSpeedFromPersistence()
+        {
+            return double.Parse(MeteogramStateRepository.settings.GetStringValue("MeteogramSpeed"), global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Property order here is part of the format. jsonToDateEntry checks names and tags by
+        /// position.
+        /// </summary>
+        internal static global::FSharp.Data.JsonValue dateEntryToJson(DateEntry d)
+        {
+            Tuple<string, global::FSharp.Data.JsonValue>[] tuples = new Tuple<string, global::FSharp.Data.JsonValue>[3];
+            tuples[0] = new Tuple<string, global::FSharp.Data.JsonValue>("Date", global::FSharp.Data.JsonValue.NewString(d.Date));
+            tuples[1] = new Tuple<string, global::FSharp.Data.JsonValue>("Hour", global::FSharp.Data.JsonValue.NewArray(ArrayModule.OfSeq<global::FSharp.Data.JsonValue>(SeqModule.Map<Span, global::FSharp.Data.JsonValue>(new SpanToJson(), d.Hour))));
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray = tuples;
+            int num = 2;
+            string str = "FullDate";
+            DateTime fullDate = d.FullDate;
+            // Use the round-trip "o" format so the reader gets back the same instant and kind,
+            // independent of the device culture.
+            tupleArray[num] = new Tuple<string, global::FSharp.Data.JsonValue>(str, global::FSharp.Data.JsonValue.NewString(fullDate.ToString("o")));
+            return global::FSharp.Data.JsonValue.NewRecord(tuples);
+        }
+
+        /// <summary>
+        /// An F# function object so it can be passed to SeqModule.Map when serializing the Hour
+        /// spans.
+        /// </summary>
+        internal class SpanToJson : FSharpFunc<Span, global::FSharp.Data.JsonValue>
+        {
+            internal SpanToJson()
+            {
+            }
+
+            public override global::FSharp.Data.JsonValue Invoke(Span s)
+            {
+                return global::FSharp.Data.JsonValue.NewRecord(new Tuple<string, global::FSharp.Data.JsonValue>[] { new Tuple<string, global::FSharp.Data.JsonValue>("Text", global::FSharp.Data.JsonValue.NewString(s.Text)), new Tuple<string, global::FSharp.Data.JsonValue>("FontSize", global::FSharp.Data.JsonValue.NewFloat(s.FontSize)) });
+            }
+        }
+
+        internal static Span SpanFromJson(global::FSharp.Data.JsonValue _arg1)
+        {
+            // Match rules are positional: exactly two properties, "Text" then "FontSize", in the
+            // order SpanToJson writes them. Anything else throws instead of returning None, so one
+            // bad span aborts the whole load rather than skipping one entry.
+            if (_arg1.Tag == 3)
+            {
+                global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)_arg1;
+                Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
+                // FontSize must parse as a Number (tag 1). FSharp.Data reads numbers that fit a
+                // decimal as Number, so a value written with NewFloat comes back under that tag.
+                if ((properties != null) && ((int)properties.Length == 2) && String.Equals(record.properties[0].Item1, "Text") && 0 == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "FontSize") && 1 == record.properties[1].Item2.Tag)
+                {
+                    return new Span(((global::FSharp.Data.JsonValue.String)record.properties[0].Item2).Item, Convert.ToDouble(((global::FSharp.Data.JsonValue.Number)record.properties[1].Item2).Item));
+                }
+            }
+            throw new MatchFailureException("C:\\Repositories\\dalleno\\DalleNo\\DalleNo.ViewModel\\MeteogramStateRepository.fs", 73, 53);
+        }
+
+        internal static FSharpOption<DateEntry> jsonToDateEntry(global::FSharp.Data.JsonValue json)
+        {
+            // This accepts only a record with exactly "Date", "Hour" and "FullDate" in that order,
+            // matching dateEntryToJson. Reordering the writer makes every saved entry read back as
+            // None.
+            if (json.Tag == 3)
+            {
+                global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
+                Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
+                // "Hour" must be an array (tag 4). An empty array gives a DateEntry with no spans.
+                if ((properties != null) && ((int)properties.Length == 3) && String.Equals(record.properties[0].Item1, "Date") && 0 == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "Hour") && 4 == record.properties[1].Item2.Tag && String.Equals(record.properties[2].Item1, "FullDate") && 0 == record.properties[2].Item2.Tag)
+                {
+                    global::FSharp.Data.JsonValue[] elements = ((global::FSharp.Data.JsonValue.Array)record.properties[1].Item2).elements;
+                    if (elements == null)
+                    {
+                        throw new ArgumentNullException("array");
+                    }
+                    Span[] hours = new Span[elements.Length];
+                    for (int i = 0; i < elements.Length; i++)
+                    {
+                        // SpanFromJson throws on a malformed span, so the exception passes
+                        // straight through this method.
+                        hours[i] = MeteogramStateRepository.SpanFromJson(elements[i]);
+                    }
+                    // FullDate was written with the "o" round-trip format, e.g.
+                    // "2016-05-01T14:00:00.0000000Z", which AsDateTime reads back without loss.
+                    return FSharpOption<DateEntry>.Some(new DateEntry(((global::FSharp.Data.JsonValue.String)record.properties[0].Item2).Item, hours, StringExtensions.AsDateTime(((global::FSharp.Data.JsonValue.String)record.properties[2].Item2).Item, null)));
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// These seven fields are read back by name in jsonToTemperature and BuildWeatherEntry, so
+        /// their order here is free. Renaming a key breaks loading.
+        /// </summary>
+        internal static global::FSharp.Data.JsonValue colorToJson(Color c)
+        {
+            Tuple<string, global::FSharp.Data.JsonValue>[] tuples = new Tuple<string, global::FSharp.Data.JsonValue>[7];
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray = tuples;
+            int num = 0;
+            string str = "A";
+            Color color = c;
+            tupleArray[num] = new Tuple<string, global::FSharp.Data.JsonValue>(str, global::FSharp.Data.JsonValue.NewFloat(color.a));
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray1 = tuples;
+            int num1 = 1;
+            string str1 = "R";
+            color = c;
+            tupleArray1[num1] = new Tuple<string, global::FSharp.Data.JsonValue>(str1, global::FSharp.Data.JsonValue.NewFloat(color.r));
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray2 = tuples;
+            int num2 = 2;
+            string str2 = "G";
+            color = c;
+            tupleArray2[num2] = new Tuple<string, global::FSharp.Data.JsonValue>(str2, global::FSharp.Data.JsonValue.NewFloat(color.g));
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray3 = tuples;
+            int num3 = 3;
+            string str3 = "B";
+            color = c;
+            tupleArray3[num3] = new Tuple<string, global::FSharp.Data.JsonValue>(str3, global::FSharp.Data.JsonValue.NewFloat(color.b));
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray4 = tuples;
+            int num4 = 4;
+            string str4 = "Luminosity";
+            color = c;
+            tupleArray4[num4] = new Tuple<string, global::FSharp.Data.JsonValue>(str4, global::FSharp.Data.JsonValue.NewFloat(color.luminosity));
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray5 = tuples;
+            int num5 = 5;
+            string str5 = "Hue";
+            color = c;
+            tupleArray5[num5] = new Tuple<string, global::FSharp.Data.JsonValue>(str5, global::FSharp.Data.JsonValue.NewFloat(color.hue));
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray6 = tuples;
+            int num6 = 6;
+            string str6 = "Saturation";
+            color = c;
+            tupleArray6[num6] = new Tuple<string, global::FSharp.Data.JsonValue>(str6, global::FSharp.Data.JsonValue.NewFloat(color.saturation));
+            return global::FSharp.Data.JsonValue.NewRecord(tuples);
+        }
+
+        /// <summary>
+        /// The record holds three properties in a fixed order. The first two are matched by
+        /// position when read, and TemperatureColorRef's A, R, G, B order also matters.
+        /// </summary>
+        internal static global::FSharp.Data.JsonValue tempToJson(TemperatureEntryForUI t)
+        {
+            return global::FSharp.Data.JsonValue.NewRecord(new Tuple<string, global::FSharp.Data.JsonValue>[] { new Tuple<string, global::FSharp.Data.JsonValue>("TemperatureText", global::FSharp.Data.JsonValue.NewString(t.TemperatureText)), new Tuple<string, global::FSharp.Data.JsonValue>("TemperatureColorRef", global::FSharp.Data.JsonValue.NewRecord(new Tuple<string, global::FSharp.Data.JsonValue>[] { new Tuple<string, global::FSharp.Data.JsonValue>("A", global::FSharp.Data.JsonValue.NewFloat(t.TemperatureColorRef.A)), new Tuple<string, global::FSharp.Data.JsonValue>("R", global::FSharp.Data.JsonValue.NewFloat(t.TemperatureColorRef.R)), new Tuple<string, global::FSharp.Data.JsonValue>("G", global::FSharp.Data.JsonValue.NewFloat(t.TemperatureColorRef.G)), new Tuple<string, global::FSharp.Data.JsonValue>("B", global::FSharp.Data.JsonValue.NewFloat(t.TemperatureColorRef.B)) })), new Tuple<string, global::FSharp.Data.JsonValue>("TemperatureColor", MeteogramStateRepository.colorToJson(t.TemperatureColor)) });
+        }
+
+        internal static FSharpOption<TemperatureEntryForUI> jsonToTemperature(global::FSharp.Data.JsonValue json)
+        {
+            if (json.Tag == 3)
+            {
+                global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
+                Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
+                // The third property is only checked by name here. Its contents are read later
+                // with GetProperty, which throws if a key is missing.
+                if ((properties != null) && ((int)properties.Length == 3) && String.Equals(record.properties[0].Item1, "TemperatureText") && 0 == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "TemperatureColorRef") && 3 == record.properties[1].Item2.Tag)
+                {
+                    global::FSharp.Data.JsonValue.Record item = (global::FSharp.Data.JsonValue.Record)record.properties[1].Item2;
+                    properties = item.properties;
+                    // TemperatureColorRef must be exactly A, R, G, B, each a Number. Any other
+                    // order or extra key yields None.
+                    if ((properties != null) && ((int)properties.Length == 4) && String.Equals(item.properties[0].Item1, "A") && 1 == item.properties[0].Item2.Tag && String.Equals(item.properties[1].Item1, "R") && 1 == item.properties[1].Item2.Tag && String.Equals(item.properties[2].Item1, "G") && 1 == item.properties[2].Item2.Tag && String.Equals(item.properties[3].Item1, "B") && 1 == item.properties[3].Item2.Tag && String.Equals(record.properties[2].Item1, "TemperatureColor"))
+                    {
+                        string item1 = ((global::FSharp.Data.JsonValue.String)record.properties[0].Item2).Item;
+                        global::FSharp.Data.JsonValue item2 = record.properties[2].Item2;
+                        decimal item3 = ((global::FSharp.Data.JsonValue.Number)item.properties[1].Item2).Item;
+                        decimal item4 = ((global::FSharp.Data.JsonValue.Number)item.properties[2].Item2).Item;
+                        decimal item5 = ((global::FSharp.Data.JsonValue.Number)item.properties[3].Item2).Item;
+                        decimal item6 = ((global::FSharp.Data.JsonValue.Number)item.properties[0].Item2).Item;
+                        // Color2 takes alpha first. item6 is A even though it is extracted last.
+                        Color2 color = new Color2(Convert.ToDouble(item6), Convert.ToDouble(item3), Convert.ToDouble(item4), Convert.ToDouble(item5));
+                        // The Color constructor takes luminosity, saturation, hue in that order,
+                        // unlike the write order. Values are looked up by name, so the mismatch is
+                        // harmless.
+                        return FSharpOption<TemperatureEntryForUI>.Some(new TemperatureEntryForUI(item1, new Color(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "A"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "R"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "G"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "B"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "Luminosity"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "Saturation"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "Hue"), null, null)), color));
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The nine properties are written in a fixed order that jsonToTrackWeatherRecord reads by
+        /// index, not by name.
+        /// </summary>
+        internal static global::FSharp.Data.JsonValue trackWeatherRecordToJson(TrackMeteogramBuilder.TrackWeatherRecord value)
+        {
+            Tuple<string, global::FSharp.Data.JsonValue>[] tuples = new Tuple<string, global::FSharp.Data.JsonValue>[9];
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray = tuples;
+            int num = 0;
+            string str = "Date";
+            DateTime date = value.Date;
+            tupleArray[num] = new Tuple<string, global::FSharp.Data.JsonValue>(str, global::FSharp.Data.JsonValue.NewString(date.ToString("o")));
+            tuples[1] = new Tuple<string, global::FSharp.Data.JsonValue>("Temperature", MeteogramStateRepository.temperatureDUToJson(value.Temperature));
+            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray1 = tuples;
+            int num1 = 2;
+            string str1 = "Pressure";
+            Pressure pressure = value.Pressure;
+            tupleArray1[num1] = new Tuple<string, global::FSharp.Data.JsonValue>(str1, global::FSharp.Data.JsonValue.NewFloat(pressure.Item));
+            tuples[3] = new Tuple<string, global::FSharp.Data.JsonValue>("WindSpeed", MeteogramStateRepository.windSpeedDUToJson(value.WindSpeed));
+            tuples[4] = new Tuple<string, global::FSharp.Data.JsonValue>("WindDirection", global::FSharp.Data.JsonValue.NewString(value.WindDirection));
+            tuples[5] = new Tuple<string, global::FSharp.Data.JsonValue>("Distance", MeteogramStateRepository.distanceDUToJson(value.Distance));
+            tuples[6] = new Tuple<string, global::FSharp.Data.JsonValue>("Condition", global::FSharp.Data.JsonValue.NewString(value.Condition));
+            // %A prints the union case name, for example "Day". BuildTrackWeatherRecord relies on
+            // that exact text.
+            tuples[7] = new Tuple<string, global::FSharp.Data.JsonValue>("TimeOfTheDay", global::FSharp.Data.JsonValue.NewString(PrintfModule.PrintFormatToStringThen<string, FSharpFunc<DalleNo.SharedKernel.TimeOfDay, string>>(new StringIdentity(), new PrintfFormat<FSharpFunc<DalleNo.SharedKernel.TimeOfDay, string>, Unit, string, string, DalleNo.SharedKernel.TimeOfDay>("%A")).Invoke(value.TimeOfTheDay)));
+            tuples[8] = new Tuple<string, global::FSharp.Data.JsonValue>("Details", MeteogramStateRepository.detailsToJson(value.Details));
+            return global::FSharp.Data.JsonValue.NewRecord(tuples);
+        }
+
+        /// <summary>
+        /// Only tags are checked here, not names. Order is assumed to be: int, int, temperature
+        /// record, number, int, string. A writer that reorders Details fields with the same kinds
+        /// would load silently into the wrong slots.
+        /// </summary>
+        internal static FSharpOption<WeatherRecordDetails> jsonToWeatherRecordDetails(global::FSharp.Data.JsonValue value)
+        {
+            if (value.Tag == 3)
+            {
+                global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)value;
+                Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
+                if ((properties != null) && ((int)properties.Length == 6) && 1 == record.properties[0].Item2.Tag && 1 == record.properties[1].Item2.Tag && 1 == record.properties[3].Item2.Tag && 1 == record.properties[4].Item2.Tag && 0 == record.properties[5].Item2.Tag)
+                {
+                    // The decimal-to-int casts truncate toward zero, so 12.9 becomes 12. Index 3
+                    // stays fractional as a double.
+                    return FSharpOption<WeatherRecordDetails>.Some(new WeatherRecordDetails(Temperature.NewTemperature(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(record.properties[2].Item2, "Value"), null, null), TemperatureUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(record.properties[2].Item2, "Unit"), null))), ((global::FSharp.Data.JsonValue.String)record.properties[5].Item2).Item, (int)((global::FSharp.Data.JsonValue.Number)record.properties[0].Item2).Item, Convert.ToDouble((decimal)((global::FSharp.Data.JsonValue.Number)record.properties[3].Item2).Item), (int)((global::FSharp.Data.JsonValue.Number)record.properties[4].Item2).Item, (int)((global::FSharp.Data.JsonValue.Number)record.properties[1].Item2).Item));
+                }
+            }
+            return null;
+        }
+
+        internal static FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord> BuildTrackWeatherRecord(global::FSharp.Data.JsonValue windSpeed, string windDirection, string timeOfTheDay, global::FSharp.Data.JsonValue temp, decimal pressure, global::FSharp.Data.JsonValue distance, global::FSharp.Data.JsonValue detailsValue, global::FSharp.Data.JsonValue date, string condition, Unit unitVar)
+        {
+            // Details are decoded first. If they fail, the whole record is None before any other
+            // field is touched.
+            FSharpOption<WeatherRecordDetails> weatherRecordDetail = MeteogramStateRepository.jsonToWeatherRecordDetails(detailsValue);
+            if (weatherRecordDetail == null)
+            {
+                return null;
+            }
+            FSharpOption<WeatherRecordDetails> maybeRecord = weatherRecordDetail;
+            WeatherRecordDetails weatherRecordDetail1 = maybeRecord.Value;
+            // Any time-of-day text other than exactly "Day", including different casing, becomes
+            // Night.
+            return FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord>.Some(new TrackMeteogramBuilder.TrackWeatherRecord(global::FSharp.Data.JsonExtensions.AsDateTime(date, null), Temperature.NewTemperature(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temp, "Value"), null, null), TemperatureUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(temp, "Unit"), null))), DalleNo.SharedKernel.Pressure.NewPressure(Convert.ToDouble(pressure)), WindSpeed.NewWindSpeed(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(windSpeed, "Value"), null, null), WindSpeedUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(windSpeed, "Unit"), null))), windDirection, Distance.NewDistance(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(distance, "Value"), null, null), SpeedUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(distance, "Unit"), null))), condition, string.Equals(timeOfTheDay, "Day") ? TimeOfDay.Day : TimeOfDay.Night, weatherRecordDetail1));
+        }
+
+        internal static FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord> jsonToTrackWeatherRecord(global::FSharp.Data.JsonValue json)
+        {
+            if (json.Tag == 3)
+            {
+                global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
+                Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
+                // Only indices 2, 4, 6 and 7 are tag-checked. The other fields are records or
+                // strings read via GetProperty/AsDateTime, which throw rather than return None
+                // when malformed.
+                if ((properties != null) && ((int)properties.Length == 9) && 1 == record.properties[2].Item2.Tag && 0 == record.properties[4].Item2.Tag && 0 == record.properties[6].Item2.Tag && 0 == record.properties[7].Item2.Tag)
+                {
+                    // Pressure arrives as a Number and is converted from decimal to double in
+                    // BuildTrackWeatherRecord.
+                    return MeteogramStateRepository.BuildTrackWeatherRecord(record.properties[3].Item2, ((global::FSharp.Data.JsonValue.String)record.properties[4].Item2).Item, ((global::FSharp.Data.JsonValue.String)record.properties[7].Item2).Item, record.properties[1].Item2, (decimal)((global::FSharp.Data.JsonValue.Number)record.properties[2].Item2).Item, record.properties[5].Item2, record.properties[8].Item2, record.properties[0].Item2, ((global::FSharp.Data.JsonValue.String)record.properties[6].Item2).Item, null);
+                }
+            }
+            return null;
+        }
+
+        internal static FSharpOption<WeatherEntryForUI> BuildWeatherEntry(string windImageValue, string weatherImageValue, global::FSharp.Data.JsonValue temperatureValue, global::FSharp.Data.JsonValue tc, global::FSharp.Data.JsonValue recordValue, string pressureTextValue, string expectValue, global::FSharp.Data.JsonValue dateValue, Unit unitVar)
+        {
+            FSharpOption<DateEntry> dateEntry = MeteogramStateRepository.jsonToDateEntry(dateValue);
+            FSharpOption<TemperatureEntryForUI> temperature = MeteogramStateRepository.jsonToTemperature(temperatureValue);
+            // The colour is parsed before the None checks below, so a malformed colour throws even
+            // when another part would have produced None.
+            Color color = new Color(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "A"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "R"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "G"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "B"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "Luminosity"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "Saturation"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "Hue"), null, null));
+            FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord> trackWeatherRecord = MeteogramStateRepository.jsonToTrackWeatherRecord(recordValue);
+            // An entry is built only when date, temperature and weather record all decode.
+            // Otherwise the entry is dropped as None.
+            if ((dateEntry != null) && (temperature != null) && (trackWeatherRecord != null))
+            {
+                FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord> maybe = trackWeatherRecord;
+                FSharpOption<TemperatureEntryForUI> option = temperature;
+                FSharpOption<DateEntry> date = dateEntry;
+                return FSharpOption<WeatherEntryForUI>.Some(new WeatherEntryForUI(date.Value, option.Value, expectValue, color, pressureTextValue, weatherImageValue, windImageValue, maybe.Value));
+            }
+            return null;
+        }
+
+        internal static FSharpOption<WeatherEntryForUI> jsonToWeatherEntryForUI(global::FSharp.Data.JsonValue json)
+        {
+            if (json.Tag == 3)
+            {
+                global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
+                Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
+                // The entry record must have exactly eight properties. Strings are expected at 2,
+                // 4, 5 and 6. Index 6 is the wind image and 5 the weather image, matching
+                // BuildWeatherEntry's parameter order.
+                if ((properties != null) && ((int)properties.Length == 8) && 0 == record.properties[2].Item2.Tag && 0 == record.properties[4].Item2.Tag && 0 == record.properties[5].Item2.Tag && 0 == record.properties[6].Item2.Tag)
+                {
+                    return MeteogramStateRepository.BuildWeatherEntry(((global::FSharp.Data.JsonValue.String)record.properties[6].Item2).Item, ((global::FSharp.Data.JsonValue.String)record.properties[5].Item2).Item, record.properties[1].Item2, record.properties[3].Item2, record.properties[7].Item2, ((global::FSharp.Data.JsonValue.String)record.properties[4].Item2).Item, ((global::FSharp.Data.JsonValue.String)record.properties[2].Item2).Item, record.properties[0].Item2, null);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Returns None when the stored JSON is not an array. An empty array gives Some of an empty
+        /// list. Parse throws on text that is not valid JSON.
+        /// </summary>
+        public static FSharpOption<List<WeatherEntryForUI>> getMeteogramFromPersistence(ISettings settings)
+        {
+            global::FSharp.Data.JsonValue jsonValue = global::FSharp.Data.JsonValue.Parse(settings.GetStringValue("MeteogramJson"), null);
+            if (jsonValue.Tag == 4)
+            {
+                global::FSharp.Data.JsonValue.Array array = (global::FSharp.Data.JsonValue.Array)jsonValue;
+                global::FSharp.Data.JsonValue[] elements = array.elements;
+                FSharpFunc<FSharpOption<WeatherEntryForUI>, FSharpOption<WeatherEntryForUI>> fSharpFunc = new OptionIdentity();
+                if (elements == null)
+                {
+                    throw new ArgumentNullException("array");
+                }
+                FSharpOption<WeatherEntryForUI>[] weatherEntryForUIArray = new FSharpOption<WeatherEntryForUI>[elements.Length];
+                for (int i = 0; i < elements.Length; i++)
+                {
+                    weatherEntryForUIArray[i] = MeteogramStateRepository.jsonToWeatherEntryForUI(elements[i]);
+                }
+                // Choose with the identity function keeps the Some entries and silently drops the
+                // ones that failed to decode, preserving their order.
+                return FSharpOption<List<WeatherEntryForUI>>.Some(new List<WeatherEntryForUI>(ArrayModule.Choose<FSharpOption<WeatherEntryForUI>, WeatherEntryForUI>(fSharpFunc, weatherEntryForUIArray)));
+            }
+            return null;
+        }
+
+        [CompilationMapping(SourceConstructFlags.Value)]
+        public static Unit saveTooLong
+        {
+            get
+            {
+                return global::DialogCallbacks.PathFlags.PathTooLongSaved;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Value)]
+        public static Unit saveTooShort
+        {
+            get
+            {
+                return global::DialogCallbacks.PathFlags.PathTooShortSaved;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Value)]
+        public static FSharpOption<string> getTooLong
+        {
+            get
+            {
+                return global::DialogCallbacks.PathFlags.PathTooLongValue;
+            }
+        }
+
+        [CompilationMapping(SourceConstructFlags.Value)]
+        public static FSharpOption<string> getTooShort
+        {
+            get
+            {
+                return global::DialogCallbacks.PathFlags.PathTooShortValue;
+            }
+        }
+
+        /// <summary>
+        /// Continuation for sprintf-style formatting: it hands back the formatted string unchanged.
+        /// </summary>
+        internal class StringIdentity : FSharpFunc<string, string>
+        {
+            internal StringIdentity()
+            {
+            }
+
+            public override string Invoke(string x)
+            {
+                return x;
+            }
+        }
+
+        internal partial class WeatherEntryToJson : FSharpFunc<WeatherEntryForUI, global::FSharp.Data.JsonValue>
+        {
+            internal WeatherEntryToJson()
+            {
+            }
+        }
+
+        /// <summary>
+        /// Identity chooser for ArrayModule.Choose. Some values pass through and None values are
+        /// discarded.
+        /// </summary>
+        internal class OptionIdentity : FSharpFunc<FSharpOption<WeatherEntryForUI>, FSharpOption<WeatherEntryForUI>>
+        {
+            internal OptionIdentity()
+            {
+            }
+
+            public override FSharpOption<WeatherEntryForUI> Invoke(FSharpOption<WeatherEntryForUI> x)
+            {
+                return x;
+            }
+        }
+    }
+}

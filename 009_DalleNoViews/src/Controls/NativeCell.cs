@@ -1,0 +1,58 @@
+using DalleNo.Meteogram.UI;
+using System;
+using System.Collections.Generic;
+using Xamarin.Forms;
+
+namespace DalleNo.Views.Controls
+{
+    /// <summary>
+    /// A route forecast row. It copies the fields from a WeatherEntryForUI so a native renderer can
+    /// read them.
+    /// </summary>
+    public class NativeCell : ViewCell
+	{
+		public String Date { get; set; }
+		public IEnumerable<Span> Hour { get; set; }
+		public String WeatherImage { get; set; }
+		public String TemperatureText { get; set; }
+		public Color TemperatureColor { get; set; }
+		public String WindImage { get; set; }
+		public String WindSpeed { get; set; }
+		public String PressureText { get; set; }
+		public String ExpectImage { get; set; }
+		public String Distance { get; set; }
+		public Color Background { get; set; }
+
+		protected override void OnBindingContextChanged ()
+		{
+			base.OnBindingContextChanged ();
+			// A null context leaves the previous values in place. Any other type makes the cast
+			// throw.
+			if (BindingContext != null) {
+				var _BindingContext = (WeatherEntryForUI)BindingContext;
+				Date = _BindingContext.Date.Date;
+				Hour = _BindingContext.Date.Hour;
+				WeatherImage = _BindingContext.WeatherImage;
+				TemperatureText = _BindingContext.Temperature.TemperatureText;
+				TemperatureColor = ConvertColor (_BindingContext.Temperature.TemperatureColor);
+				WindImage = _BindingContext.WindImage;
+				// The cast to int truncates the value, so 7.9 becomes "7". The same applies to
+				// distance.
+				WindSpeed = ((int)_BindingContext.Record.WindSpeed.Item1).ToString();
+				PressureText = _BindingContext.PressureText;
+				ExpectImage = _BindingContext.Expect;
+				Distance = ((int)_BindingContext.Record.Distance.Item1).ToString ();
+				Background = ConvertColor (_BindingContext.Background);
+			}
+		}
+
+		/// <summary>
+		/// Builds the colour from RGBA. NativePointCell builds its colour from HSLA instead.
+		/// </summary>
+		private static Xamarin.Forms.Color ConvertColor(DalleNo.SharedKernel.Color color)
+		{
+			return new Xamarin.Forms.Color (color.R, color.G, color.B, color.A);
+		}
+		
+	}
+}
