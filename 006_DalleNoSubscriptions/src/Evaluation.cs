@@ -9,14 +9,14 @@ namespace DalleNo.Subscriptions
 {
   public static class Evaluation
   {
-    public static System.Threading.Tasks.Task<Microsoft.FSharp.Core.Unit> checkPurchases(IInAppBilling billing, Microsoft.FSharp.Core.FSharpOption<bool> isPremium, System.Action transitionToPremium, System.Action transitionToNormal)
+    public static System.Threading.Tasks.Task<Microsoft.FSharp.Core.Unit> checkPurchases(IInAppBilling billing, Microsoft.FSharp.Core.FSharpOption<bool> isPremium, System.Action onAdFreeSubscriptionPurchase, System.Action onAdFreeSubscriptionUnavailable)
     {
       if (isPremium != null && isPremium.Value)
       {
-        transitionToPremium();
-        return Task.Run(() => leavePremiumIfCancelled(billing, transitionToNormal));
+        onAdFreeSubscriptionPurchase();
+        return Task.Run(() => leavePremiumIfCancelled(billing, onAdFreeSubscriptionUnavailable));
       }
-      return Task.Run(() => evaluateSubscriptions(billing, transitionToPremium, transitionToNormal));
+      return Task.Run(() => evaluateSubscriptions(billing, onAdFreeSubscriptionPurchase, onAdFreeSubscriptionUnavailable));
     }
 
     private static async Task<Unit> leavePremiumIfCancelled(IInAppBilling billing, System.Action transitionToNormal)

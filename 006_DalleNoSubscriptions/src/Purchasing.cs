@@ -104,7 +104,7 @@ namespace DalleNo.Subscriptions {
         this.builder = builder;
       }
       public override FSharpAsync<Result<Product, int>> Invoke(Unit _arg1) {
-        return this.builder.Bind<int, Result<Product, int>>(FSharpAsync.AwaitTask<int>(this.inAppBilling.BuyProduct(this.product.Id, this.product.ProductType, this.product.DeveloperPayload)), new Purchasing.HandlePurchaseResponse(this.inAppBilling, this.product, this.builder));
+        return this.builder.Bind<int, Result<Product, int>>(FSharpAsync.AwaitTask<int>(this.inAppBilling.BuyProduct(this.product.ProductIdentifier, this.product.Type, this.product.Tag)), new Purchasing.HandlePurchaseResponse(this.inAppBilling, this.product, this.builder));
       }
     }
     internal class ConnectThenBuy : FSharpFunc<Unit, FSharpAsync<Result<Product , int>>> {

@@ -28,10 +28,10 @@ namespace DalleNo.ExternalAPIs
             IJsonDocument[] results;
             // The address is inserted into the query string as given, with no URL encoding applied
             // here, so callers must pass text that is already valid in a URL.
-            string url = PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, string>>(new UrlStringIdentity(), new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string>("https://maps.googleapis.com/maps/api/geocode/json?address=%s")).Invoke(address);
+            string url = ApiBase.redirect(PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, string>>(new UrlStringIdentity(), new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string>("https://maps.googleapis.com/maps/api/geocode/json?address=%s")).Invoke(address));
             // The download blocks the calling thread until the whole response is read; no timeout
             // or cancellation token is passed, so a stalled request stalls the caller.
-            results = JsonRuntime.ConvertArray<IJsonDocument>(JsonRuntime.GetPropertyPackedOrNull(JsonDocument.Create(FSharpAsync.RunSynchronously<TextReader>(FSharp.Data.Runtime.IO.asyncReadTextAtRuntime(false, @"C:\Repositories\dalleno\DalleNo.ExternalAPIs", "", "JSON", "", url), FSharpOption<int>.None, FSharpOption<System.Threading.CancellationToken>.None), ""), "results"), new Func<IJsonDocument, IJsonDocument>(new JsonDocumentIdentity().Invoke));
+            results = JsonRuntime.ConvertArray<IJsonDocument>(JsonRuntime.GetPropertyPackedOrNull(JsonDocument.Create(FSharpAsync.RunSynchronously<TextReader>(FSharp.Data.Runtime.IO.asyncReadTextAtRuntime(false, @"C:\Repositories\dalleno\DalleNo.ExternalAPIs", "", "JSON", "", url), FSharpOption<int>.None, FSharpOption<System.Threading.CancellationToken>.None)), "results"), new Func<IJsonDocument, IJsonDocument>(new JsonDocumentIdentity().Invoke));
             // An empty "results" array makes this index throw, so an address with no match
             // surfaces as an exception rather than a default coordinate.
             IJsonDocument root = results[0];
@@ -45,6 +45,21 @@ namespace DalleNo.ExternalAPIs
             IJsonDocument lngLocation = JsonRuntime.GetPropertyPacked(JsonRuntime.GetPropertyPacked(root, "geometry"), "location");
             JsonValueOptionAndPath lng = JsonRuntime.TryGetPropertyUnpackedWithPath(lngLocation, "lng");
             return new Coordinate(latitude, System.Convert.ToDouble(JsonRuntime.GetNonOptionalValue<decimal>(lng.Path, JsonRuntime.ConvertDecimal("", lng.JsonOpt), lng.JsonOpt)));
+        }
+
+        /// <summary>
+        /// Place-name suggestions for the typed text: the descriptions of the autocomplete answer's predictions.
+        /// A failed download is thrown to the caller.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<string> placesFor(string input, Func<string, Task<string>> download) {
+            string url = ApiBase.redirect(PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, string>>(new StringIdentity(), new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string>("https://maps.googleapis.com/maps/api/place/autocomplete/json?input=%s&key=YOUR_GOOGLE_PLACES_API_KEY")).Invoke(Uri.EscapeDataString(input)));
+            FSharpChoice<string, System.Exception> answer = FSharpAsync.RunSynchronously<FSharpChoice<string, System.Exception>>(downloadPageByRequestWrapper<string>(download(url)), FSharpOption<int>.None, FSharpOption<System.Threading.CancellationToken>.None);
+            if (answer is FSharpChoice<string, System.Exception>.Choice2Of2 failure) throw failure.Item;
+            IJsonDocument[] predictions = JsonRuntime.ConvertArray<IJsonDocument>(JsonRuntime.GetPropertyPackedOrNull(JsonDocument.Create(new StringReader(((FSharpChoice<string, System.Exception>.Choice1Of2)answer).Item)), "predictions"), new Func<IJsonDocument, IJsonDocument>(new JsonDocumentPassthrough().Invoke));
+            return Array.ConvertAll(predictions, prediction => {
+                JsonValueOptionAndPath description = JsonRuntime.TryGetPropertyUnpackedWithPath(prediction, "description");
+                return JsonRuntime.GetNonOptionalValue<string>(description.Path, JsonRuntime.ConvertString("", description.JsonOpt), description.JsonOpt);
+            });
         }
         
         internal class SuccessWrapper<T> : FSharpFunc<T, FSharpAsync<FSharpChoice<T, System.Exception>>> {
@@ -88,6 +103,10 @@ namespace DalleNo.ExternalAPIs
             
             internal DelayedDownload(Task<T> downloader) {
                 this.downloader = downloader;
+            }
+            
+            public override FSharpAsync<FSharpChoice<T, System.Exception>> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.TryWith<FSharpChoice<T, System.Exception>>(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpChoice<T, System.Exception>>(new DownloadAwaiter<T>(this.downloader)), new FailureWrapper<T>());
             }
         }
         

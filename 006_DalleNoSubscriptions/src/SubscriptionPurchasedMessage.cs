@@ -1,0 +1,13 @@
+namespace DalleNo.Subscriptions
+{
+    /// <summary>
+    /// MessagingCenter message sent under the name "Purchased" once a subscription is bought.
+    /// </summary>
+    public class SubscriptionPurchasedMessage
+    {
+    }
+}
+
+// Named only by using directives (007/AppState.cs, 009/PointMeteogram.xaml.cs); nothing in them is used.
+namespace DalleNo.Subscriptions.Domain { internal static class NamespaceMarker { } }
+namespace DalleNo.Subscriptions.Validation { internal static class NamespaceMarker { } }

@@ -1,0 +1,82 @@
+// Stand-in for the Rg.Plugins.Popup library: popup pages shown over the current page, kept on a popup stack.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Rg.Plugins.Popup.Contracts;
+using Rg.Plugins.Popup.Pages;
+
+namespace Rg.Plugins.Popup
+{
+    /// <summary>Platform start-up of the popup host; this stand-in has no native layer to install.</summary>
+    public static class Popup
+    {
+        public static void Init(object context = null) { }
+    }
+}
+
+namespace Rg.Plugins.Popup.Pages
+{
+    public class PopupPage : ContentPage { }
+}
+
+namespace Rg.Plugins.Popup.Contracts
+{
+    public interface IPopupNavigation
+    {
+        IReadOnlyList<PopupPage> PopupStack { get; }
+        Task PushAsync(PopupPage page, bool animate = true);
+        Task PopAsync(bool animate = true);
+        Task PopAllAsync(bool animate = true);
+    }
+}
+
+namespace Rg.Plugins.Popup.Navigation
+{
+    /// <summary>The popup stack: a pushed page appears on top, a popped one disappears (on the main thread, as pages need).</summary>
+    public class PopupNavigationImpl : IPopupNavigation
+    {
+        readonly List<PopupPage> stack = new List<PopupPage>();
+
+        public IReadOnlyList<PopupPage> PopupStack => stack.AsReadOnly();
+
+        public Task PushAsync(PopupPage page, bool animate = true) => Device.InvokeOnMainThreadAsync(() =>
+        {
+            stack.Add(page);
+            page.SendAppearing();
+        });
+
+        public Task PopAsync(bool animate = true) => Device.InvokeOnMainThreadAsync(() =>
+        {
+            var page = stack[stack.Count - 1];
+            stack.RemoveAt(stack.Count - 1);
+            page.SendDisappearing();
+        });
+
+        public async Task PopAllAsync(bool animate = true)
+        {
+            while (stack.Count > 0) await PopAsync(animate);
+        }
+    }
+}
+
+namespace Rg.Plugins.Popup.Services
+{
+    public static class PopupNavigation
+    {
+        public static IPopupNavigation Instance { get; } = new Navigation.PopupNavigationImpl();
+
+        public static Task PushAsync(PopupPage page, bool animate = true) => Instance.PushAsync(page, animate);
+    }
+}
+
+namespace Rg.Plugins.Popup.Extensions
+{
+    public static class NavigationExtensions
+    {
+        public static Task PushPopupAsync(this INavigation navigation, PopupPage page, bool animate = true) =>
+            Services.PopupNavigation.Instance.PushAsync(page, animate);
+
+        public static Task PopPopupAsync(this INavigation navigation, bool animate = true) =>
+            Services.PopupNavigation.Instance.PopAsync(animate);
+    }
+}
