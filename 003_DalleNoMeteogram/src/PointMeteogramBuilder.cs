@@ -195,6 +195,33 @@ namespace DalleNo.Meteogram
       }
     }
     /// <summary>
+    /// Rest of PointMeteoData.CompareTo after the date: a later date (c &gt; 0) is returned as it
+    /// is; equal dates go on to temperature, then pressure, then CompareMeteoData.
+    /// </summary>
+    internal static int ac(PointMeteoData self, PointMeteoData obj, int c, Unit unitVar)
+    {
+      if (c == 0) c = CompareFloats(LanguagePrimitives.GenericComparer, self.TemperatureCelsius, obj.TemperatureCelsius);
+      if (c == 0) c = CompareFloats(LanguagePrimitives.GenericComparer, self.Pressure2, obj.Pressure2);
+      return c != 0 ? c : CompareMeteoData(self, obj, null);
+    }
+    /// <summary>
+    /// Same as ac with the supplied comparer.
+    /// </summary>
+    internal static int ae(IComparer comp, PointMeteoData self, PointMeteoData obj, int c, Unit unitVar)
+    {
+      if (c == 0) c = CompareFloats(comp, self.TemperatureCelsius, obj.TemperatureCelsius);
+      if (c == 0) c = CompareFloats(comp, self.Pressure2, obj.Pressure2);
+      return c != 0 ? c : CompareMeteoDataWithComparer(comp, self, obj, null);
+    }
+    /// <summary>
+    /// Float order as in the wind-speed step of CompareMeteoData: the comparer decides only when a
+    /// value is NaN.
+    /// </summary>
+    internal static int CompareFloats(IComparer comp, double ix, double iy)
+    {
+      return ix < iy ? -1 : ix > iy ? 1 : ix == iy ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, ix, iy);
+    }
+    /// <summary>
     /// Tie-break order after the date: wind speed, wind direction, condition code, day information,
     /// then details. Temperature and pressure take no part, so two readings differing only in those
     /// compare as 0 here even though Equals treats them as different.
@@ -1318,12 +1345,34 @@ namespace DalleNo.Meteogram
       }
       return records;
     }
+    /// <summary>
+    /// Converts one reading: temperature from Celsius and wind from m/s into the requested units
+    /// (rounded to 2 decimals, as readers truncate to whole numbers and 24 km/h must not come back
+    /// as 23.99...), and the day information plus the date into day or night.
+    /// </summary>
+    internal static PointWeatherRecord am(SharedKernel.TemperatureUnit tempUnit, SharedKernel.WindSpeedUnit windSpeedUnit, PointMeteoData x)
+    {
+      double temperature = Math.Round(SharedKernel.Temperature.NewTemperature(x.TemperatureCelsius, SharedKernel.TemperatureUnit.Celsius).GetValueIn(tempUnit), 2);
+      double windSpeed = Math.Round(SharedKernel.WindSpeed.NewWindSpeed(x.WindSpeedMetersPerSecond, SharedKernel.WindSpeedUnit.MeterPerSecond).GetValueIn(windSpeedUnit), 2);
+      return new PointWeatherRecord(x.Date2, SharedKernel.Temperature.NewTemperature(temperature, tempUnit), SharedKernel.Pressure.NewPressure(x.Pressure2), SharedKernel.WindSpeed.NewWindSpeed(windSpeed, windSpeedUnit), x.WindDirection2, x.ConditionCode, x.DayInfo.TimeOfDayAt(x.Date2), x.Details2);
+    }
+    /// <summary>
+    /// A forecast of the weather API as a reading at the given date (Celsius, m/s, code as text).
+    /// </summary>
+    internal static PointMeteoData ToMeteoData(DateTime date, SharedKernel.WeatherRecord r)
+    {
+      return new PointMeteoData(date, r.Temp.GetValueIn(SharedKernel.TemperatureUnit.Celsius), r.Pressure.Item, r.WindSpeed.GetValueIn(SharedKernel.WindSpeedUnit.MeterPerSecond), r.WindDir, r.WeatherCode.ToString(), r.DayNightInfo, r.Details);
+    }
     internal partial class HourFilter : FSharpFunc<PointMeteoData, bool>
     {
       public IEnumerable<DateTime> hours;
       internal HourFilter(IEnumerable<DateTime> hours)
       {
         this.hours = hours;
+      }
+      public override bool Invoke(PointMeteoData x)
+      {
+        return SeqModule.Contains<DateTime>(x.Date2, hours);
       }
     }
   }

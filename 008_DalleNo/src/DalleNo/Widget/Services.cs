@@ -173,7 +173,7 @@ namespace DalleNo.Widget
             return WidgetRepository.WidgetOption.NewSome(WidgetData.NewTrackWidget(tr, entryTemp, path));
         }
 
-        internal static WidgetRepository.WidgetOption GetWidgetOption<TEntries, TError>(WidgetData widgetData, Func<Coordinate, DateTime, Result<TEntries, TError>> dataProvider, int dayDisplayed, int hourDisplayed, DateTime current, Unit unitVar) where TEntries : IEnumerable<PointWeatherEntryForUI>
+        public static WidgetRepository.WidgetOption updateWidgetData<TEntries, TError>(WidgetData widgetData, Func<Coordinate, DateTime, Result<TEntries, TError>> dataProvider, int dayDisplayed, int hourDisplayed, DateTime current) where TEntries : IEnumerable<PointWeatherEntryForUI>
         {
             if (widgetData is WidgetData.TrackWidget)
             {

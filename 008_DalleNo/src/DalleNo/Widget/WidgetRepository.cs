@@ -13,6 +13,32 @@ namespace DalleNo.Widget
 {
     public static partial class WidgetRepository
     {
+        internal static Span aw(JsonValue x)
+        {
+            return new Span(x.GetProperty("Text").AsString(null), x.GetProperty("FontSize").AsFloat(null, null));
+        }
+
+        internal static Coordinate az(JsonValue x)
+        {
+            return new Coordinate(x.GetProperty("Latitude").AsFloat(null, null), x.GetProperty("Longitude").AsFloat(null, null));
+        }
+
+        /// <summary>
+        /// Reads back a path point written by tupleToJson.
+        /// </summary>
+        internal static Tuple<Coordinate, DateTime, double> ba(JsonValue x)
+        {
+            return new Tuple<Coordinate, DateTime, double>(az(x.GetProperty("Item1")), x.GetProperty("Item2").AsDateTime(null), x.GetProperty("Item3").AsFloat(null, null));
+        }
+
+        /// <summary>
+        /// The inverse of jsonToWeatherEntry; the background colour is not stored.
+        /// </summary>
+        public static JsonValue weatherEntryToJson(WidgetWeatherEntry x)
+        {
+            return JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("Date", DateEntryToJson(x.af)), new Tuple<string, JsonValue>("Weather", JsonValue.NewString(x.ag)), new Tuple<string, JsonValue>("Temperature", TemperatureEntryToJson(x.ah)), new Tuple<string, JsonValue>("Wind", JsonValue.NewString(x.ai)), new Tuple<string, JsonValue>("WindSpeed", JsonValue.NewString(x.aj)), new Tuple<string, JsonValue>("WindSpeedUnit", JsonValue.NewString(x.ak)), new Tuple<string, JsonValue>("WindSpeedMetersPerSec", JsonValue.NewNumber(x.al)), new Tuple<string, JsonValue>("Pressure", JsonValue.NewNumber(x.am)), new Tuple<string, JsonValue>("PressureText", JsonValue.NewString(x.an)), new Tuple<string, JsonValue>("Expect", JsonValue.NewString(x.ao)), new Tuple<string, JsonValue>("Distance", JsonValue.NewString(x.ap)), new Tuple<string, JsonValue>("DistanceUnit", JsonValue.NewString(x.aq)) });
+        }
+
         public static WidgetWeatherEntry jsonToWeatherEntry(JsonValue x)
         {
             JsonValue propertyValue = x.GetProperty("Temperature");
@@ -103,7 +129,7 @@ namespace DalleNo.Widget
             Tuple<Coordinate, DateTime, double>[] tupleArray;
             // A "Fields" array holding exactly one element that is itself an array is unwrapped
             // one level, so both a nested [[p1, p2]] and a flat [p1, p2] layout load the same way.
-            // SaveWidgetData writes the flat form.
+            // saveWidgetData writes the flat form.
             if (array2 != null && array2.Length == 1 && array2[0].Tag == 4)
             {
                 JsonValue.Array array = (JsonValue.Array)array2[0];
@@ -171,12 +197,12 @@ namespace DalleNo.Widget
 
         /// <summary>
         /// The stored text must be a record of exactly two properties with "Case" first and
-        /// "Fields" second, matching the order SaveWidgetData writes. An unknown case name or wrong
+        /// "Fields" second, matching the order saveWidgetData writes. An unknown case name or wrong
         /// shape gives None. Malformed JSON text throws from JsonValue.Parse.
         /// </summary>
         internal static WidgetOption ParseWidgetData(string data, Unit unitVar)
         {
-            JsonValue source = JsonValue.Parse(data, null);
+            JsonValue source = JsonValue.Parse(data);
             // Tag 3 is a JSON record. Tag 4 is an array, and tag 0 is a string.
             if (source.Tag == 3)
             {
@@ -249,7 +275,7 @@ namespace DalleNo.Widget
         /// replacing any earlier value. Property order matters, because ParseWidgetData matches
         /// Case and Fields by position.
         /// </summary>
-        internal static void SaveWidgetData(WidgetData widgetData, ISettings settings, Unit unitVar)
+        public static void saveWidgetData(WidgetData widgetData, ISettings settings)
         {
             if (widgetData is WidgetData.PointWidget)
             {
@@ -262,7 +288,7 @@ namespace DalleNo.Widget
 					JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("creationDate", JsonValue.NewString(track.creationDate.ToString("o"))), new Tuple<string, JsonValue>("name", JsonValue.NewString(track.name)), new Tuple<string, JsonValue>("Position", JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("Latitude", JsonValue.NewFloat(track.Position.Latitude)), new Tuple<string, JsonValue>("Longitude", JsonValue.NewFloat(track.Position.Longitude)) })) }),
 					JsonValue.NewArray(Enumerable.Select(entries, (WidgetWeatherEntry x) => weatherEntryToJson(x)).ToArray<JsonValue>())
 				})) });
-                settings.SaveStringValue("WidgetData", json.ToString(JsonSaveOptions.None));
+                settings.SaveStringValue("WidgetData", json.ToString(JsonSaveOptions.None, null));
             }
             else
             {
@@ -281,7 +307,7 @@ namespace DalleNo.Widget
 						JsonValue.NewArray(Enumerable.Select(entries, (WidgetWeatherEntry x) => weatherEntryToJson(x)).ToArray<JsonValue>()),
 						JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("Case", JsonValue.NewString("Path")), new Tuple<string, JsonValue>("Fields", JsonValue.NewArray(Enumerable.Select(points, ((Tuple<Coordinate, DateTime, double> tupledArg) => tupleToJson(tupledArg.Item1, tupledArg.Item2, tupledArg.Item3))).ToArray<JsonValue>())) })
 					})) });
-                    settings.SaveStringValue("WidgetData", json.ToString(JsonSaveOptions.None));
+                    settings.SaveStringValue("WidgetData", json.ToString(JsonSaveOptions.None, null));
                     return;
                 }
                 throw new MatchFailureException("C:\\Repositories\\dalleno\\DalleNo.ViewModel.Widget\\WidgetRepository.fs", 129, 18);
