@@ -45,10 +45,10 @@ namespace DalleNo.Meteogram.UI
             double dR = (endColor.r - startColor.r) / (steps-1);
             double dG = (endColor.g - startColor.g) / (steps-1);
             double dB = (endColor.b - startColor.b) / (steps-1);
-            double nR = 255 * startColor.r + idx * dR;
-            double nG = 255 * startColor.g + idx * dG;
-            double nB = 255 * startColor.b + idx * dB;
-            double na = 255 * startColor.a + idx * da;
+            double nR = 255 * (startColor.r + idx * dR);
+            double nG = 255 * (startColor.g + idx * dG);
+            double nB = 255 * (startColor.b + idx * dB);
+            double na = 255 * (startColor.a + idx * da);
     	    return Color.FromRgba(nR, nG, nB, na);
         }
         /// <summary>

@@ -105,5 +105,15 @@ namespace DalleNo.Tests
             Assert.True(((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure)route).Item.IsTimeout);
             Assert.True(((Result<List<PointWeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure)point).Item.IsTimeout);
         }
+    
+
+        [Fact]
+        public void TemperatureColoursRunFromColdToMildBetweenTheBands()
+        {
+            Color cold = Formatting.bl(-15), nine = Formatting.bl(9), mild = Formatting.bl(10);
+            Assert.InRange(nine.r - mild.r, -0.03, 0.03);
+            Assert.InRange(nine.b - mild.b, -0.03, 0.03);
+            Assert.True(Formatting.bl(0).r > cold.r + 0.2);
+        }
     }
 }
