@@ -16,6 +16,11 @@ namespace DalleNo.ViewModel {
   public class AppState : INotifyPropertyChanged {
     internal FSharpRef<AppState> self;
 
+    public AppState(DalleNo.SharedKernel.Generic.ISettings settings)
+    {
+      self = new FSharpRef<AppState>(this);
+    }
+
     internal bool premium;
     /// <summary>
     /// Premium is neither saved nor notified.

@@ -248,6 +248,34 @@ namespace DalleNo.ViewModel
             return global::FSharp.Data.JsonValue.NewRecord(tuples);
         }
 
+        internal static global::FSharp.Data.JsonValue valueAndUnitToJson(double value, object unit)
+        {
+            return global::FSharp.Data.JsonValue.NewRecord(new Tuple<string, global::FSharp.Data.JsonValue>[] { new Tuple<string, global::FSharp.Data.JsonValue>("Value", global::FSharp.Data.JsonValue.NewFloat(value)), new Tuple<string, global::FSharp.Data.JsonValue>("Unit", global::FSharp.Data.JsonValue.NewString(unit.ToString())) });
+        }
+
+        internal static global::FSharp.Data.JsonValue temperatureDUToJson(Temperature t)
+        {
+            return MeteogramStateRepository.valueAndUnitToJson(t.Item1, t.Item2);
+        }
+
+        internal static global::FSharp.Data.JsonValue windSpeedDUToJson(WindSpeed w)
+        {
+            return MeteogramStateRepository.valueAndUnitToJson(w.Item1, w.Item2);
+        }
+
+        internal static global::FSharp.Data.JsonValue distanceDUToJson(Distance d)
+        {
+            return MeteogramStateRepository.valueAndUnitToJson(d.Item1, d.Item2);
+        }
+
+        /// <summary>
+        /// The six properties in the order jsonToWeatherRecordDetails reads them by index.
+        /// </summary>
+        internal static global::FSharp.Data.JsonValue detailsToJson(WeatherRecordDetails d)
+        {
+            return global::FSharp.Data.JsonValue.NewRecord(new Tuple<string, global::FSharp.Data.JsonValue>[] { new Tuple<string, global::FSharp.Data.JsonValue>("ChanceOfRain", global::FSharp.Data.JsonValue.NewNumber(d.ChanceOfRain)), new Tuple<string, global::FSharp.Data.JsonValue>("ChanceOfThunder", global::FSharp.Data.JsonValue.NewNumber(d.ChanceOfThunder)), new Tuple<string, global::FSharp.Data.JsonValue>("FeelsLike", MeteogramStateRepository.temperatureDUToJson(d.FeelsLike)), new Tuple<string, global::FSharp.Data.JsonValue>("PrecipInMillimeters", global::FSharp.Data.JsonValue.NewFloat(d.PrecipInMillimeters)), new Tuple<string, global::FSharp.Data.JsonValue>("CloudCover", global::FSharp.Data.JsonValue.NewNumber(d.CloudCover)), new Tuple<string, global::FSharp.Data.JsonValue>("WeatherDescription", global::FSharp.Data.JsonValue.NewString(d.WeatherDescription)) });
+        }
+
         /// <summary>
         /// Only tags are checked here, not names. Order is assumed to be: int, int, temperature
         /// record, number, int, string. A writer that reorders Details fields with the same kinds
@@ -347,7 +375,7 @@ namespace DalleNo.ViewModel
         /// </summary>
         public static FSharpOption<List<WeatherEntryForUI>> getMeteogramFromPersistence(ISettings settings)
         {
-            global::FSharp.Data.JsonValue jsonValue = global::FSharp.Data.JsonValue.Parse(settings.GetStringValue("MeteogramJson"), null);
+            global::FSharp.Data.JsonValue jsonValue = global::FSharp.Data.JsonValue.Parse(settings.GetStringValue("MeteogramJson"));
             if (jsonValue.Tag == 4)
             {
                 global::FSharp.Data.JsonValue.Array array = (global::FSharp.Data.JsonValue.Array)jsonValue;
@@ -424,6 +452,14 @@ namespace DalleNo.ViewModel
         {
             internal WeatherEntryToJson()
             {
+            }
+
+            /// <summary>
+            /// The eight properties in the order jsonToWeatherEntryForUI reads them by index.
+            /// </summary>
+            public override global::FSharp.Data.JsonValue Invoke(WeatherEntryForUI e)
+            {
+                return global::FSharp.Data.JsonValue.NewRecord(new Tuple<string, global::FSharp.Data.JsonValue>[] { new Tuple<string, global::FSharp.Data.JsonValue>("Date", MeteogramStateRepository.dateEntryToJson(e.Date)), new Tuple<string, global::FSharp.Data.JsonValue>("Temperature", MeteogramStateRepository.tempToJson(e.Temperature)), new Tuple<string, global::FSharp.Data.JsonValue>("Expect", global::FSharp.Data.JsonValue.NewString(e.Expect)), new Tuple<string, global::FSharp.Data.JsonValue>("Background", MeteogramStateRepository.colorToJson(e.Background)), new Tuple<string, global::FSharp.Data.JsonValue>("PressureText", global::FSharp.Data.JsonValue.NewString(e.PressureText)), new Tuple<string, global::FSharp.Data.JsonValue>("WeatherImage", global::FSharp.Data.JsonValue.NewString(e.WeatherImage)), new Tuple<string, global::FSharp.Data.JsonValue>("WindImage", global::FSharp.Data.JsonValue.NewString(e.WindImage)), new Tuple<string, global::FSharp.Data.JsonValue>("Record", MeteogramStateRepository.trackWeatherRecordToJson(e.Record)) });
             }
         }
 

@@ -687,6 +687,29 @@ namespace DalleNo.ViewModel
             internal IHttpClientPool httpClientPool;
             internal IEnumerable<Coordinate> currentPoints;
 
+            public Meteogram2(RoadPath path, List<WeatherEntryForUI> weather, IEnumerable<Coordinate> points, AppState appState, FSharpOption<string> savedName, FSharpOption<IEnumerable<Coordinate>> currentPoints)
+            {
+                self = new FSharpRef<MeteogramViewModel.Meteogram2>(this);
+                propertyChanged = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
+                this.path = path;
+                weatherList = weather;
+                weatherEntries = weather;
+                this.points = points;
+                // Reverse, refresh and save work on currentPoints; without them, on the given points.
+                this.currentPoints = currentPoints == null ? points : currentPoints.Value;
+                this.appState = appState;
+                this.savedName = savedName;
+                premium = appState.Premium;
+                uxLogger = Resolver.Resolve<IUserExperienceLogger>();
+                httpClientPool = Resolver.Resolve<IHttpClientPool>();
+                reverseCommand = new Command(new ReverseMeteogramAction(this).Invoke);
+                saveCommand = new Command(new SaveMeteogramAction(this).Invoke);
+                shareCommand = new Command(new ShareMeteogramAction(this).Invoke);
+                refreshCommand = new Command(new RefreshMeteogramAction(this).Invoke);
+                addToWidgetCommand = new Command(new AddMeteogramToWidgetAction(this).Invoke);
+                initState = 1;
+            }
+
             event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
             {
                 add
@@ -930,6 +953,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal ReverseMeteogramContinuation(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             public override Unit Invoke(Unit a)
             {
                 this.@this.reverseMeteogram();
@@ -944,6 +972,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal ReverseMeteogramAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             internal void Invoke()
             {
                 this.@this.handleAppType((new ReverseMeteogramContinuation(this.@this)), null);
@@ -956,6 +989,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal SaveMeteogramAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             internal void Invoke()
             {
@@ -970,6 +1008,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal ShareMeteogramAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             internal void Invoke()
             {
                 this.@this.shareMeteogram();
@@ -980,6 +1023,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal RefreshMeteogramContinuation(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             public override Unit Invoke(Unit a)
             {
@@ -995,6 +1043,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal RefreshMeteogramAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             internal void Invoke()
             {
                 this.@this.handleAppType((new RefreshMeteogramContinuation(this.@this)), null);
@@ -1007,6 +1060,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal AddMeteogramToWidgetAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             internal void Invoke()
             {
@@ -1223,6 +1281,12 @@ namespace DalleNo.ViewModel
             public Meteogram2 @this;
             public FSharpFunc<Unit, Unit> f;
 
+            internal RefreshCompletionAction(Meteogram2 @this, FSharpFunc<Unit, Unit> f)
+            {
+                this.@this = @this;
+                this.f = f;
+            }
+
             public override FSharpAsync<Unit> Invoke(Unit _arg2)
             {
                 // f runs only after the ad task completes. If the ad task faults, f is skipped and
@@ -1239,6 +1303,12 @@ namespace DalleNo.ViewModel
             public Meteogram2 @this;
             public FSharpFunc<Unit, Unit> f;
 
+            internal ShowRefreshAdAction(Meteogram2 @this, FSharpFunc<Unit, Unit> f)
+            {
+                this.@this = @this;
+                this.f = f;
+            }
+
             public override FSharpAsync<Unit> Invoke(Unit _arg1)
             {
                 Task adTask = Resolver.Resolve<IAdmobInterstitial>().DisplayRefreshTrackMeteogramAd();
@@ -1252,6 +1322,13 @@ namespace DalleNo.ViewModel
             public Meteogram2 @this;
             public FSharpFunc<Unit, Unit> f;
             public SynchronizationContext ctx;
+
+            internal HandleAppTypeAsync(Meteogram2 @this, FSharpFunc<Unit, Unit> f, SynchronizationContext ctx)
+            {
+                this.@this = @this;
+                this.f = f;
+                this.ctx = ctx;
+            }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -1295,6 +1372,12 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal PostWeatherFormAsync(FSharpList<Tuple<string, string>> x, Meteogram2 @this)
+            {
+                this.x = x;
+                this.@this = @this;
+            }
+
             public override FSharpAsync<string> Invoke(Unit unitVar)
             {
                 // Each key and value pair becomes one form field, in list order. Duplicate keys
@@ -1325,6 +1408,12 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal PostWeatherUrlAsync(string x, Meteogram2 @this)
+            {
+                this.x = x;
+                this.@this = @this;
+            }
+
             public override FSharpAsync<string> Invoke(Unit unitVar)
             {
                 // URL requests post with no body to whatever full URL the API module built, so all
@@ -1340,6 +1429,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal UrlDownloaderAdapter(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             internal Task<string> Invoke(string arg)
             {
                 return MeteogramViewModel.FetchUrlForecastAsync(this.@this, arg);
@@ -1352,6 +1446,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal FormDownloaderAdapter(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             internal Task<string> Invoke(FSharpList<Tuple<string, string>> arg)
             {
@@ -1384,6 +1483,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal RaiseWeatherChangedAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             internal void Invoke()
             {
@@ -1431,6 +1535,12 @@ namespace DalleNo.ViewModel
             public Meteogram2 @this;
             public ISpinnerService spinner;
 
+            internal RaiseWeatherSleepHideAsync(Meteogram2 @this, ISpinnerService spinner)
+            {
+                this.@this = @this;
+                this.spinner = spinner;
+            }
+
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 // PropertyChanged for "Weather" must be raised on the UI thread because bindings
@@ -1450,6 +1560,12 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
             public ISpinnerService spinner;
+
+            internal ReverseMeteogramAsync(Meteogram2 @this, ISpinnerService spinner)
+            {
+                this.@this = @this;
+                this.spinner = spinner;
+            }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -1764,6 +1880,12 @@ namespace DalleNo.ViewModel
             public Meteogram2 @this;
             public ILocalize localize;
 
+            internal SaveTrackContinuation(Meteogram2 @this, ILocalize localize)
+            {
+                this.@this = @this;
+                this.localize = localize;
+            }
+
             internal void Invoke(string obj)
             {
                 MeteogramViewModel.SaveMeteogramTrack(this.@this, this.localize, obj);
@@ -1776,6 +1898,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal SaveTrackCanceledAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             internal void Invoke()
             {
@@ -1790,6 +1917,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal ClearRefreshingAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             internal void Invoke()
             {
                 ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).IsRefreshing = false;
@@ -1801,6 +1933,12 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
             public IShareService shareService;
+
+            internal ShareTrackContinuation(Meteogram2 @this, IShareService shareService)
+            {
+                this.@this = @this;
+                this.shareService = shareService;
+            }
 
             public override Unit Invoke(string t)
             {
@@ -1823,6 +1961,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal ShareCanceledAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             public override Unit Invoke(Unit unitVar0)
             {
                 this.@this.uxLogger.ShareCanceled();
@@ -1839,7 +1982,7 @@ namespace DalleNo.ViewModel
             public override WidgetWeatherEntry Invoke(WeatherEntryForUI x)
             {
                 // Each forecast entry is converted to its widget form by a shared services helper.
-                return Services.__n268fc61ac13c40564122bcda(x);
+                return Services.ConvertUiEntry(x);
             }
         }
 
@@ -1847,6 +1990,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal AddTrackWidgetContinuation(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             public override Unit Invoke(string name)
             {
@@ -1873,6 +2021,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal AddWidgetCanceledAskAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             public override Unit Invoke(Unit unitVar0)
             {
                 this.@this.uxLogger.AddToWidgetCanceled();
@@ -1884,6 +2037,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal AddWidgetCanceledPopupAction(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             public override Unit Invoke(Unit unitVar0)
             {
@@ -1925,6 +2083,12 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal PostWeatherFormAltAsync(FSharpList<Tuple<string, string>> x, Meteogram2 @this)
+            {
+                this.x = x;
+                this.@this = @this;
+            }
+
             public override FSharpAsync<string> Invoke(Unit unitVar)
             {
                 FormUrlEncodedContent item = new FormUrlEncodedContent(SeqModule.Map<Tuple<string, string>, KeyValuePair<string, string>>(new FormParamMapperAlt(), x));
@@ -1951,6 +2115,12 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal PostWeatherUrlAltAsync(string x, Meteogram2 @this)
+            {
+                this.x = x;
+                this.@this = @this;
+            }
+
             public override FSharpAsync<string> Invoke(Unit unitVar)
             {
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<HttpResponseMessage, string>(FSharpAsync.AwaitTask<HttpResponseMessage>(this.@this.httpClientPool.Get().PostAsync(x, (null))), (new ReadUrlResponseBodyAlt()));
@@ -1964,6 +2134,11 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
+            internal FormDownloaderAdapterAlt(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
+
             internal Task<string> Invoke(FSharpList<Tuple<string, string>> arg)
             {
                 return MeteogramViewModel.FetchFormForecastAltAsync(this.@this, arg);
@@ -1976,6 +2151,11 @@ namespace DalleNo.ViewModel
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
+
+            internal UrlDownloaderAdapterAlt(Meteogram2 @this)
+            {
+                this.@this = @this;
+            }
 
             internal Task<string> Invoke(string arg)
             {
@@ -2008,6 +2188,12 @@ namespace DalleNo.ViewModel
             public Meteogram2 @this;
             public ISpinnerService spinner;
 
+            internal RaiseWeatherAndHideAction(Meteogram2 @this, ISpinnerService spinner)
+            {
+                this.@this = @this;
+                this.spinner = spinner;
+            }
+
             internal void Invoke()
             {
                 this.@this.raisePropertyChanged("Weather");
@@ -2020,6 +2206,12 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
             public ISpinnerService spinner;
+
+            internal RaiseWeatherAndHideAsync(Meteogram2 @this, ISpinnerService spinner)
+            {
+                this.@this = @this;
+                this.spinner = spinner;
+            }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -2035,6 +2227,12 @@ namespace DalleNo.ViewModel
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
             public ISpinnerService spinner;
+
+            internal RefreshMeteogramAsync(Meteogram2 @this, ISpinnerService spinner)
+            {
+                this.@this = @this;
+                this.spinner = spinner;
+            }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {

@@ -26,6 +26,12 @@ namespace DalleNo.ViewModel
             /// </summary>
             internal global::DalleNo.SharedKernel.Generic.ILocalize localizer;
 
+            public LocalizableTemperatureUnit(global::DalleNo.SharedKernel.Generic.ILocalize localizer, global::DalleNo.SharedKernel.TemperatureUnit tempUnit)
+            {
+                this.localizer = localizer;
+                this.tempUnit = tempUnit;
+            }
+
             /// <summary>
             /// Picker controls show this text. Rebuilding the entries, as InvalideTextResources
             /// does, is what makes the labels change after a language switch.
@@ -1164,6 +1170,11 @@ namespace DalleNo.ViewModel
         {
             public SettingsViewModel.SettingsPage @this;
 
+            internal SelectedTempUnitFinder(SettingsViewModel.SettingsPage @this)
+            {
+                this.@this = @this;
+            }
+
             public override bool Invoke(SettingsViewModel.LocalizableTemperatureUnit x)
             {
                 DalleNo.SharedKernel.TemperatureUnit tempUnit = x.tempUnit;
@@ -1179,6 +1190,13 @@ namespace DalleNo.ViewModel
             public string oldName;
 
             public DalleNo.SharedKernel.Generic.ILocalize localize;
+
+            internal EditTrackNameCallback(SettingsViewModel.SettingsPage @this, string oldName, DalleNo.SharedKernel.Generic.ILocalize localize)
+            {
+                this.@this = @this;
+                this.oldName = oldName;
+                this.localize = localize;
+            }
 
             internal void Invoke(string obj)
             {
@@ -1203,6 +1221,12 @@ namespace DalleNo.ViewModel
 
             public DalleNo.SharedKernel.Track trackToDelete;
 
+            internal ConfirmDeleteAction(SettingsViewModel.SettingsPage @this, DalleNo.SharedKernel.Track trackToDelete)
+            {
+                this.@this = @this;
+                this.trackToDelete = trackToDelete;
+            }
+
             internal void Invoke()
             {
                 SettingsViewModel.DeleteTrackAndRefresh(this.@this, this.trackToDelete, null);
@@ -1212,6 +1236,11 @@ namespace DalleNo.ViewModel
         internal sealed partial class CancelDeleteAction
         {
             public SettingsViewModel.SettingsPage @this;
+
+            internal CancelDeleteAction(SettingsViewModel.SettingsPage @this)
+            {
+                this.@this = @this;
+            }
 
             internal void Invoke()
             {

@@ -177,7 +177,7 @@ namespace DalleNo.ViewModel
         {
             // JsonValue.Parse throws on malformed text. The exception reaches the catch block in
             // getTracks, which then wipes the stored value.
-            var value2 = JsonValue.Parse(value, null);
+            var value2 = JsonValue.Parse(value);
             if(value2.Tag == JsonValue.Tags.Array)
             {
                 var array = (JsonValue.Array)value2;
@@ -278,6 +278,55 @@ namespace DalleNo.ViewModel
         }
 
         /// <summary>
+        /// The track's name.
+        /// </summary>
+        internal static string pp(Track track)
+        {
+            return track is Track.RoadTrack ? ((Track.RoadTrack)track).Item.name : ((Track.PointTrack)track).Item.name;
+        }
+
+        /// <summary>
+        /// What tells one saved track from another: its creation time and name.
+        /// </summary>
+        internal static string po(Track track)
+        {
+            DateTime creationDate = track is Track.RoadTrack ? ((Track.RoadTrack)track).Item.creationDate : ((Track.PointTrack)track).Item.creationDate;
+            return creationDate.ToString("o") + " " + pp(track);
+        }
+
+        /// <summary>
+        /// The same track under another name.
+        /// </summary>
+        internal static Track pq(string newName, Track track)
+        {
+            if (track is Track.RoadTrack)
+            {
+                RoadTrack road = ((Track.RoadTrack)track).Item;
+                return Track.NewRoadTrack(new RoadTrack(road.creationDate, newName, road.Points, road.Speed));
+            }
+            PointTrack point = ((Track.PointTrack)track).Item;
+            return Track.NewPointTrack(new PointTrack(point.creationDate, newName, point.Position));
+        }
+
+        /// <summary>
+        /// Appends the track to the saved ones.
+        /// </summary>
+        public static void saveTrack(Track track, bool premium, ISettings settings)
+        {
+            IEnumerable<Track> tracks = SeqModule.Append<Track>(getTracks(settings), SeqModule.Singleton<Track>(track));
+            settings.SaveStringValue("TracksJson", JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonAlternate(), tracks))).ToString(JsonSaveOptions.None, null));
+        }
+
+        /// <summary>
+        /// Gives every saved track named oldName the name newName.
+        /// </summary>
+        public static void renameTrackByName(string oldName, string newName, ISettings settings)
+        {
+            IEnumerable<Track> tracks = SeqModule.Map<Track, Track>(new TrackRepository.TrackRenamer(oldName, newName), getTracks(settings));
+            settings.SaveStringValue("TracksJson", JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonFallback(), tracks))).ToString(JsonSaveOptions.None, null));
+        }
+
+        /// <summary>
         /// Reads the tracks, removes every track whose po value equals the given track's value, and
         /// writes the rest back. Duplicate entries are therefore all removed together. Because
         /// getTracks skips malformed entries, those entries are not written back either and are
@@ -287,7 +336,7 @@ namespace DalleNo.ViewModel
         {
             var tracks = getTracks(settings);
             var source = SeqModule.Filter<Track>(new TrackRepository.TrackNotMatchingFilter(track), tracks);
-            string str = JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonMapper(), source))).ToString(JsonSaveOptions.None);
+            string str = JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonMapper(), source))).ToString(JsonSaveOptions.None, null);
             // When settings is null, getTracks has already returned an empty sequence, so nothing
             // is read or saved.
             if(!object.Equals(settings, null))
@@ -354,9 +403,17 @@ namespace DalleNo.ViewModel
         }
         internal partial class TrackToJsonAlternate : FSharpFunc<Track, JsonValue>
         {
+            public override JsonValue Invoke(Track track)
+            {
+                return TrackRepository.trackToJson(track);
+            }
         }
         internal partial class TrackToJsonFallback : FSharpFunc<Track, JsonValue>
         {
+            public override JsonValue Invoke(Track track)
+            {
+                return TrackRepository.trackToJson(track);
+            }
         }
         internal class TrackRenamer : FSharpFunc<Track, Track>
         {

@@ -6,7 +6,7 @@ using DalleNo.SharedKernel.Generic;
 
 namespace DalleNo.ViewModel.Dialogs
 {
-    public class ShowDeleteDialogViewModel
+    public partial class ShowDeleteDialogViewModel
     {
         internal Track trackToDelete;
         internal Track selectedTrack;
@@ -33,9 +33,9 @@ namespace DalleNo.ViewModel.Dialogs
 
         internal void deleteTrack()
         {
-            // Removes the route held in trackToDelete, not the one behind the Track property; the
-            // settings store is resolved at call time.
-            TrackRepository.deleteTrack(trackToDelete, Resolver.Resolve<ISettings>());
+            // Removes the route behind the Track property; the settings store is resolved at call
+            // time.
+            TrackRepository.deleteTrack(Track, Resolver.Resolve<ISettings>());
         }
 
         internal void closeForecastDialog()
@@ -46,8 +46,13 @@ namespace DalleNo.ViewModel.Dialogs
         }
     }
 
-    public class ShowDeleteDialog : ContentView
+    public partial class ShowDeleteDialog : ContentView
     {
+        public ShowDeleteDialog()
+        {
+            InitializeComponent();
+        }
+
         public void InvalidateTextResources()
         {
             // Requires an element named computeForecastLabel, or the next line throws on null.

@@ -1,4 +1,3 @@
-using DalleNo.ViewModel.UITransition;
 using XLabs.Ioc;
 using Xamarin.Forms;
 
@@ -11,7 +10,7 @@ namespace DalleNo.ViewModel.Dialogs
             // The commands only forward to deleteTrack and closeForecastDialog, which are declared
             // in another part of this partial class.
             DeleteCommand = new Command(() => deleteTrack());
-            CloseCommand = new Command(() => closeForecastDialog());
+            CloseDialogCommand = new Command(() => closeForecastDialog());
         }
 
         protected override void initialize()

@@ -14,7 +14,7 @@ using System.Threading;
 
 namespace DalleNo.ViewModel.Dialogs
 {
-    public class ShowForecastDialog : ContentView
+    public partial class ShowForecastDialog : ContentView
     {
         /// <summary>
         /// Reads the string again so the label follows the current localization.

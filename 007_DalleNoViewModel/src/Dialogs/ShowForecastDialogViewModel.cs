@@ -4,8 +4,6 @@ using Rg.Plugins.Popup.Navigation;
 using Xamarin.Forms;
 using XLabs;
 using XLabs.Ioc;
-using Meteogram.Domain;
-using OpenWeatherMap.Client;
 
 namespace DalleNo.ViewModel.Dialogs
 {

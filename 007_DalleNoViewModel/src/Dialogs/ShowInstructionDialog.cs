@@ -8,7 +8,7 @@ using Rg.Plugins.Popup.Extensions;
 namespace DalleNo.ViewModel.Dialogs
 {
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class ShowInstructionDialog : ContentView
+    public partial class ShowInstructionDialog : ContentView
     {        
         /// <summary>
         /// Internal, so code in this assembly can set the current step directly.

@@ -5,7 +5,7 @@ using DalleNo.SharedKernel.Generic;
 
 namespace DalleNo.ViewModel.Dialogs
 {
-  public class ShowSearchDialog : ContentView
+  public partial class ShowSearchDialog : ContentView
   {
     public void InvalidateTextResources()
     {

@@ -16,7 +16,7 @@ namespace DalleNo.ViewModel.Dialogs
   /// Only Watermark announces its changes. SearchText, LocationToDisplay, Places and the command
   /// change without telling bindings.
   /// </summary>
-  public class ShowSearchDialogViewModel : INotifyPropertyChanged
+  public partial class ShowSearchDialogViewModel : INotifyPropertyChanged
   {
     internal FSharpRef<ShowSearchDialogViewModel> self;
     internal string searchText;
@@ -158,4 +158,25 @@ namespace DalleNo.ViewModel.Dialogs
     
     internal ICommand closeDialogCommand;
    }
+}
+
+namespace DalleNo.ViewModel.Dialogs
+{
+    public partial class ShowSearchDialogViewModel : BaseViewModel
+    {
+        public ShowSearchDialogViewModel()
+        {
+            // closeDialog lives in another part of this partial class. The self reference and the
+            // init stage are set before the command, because every property checks them.
+            self = new FSharpRef<ShowSearchDialogViewModel>(this);
+            uxLogger = Resolver.Resolve<IUserExperienceLogger>();
+            initStage = 1;
+            CloseDialogCommand = new Command(() => closeDialog());
+        }
+
+        protected override void initialize()
+        {
+            base.initialize();
+        }
+    }
 }

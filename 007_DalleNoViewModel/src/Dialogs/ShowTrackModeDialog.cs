@@ -9,7 +9,7 @@ using DalleNo.SharedKernel.Generic;
 
 namespace DalleNo.ViewModel.Dialogs
 {
-  public class ShowTrackModeDialog : ContentView
+  public partial class ShowTrackModeDialog : ContentView
   {
     /// <summary>
     /// Call this again after the language changes, because the label text is only read when this

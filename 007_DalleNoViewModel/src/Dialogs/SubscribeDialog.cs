@@ -11,14 +11,14 @@ using Xamarin.Forms;
 using DalleNo.SharedKernel.Generic;
 using XLabs.Ioc;
 using DialogCallbacks;
+using Rg.Plugins.Popup.Services;
+using System.Linq;
+using DalleNo.SharedKernel;
+using System.Collections.Specialized;
 namespace DalleNo.ViewModel.Dialogs
 {
-    public class SubscribeDialog : PopupPage
+    public partial class SubscribeDialog : PopupPage
     {
-        internal ListView productsListView;
-
-        internal Label labelText;
-
         internal ILocalize localize;
 
         internal FSharpOption<FSharpFunc<Unit, Unit>> cont;
@@ -97,5 +97,97 @@ namespace DalleNo.ViewModel.Dialogs
 
             FSharpAsync.Start(buyingProduct, null);
         }
+    }
+}
+
+namespace DalleNo.ViewModel.Dialogs
+{
+    public partial class SubscribeDialog
+    {
+        public SubscribeDialog()
+            : base()
+        {
+            InitializeComponent();
+            initialize();
+        }
+
+        public Command CloseCommand { get; set; }
+
+        private void RunContinuation()
+        {
+            // Copied into a local so the null check and the Invoke both use the same reference.
+            var continuation = cont;
+            if (continuation == null)
+            {
+                return;
+            }
+            // Invoked with null as its argument; the caller gets no result value through the
+            // continuation.
+            continuation.Value.Invoke(null);
+        }
+
+        internal void purchase(IInAppBilling iab, Product item)
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                // The purchase runs synchronously inside the main-thread callback, so the UI
+                // thread waits for the store.
+                Result<Product, int> result = FSharpAsync.RunSynchronously(Purchasing.buy(iab, item), null, null);
+
+                Action onResult;
+                if (result.IsFailure)
+                {
+                    onResult = () =>
+                    {
+                        XLabs.Ioc.Resolver.Resolve<IUserExperienceLogger>().PurchaseCanceled();
+                        // Popups are closed without being awaited, so the alert below can be shown
+                        // before they are gone.
+                        var popped = FSharpAsync.AwaitTask(Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(true));
+                        FSharpAsync.Start(popped, null);
+                        var loader = XLabs.Ioc.Resolver.Resolve<IEntryPopupLoader>();
+                        loader.DisplayAlert(this.localize.GetString("SubscriptionErrorHeaderText"), this.localize.GetString("SubscriptionErrorBodyText"));
+                        RunContinuation();
+                    };
+                }
+                else
+                {
+                    // Sent before the UI callback is queued, so subscribers hear of the purchase
+                    // ahead of the success alert.
+                    MessagingCenter.Send(new SubscriptionPurchasedMessage(), "Purchased");
+
+                    onResult = () =>
+                    {
+                        XLabs.Ioc.Resolver.Resolve<IUserExperienceLogger>().PurchaseMade();
+                        var popped = FSharpAsync.AwaitTask(Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(true));
+                        FSharpAsync.Start(popped, null);
+
+                        var loader = XLabs.Ioc.Resolver.Resolve<IEntryPopupLoader>();
+                        loader.DisplayAlert(this.localize.GetString("SubscriptionSuccessHeaderText"), this.localize.GetString("SubscriptionSuccessBodyText"));
+                        RunContinuation();
+                    };
+                }
+
+                // Queued as a second main-thread callback, so it runs after the current one
+                // returns.
+                Device.BeginInvokeOnMainThread(onResult);
+            });
+        }
+
+        void initialize()
+        {
+            AvailableProducts = new ObservableCollection<DalleNo.Subscriptions.Product>();
+            // Any change to the product list re-evaluates whether CloseCommand can execute.
+            AvailableProducts.CollectionChanged += closeCommand;
+        }
+
+        public void closeCommand(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if ((CloseCommand != null) && 
+            (AvailableProducts != null && AvailableProducts.Count() > 1))
+            {
+                CloseCommand.ChangeCanExecute();
+            }
+        }
+        
     }
 }

@@ -1,0 +1,7 @@
+namespace DalleNo.ViewModel
+{
+    public interface IHideKeyboardHelper
+    {
+        void HideKeyboard();
+    }
+}
