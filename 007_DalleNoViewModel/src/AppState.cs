@@ -9,6 +9,7 @@ using Validation=DalleNo.Subscriptions.Validation;
 using XForms=Xamarin.Forms;
 using XLabs.Ioc;
 using DalleNo.Meteogram;
+using Kernel = DalleNo.SharedKernel.Generic.Settings.SettingsRepository;
 
 
 namespace DalleNo.ViewModel {
@@ -19,6 +20,18 @@ namespace DalleNo.ViewModel {
     public AppState(DalleNo.SharedKernel.Generic.ISettings settings)
     {
       self = new FSharpRef<AppState>(this);
+      // The saved values go straight into the fields, so loading saves, logs and recomputes nothing.
+      var defaults = Kernel.defaultSettingsFor(Kernel.getLanguage(settings, ""));
+      speedUnit = Kernel.getSpeedUnit(settings, defaults);
+      tempUnit = Kernel.getTemperatureUnit(settings, defaults);
+      windSpeedUnit = Kernel.getWindSpeedUnit(settings, defaults);
+      currentSpeed = Kernel.getSpeed(settings);
+      trackMode = Kernel.getTrackMode(settings);
+      name = Kernel.getName(settings, Resolver.Resolve<DalleNo.SharedKernel.Generic.ILocalize>());
+      var saved = Kernel.getPremium(settings);
+      premium = saved != null && saved.Value;
+      // On, as convertSpeedUnit leaves it, so that moving the slider sets the speed.
+      notifyEnabled = true;
     }
 
     internal bool premium;

@@ -238,6 +238,26 @@ namespace DalleNo.ViewModel
             /// </summary>
             internal FSharpOption<SearchDialog> searchBoxDialogIos;
 
+            public MapViewModel(ISettings settings, IUserExperienceLogger uxLogger)
+            {
+                this.uxLogger = uxLogger;
+                self = new FSharpRef<MapViewModel>(this);
+                propertyChanged = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
+                adService = Resolver.Resolve<IAdmobInterstitial>();
+                settingsViewModel = new SettingsViewModel.SettingsPage(settings, uxLogger);
+                // The dialogs share the menu's AppState, so the chosen mode and speed reach the forecasts.
+                forecastDialog = new Lazy<ShowForecastDialog>(() => new ShowForecastDialog { BindingContext = new ShowForecastDialogViewModel(settingsViewModel.AppState) });
+                trackModeDialog = new Lazy<ShowTrackModeDialog>(() => new ShowTrackModeDialog(settingsViewModel.AppState));
+                searchBoxDialog = new Lazy<ShowSearchDialog>(() => new ShowSearchDialog());
+                showSearchBoxCmd = new Command(showSearchBox);
+                showTrackModeCmd = new Command(showTrackModeBox);
+                showPointForecastCmd = new Command(() => checkConnectivity(FSharpFunc<Unit, Unit>.FromConverter(_ => { showPointForecastDialog(); return null; }), null));
+                hideContentCmd = new Command(UITransition.hideContent);
+                leftThumbVisible = rightThumbVisible = true;
+                slidingText = getResource("FingerOnMap");
+                subscribe();
+            }
+
             public SettingsViewModel.SettingsPage Settings
             {
                 get { return this.settingsViewModel; }

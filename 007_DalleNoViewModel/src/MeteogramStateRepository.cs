@@ -397,6 +397,67 @@ namespace DalleNo.ViewModel
             return null;
         }
 
+        public static void saveMeteogramToPersistence(ISettings settings, List<WeatherEntryForUI> entries)
+        {
+            settings.SaveStringValue("MeteogramJson", MeteogramStateRepository.arrayText(SeqModule.Map(new WeatherEntryToJson(), entries)));
+        }
+
+        internal static string arrayText(IEnumerable<global::FSharp.Data.JsonValue> elements)
+        {
+            return global::FSharp.Data.JsonValue.NewArray(ArrayModule.OfSeq(elements)).ToString(global::FSharp.Data.JsonSaveOptions.None, null);
+        }
+
+        /// <summary>
+        /// What a forecast finished in the background left for the return: "Meteogram", "TooShort",
+        /// "TooLong", or "" once shown.
+        /// </summary>
+        public static void saveType(string type)
+        {
+            MeteogramStateRepository.settings.SaveStringValue("MeteogramType", type);
+        }
+
+        public static FSharpOption<string> getType()
+        {
+            string type = MeteogramStateRepository.settings.GetStringValue("MeteogramType");
+            return string.IsNullOrEmpty(type) ? null : FSharpOption<string>.Some(type);
+        }
+
+        public static void saveMeteogramPointsToPersistence(List<Coordinate> points)
+        {
+            MeteogramStateRepository.settings.SaveStringValue("MeteogramPoints", MeteogramStateRepository.arrayText(SeqModule.Map(new TrackRepository.CoordinateToJson(), points)));
+        }
+
+        internal static Coordinate jsonToCoordinate(global::FSharp.Data.JsonValue c)
+        {
+            return new Coordinate(c.GetProperty("Latitude").AsFloat(null, null), c.GetProperty("Longitude").AsFloat(null, null));
+        }
+
+        /// <summary>
+        /// None when nothing is stored.
+        /// </summary>
+        public static FSharpOption<List<Coordinate>> getMeteogramPointsFromPersistence()
+        {
+            string text = MeteogramStateRepository.settings.GetStringValue("MeteogramPoints");
+            return string.IsNullOrEmpty(text) ? null : FSharpOption<List<Coordinate>>.Some(new List<Coordinate>(ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Coordinate>.FromConverter(MeteogramStateRepository.jsonToCoordinate), global::FSharp.Data.JsonValue.Parse(text).AsArray())));
+        }
+
+        /// <summary>
+        /// The timed points in the widget's form: {"Item1": coordinate, "Item2": "o" date, "Item3": distance}.
+        /// </summary>
+        public static void saveMeteogramPathToPersistence(IEnumerable<Tuple<Coordinate, DateTime, double>> path)
+        {
+            MeteogramStateRepository.settings.SaveStringValue("MeteogramPath", MeteogramStateRepository.arrayText(SeqModule.Map(FSharpFunc<Tuple<Coordinate, DateTime, double>, global::FSharp.Data.JsonValue>.FromConverter(p => DalleNo.Widget.WidgetRepository.tupleToJson(p.Item1, p.Item2, p.Item3)), path)));
+        }
+
+        public static FSharpOption<IEnumerable<Tuple<Coordinate, DateTime, double>>> getMeteogramPathFromPersistence()
+        {
+            string text = MeteogramStateRepository.settings.GetStringValue("MeteogramPath");
+            if (string.IsNullOrEmpty(text))
+                return null;
+            Tuple<Coordinate, DateTime, double>[] path = ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Tuple<Coordinate, DateTime, double>>.FromConverter(p => new Tuple<Coordinate, DateTime, double>(MeteogramStateRepository.jsonToCoordinate(p.GetProperty("Item1")), p.GetProperty("Item2").AsDateTime(null), p.GetProperty("Item3").AsFloat(null, null))), global::FSharp.Data.JsonValue.Parse(text).AsArray());
+            return FSharpOption<IEnumerable<Tuple<Coordinate, DateTime, double>>>.Some(path);
+        }
+
         [CompilationMapping(SourceConstructFlags.Value)]
         public static Unit saveTooLong
         {

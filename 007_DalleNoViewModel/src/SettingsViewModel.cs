@@ -94,6 +94,44 @@ namespace DalleNo.ViewModel
             internal global::System.Collections.Generic.List<DalleNo.SharedKernel.WindSpeedUnit> availableWindSpeedUnitsValue;
             internal int isInitialized;
 
+            public SettingsPage(global::DalleNo.SharedKernel.Generic.ISettings settings, IUserExperienceLogger uxLogger)
+            {
+                self = new Microsoft.FSharp.Core.FSharpRef<SettingsPage>(this);
+                propertyChanged = new global::Microsoft.FSharp.Control.FSharpEvent<System.ComponentModel.PropertyChangedEventHandler, PropertyChangedEventArgs>();
+                this.settings = settingsStore = settings;
+                localizer = XLabs.Ioc.Resolver.Resolve<global::DalleNo.SharedKernel.Generic.ILocalize>();
+                this.uxLogger = uxLogger;
+                selectedLanguage = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getLanguage(settings, "");
+                var defaults = global::DalleNo.ViewModel.SettingsRepository.defaultSettingsFor.Invoke(selectedLanguage);
+                selectedSpeedUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getSpeedUnit(settings, defaults);
+                selectedTemperatureUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getTemperatureUnit(settings, defaults);
+                selectedWindSpeedUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getWindSpeedUnit(settings, defaults);
+                appStateValue = initializeAppState();
+                availableTempUnits = availableTempUnitsValue = new ObservableCollection<LocalizableTemperatureUnit>(new[] { DalleNo.SharedKernel.TemperatureUnit.Celsius, DalleNo.SharedKernel.TemperatureUnit.Fahrenheit, DalleNo.SharedKernel.TemperatureUnit.Kelvin }.Select(unit => new LocalizableTemperatureUnit(localizer, unit)));
+                selectedLocalizableTempUnit = Microsoft.FSharp.Collections.SeqModule.Find(new TempUnitMatchPredicate { @this = this }, availableTempUnits);
+                availableLanguagesValue = new List<DalleNo.SharedKernel.Language> { DalleNo.SharedKernel.Language.EnglishUK, DalleNo.SharedKernel.Language.EnglishUSA, DalleNo.SharedKernel.Language.Polish, DalleNo.SharedKernel.Language.Spanish, DalleNo.SharedKernel.Language.Deutsch };
+                availableSpeedUnitsValue = new List<DalleNo.SharedKernel.SpeedUnit> { DalleNo.SharedKernel.SpeedUnit.Kilometer, DalleNo.SharedKernel.SpeedUnit.Mile };
+                availableWindSpeedUnitsValue = new List<DalleNo.SharedKernel.WindSpeedUnit> { DalleNo.SharedKernel.WindSpeedUnit.MeterPerSecond, DalleNo.SharedKernel.WindSpeedUnit.KilometerPerHour, DalleNo.SharedKernel.WindSpeedUnit.MilePerHour };
+                trackList = Microsoft.FSharp.Collections.SeqModule.ToList(DalleNo.ViewModel.TrackRepository.getTracks(settings));
+                showTurnOffAddButtonValue = !appStateValue.Premium;
+                // The menu opens on the settings tab until showMenu picks one.
+                showSettingsValue = true;
+                settingsTabColorValue = Xamarin.Forms.Color.FromHex("#ea8543");
+                savedTracksTabColorValue = Xamarin.Forms.Color.Transparent;
+                openMenuCommandValue = new Command(new ShowMenuAction { @this = this }.Invoke);
+                showInstructionCommandValue = new Command(new ShowInstructionAction { @this = this }.Invoke);
+                subscribeCommandValue = new Command(new SubscribeAction { @this = this }.Invoke);
+                restoreProductsCommandValue = new Command(new RestoreAction { @this = this }.Invoke);
+                showSettingsCommandValue = new Command(new ShowSettingsAction { @this = this }.Invoke);
+                showSavedTracksCommandValue = new Command(new ShowSavedTracksAction { @this = this }.Invoke);
+                editSavedTrackNameCommandValue = new Command<object>(new EditTrackNameAction { @this = this }.Invoke);
+                deleteSavedTrackCommandValue = new Command<object>(new DeleteTrackAction { @this = this }.Invoke);
+                openPrivacyPolicyCommandValue = new Command(new OpenPrivacyPolicyAction().Invoke);
+                MessagingCenter.Subscribe<DalleNo.Subscriptions.SubscriptionPurchasedMessage>(this, "Purchased", new SubscriptionPurchasedHandler { @this = this }.Invoke);
+                MessagingCenter.Subscribe<object>(this, "TrackSaved", new RefreshTracksHandler { @this = this }.Invoke);
+                isInitialized = 1;
+            }
+
             public bool IsMenuOpen
             {
                 get

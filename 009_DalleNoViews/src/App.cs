@@ -2,13 +2,15 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using DalleNo.ViewModel;
-using DalleNo.ViewModel.ViewModels;
+using static DalleNo.ViewModel.ViewModels;
 using DalleNo.Meteogram.UI;
 using DalleNo.SharedKernel;
 using DalleNo.SharedKernel.Generic;
 using Microsoft.FSharp.Core;
 using XLabs.Ioc;
 using Xamarin.Forms;
+
+[assembly: Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 
 namespace DalleNo.Views
 {
@@ -30,14 +32,14 @@ namespace DalleNo.Views
             if (string.Equals(Device.RuntimePlatform, Device.iOS, StringComparison.OrdinalIgnoreCase))
             {
                 var np = new NavigationPage(new MapView_iOS());
-                np.BarBackgroundColor = Color.FromHex("#b2ebf2");
+                np.BarBackgroundColor = Xamarin.Forms.Color.FromHex("#b2ebf2");
                 base.MainPage = np;
                 np.Popped += Np_Popped;
                 return;
             }
 
             var npAndroid = new NavigationPage(new MapView());
-            npAndroid.BarBackgroundColor = Color.FromHex("#b2ebf2");
+            npAndroid.BarBackgroundColor = Xamarin.Forms.Color.FromHex("#b2ebf2");
             base.MainPage = npAndroid;
             npAndroid.Popped += Np_Popped;
         }
@@ -109,7 +111,7 @@ namespace DalleNo.Views
                     && FSharpOption<System.Collections.Generic.IEnumerable<Tuple<Coordinate, DateTime, double>>>.get_IsSome(path))
                 {
                     var appState = new AppState(Resolver.Resolve<ISettings>());
-                    var pm = new DalleNo.ViewModel.MeteogramViewModel.MeteogramViewModel(
+                    var pm = new DalleNo.ViewModel.MeteogramViewModel.Meteogram2(
                         RoadPath.NewPath(path.Value, speed),
                         meteogramOpt.Value,
                         coordsOpt.Value,

@@ -5,7 +5,7 @@ namespace DalleNo.Views {
 	using System.Threading.Tasks;
 	using System.Windows.Input;
 	using DalleNo.ViewModel;
-	using DalleNo.ViewModel.ViewModels;
+	using static DalleNo.ViewModel.ViewModels;
 	using DalleNo.SharedKernel;
 	using DalleNo.SharedKernel.Generic;
 	using XLabs.Ioc;

@@ -1,7 +1,7 @@
 using DalleNo.SharedKernel;
 using DalleNo.SharedKernel.Generic;
 using DalleNo.ViewModel;
-using DalleNo.ViewModel.MeteogramViewModel;
+using static DalleNo.ViewModel.MeteogramViewModel;
 using System;
 using System.Collections.Generic;
 using System.Text;

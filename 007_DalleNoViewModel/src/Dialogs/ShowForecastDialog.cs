@@ -16,6 +16,12 @@ namespace DalleNo.ViewModel.Dialogs
 {
     public partial class ShowForecastDialog : ContentView
     {
+        public ShowForecastDialog()
+        {
+            InitializeComponent();
+            InvalidateTextResources();
+        }
+
         /// <summary>
         /// Reads the string again so the label follows the current localization.
         /// </summary>

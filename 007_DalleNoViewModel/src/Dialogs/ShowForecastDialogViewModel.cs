@@ -11,6 +11,13 @@ namespace DalleNo.ViewModel.Dialogs
     {
         internal AppState appState;
 
+        public ShowForecastDialogViewModel(AppState appState)
+        {
+            this.appState = appState;
+            ShowForecastCommand = new Command(new DialogCallbacks.ForecastDialogBindings.ShowForecastHandler { @this = this }.Invoke);
+            CloseForecastDialogCommand = new Command(new DialogCallbacks.ForecastDialogBindings.CloseForecastHandler { @this = this }.Invoke);
+        }
+
         public UITransition.ContentTransition Transition { get; set; }
         public ICommand ShowForecastCommand { get; set; }
         public ICommand CloseForecastDialogCommand { get; set; }

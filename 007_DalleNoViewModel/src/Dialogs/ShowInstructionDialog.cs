@@ -10,6 +10,12 @@ namespace DalleNo.ViewModel.Dialogs
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public partial class ShowInstructionDialog : ContentView
     {        
+        public ShowInstructionDialog()
+        {
+            InitializeComponent();
+            BindingContext = new ShowInstuctionDialogViewModel { HideInstructionCommand = new Command(UITransition.hideContent) };
+        }
+
         /// <summary>
         /// Internal, so code in this assembly can set the current step directly.
         /// </summary>

@@ -7,6 +7,14 @@ namespace DalleNo.ViewModel.Dialogs
 {
   public partial class ShowSearchDialog : ContentView
   {
+    public ShowSearchDialog()
+    {
+      InitializeComponent();
+      BindingContext = new ShowSearchDialogViewModel();
+      initStage = 1;
+      InvalidateTextResources();
+    }
+
     public void InvalidateTextResources()
     {
       if (this.initStage < 1)

@@ -11,6 +11,24 @@ namespace DalleNo.ViewModel.Dialogs
 {
   public partial class ShowTrackModeDialog : ContentView
   {
+    public ShowTrackModeDialog(AppState appState)
+    {
+      InitializeComponent();
+      var self = new FSharpRef<ShowTrackModeDialog>(this);
+      var vm = new ShowTrackModeDialogViewModel(appState);
+      BindingContext = vm;
+      vm.Slider = slider;
+      appState.SliderLink = SliderCommunication.NewAvailable(mailboxProcessor(slider));
+      new DialogCallbacks.SliderBindings.SliderValueChangedSubscriber(slider).Invoke(new DialogCallbacks.SliderBindings.ValueChangedHandlerFactory().Invoke(
+        FSharpFunc<object, FSharpFunc<ValueChangedEventArgs, Unit>>.FromConverter(_ => new DialogCallbacks.SliderBindings.NotifySpeedUpdater(vm))));
+      MessagingCenter.Subscribe<LandscapeMessage>(this, "Landscape", new DialogCallbacks.SliderBindings.LandscapeSliderHandler(self).Invoke);
+      MessagingCenter.Subscribe<PortraitMessage>(this, "Portrait", new DialogCallbacks.SliderBindings.PortraitSliderHandler(self).Invoke);
+      initStage = 1;
+      InvalidateTextResources();
+      // The slider starts on the range and speed the app state already holds.
+      appState.postToSlider(appState.SpeedMaximum, appState.SpeedMinimum, appState.CurrentSpeed);
+    }
+
     /// <summary>
     /// Call this again after the language changes, because the label text is only read when this
     /// runs. Unlike the slider methods, a missing label is not caught here.

@@ -27,7 +27,22 @@ namespace DalleNo.ViewModel.Dialogs
       /// </summary>
       internal FSharpRef<ShowTrackModeDialogViewModel> self;
       internal AppState state;
-      
+
+      public ShowTrackModeDialogViewModel(AppState appState)
+      {
+        sharedState = state = this.appState = appState;
+        self = new FSharpRef<ShowTrackModeDialogViewModel>(this);
+        initStage = 1;
+        CloseTrackModeDialogCommand = new Command(new DialogCallbacks.SliderBindings.CloseTrackModeHandler { @this = this }.Invoke);
+        HandleStepIconsCommand = new Command(new DialogCallbacks.SliderBindings.StepTrackModeHandler { @this = this }.Invoke);
+        HandleBikeIconsCommand = new Command(new DialogCallbacks.SliderBindings.BikeTrackModeHandler { @this = this }.Invoke);
+        HandleCarIconsCommand = new Command(new DialogCallbacks.SliderBindings.CarTrackModeHandler { @this = this }.Invoke);
+        HandlePlaneIconsCommand = new Command(new DialogCallbacks.SliderBindings.PlaneTrackModeHandler { @this = this }.Invoke);
+        var mode = appState.TrackMode;
+        stepSelected = mode.IsStep; bikeSelected = mode.IsBike; carSelected = mode.IsCar; planeSelected = mode.IsPlane;
+        notify = true;
+      }
+
     internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> propertyChanged = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
 
     /// <summary>

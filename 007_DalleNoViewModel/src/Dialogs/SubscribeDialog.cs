@@ -108,7 +108,10 @@ namespace DalleNo.ViewModel.Dialogs
             : base()
         {
             InitializeComponent();
+            localize = Resolver.Resolve<ILocalize>();
+            productsListView.ItemTapped += (s, e) => buyProduct(e);
             initialize();
+            InvalidateTextResources();
         }
 
         public Command CloseCommand { get; set; }

@@ -1,5 +1,5 @@
 using Xamarin.Forms;
-using DalleNo.ViewModel.ViewModels;
+using static DalleNo.ViewModel.ViewModels;
 using DalleNo.ViewModel;
 
 namespace DalleNo.Views.Controls

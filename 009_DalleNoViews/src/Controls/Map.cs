@@ -1,7 +1,7 @@
 using System;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms;
-using DalleNo.ViewModel.ViewModels;
+using static DalleNo.ViewModel.ViewModels;
 using DalleNo.ViewModel;
 using XLabs.Ioc;
 using DalleNo.SharedKernel.Generic;

@@ -1,4 +1,5 @@
 using DalleNo.Meteogram.UI;
+using Span = DalleNo.Meteogram.UI.Span;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -1,6 +1,7 @@
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using DalleNo.ViewModel;
 
 namespace DalleNo.Views.Dialogs
 {
