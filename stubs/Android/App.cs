@@ -92,6 +92,8 @@ namespace Android.App
         public virtual Window Window => LazyInitializer.EnsureInitialized(ref window, () => new Window(Context));
         public View ContentView => Window.DecorView.ChildCount > 0 ? Window.DecorView.GetChildAt(0) : null;
         public bool RequestWindowFeature(int featureId) => true;
+        public string Title { get; private set; }
+        public virtual void SetTitle(string title) => Title = title;
         public virtual void SetCancelable(bool flag) => Cancelable = flag;
         public virtual void SetCanceledOnTouchOutside(bool cancel) { CanceledOnTouchOutside = cancel; if (cancel) Cancelable = true; }
         public virtual void SetContentView(View view) { Window.DecorView.RemoveAllViews(); Window.DecorView.AddView(view); }

@@ -81,6 +81,7 @@ namespace Android.Graphics
         public Color Color { get; set; } = Color.Black;
         public virtual bool AntiAlias { get; set; }
         public virtual float TextSize { get; set; } = 12f;
+        public virtual float StrokeWidth { get; set; }
         public Typeface Typeface { get; private set; } = Typeface.Default;
         public virtual Typeface SetTypeface(Typeface typeface) => Typeface = typeface;
         // A stand-in text metric: glyphs 0.55 em wide and 0.7 em high, descent 0.25 em.
@@ -180,6 +181,12 @@ namespace Android.Graphics
                 for (int x = x0; x < x1; x++) bitmap.Pixels[y * bitmap.Width + x] = paint.Color.ToArgb();
         }
         public virtual void DrawText(string text, float x, float y, Paint paint) { }
+        public virtual void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
+        {
+            int n = (int)Math.Max(1, Math.Max(Math.Abs(stopX - startX), Math.Abs(stopY - startY)));
+            for (int i = 0; i <= n; i++)
+                DrawRect(startX + (stopX - startX) * i / n, startY + (stopY - startY) * i / n, startX + (stopX - startX) * i / n + 1, startY + (stopY - startY) * i / n + 1, paint);
+        }
         public virtual void DrawBitmap(Bitmap source, float left, float top, Paint paint)
         {
             for (int j = 0; j < source.Height; j++)
