@@ -38,6 +38,7 @@ using XLabs.Ioc;
 using XLabs.Ioc.TinyIOC;
 using Device = Xamarin.Forms.Device;
 using Path = DalleNo.SharedKernel.RoadPath.Path;
+using SettingsRepository = DalleNo.SharedKernel.Generic.Settings.SettingsRepository;
 
 namespace DalleNo.Droid
 {

@@ -293,7 +293,7 @@ namespace Android.Content.Res
                 foreach (var nested in resourceClass.GetNestedTypes())
                     foreach (var f in nested.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
                     {
-                        var key = (nested.Name.ToLowerInvariant(), f.Name);
+                        var key = (nested.Name.ToLowerInvariant(), f.Name.ToLowerInvariant()); // Android's resource names are lower case
                         var id = (int)f.GetValue(null);
                         ids[key] = id;
                         names.TryAdd(id, key);
@@ -324,6 +324,7 @@ namespace Android.Content.Res
             lock (sync)
             {
                 EnsureRegistered();
+                name = name.ToLowerInvariant();
                 if (ids.TryGetValue((type, name), out var id) || !create) return id;
                 ids[(type, name)] = id = nextId++;
                 names[id] = (type, name);

@@ -58,6 +58,19 @@ namespace DalleNo.Droid.Helpers
 			dialog.Show();
         }
 
+        /// <summary>
+        /// The blocking spinner in a dialog that shows the title, e.g. while purchases are restored.
+        /// </summary>
+        public void ShowSpinner(string title)
+        {
+			dialog = new Android.App.Dialog(Forms.Context);
+			dialog.SetTitle(title);
+			dialog.SetCancelable(false);
+			dialog.SetCanceledOnTouchOutside(false);
+			dialog.SetContentView(LayoutInflater.From(Forms.Context).Inflate(Resource.Layout.popup_circular_progressbar, null));
+			dialog.Show();
+        }
+
         public void ShowSpinner(ICancelSpinerListener cancelSpinerListener)
         {
 			dialog = new Android.App.Dialog(Forms.Context);

@@ -4,6 +4,8 @@ using Xamarin.Forms.Platform.Android;
 using DalleNo.Droid.Renderers;
 using System.Reflection;
 
+[assembly: ExportRenderer(typeof(DalleNo.Views.Controls.CustomMasterDetailPage), typeof(AppMasterDetailRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
 	/// <summary>

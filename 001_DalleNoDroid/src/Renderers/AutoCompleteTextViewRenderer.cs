@@ -16,6 +16,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AutoCompleteView), typeof(AutoCompleteTextViewRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>

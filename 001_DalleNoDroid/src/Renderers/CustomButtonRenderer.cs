@@ -1,6 +1,8 @@
 using Xamarin.Forms.Platform.Android;
 using DalleNo.Droid.Renderers;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(DalleNo.Views.Controls.CustomButton), typeof(CustomButtonRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>

@@ -20,6 +20,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using WView = Android.Views.View;
 using Color = Android.Graphics.Color;
+using Rect = Android.Graphics.Rect;
 using ListView = Xamarin.Forms.ListView;
 [assembly: ExportRenderer(typeof(DalleNo.Views.Controls.CustomListView), typeof(CustomListViewRenderer))]
 

@@ -7,7 +7,7 @@ using Android.Views;
 using Android.Widget;
 using DalleNo.Droid.Renderers;
 using DalleNo.ViewModel;
-using DalleNo.ViewModel.ViewModels;
+using static DalleNo.ViewModel.ViewModels;
 using DalleNo.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -5,6 +5,7 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using DalleNo.Droid.Controls;
+using DalleNo.Droid.Renderers;
 using DalleNo.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -8,7 +8,7 @@ using Android.Views;
 using DalleNo.Droid.Renderers;
 using DalleNo.SharedKernel;
 using DalleNo.SharedKernel.Generic;
-using DalleNo.ViewModel.ViewModels;
+using static DalleNo.ViewModel.ViewModels;
 using DalleNo.Views;
 using DalleNo.Views.Controls;
 using Xamarin.Forms;
@@ -189,6 +189,7 @@ namespace DalleNo.Droid.Renderers {
             NativeMap.SetPadding(0, 0, 0, 150);
             NativeMap.MapClick += NativeMap_MapClick;
             NativeMap.MarkerClick += this.NativeMap_MarkerClick;
+            NativeMap.CameraIdle += (sender, e) => UpdateVisibleRegion(NativeMap.CameraPosition.Target);
             base.OnMapReady(map);
         }
 

@@ -6,6 +6,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(DalleNo.Views.Controls.MyLabelLato), typeof(DalleNo.Droid.Renderers.MyLabelLatoRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>

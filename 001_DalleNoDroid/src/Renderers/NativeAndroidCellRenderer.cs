@@ -18,6 +18,8 @@ using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
 using Span = DalleNo.Meteogram.UI.Span;
 
+[assembly: ExportRenderer(typeof(NativeCell), typeof(DalleNo.Droid.Renderers.NativeAndroidCellRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     public class NativeAndroidCellRenderer : ViewCellRenderer

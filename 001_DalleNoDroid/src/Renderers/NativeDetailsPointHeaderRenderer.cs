@@ -19,6 +19,8 @@ using System.Text;
 using Color = Xamarin.Forms.Color;
 using Span = DalleNo.Meteogram.UI.Span;
 
+[assembly: ExportRenderer(typeof(NativeDetailsPointHeader), typeof(DalleNo.Droid.Renderers.NativeDetailsPointHeaderRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>

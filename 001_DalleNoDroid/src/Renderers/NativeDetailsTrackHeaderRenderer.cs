@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Color = Xamarin.Forms.Color;
 
+[assembly: ExportRenderer(typeof(NativeDetailsTrackHeader), typeof(NativeDetailsTrackHeaderRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>

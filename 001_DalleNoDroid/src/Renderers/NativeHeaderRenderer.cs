@@ -18,6 +18,8 @@ using DalleNo.SharedKernel;
 using DalleNo.ViewModel;
 using Switch = Xamarin.Forms.Switch;
 
+[assembly: ExportRenderer(typeof(NativeHeader), typeof(DalleNo.Droid.Renderers.NativeHeaderRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>

@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Color = Xamarin.Forms.Color;
 
+[assembly: ExportRenderer(typeof(NativePointCell), typeof(DalleNo.Droid.Renderers.NativePointCellRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>

@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using DalleNo.Droid.Renderers;
 
+[assembly: ExportRenderer(typeof(NativePointHeader), typeof(NativePointHeaderRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>

@@ -6,6 +6,8 @@ using DalleNo.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(PressedReleasedControl), typeof(DalleNo.Droid.Renderers.PressedReleasedControlRenderer))]
+
 namespace DalleNo.Droid.Renderers
 {
     /// <summary>
