@@ -1,8 +1,11 @@
-// Stand-in for the Rg.Plugins.Popup library: popup pages shown over the current page, kept on a popup stack.
+// Stand-in for the Rg.Plugins.Popup library: popup pages shown over the current page, kept on a popup stack; Pushed and
+// Popped tell the platform's side (which draws them) when a page comes and goes.
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Contracts;
+using Rg.Plugins.Popup.Events;
 using Rg.Plugins.Popup.Pages;
 
 namespace Rg.Plugins.Popup
@@ -19,10 +22,22 @@ namespace Rg.Plugins.Popup.Pages
     public class PopupPage : ContentPage { }
 }
 
+namespace Rg.Plugins.Popup.Events
+{
+    public class PopupNavigationEventArgs : EventArgs
+    {
+        public PopupNavigationEventArgs(PopupPage page, bool isAnimated) { Page = page; IsAnimated = isAnimated; }
+        public PopupPage Page { get; }
+        public bool IsAnimated { get; }
+    }
+}
+
 namespace Rg.Plugins.Popup.Contracts
 {
     public interface IPopupNavigation
     {
+        event EventHandler<PopupNavigationEventArgs> Pushed;
+        event EventHandler<PopupNavigationEventArgs> Popped;
         IReadOnlyList<PopupPage> PopupStack { get; }
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
@@ -37,11 +52,14 @@ namespace Rg.Plugins.Popup.Navigation
     {
         readonly List<PopupPage> stack = new List<PopupPage>();
 
+        public event EventHandler<PopupNavigationEventArgs> Pushed, Popped;
+
         public IReadOnlyList<PopupPage> PopupStack => stack.AsReadOnly();
 
         public Task PushAsync(PopupPage page, bool animate = true) => Device.InvokeOnMainThreadAsync(() =>
         {
             stack.Add(page);
+            Pushed?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             page.SendAppearing();
         });
 
@@ -50,6 +68,7 @@ namespace Rg.Plugins.Popup.Navigation
             var page = stack[stack.Count - 1];
             stack.RemoveAt(stack.Count - 1);
             page.SendDisappearing();
+            Popped?.Invoke(this, new PopupNavigationEventArgs(page, animate));
         });
 
         public async Task PopAllAsync(bool animate = true)

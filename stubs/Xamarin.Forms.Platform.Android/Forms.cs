@@ -1,6 +1,8 @@
-// Stand-in for Xamarin.Forms' Android platform (Xamarin.Forms.Platform.Android): Forms.Init and Forms.Context,
-// ExportRendererAttribute, and the activity base that loads the app's Application and passes the activity's
-// lifecycle on to it (start, sleep, resume, back key); written from DalleNo.Droid's calls.
+// Stand-in for Xamarin.Forms' Android platform (Xamarin.Forms.Platform.Android): Forms.Init (which also registers the
+// renderers named by [ExportRenderer] in the loaded assemblies) and Forms.Context, ExportRendererAttribute, and the
+// activity base that loads the app's Application, shows its main page (its renderers made when loaded, the page appearing
+// when the activity first resumes and disappearing when it is destroyed) and passes the activity's lifecycle on to it
+// (start, sleep, resume, back key); written from DalleNo.Droid's calls.
 using System;
 using Android.App;
 using Android.Content;
@@ -21,6 +23,7 @@ namespace Xamarin.Forms
             var metrics = (activity ?? global::Android.App.Application.Context).Resources.DisplayMetrics;
             InstallRuntime(new AndroidDeviceInfo(metrics.WidthPixels, metrics.HeightPixels, metrics.Density));
             PlatformServices.Quit = () => (Context as Activity)?.Finish();
+            Internals.Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
         }
     }
 
@@ -40,7 +43,7 @@ namespace Xamarin.Forms.Platform.Android
         public static int TabLayoutResource { get; set; }
 
         Application application;
-        bool started, paused;
+        bool started, paused, appeared;
 
         /// <summary>The activity's content: the toolbar (ToolbarResource) above the area for the app's pages.</summary>
         public LinearLayout ContentLayout { get; private set; }
@@ -51,6 +54,7 @@ namespace Xamarin.Forms.Platform.Android
             Application.SetCurrentApplication(application);
             ContentLayout = new LinearLayout(this) { Orientation = Orientation.Vertical };
             if (ToolbarResource != 0) ContentLayout.AddView(LayoutInflater.Inflate(ToolbarResource, null));
+            ContentLayout.AddView(Platform.CreateRenderer(application.MainPage).View);
             SetContentView(ContentLayout);
         }
 
@@ -65,6 +69,8 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnResume()
         {
             base.OnResume();
+            if (application != null && !appeared) ((IPageController)application.MainPage).SendAppearing();
+            appeared = application != null;
             if (!paused) return;
             paused = false;
             application?.SendResume();
@@ -75,6 +81,14 @@ namespace Xamarin.Forms.Platform.Android
             base.OnPause();
             paused = true;
             application?.SendSleep();
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (!appeared) return;
+            ((IPageController)application.MainPage).SendDisappearing();
+            Platform.Dispose(application.MainPage);
         }
 
         /// <summary>The back key goes to the shown page first (a navigation page pops); only unhandled does it leave.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.Forms' Android renderers (Xamarin.Forms.Platform.Android and .AppCompat), written from the bases
 // that DalleNo.Droid's renderers extend: an Android view that follows one Forms element (SetElement calls OnElementChanged,
-// the element's property changes call OnElementPropertyChanged) and shows a native control; cell renderers whose GetCell
-// makes a list row; the drawer of a master-detail page; and the colour, font and bitmap helpers the renderers call.
+// the element's property changes call OnElementPropertyChanged), holds its children's renderers and shows a native control;
+// a list whose rows its cells' renderers make (GetCell); the drawer of a master-detail page; and the colour, font and
+// bitmap helpers the renderers call.
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -26,7 +27,7 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>What the platform holds of a renderer: the element it follows and the Android view that shows it.</summary>
-    public interface IVisualElementRenderer : IRegisterable
+    public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
         VisualElement Element { get; }
         AView View { get; }
@@ -40,17 +41,28 @@ namespace Xamarin.Forms.Platform.Android
         public TElement Element { get; private set; }
         VisualElement IVisualElementRenderer.Element => Element;
         public AView View => this;
+        /// <summary>Whether the renderers of the element's children are made and put in this view.</summary>
+        protected bool AutoPackage { get; set; } = true;
 
         public void SetElement(VisualElement element)
         {
             var old = Element;
             if (old != null) old.PropertyChanged -= ElementPropertyChanged;
             Element = (TElement)element;
-            if (Element != null) Element.PropertyChanged += ElementPropertyChanged;
+            if (Element != null)
+            {
+                Element.PropertyChanged += ElementPropertyChanged;
+                Visibility = Element.IsVisible ? ViewStates.Visible : ViewStates.Gone;
+                if (AutoPackage && old == null) Platform.Package(Element, this, this);
+            }
             OnElementChanged(new ElementChangedEventArgs<TElement>(old, Element));
         }
 
-        void ElementPropertyChanged(object sender, PropertyChangedEventArgs e) => OnElementPropertyChanged(sender, e);
+        void ElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == VisualElement.IsVisibleProperty.PropertyName) Visibility = Element.IsVisible ? ViewStates.Visible : ViewStates.Gone;
+            OnElementPropertyChanged(sender, e);
+        }
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
 
@@ -112,12 +124,36 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    /// <summary>A native list whose adapter makes the header, a row per cell and the footer; the rows shown follow the cells.</summary>
     public class ListViewRenderer : ViewRenderer<ListView, AListView>
     {
+        public ListViewRenderer() { AutoPackage = false; }
+
         protected override void OnElementChanged(ElementChangedEventArgs<ListView> e)
         {
             base.OnElementChanged(e);
             if (Control == null) SetNativeControl(new AListView(Context));
+            if (e.NewElement == null) return;
+            var adapter = new ListViewAdapter(Context, e.NewElement);
+            Control.Adapter = adapter;
+            Control.ItemClick += adapter.OnItemClick;
+            ((ITemplatedItemsView<Cell>)e.NewElement).TemplatedItems.CollectionChanged += adapter.OnCellsChanged;
+            adapter.DataSetChanged += (s, a) => ShowRows();
+            ShowRows();
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName != "HeaderElement" && e.PropertyName != "FooterElement") return;
+            ((ListViewAdapter)Control.Adapter).UpdateHeaderAndFooter();
+            ShowRows();
+        }
+
+        void ShowRows()
+        {
+            Control.RemoveAllViews();
+            for (int i = 0; i < Control.Adapter.Count; i++) Control.AddView(Control.Adapter.GetView(i, null, Control));
         }
     }
 
@@ -139,8 +175,13 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>The row of a ViewCell: a container for the renderer of the cell's view, reused when the list hands it back.</summary>
     public class ViewCellRenderer : CellRenderer
     {
-        protected override AView GetCellCore(Cell item, AView convertView, ViewGroup parent, Context context) =>
-            convertView as ViewCellContainer ?? new ViewCellContainer(context);
+        protected override AView GetCellCore(Cell item, AView convertView, ViewGroup parent, Context context)
+        {
+            var container = convertView as ViewCellContainer ?? new ViewCellContainer(context);
+            container.RemoveAllViews();
+            if (((ViewCell)item).View is View view) container.AddView(Platform.CreateRenderer(view).View);
+            return container;
+        }
 
         public sealed class ViewCellContainer : ViewGroup
         {
@@ -188,10 +229,13 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
         public VisualElement Element { get; private set; }
         public AView View => this;
 
+        /// <summary>The master page's renderer goes in child 0, the detail page's in child 1.</summary>
         public void SetElement(VisualElement element)
         {
             var old = Element;
             Element = element;
+            if (element is MasterDetailPage page)
+                for (int i = 0; i < 2; i++) ((ViewGroup)GetChildAt(i)).AddView(Platform.CreateRenderer(i == 0 ? page.Master : page.Detail).View);
             OnElementChanged(old, element);
         }
 

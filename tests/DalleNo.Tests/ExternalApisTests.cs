@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using DalleNo.ExternalAPIs;
 using DalleNo.SharedKernel;
@@ -12,29 +10,6 @@ using Xunit;
 
 namespace DalleNo.Tests
 {
-    /// <summary>Starts the stubs/WebApis stand-in server on a free loopback port and points DALLENO_API_BASE at it.</summary>
-    public sealed class WebApisServer : IDisposable
-    {
-        readonly HttpListener listener;
-        public WebApisServer()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener = WebApis.Server.Start(port);
-            Environment.SetEnvironmentVariable(ApiBase.Variable, "http://127.0.0.1:" + port);
-        }
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable(ApiBase.Variable, null);
-            listener.Close();
-        }
-    }
-
-    [CollectionDefinition("WebApis")]
-    public class WebApisCollection : ICollectionFixture<WebApisServer> { }
-
     [Collection("WebApis")]
     public class ExternalApisTests
     {

@@ -3,23 +3,16 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using System.Threading;
-using System.Threading.Tasks;
-using DalleNo.ExternalAPIs;
-using DalleNo.Meteogram;
-using DalleNo.Meteogram.UI;
 using DalleNo.SharedKernel;
-using DalleNo.SharedKernel.Generic;
 using DalleNo.ViewModel;
 using DalleNo.ViewModel.Dialogs;
 using DalleNo.ViewModel.PointMeteogram;
+using DalleNo.Views;
 using DalleNo.Widget;
 using Microsoft.FSharp.Core;
-using TinyIoC;
 using Xamarin.Forms;
 using XLabs.Ioc;
-using XLabs.Ioc.TinyIOC;
 using Xunit;
 using Meteogram2 = DalleNo.ViewModel.MeteogramViewModel.Meteogram2;
 using MapViewModel = DalleNo.ViewModel.ViewModels.MapViewModel;
@@ -31,63 +24,6 @@ namespace DalleNo.Tests
     [Collection("WebApis")]
     public class MeteogramJobTests : IDisposable
     {
-        /// <summary>Stands for one of the app's platform services: records each call and answers with a default or the given value.</summary>
-        public class Calls : DispatchProxy
-        {
-            readonly List<(string Name, object[] Args)> log = new List<(string, object[])>();
-            internal Dictionary<string, object> answers = new Dictionary<string, object>();
-            protected override object Invoke(MethodInfo m, object[] args)
-            {
-                lock (log) log.Add((m.Name, args));
-                if (answers.TryGetValue(m.Name, out var a)) return a;
-                return m.ReturnType == typeof(Task) ? Task.CompletedTask : m.ReturnType.IsValueType && m.ReturnType != typeof(void) ? Activator.CreateInstance(m.ReturnType) : null;
-            }
-            public object[] Last(string name) { lock (log) return log.LastOrDefault(c => c.Name == name).Args; }
-            public static T Of<T>(out Calls calls, params (string, object)[] answers)
-            {
-                T proxy = Create<T, Calls>();
-                calls = (Calls)(object)proxy;
-                calls.answers = answers.ToDictionary(a => a.Item1, a => a.Item2);
-                return proxy;
-            }
-        }
-
-        class MemorySettings : ISettings
-        {
-            readonly Dictionary<string, string> values = new Dictionary<string, string>();
-            public string GetStringValue(string key) => values.TryGetValue(key, out var v) ? v : "";
-            public void SaveStringValue(string key, string value) => values[key] = value;
-        }
-
-        class KeyLocalize : ILocalize
-        {
-            public string GetString(string key) => key;
-            public CultureInfo GetCurrentCultureInfo() => CultureInfo.InvariantCulture;
-            public CultureInfo GetDeviceCultureInfo() => CultureInfo.InvariantCulture;
-            public string GetTwoLetterISORegionName() => "PL";
-            public void SetLocale(string country) { }
-        }
-
-        /// <summary>Stands for 009's NavigationService: builds the meteogram view model it would show, as it does, and hands it over.</summary>
-        class Navigation : INavigationService
-        {
-            internal readonly TaskCompletionSource<object> Shown = new TaskCompletionSource<object>();
-            public Task NavigateToMeteogramView(List<Coordinate> points, AppState appState, string name, CancellationToken token) =>
-                Task.Run(() => Shown.SetResult(Route(appState, points)));
-            public Task NavigateToPointMeteogramView(Coordinate point, AppState appState, string name, CancellationToken token) => Task.Run(() =>
-            {
-                var rows = PointMeteogramUIBuilder.buildFor(point, appState.TempUnit, appState.WindSpeedUnit,
-                    WorldWeatherOnlineAPI.createProviderForOnePlace(SettingsRepository.getLanguage(""), Http.Get().GetStringAsync), DateTime.Now);
-                Shown.SetResult(new PointMeteogramViewModel(((Result<List<PointWeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)rows).Item,
-                    point, appState.TempUnit, appState.WindSpeedUnit, appState.Name, FSharpOption<string>.None, appState.Premium));
-            });
-            public void PreloadMeteogramView() { }
-            public Task NavigateToMeteogramViewWithVM(object vm) => Task.CompletedTask;
-            public Task NavigateToMeteogramViewWithoutBuildingPath(IEnumerable<Tuple<Coordinate, DateTime, double>> p, AppState a, string n, RoadPath r, CancellationToken t) => Task.CompletedTask;
-            public Task NavigateToPointMeteogramView_iOS(Coordinate c, AppState a, string n, CancellationToken t) => Task.CompletedTask;
-            public Task NavigateToMeteogramViewWithoutBuildingPath_i0S(IEnumerable<Tuple<Coordinate, DateTime, double>> p, AppState a, string n, RoadPath r, CancellationToken t) => Task.CompletedTask;
-        }
-
         /// <summary>The renderer's projection, here screen x, y read as longitude, latitude.</summary>
         class Projection : ViewModel.ViewModels.IScreenCoordsToLocationConverter
         {
@@ -97,64 +33,41 @@ namespace DalleNo.Tests
         static IHttpClientPool Http => Resolver.Resolve<IHttpClientPool>();
         static readonly Coordinate Krakow = new Coordinate(50.0647, 19.945), Madrid = new Coordinate(40.4168, -3.7038);
         static readonly List<Coordinate> Flight = new List<Coordinate> { Krakow, new Coordinate(48.1351, 11.582), Madrid };
-        readonly MemorySettings settings = new MemorySettings();
-        readonly Calls logger, spinner, ads, popups;
-        readonly Navigation navigation = new Navigation();
-        MapViewModel map;
+        readonly TestApp app = new TestApp();
 
-        // As MainActivity does: Forms started, the services registered and handed to Resolver.
-        public MeteogramJobTests()
-        {
-            Forms.Init(null, null);
-            var ioc = new TinyIoCContainer();
-            ioc.Register<ISettings>(settings);
-            ioc.Register<ILocalize>(new KeyLocalize());
-            ioc.Register<IHttpClientPool>(new ViewModel.HttpClientPool.HttpClientPool());
-            ioc.Register<INavigationService>(navigation);
-            ioc.Register(Calls.Of<IConnectivity>(out _, ("IsOnline", true)));
-            ioc.Register(Calls.Of<ICurrentScreenLogger>(out _));
-            ioc.Register(Calls.Of<IShareService>(out _));
-            ioc.Register(Calls.Of<IUserExperienceLogger>(out logger));
-            ioc.Register(Calls.Of<ISpinnerService>(out spinner));
-            ioc.Register(Calls.Of<IAdmobInterstitial>(out ads));
-            ioc.Register(Calls.Of<IEntryPopupLoader>(out popups));
-            Resolver.SetResolver(new TinyResolver(ioc));
-        }
+        public void Dispose() => app.Dispose();
 
-        // The app has one map: the one of a finished test stops listening on the content bus.
-        public void Dispose() => map?.Unsubscribe();
-
-        // As MapView builds its view model and hands it the map's own services.
+        // The app's map, wired as MapView.OnAppearing wires it (its dialogs made when first shown, not preloaded on another
+        // thread) and as the map's renderer hands it the projection and the drawing layer.
         MapViewModel Map(bool premium)
         {
-            map = new MapViewModel(settings, Resolver.Resolve<IUserExperienceLogger>());
-            map.MapController = Calls.Of<IMapController>(out _);
+            var view = (MapView)((NavigationPage)app.Start().MainPage).RootPage;
+            var map = app.Map;
+            map.MapController = view;
+            map.NavigationService = Resolver.Resolve<INavigationService>();
             map.EraseDrawingListener = Calls.Of<IEraseDrawingListener>(out _);
             map.ScreenCoordsToLocationConverter = new Projection();
-            map.NavigationService = navigation;
             map.Settings.AppState.Premium = premium;
             map.Settings.AppState.CurrentSpeed = 800; // a plane, as the track mode slider leaves it
             return map;
         }
 
-        // As NavigationService.NavigateToMeteogramView builds the route meteogram: posted form and GET through the client pool.
-        static Meteogram2 Route(AppState appState, IEnumerable<Coordinate> points)
+        // The route meteogram the app's navigation shows for the flight.
+        Meteogram2 Open(bool premium)
+        {
+            app.Start();
+            Resolver.Resolve<INavigationService>().NavigateToMeteogramView(Flight, new AppState(app.Settings) { Premium = premium, CurrentSpeed = 800 }, "", CancellationToken.None).Wait();
+            return app.Shown<Meteogram2>();
+        }
+
+        // The temperatures Meteogram2.From gives for the points, with the form posted as NavigationService posts it.
+        IEnumerable<string> Expected(bool premium, IEnumerable<Coordinate> points)
         {
             var made = Meteogram2.From(async form => await (await Http.Get().PostAsync("https://api.worldweatheronline.com/premium/v1/weather.ashx",
                     new FormUrlEncodedContent(form.Select(t => new KeyValuePair<string, string>(t.Item1, t.Item2))))).Content.ReadAsStringAsync(),
-                Http.Get().GetStringAsync, appState, points, FSharpOption<string>.None);
-            return ((Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramViewModel.MeteogramCreationError>.Success)made).Item.Item1;
+                Http.Get().GetStringAsync, new AppState(app.Settings) { Premium = premium, CurrentSpeed = 800 }, points, FSharpOption<string>.None);
+            return Temperatures(((Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramViewModel.MeteogramCreationError>.Success)made).Item.Item1);
         }
-
-        Meteogram2 Route(bool premium)
-        {
-            var appState = new AppState(settings) { Premium = premium, CurrentSpeed = 800 };
-            var vm = Route(appState, Flight);
-            vm.Settings = settings;
-            return vm;
-        }
-
-        T Shown<T>() { Assert.True(navigation.Shown.Task.Wait(20000)); return Assert.IsType<T>(navigation.Shown.Task.Result); }
 
         static IEnumerable<string> Temperatures(Meteogram2 vm) => vm.Weather.Select(w => w.Temperature.TemperatureText);
 
@@ -168,11 +81,11 @@ namespace DalleNo.Tests
             var dialog = Assert.IsType<ShowForecastDialog>(map.DalleNoContent);
             ((ShowForecastDialogViewModel)dialog.BindingContext).ShowForecastCommand.Execute(null);
 
-            var meteogram = Shown<Meteogram2>();
+            var meteogram = app.Shown<Meteogram2>();
             Assert.NotEmpty(meteogram.Weather);
-            Assert.NotNull(ads.Last("DisplayTrackMeteogramAd"));
-            Await(logger, "TrackMeteogramDisplayed");
-            Assert.Equal(Flight.Select(c => string.Format(CultureInfo.InvariantCulture, "{0:F6},{1:F6}", c.Latitude, c.Longitude)), (string[])logger.Last("TrackMeteogramDisplayed")[0]);
+            Assert.NotNull(app.Ads.Last("DisplayTrackMeteogramAd"));
+            Await(app.Logger, "TrackMeteogramDisplayed");
+            Assert.Equal(Flight.Select(c => string.Format(CultureInfo.InvariantCulture, "{0:F6},{1:F6}", c.Latitude, c.Longitude)), (string[])app.Logger.Last("TrackMeteogramDisplayed")[0]);
             Assert.Null(map.DalleNoContent);
         }
 
@@ -185,10 +98,10 @@ namespace DalleNo.Tests
             var dialog = Assert.IsType<ShowForecastDialog>(map.DalleNoContent);
             ((ShowForecastDialogViewModel)dialog.BindingContext).ShowForecastCommand.Execute(null);
 
-            Assert.NotEmpty(Shown<PointMeteogramViewModel>().Weather);
-            Await(spinner, "HideSpinner");
-            Assert.Null(ads.Last("DisplayPointMeteogramAd"));
-            Assert.NotNull(logger.Last("PointMeteogramDisplayed"));
+            Assert.NotEmpty(app.Shown<PointMeteogramViewModel>().Weather);
+            Await(app.Spinner, "HideSpinner");
+            Assert.Null(app.Ads.Last("DisplayPointMeteogramAd"));
+            Assert.NotNull(app.Logger.Last("PointMeteogramDisplayed"));
         }
 
         [Fact]
@@ -210,9 +123,9 @@ namespace DalleNo.Tests
             finally { Xamarin.Forms.Platform.Android.MainThread.Stop(); }
             Assert.Equal((false, true, false, false), (vm.StepSelected, vm.BikeSelected, vm.CarSelected, vm.PlaneSelected));
             Assert.Equal("ic_menu_bike.png", vm.AppState.TrackModeIcon);
-            Assert.True(Kernel.getTrackMode(settings).IsBike);
+            Assert.True(Kernel.getTrackMode(app.Settings).IsBike);
             Assert.Equal(42, vm.AppState.CurrentSpeed);
-            Assert.Equal(42, Kernel.getSpeed(settings));
+            Assert.Equal(42, Kernel.getSpeed(app.Settings));
             vm.CloseTrackModeDialogCommand.Execute(null);
             Assert.Null(map.DalleNoContent);
         }
@@ -222,44 +135,42 @@ namespace DalleNo.Tests
         [InlineData(true)]
         public void RefreshFetchesTheRouteAgainAfterTheAdForFreeUsers(bool premium)
         {
-            var vm = Route(premium);
+            var vm = Open(premium);
             var shown = vm.Weather;
             vm.RefreshMeteogramCommand.Execute(null);
-            Await(spinner, "HideSpinner");
-            Assert.Equal(!premium, ads.Last("DisplayRefreshTrackMeteogramAd") != null);
+            Await(app.Spinner, "HideSpinner");
+            Assert.Equal(!premium, app.Ads.Last("DisplayRefreshTrackMeteogramAd") != null);
             Assert.NotSame(shown, vm.Weather);
-            Assert.Equal(Temperatures(Route(premium)), Temperatures(vm));
+            Assert.Equal(Expected(premium, Flight), Temperatures(vm));
         }
 
         [Fact]
         public void ReverseGivesTheForecastForTheWayBack()
         {
-            var vm = Route(true);
+            var vm = Open(true);
             vm.ReverseMeteogramCommand.Execute(null);
-            Await(spinner, "HideSpinner");
-            var back = Route(new AppState(settings) { CurrentSpeed = 800 }, Enumerable.Reverse(Flight));
-            Assert.Equal(Temperatures(back), Temperatures(vm));
-            Assert.NotEqual(Temperatures(Route(true)), Temperatures(vm));
-            Assert.NotNull(logger.Last("MeteogramReversed"));
+            Await(app.Spinner, "HideSpinner");
+            Assert.Equal(Expected(false, Enumerable.Reverse(Flight)), Temperatures(vm));
+            Assert.NotEqual(Expected(true, Flight), Temperatures(vm));
+            Assert.NotNull(app.Logger.Last("MeteogramReversed"));
         }
 
         [Fact]
         public void AddToWidgetPutsTheRouteForecastOnTheWidget()
         {
-            var vm = Route(false);
+            var vm = Open(false);
             bool announced = false;
             MessagingCenter.Subscribe<object>(this, EventBus.TrackAddedToWidgetEvent, _ => announced = true);
             vm.AddWidgetCommand.Execute(null);
-            var popup = popups.Last("ShowPopupFilledWithCancelCont");
-            Assert.Equal("AddTrackWidgetDialogHeaderText", popup[0]);
-            ((Action<string>)popup[2])("Flight");
+            Assert.Equal("AddTrackWidgetDialogHeaderText", app.NamePopup()[0]);
+            app.Ok("Flight");
             MessagingCenter.Unsubscribe<object>(this, EventBus.TrackAddedToWidgetEvent);
 
-            var widget = (WidgetData.TrackWidget)((WidgetRepository.WidgetOption.Some)WidgetRepository.getWidgetData(settings)).Item;
+            var widget = (WidgetData.TrackWidget)((WidgetRepository.WidgetOption.Some)WidgetRepository.getWidgetData(app.Settings)).Item;
             Assert.Equal(("Flight", 800), (widget.Item1.name, widget.Item1.Speed));
             Assert.Equal(vm.Weather.Select(r => r.Date.FullDate), widget.Item2.Select(e => e.Date.FullDate));
             Assert.True(announced);
-            Assert.Equal(new object[] { "MeteogramInformation", "WidgetAddedSuccessText" }, popups.Last("DisplayAlert"));
+            Assert.Equal(new object[] { "MeteogramInformation", "WidgetAddedSuccessText" }, app.Popups.Last("DisplayAlert"));
         }
     }
 }

@@ -105,7 +105,6 @@ namespace DalleNo.Tests
             Assert.True(((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure)route).Item.IsTimeout);
             Assert.True(((Result<List<PointWeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure)point).Item.IsTimeout);
         }
-    
 
         [Fact]
         public void TemperatureColoursRunFromColdToMildBetweenTheBands()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using DalleNo.SharedKernel;
 using DalleNo.SharedKernel.Generic;
 using DalleNo.SharedKernel.Generic.Settings;
@@ -11,23 +10,6 @@ namespace DalleNo.Tests
 {
   public class SharedKernelTests
   {
-    class MemorySettings : ISettings
-    {
-      public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
-      public string GetStringValue(string key) => Values.TryGetValue(key, out var v) ? v : "";
-      public void SaveStringValue(string key, string value) => Values[key] = value;
-    }
-
-    class NameLocalize : ILocalize
-    {
-      public string LastLocale;
-      public string GetString(string key) => "<" + key + ">";
-      public CultureInfo GetCurrentCultureInfo() => CultureInfo.InvariantCulture;
-      public CultureInfo GetDeviceCultureInfo() => CultureInfo.InvariantCulture;
-      public string GetTwoLetterISORegionName() => "GB";
-      public void SetLocale(string country) => LastLocale = country;
-    }
-
     static readonly Language[] Languages = { Language.EnglishUK, Language.EnglishUSA, Language.Polish, Language.Spanish, Language.Deutsch };
 
     [Fact]
@@ -93,7 +75,7 @@ namespace DalleNo.Tests
     public void SettingsFallBackToDefaultsAndKeepWhatIsSaved()
     {
       var s = new MemorySettings();
-      var localize = new NameLocalize();
+      var localize = Calls.Of<ILocalize>(out var calls, ("GetString", (Func<object[], object>)(a => "<" + a[0] + ">")));
       var uk = SettingsRepository.defaultSettingsFor(Language.EnglishUK);
       Assert.True(SettingsRepository.getSpeedUnit(s, uk).IsMile);
       Assert.True(SettingsRepository.getTemperatureUnit(s, SettingsRepository.defaultSettingsFor(Language.EnglishUSA)).IsFahrenheit);
@@ -122,7 +104,7 @@ namespace DalleNo.Tests
       Assert.True(SettingsRepository.getPremium(s).Value);
       Assert.Equal("Ann", SettingsRepository.getName(s, localize));
       SettingsRepository.setAppLanguage(localize, Language.Polish);
-      Assert.Equal("pl", localize.LastLocale);
+      Assert.Equal("pl", calls.Last("SetLocale")[0]);
     }
   }
 }

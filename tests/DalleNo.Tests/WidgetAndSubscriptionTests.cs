@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using DalleNo.Meteogram;
 using DalleNo.Meteogram.UI;
 using DalleNo.SharedKernel;
-using DalleNo.SharedKernel.Generic;
 using DalleNo.Subscriptions;
 using DalleNo.Widget;
 using Microsoft.FSharp.Control;
@@ -16,13 +15,6 @@ namespace DalleNo.Tests
 {
     public class WidgetAndSubscriptionTests
     {
-        class MemorySettings : ISettings
-        {
-            readonly Dictionary<string, string> values = new Dictionary<string, string>();
-            public string GetStringValue(string key) => values.TryGetValue(key, out var v) ? v : "";
-            public void SaveStringValue(string key, string value) => values[key] = value;
-        }
-
         static readonly Color White = new Color(1.0, 1.0, 1.0, 1.0, 1.0, 0.0, 0.0);
         static readonly DateTime Now = new DateTime(2024, 5, 6, 14, 20, 0);
         static DateTime At(int hour) => new DateTime(2024, 5, 6, 0, 0, 0).AddHours(hour);
@@ -50,30 +42,21 @@ namespace DalleNo.Tests
         static Func<Coordinate, DateTime, Result<PointWeatherEntryForUI[], string>> Provider(List<Coordinate> asked, params PointWeatherEntryForUI[] forecasts) =>
             (position, time) => { asked.Add(position); return forecasts.Length == 0 ? Result<PointWeatherEntryForUI[], string>.NewFailure("offline") : Result<PointWeatherEntryForUI[], string>.NewSuccess(forecasts); };
 
-        [Fact]
-        public void PointWidgetIsSavedAndReadBack()
-        {
-            var settings = new MemorySettings();
-            WidgetData saved = Point(15, 16);
-            WidgetRepository.saveWidgetData(saved, settings);
-            WidgetData read = Some(WidgetRepository.getWidgetData(settings));
-            Assert.True(read.IsPointWidget);
-            Assert.Equal(saved, read);
-            Assert.Equal("Home", read.Name());
-            Assert.Equal(((WidgetData.PointWidget)saved).Item2.Select(Describe), ((WidgetData.PointWidget)read).Item2.Select(Describe));
-        }
+        static IEnumerable<WidgetWeatherEntry> Entries(WidgetData d) => d is WidgetData.TrackWidget t ? t.Item2 : ((WidgetData.PointWidget)d).Item2;
 
-        [Fact]
-        public void TrackWidgetIsSavedAndReadBack()
+        [Theory]
+        [InlineData(false, "Home")]
+        [InlineData(true, "Route")]
+        public void PointAndTrackWidgetsAreSavedAndReadBack(bool track, string name)
         {
             var settings = new MemorySettings();
-            WidgetData saved = Track();
+            WidgetData saved = track ? Track() : Point(15, 16);
             WidgetRepository.saveWidgetData(saved, settings);
             WidgetData read = Some(WidgetRepository.getWidgetData(settings));
-            Assert.True(read.IsTrackWidget);
+            Assert.Equal((!track, track), (read.IsPointWidget, read.IsTrackWidget));
             Assert.Equal(saved, read);
-            Assert.Equal("Route", read.Name());
-            Assert.Equal(((WidgetData.TrackWidget)saved).Item2.Select(Describe), ((WidgetData.TrackWidget)read).Item2.Select(Describe));
+            Assert.Equal(name, read.Name());
+            Assert.Equal(Entries(saved).Select(Describe), Entries(read).Select(Describe));
         }
 
         [Theory]
