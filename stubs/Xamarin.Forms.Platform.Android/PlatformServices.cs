@@ -27,7 +27,10 @@ namespace Xamarin.Forms.Platform.Android
         public static void Post(Action action)
         {
             var q = queue;
-            if (q == null) action(); else q.Add(action);
+            if (q != null)
+                try { q.Add(action); return; }
+                catch (InvalidOperationException) { } // the loop is stopping and takes no more work: it runs at once
+            action();
         }
 
         public static void Start()

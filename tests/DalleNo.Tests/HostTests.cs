@@ -54,6 +54,7 @@ namespace DalleNo.Tests
                 // The phone's process would end with it: the activity's subscriptions end here.
                 foreach (var name in new[] { EventBus.LanguageChangedEvent, EventBus.TemperatureChangedEvent, EventBus.WindSpeedUnitChangedEvent, EventBus.SpeedUnitChangedEvent, EventBus.TrackAddedToWidgetEvent })
                     if (main != null) MessagingCenter.Unsubscribe<object>(main, name);
+                ((Xamarin.Forms.Application.Current?.MainPage as NavigationPage)?.RootPage?.BindingContext as MapViewModel)?.Unsubscribe();
             }
             Assert.Equal(new[] { "activity: SplashActivity", "activity: MainActivity", "page: MapView" }, Shown());
         }

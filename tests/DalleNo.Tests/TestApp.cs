@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using DalleNo.ExternalAPIs;
@@ -89,6 +90,17 @@ namespace DalleNo.Tests
             c.Register(Calls.Of<IUserExperienceLogger>(out Logger));
             c.Register(Calls.Of<ICurrentScreenLogger>(out _));
             Resolver.SetResolver(new TinyResolver(c));
+        }
+
+        // The app's pages take the phone's language once per process (DalleNo.Views.Localize): whichever test starts an
+        // app first, the test process's phone is the German one.
+        [ModuleInitializer]
+        internal static void GermanPhone()
+        {
+            var c = new TinyIoCContainer();
+            c.Register(Calls.Of<ILocalize>(out _, ("GetCurrentCultureInfo", new CultureInfo("de-DE"))));
+            Resolver.SetResolver(new TinyResolver(c));
+            RuntimeHelpers.RunClassConstructor(typeof(Localize).TypeHandle);
         }
 
         public App Start()
