@@ -9,14 +9,14 @@ namespace DalleNo.Subscriptions
 {
   public static class Evaluation
   {
-    public static System.Threading.Tasks.Task<Microsoft.FSharp.Core.Unit> checkPurchases(IInAppBilling billing, Microsoft.FSharp.Core.FSharpOption<bool> isPremium, System.Action onAdFreeSubscriptionPurchase, System.Action onAdFreeSubscriptionUnavailable)
+    public static System.Threading.Tasks.Task<Microsoft.FSharp.Core.Unit> checkPurchases(IInAppBilling billing, Microsoft.FSharp.Core.FSharpOption<bool> isPremium, System.Action transitionToPremium, System.Action transitionToNormal)
     {
       if (isPremium != null && isPremium.Value)
       {
-        onAdFreeSubscriptionPurchase();
-        return Task.Run(() => leavePremiumIfCancelled(billing, onAdFreeSubscriptionUnavailable));
+        transitionToPremium();
+        return Task.Run(() => leavePremiumIfCancelled(billing, transitionToNormal));
       }
-      return Task.Run(() => evaluateSubscriptions(billing, onAdFreeSubscriptionPurchase, onAdFreeSubscriptionUnavailable));
+      return Task.Run(() => evaluateSubscriptions(billing, transitionToPremium, transitionToNormal));
     }
 
     private static async Task<Unit> leavePremiumIfCancelled(IInAppBilling billing, System.Action transitionToNormal)

@@ -9,6 +9,7 @@ using DalleNo.SharedKernel.Generic;
 using Microsoft.FSharp.Core;
 using XLabs.Ioc;
 using Xamarin.Forms;
+using Color = Xamarin.Forms.Color;
 
 [assembly: Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 
@@ -32,14 +33,14 @@ namespace DalleNo.Views
             if (string.Equals(Device.RuntimePlatform, Device.iOS, StringComparison.OrdinalIgnoreCase))
             {
                 var np = new NavigationPage(new MapView_iOS());
-                np.BarBackgroundColor = Xamarin.Forms.Color.FromHex("#b2ebf2");
+                np.BarBackgroundColor = Color.FromHex("#b2ebf2");
                 base.MainPage = np;
                 np.Popped += Np_Popped;
                 return;
             }
 
             var npAndroid = new NavigationPage(new MapView());
-            npAndroid.BarBackgroundColor = Xamarin.Forms.Color.FromHex("#b2ebf2");
+            npAndroid.BarBackgroundColor = Color.FromHex("#b2ebf2");
             base.MainPage = npAndroid;
             npAndroid.Popped += Np_Popped;
         }

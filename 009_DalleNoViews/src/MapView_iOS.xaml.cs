@@ -146,13 +146,13 @@ namespace DalleNo.Views {
                 DalleNo.Subscriptions.Evaluation.checkPurchases (
                     XLabs.Ioc.Resolver.Resolve<DalleNo.Subscriptions.IInAppBilling>(),
                     premium, 
-                    onAdFreeSubscriptionPurchase: () => {
+                    transitionToPremium: () => {
                         userExperienceLogger.PremiumAppOpened();
                         // The subscription callback may arrive off the UI thread, so the message
                         // is posted on the main thread.
                         Device.BeginInvokeOnMainThread (() => { MessagingCenter.Send (new SubscriptionPurchasedMessage (), "Purchased");});
                     }, 
-                    onAdFreeSubscriptionUnavailable: () => {
+                    transitionToNormal: () => {
                         // Premium is stored as the string "false", not as a bool.
                         DalleNo.ViewModel.SettingsRepository.savePremium.Invoke ("false");
                     });
