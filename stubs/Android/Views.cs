@@ -131,14 +131,14 @@ namespace Android.Views
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
             var (w, h) = MeasureContent(widthMeasureSpec, heightMeasureSpec);
-            int lw = LayoutParameters?.Width ?? -2, lh = LayoutParameters?.Height ?? -2;
-            SetMeasuredDimension(Resolve(lw >= 0 ? lw : w + PaddingLeft + PaddingRight, widthMeasureSpec),
-                Resolve(lh >= 0 ? lh : h + PaddingTop + PaddingBottom, heightMeasureSpec));
+            int lw = LayoutParameters?.Width ?? -1, lh = LayoutParameters?.Height ?? -2; // no params: as wide as the parent (see OnLayout)
+            SetMeasuredDimension(Resolve(lw >= 0 ? lw : w + PaddingLeft + PaddingRight, widthMeasureSpec, lw == -1),
+                Resolve(lh >= 0 ? lh : h + PaddingTop + PaddingBottom, heightMeasureSpec, lh == -1));
         }
-        static int Resolve(int size, int spec) => MeasureSpec.GetMode(spec) switch
+        static int Resolve(int size, int spec, bool fill) => MeasureSpec.GetMode(spec) switch
         {
             MeasureSpecMode.Exactly => MeasureSpec.GetSize(spec),
-            MeasureSpecMode.AtMost => Math.Min(size, MeasureSpec.GetSize(spec)),
+            MeasureSpecMode.AtMost => fill ? MeasureSpec.GetSize(spec) : Math.Min(size, MeasureSpec.GetSize(spec)),
             _ => size,
         };
         /// <summary>The size the view's content asks for (without padding).</summary>

@@ -27,7 +27,8 @@ namespace AndroidHost
     /// moving them through their lifecycle (only the top one resumed, a noHistory one finished once covered); delivers
     /// broadcasts to the receivers they name or whose filters take them; runs started services; places a widget and
     /// sends its due alarms. The app's calls run on its main thread; what it asks from any thread is queued there.
-    /// Runtime.Exit ends the app's activities, not this program. Writes a line for each activity, page, popup and widget shown.
+    /// Runtime.Exit ends the app's activities, not this program. Writes a line for each activity, page, popup and widget shown,
+    /// and lays the screen out when a page appears.
     /// </summary>
     public sealed class Phone : IDisposable
     {
@@ -159,7 +160,15 @@ namespace AndroidHost
             var current = Xamarin.Forms.Application.Current;
             if (current == null || current == watched) return;
             watched = current;
-            current.PageAppearing += (s, page) => { if (!(page is Xamarin.Forms.NavigationPage)) Say("page: " + page.GetType().Name); };
+            current.PageAppearing += (s, page) => { if (!(page is Xamarin.Forms.NavigationPage)) { Say("page: " + page.GetType().Name); LayOut(); } };
+        }
+
+        /// <summary>Measures and places the top activity's views on the whole screen, as Android does before drawing it.</summary>
+        void LayOut()
+        {
+            var (screen, m) = (Top?.Window.DecorView, Context.Resources.DisplayMetrics);
+            screen?.Measure(AView.MeasureSpec.MakeMeasureSpec(m.WidthPixels, MeasureSpecMode.Exactly), AView.MeasureSpec.MakeMeasureSpec(m.HeightPixels, MeasureSpecMode.Exactly));
+            screen?.Layout(0, 0, m.WidthPixels, m.HeightPixels);
         }
 
         void OnPopupPushed(object sender, PopupNavigationEventArgs e)
