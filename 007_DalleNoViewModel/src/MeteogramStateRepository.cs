@@ -427,18 +427,13 @@ namespace DalleNo.ViewModel
             MeteogramStateRepository.settings.SaveStringValue("MeteogramPoints", MeteogramStateRepository.arrayText(SeqModule.Map(new TrackRepository.CoordinateToJson(), points)));
         }
 
-        internal static Coordinate jsonToCoordinate(global::FSharp.Data.JsonValue c)
-        {
-            return new Coordinate(c.GetProperty("Latitude").AsFloat(null, null), c.GetProperty("Longitude").AsFloat(null, null));
-        }
-
         /// <summary>
         /// None when nothing is stored.
         /// </summary>
         public static FSharpOption<List<Coordinate>> getMeteogramPointsFromPersistence()
         {
             string text = MeteogramStateRepository.settings.GetStringValue("MeteogramPoints");
-            return string.IsNullOrEmpty(text) ? null : FSharpOption<List<Coordinate>>.Some(new List<Coordinate>(ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Coordinate>.FromConverter(MeteogramStateRepository.jsonToCoordinate), global::FSharp.Data.JsonValue.Parse(text).AsArray())));
+            return string.IsNullOrEmpty(text) ? null : FSharpOption<List<Coordinate>>.Some(new List<Coordinate>(ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Coordinate>.FromConverter(DalleNo.Widget.WidgetRepository.az), global::FSharp.Data.JsonValue.Parse(text).AsArray())));
         }
 
         /// <summary>
@@ -454,7 +449,7 @@ namespace DalleNo.ViewModel
             string text = MeteogramStateRepository.settings.GetStringValue("MeteogramPath");
             if (string.IsNullOrEmpty(text))
                 return null;
-            Tuple<Coordinate, DateTime, double>[] path = ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Tuple<Coordinate, DateTime, double>>.FromConverter(p => new Tuple<Coordinate, DateTime, double>(MeteogramStateRepository.jsonToCoordinate(p.GetProperty("Item1")), p.GetProperty("Item2").AsDateTime(null), p.GetProperty("Item3").AsFloat(null, null))), global::FSharp.Data.JsonValue.Parse(text).AsArray());
+            Tuple<Coordinate, DateTime, double>[] path = ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Tuple<Coordinate, DateTime, double>>.FromConverter(DalleNo.Widget.WidgetRepository.ba), global::FSharp.Data.JsonValue.Parse(text).AsArray());
             return FSharpOption<IEnumerable<Tuple<Coordinate, DateTime, double>>>.Some(path);
         }
 

@@ -31,7 +31,6 @@ namespace Android.App
     public class Activity : ContextWrapper
     {
         Window window;
-        readonly SynchronizationContext uiContext = SynchronizationContext.Current;
         public static event Action<Activity> Finished;
 
         public virtual Intent Intent { get; set; }
@@ -39,15 +38,12 @@ namespace Android.App
         public virtual LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public virtual View CurrentFocus => Window.DecorView.FindFocus();
         public bool IsFinishing { get; private set; }
-        public ISet<WindowFeatures> RequestedFeatures { get; } = new HashSet<WindowFeatures>();
 
-        public bool RequestWindowFeature(WindowFeatures featureId) { RequestedFeatures.Add(featureId); return true; }
+        public bool RequestWindowFeature(WindowFeatures featureId) => true;
         public virtual void SetContentView(View view) { Window.DecorView.RemoveAllViews(); Window.DecorView.AddView(view); }
         public virtual void SetContentView(int layoutResID) => SetContentView(LayoutInflater.Inflate(layoutResID, null));
         public T FindViewById<T>(int id) where T : View => Window.DecorView.FindViewById<T>(id);
         public virtual void Finish() { if (IsFinishing) return; IsFinishing = true; Finished?.Invoke(this); }
-        public void RunOnUiThread(Action action) { if (uiContext == null || uiContext == SynchronizationContext.Current) action(); else uiContext.Post(_ => action(), null); }
-        public virtual void StartActivityForResult(Intent intent, int requestCode) => StartActivity(intent);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -71,7 +67,6 @@ namespace Android.App
         public void PerformStop() => OnStop();
         public void PerformDestroy() => OnDestroy();
         public void PerformSaveInstanceState(Bundle outState) => OnSaveInstanceState(outState);
-        public void PerformRestoreInstanceState(Bundle savedInstanceState) => OnRestoreInstanceState(savedInstanceState);
         public void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
     }
 
@@ -82,10 +77,9 @@ namespace Android.App
         IDialogInterfaceOnCancelListener cancelListener;
         Window window;
         public Dialog(Context context) { Context = context; }
-        public Dialog(Context context, int themeResId) : this(context) { ThemeResId = themeResId; }
+        public Dialog(Context context, int themeResId) : this(context) { }
         public static IReadOnlyList<Dialog> Showing { get { lock (showing) return showing.ToList(); } }
         public Context Context { get; }
-        public int ThemeResId { get; }
         public bool Cancelable { get; private set; } = true;
         public bool CanceledOnTouchOutside { get; private set; }
         public virtual bool IsShowing { get; private set; }
@@ -118,7 +112,6 @@ namespace Android.App
         public int RequestCode { get; }
         public Intent Intent { get; }
         public PendingIntentFlags Flags { get; }
-        public bool IsBroadcast => broadcast;
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, requestCode, intent, flags, false);
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, requestCode, intent, flags, true);
         public void Send()
@@ -155,7 +148,6 @@ namespace Android.App
         public virtual void OnCreate() { }
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual void OnDestroy() { }
-        public virtual IBinder OnBind(Intent intent) => null;
         public void StopSelf() => OnDestroy();
     }
 
@@ -190,7 +182,6 @@ namespace Android.App
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
-        public bool Exported { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
         public LaunchMode LaunchMode { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
@@ -200,14 +191,12 @@ namespace Android.App
     {
         public string Name { get; set; }
         public string Label { get; set; }
-        public bool Exported { get; set; }
     }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute
     {
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
-        public string[] Categories { get; set; }
     }
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class MetaDataAttribute : Attribute
@@ -237,7 +226,6 @@ namespace Android.Appwidget
         readonly Dictionary<ComponentName, Android.Widget.RemoteViews> views = new Dictionary<ComponentName, Android.Widget.RemoteViews>();
         public static AppWidgetManager GetInstance(Context context) => instance;
         public bool BindAppWidgetIdIfAllowed(int appWidgetId, ComponentName provider) { lock (widgets) widgets[appWidgetId] = provider; return true; }
-        public void DeleteAppWidgetId(int appWidgetId) { lock (widgets) widgets.Remove(appWidgetId); }
         public int[] GetAppWidgetIds(ComponentName provider) { lock (widgets) return widgets.Where(w => w.Value.Equals(provider)).Select(w => w.Key).OrderBy(i => i).ToArray(); }
         public void UpdateAppWidget(ComponentName provider, Android.Widget.RemoteViews views) { lock (widgets) this.views[provider] = views; }
         public Android.Widget.RemoteViews GetViews(ComponentName provider) { lock (widgets) return views.TryGetValue(provider, out var v) ? v : null; }

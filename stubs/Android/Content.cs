@@ -237,8 +237,6 @@ namespace Android.Content
     {
         public string Label { get; set; }
         public string Name { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Exported { get; set; }
     }
 }
 
@@ -265,8 +263,8 @@ namespace Android.Content.Res
 
     /// <summary>
     /// The app's resources. Ids and names come from the app's Resource class (the one named by its
-    /// [assembly: ResourceDesigner] attribute, or given to Register); files (layouts) from Directory,
-    /// else "Resources" under the program's folder, else resources embedded in the app's assembly.
+    /// [assembly: ResourceDesigner] attribute, or given to Register); files (layouts) from the resources
+    /// embedded in that class's assembly.
     /// </summary>
     public sealed class Resources : Java.Lang.Object
     {
@@ -276,9 +274,6 @@ namespace Android.Content.Res
         static readonly Dictionary<int, (string type, string name)> names = new Dictionary<int, (string, string)>();
         static Type designer;
         static int nextId = 0x7f0f0000;
-
-        /// <summary>The folder holding the app's resource folders (layout/, drawable/ ...); env ANDROID_RES_DIR.</summary>
-        public static string Directory { get; set; } = System.Environment.GetEnvironmentVariable("ANDROID_RES_DIR");
 
         public Configuration Configuration { get; private set; } = new Configuration();
         public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
@@ -339,13 +334,6 @@ namespace Android.Content.Res
         /// <summary>The text of a resource file, e.g. ("layout", "main") for layout/main.xml (or .axml).</summary>
         internal static string ReadFile(string type, string name)
         {
-            foreach (var dir in new[] { Directory, Path.Combine(AppContext.BaseDirectory, "Resources") })
-            {
-                var folder = dir == null ? null : Path.Combine(dir, type);
-                var file = folder != null && System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFiles(folder).FirstOrDefault(f =>
-                    string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)) : null;
-                if (file != null) return File.ReadAllText(file);
-            }
             var asm = designer?.Assembly;
             var res = asm?.GetManifestResourceNames().FirstOrDefault(r => r.EndsWith($".{type}.{name}.xml", StringComparison.OrdinalIgnoreCase)
                 || r.EndsWith($".{type}.{name}.axml", StringComparison.OrdinalIgnoreCase));
@@ -382,10 +370,8 @@ namespace Android.OS
         internal readonly Dictionary<string, object> Map = new Dictionary<string, object>();
         internal void Put(string key, object value) => Map[key] = value;
         public object Get(string key) => Map.TryGetValue(key, out var v) ? v : null;
-        public ICollection<string> KeySet() => Map.Keys;
         public void PutString(string key, string value) => Put(key, value);
         public string GetString(string key) => Get(key) as string;
-        public void PutIntArray(string key, int[] value) => Put(key, value);
         public int[] GetIntArray(string key) => Get(key) as int[];
         public override string ToString() => "{" + string.Join(", ", Map.Select(p => p.Key + "=" + (p.Value is int[] a ? "[" + string.Join(",", a) + "]" : p.Value))) + "}";
     }
@@ -415,17 +401,12 @@ namespace Android.OS
 namespace Android.Runtime
 {
     [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute
-    {
-        public bool AllMembers { get; set; }
-        public bool Conditional { get; set; }
-    }
+    public sealed class PreserveAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Field)]
     public sealed class RegisterAttribute : Attribute
     {
         public RegisterAttribute(string name) { Name = name; }
         public string Name { get; }
-        public bool DoNotGenerateAcw { get; set; }
     }
     /// <summary>Names the app's Resource class (as the generated Resource.designer.cs does).</summary>
     [AttributeUsage(AttributeTargets.Assembly)]
@@ -445,13 +426,6 @@ namespace Android.Runtime
     public static class AndroidEnvironment
     {
         public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
-        /// <summary>Hands an exception the app did not catch to the handlers; true if one handled it.</summary>
-        public static bool RaiseUnhandled(Exception exception)
-        {
-            var e = new RaiseThrowableEventArgs(exception);
-            UnhandledExceptionRaiser?.Invoke(null, e);
-            return e.Handled;
-        }
     }
 }
 

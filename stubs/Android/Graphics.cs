@@ -114,7 +114,6 @@ namespace Android.Graphics
         public int Height { get; }
         public bool IsRecycled { get; private set; }
         public void Recycle() => IsRecycled = true;
-        public int GetPixel(int x, int y) => Pixels[y * Width + x];
         public static Bitmap CreateBitmap(int width, int height, Config config)
         {
             if (width <= 0 || height <= 0) throw new ArgumentException("width and height must be > 0");

@@ -12,8 +12,7 @@ namespace Java.Lang
         public Object() { }
         Object(string text) { this.text = text; }
         public static implicit operator Object(string value) => value == null ? null : new Object(value);
-        public bool IsDisposed { get; private set; }
-        public void Dispose() { Dispose(true); IsDisposed = true; }
+        public void Dispose() => Dispose(true);
         protected virtual void Dispose(bool disposing) { }
         public override string ToString() => text ?? base.ToString();
     }
@@ -40,14 +39,13 @@ namespace Java.Lang
             new Reflect.Field(Type.GetField(name) ?? throw new NoSuchFieldException(name));
     }
 
-    /// <summary>Exit does not end the host process: the status is recorded and Exited is raised.</summary>
+    /// <summary>Exit does not end the host process: Exited is raised with the status.</summary>
     public sealed class Runtime : Object
     {
         static readonly Runtime runtime = new Runtime();
         public static Runtime GetRuntime() => runtime;
-        public static int? ExitStatus { get; private set; }
         public static event Action<int> Exited;
-        public void Exit(int status) { ExitStatus = status; Exited?.Invoke(status); }
+        public void Exit(int status) => Exited?.Invoke(status);
     }
 
     public sealed class StringBuilder : Object

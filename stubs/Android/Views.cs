@@ -82,7 +82,6 @@ namespace Android.Views
         public event EventHandler<LongClickEventArgs> LongClick;
         public virtual bool HasOnClickListeners => onClick != null || Click != null;
         public virtual IBinder WindowToken => null;
-        public virtual bool IsFocused => focused;
 
         public virtual void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
         public virtual void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
@@ -114,7 +113,6 @@ namespace Android.Views
         public View FindViewById(int id) => FindViewTraversal(id);
         protected internal virtual View FindViewTraversal(int id) => Id == id && id != -1 ? this : null;
         public virtual View FindFocus() => focused ? this : null;
-        public virtual bool RequestFocus() { RootView.ClearFocus(); focused = true; return true; }
         public virtual void ClearFocus() => focused = false;
 
         // Size and place: a stand-in layout (sizes from layout params, padding and content).
@@ -175,7 +173,6 @@ namespace Android.Views
             public int LeftMargin { get; set; }
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
         }
 
         readonly List<View> children = new List<View>();

@@ -90,7 +90,6 @@ namespace Android.Widget
             try { Text = Adapter.GetItem(position)?.ToString(); } finally { completing = false; }
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, position));
         }
-        public void PerformItemSelected(int position) => ItemSelected?.Invoke(this, new AdapterView.ItemSelectedEventArgs(null, null, position, position));
     }
 
     public class ImageView : View
@@ -99,7 +98,6 @@ namespace Android.Widget
         public virtual Drawable Drawable { get; private set; }
         public virtual void SetImageResource(int resId) => Drawable = Resources.GetDrawable(resId);
         public virtual void SetImageBitmap(Bitmap bm) => Drawable = bm == null ? null : new BitmapDrawable(bm);
-        public virtual void SetImageDrawable(Drawable drawable) => Drawable = drawable;
         protected override (int width, int height) MeasureContent(int widthMeasureSpec, int heightMeasureSpec) =>
             Drawable == null ? (0, 0) : (Drawable.IntrinsicWidth, Drawable.IntrinsicHeight);
         protected override void OnDraw(Canvas canvas)

@@ -26,9 +26,8 @@ namespace Rg.Plugins.Popup.Events
 {
     public class PopupNavigationEventArgs : EventArgs
     {
-        public PopupNavigationEventArgs(PopupPage page, bool isAnimated) { Page = page; IsAnimated = isAnimated; }
+        public PopupNavigationEventArgs(PopupPage page) { Page = page; }
         public PopupPage Page { get; }
-        public bool IsAnimated { get; }
     }
 }
 
@@ -59,7 +58,7 @@ namespace Rg.Plugins.Popup.Navigation
         public Task PushAsync(PopupPage page, bool animate = true) => Device.InvokeOnMainThreadAsync(() =>
         {
             stack.Add(page);
-            Pushed?.Invoke(this, new PopupNavigationEventArgs(page, animate));
+            Pushed?.Invoke(this, new PopupNavigationEventArgs(page));
             page.SendAppearing();
         });
 
@@ -68,7 +67,7 @@ namespace Rg.Plugins.Popup.Navigation
             var page = stack[stack.Count - 1];
             stack.RemoveAt(stack.Count - 1);
             page.SendDisappearing();
-            Popped?.Invoke(this, new PopupNavigationEventArgs(page, animate));
+            Popped?.Invoke(this, new PopupNavigationEventArgs(page));
         });
 
         public async Task PopAllAsync(bool animate = true)
@@ -90,12 +89,6 @@ namespace Rg.Plugins.Popup.Services
 
 namespace Rg.Plugins.Popup.Extensions
 {
-    public static class NavigationExtensions
-    {
-        public static Task PushPopupAsync(this INavigation navigation, PopupPage page, bool animate = true) =>
-            Services.PopupNavigation.Instance.PushAsync(page, animate);
-
-        public static Task PopPopupAsync(this INavigation navigation, bool animate = true) =>
-            Services.PopupNavigation.Instance.PopAsync(animate);
-    }
+    /// <summary>The app imports this namespace but calls none of its extensions.</summary>
+    public static class NavigationExtensions { }
 }

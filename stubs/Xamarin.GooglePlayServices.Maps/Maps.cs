@@ -192,14 +192,8 @@ namespace Android.Gms.Maps
         public void AnimateCamera(CameraUpdate update) => MoveCamera(update);
         public void SetPadding(int left, int top, int right, int bottom) => Padding = new[] { left, top, right, bottom };
 
-        // The user's taps (the host calls these).
+        // The user's tap on the map (the host calls this).
         public void PerformMapClick(LatLng point) => MapClick?.Invoke(this, new MapClickEventArgs(point));
-        public bool PerformMarkerClick(Marker marker)
-        {
-            var e = new MarkerClickEventArgs(true, marker);
-            MarkerClick?.Invoke(this, e);
-            return MarkerClick != null && e.Handled;
-        }
     }
 
     public class MapView : ViewGroup

@@ -53,7 +53,7 @@ namespace DalleNo.Droid.Billing
 
         public async Task<IReadOnlyList<Product>> QueryInventory(IEnumerable<string> skus, string itemType)
         {
-            var products = await connection.BillingHandler.QueryInventoryAsync(skus.ToList(), itemType) ?? new List<Xamarin.InAppBilling.Product>();
+            var products = await connection.BillingHandler.QueryInventoryAsync(skus.ToList(), itemType);
             return products.Select(p => new Product(p.ProductId, p.Title, p.Description, p.Price, p.Type, default(DalleNo.SharedKernel.Color), p)).ToList();
         }
 
@@ -65,7 +65,7 @@ namespace DalleNo.Droid.Billing
         }
 
         public Task<IReadOnlyList<Purchase>> GetPurchases(string itemType) => Task.Run<IReadOnlyList<Purchase>>(() =>
-            (connection.BillingHandler.GetPurchases(itemType) ?? new List<Xamarin.InAppBilling.Purchase>())
+            connection.BillingHandler.GetPurchases(itemType)
                 .Select(p => new Purchase(p.DeveloperPayload, p.OrderId, p.PackageName, p.ProductId, p.PurchaseState, p.PurchaseTime, p.PurchaseToken)).ToList());
 
         public void Disconnect() => connection?.Disconnect();

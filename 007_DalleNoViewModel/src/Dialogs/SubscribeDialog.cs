@@ -129,6 +129,20 @@ namespace DalleNo.ViewModel.Dialogs
             continuation.Value.Invoke(null);
         }
 
+        public void registerBillingProducts(FSharpList<string> ids)
+        {
+            IInAppBilling iab = Resolver.Resolve<IInAppBilling>();
+
+            // Blocks the calling thread until the store returns the product list.
+            var products = FSharpAsync.RunSynchronously(
+                DalleNo.Subscriptions.Purchasing.getProducts(iab, ids), null, null);
+
+            foreach (var x in products)
+            {
+                this.AvailableProducts.Add(x);
+            }
+        }
+
         internal void purchase(IInAppBilling iab, Product item)
         {
             Device.BeginInvokeOnMainThread(() =>
