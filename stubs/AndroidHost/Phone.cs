@@ -85,7 +85,7 @@ namespace AndroidHost
             OnActivityRequested(Context, new Intent(Context, app.GetType(Name(launcher))).SetAction(Intent.ActionMain));
         }
 
-        /// <summary>Shuts down: the app's activities end, then its main thread.</summary>
+        /// <summary>Shuts down: the app's activities end, then its main thread and the work its services were given.</summary>
         public void Dispose()
         {
             OnExit(0);
@@ -97,6 +97,7 @@ namespace AndroidHost
             PopupNavigation.Instance.Pushed -= OnPopupPushed;
             PopupNavigation.Instance.Popped -= OnPopupPopped;
             MainThread.Stop();
+            foreach (var service in services.Values.OfType<IntentService>()) service.Work.Wait(20000);
         }
 
         void OnActivityRequested(Context from, Intent intent) => MainThread.Post(() =>

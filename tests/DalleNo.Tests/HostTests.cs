@@ -34,7 +34,7 @@ namespace DalleNo.Tests
         [Fact]
         public void LauncherStartShowsTheMapWithItsViewModel()
         {
-            Resolver.SetResolver(null); // a new process: MainActivity registers the app's services
+            TestApp.NewProcess(); // MainActivity registers the app's services
             var log = new StringWriter();
             string[] Shown() { lock (log) return log.ToString().Split(Environment.NewLine).Where(l => l.StartsWith("activity") || l.StartsWith("page")).ToArray(); }
             Activity main = null;

@@ -55,7 +55,7 @@ namespace DalleNo.Tests
         void Launch()
         {
             // The app's process lives on between these starts (MainActivity registers its services once); another's is ended.
-            if (!Resolver.IsSet || !(Resolver.Resolve<ILocalize>() is DalleNo.Droid.Localize)) Resolver.SetResolver(null);
+            if (!Resolver.IsSet || !(Resolver.Resolve<ILocalize>() is DalleNo.Droid.Localize)) TestApp.NewProcess();
             AppEventsLogger.Logged.Clear();
             phone = new Phone(typeof(MainActivity).Assembly, log);
             phone.Start();

@@ -124,6 +124,17 @@ namespace DalleNo.Tests
         /// <summary>The view model MapView builds for the app's map: it listens on the content bus from the start, shown or not.</summary>
         public MapViewModel Map => (MapViewModel)typeof(MapView).GetField("viewModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(((NavigationPage)App.MainPage).RootPage);
 
+        /// <summary>A new app process: the last app's map first ends preloading its pages on the thread pool (it resolves the
+        /// app's services there), then the services are gone, for MainActivity to register anew.</summary>
+        public static void NewProcess()
+        {
+            static object Field(object o, string name) => o?.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(o);
+            var map = ((Application.Current?.MainPage as NavigationPage)?.RootPage as MapView)?.BindingContext as MapViewModel;
+            if (map?.NavigationService != null)
+                SpinWait.SpinUntil(() => Field(Field(map.NavigationService, "decoratee"), "meteogramView") != null, 20000);
+            Resolver.SetResolver(null);
+        }
+
         // The app has one map: as App.OnSleep does, the one of a finished test stops listening.
         public void Dispose() { if (App != null) Map.Unsubscribe(); }
 
