@@ -280,10 +280,10 @@ namespace DalleNo.ViewModel {
       var x = self.Value;
 
       // Each tuple is (minimum, maximum, starting speed) in the current speed unit. The mile
-      // figures are rounded km/h figures, for example a car maximum of 30 km/h × 0.621 ≈ 18.
-      var values = (x.TrackMode.IsCar) ? ( (x.SpeedUnit.IsMile) ? Tuple.Create(0.3, 18.0, 3.0) : Tuple.Create(0.5, 30.0, 5.0) )
+      // figures are rounded km/h figures, for example a walking maximum of 30 km/h × 0.621 ≈ 18.
+      var values = (x.TrackMode.IsStep) ? ( (x.SpeedUnit.IsMile) ? Tuple.Create(0.3, 18.0, 3.0) : Tuple.Create(0.5, 30.0, 5.0) )
           : (x.TrackMode.IsBike) ?      ( (x.SpeedUnit.IsMile) ? Tuple.Create(0.3, 60.0, 9.0) : Tuple.Create(0.5, 100.0, 15.0) )
-          : (x.TrackMode.IsStep) ?      ( (x.SpeedUnit.IsMile) ? Tuple.Create(12.0, 125.0, 30.0) : Tuple.Create(20.0, 200.0, 50.0) )
+          : (x.TrackMode.IsCar) ?       ( (x.SpeedUnit.IsMile) ? Tuple.Create(12.0, 125.0, 30.0) : Tuple.Create(20.0, 200.0, 50.0) )
           :                             ( (x.SpeedUnit.IsMile) ? Tuple.Create(95.0, 560.0, 185.0) : Tuple.Create(150.0, 900.0, 300.0) );
 
       var minimum = values.Item1;

@@ -70,6 +70,7 @@ namespace DalleNo.Tests
 
         public TestApp()
         {
+            Seen(Application.Current);
             Forms.Init(null, null);
             var localize = Calls.Of<ILocalize>(out _, ("GetString", (Func<object[], object>)(a => a[0])),
                 ("GetCurrentCultureInfo", new CultureInfo("de-DE")), ("GetTwoLetterISORegionName", "DE"));
@@ -106,7 +107,8 @@ namespace DalleNo.Tests
         public App Start()
         {
             LocationOnCultureProvider.getResourceStreamFunc = name => typeof(AppState).Assembly.GetManifestResourceStream(name);
-            return App = new App();
+            Seen(App = new App());
+            return App;
         }
 
         /// <summary>The view model of the page the app's navigation shows once it is T.</summary>
@@ -124,16 +126,23 @@ namespace DalleNo.Tests
         /// <summary>The view model MapView builds for the app's map: it listens on the content bus from the start, shown or not.</summary>
         public MapViewModel Map => (MapViewModel)typeof(MapView).GetField("viewModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(((NavigationPage)App.MainPage).RootPage);
 
-        /// <summary>A new app process: the last app's map first ends preloading its pages on the thread pool (it resolves the
-        /// app's services there), then the services are gone, for MainActivity to register anew.</summary>
+        /// <summary>A new app process: the maps of the apps started so far first end preloading their pages on the thread
+        /// pool (it resolves the app's services there), then the services are gone, for MainActivity to register anew.</summary>
         public static void NewProcess()
         {
             static object Field(object o, string name) => o?.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(o);
-            var map = ((Application.Current?.MainPage as NavigationPage)?.RootPage as MapView)?.BindingContext as MapViewModel;
-            if (map?.NavigationService != null)
-                SpinWait.SpinUntil(() => Field(Field(map.NavigationService, "decoratee"), "meteogramView") != null, 20000);
+            Seen(Application.Current);
+            lock (apps)
+            {
+                foreach (var map in apps.Select(a => ((a.MainPage as NavigationPage)?.RootPage as MapView)?.BindingContext as MapViewModel))
+                    if (map?.NavigationService != null)
+                        SpinWait.SpinUntil(() => Field(Field(map.NavigationService, "decoratee"), "meteogramView") != null, 20000);
+                apps.Clear();
+            }
             Resolver.SetResolver(null);
         }
+        static readonly List<Application> apps = new List<Application>();
+        static void Seen(Application app) { if (app != null) lock (apps) if (!apps.Contains(app)) apps.Add(app); }
 
         // The app has one map: as App.OnSleep does, the one of a finished test stops listening.
         public void Dispose() { if (App != null) Map.Unsubscribe(); }

@@ -59,8 +59,8 @@ namespace DalleNo.Tests
             Assert.True(next.TempUnit.IsKelvin && next.SpeedUnit.IsKilometer && next.WindSpeedUnit.IsMeterPerSecond);
             Assert.Equal("Kelvin", nextMenu.SelectedLocalizableTemperatureUnit.ToString());
             Assert.Equal("Ann", next.Name);
-            // The car's starting 3 mph, converted when the unit changed.
-            Assert.Equal(4.83, next.CurrentSpeed, 2);
+            // The car's starting 30 mph, converted when the unit changed.
+            Assert.Equal(48.28, next.CurrentSpeed, 2);
         }
 
         [Fact]
