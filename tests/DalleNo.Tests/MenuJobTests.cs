@@ -76,8 +76,10 @@ namespace DalleNo.Tests
         static void OnMain(Action a)
         {
             using var done = new ManualResetEventSlim();
-            MainThread.Post(() => { try { a(); } finally { done.Set(); } });
+            Exception error = null;
+            MainThread.Post(() => { try { a(); } catch (Exception e) { error = e; } finally { done.Set(); } });
             Assert.True(done.Wait(20000));
+            if (error != null) throw error;
         }
 
         [Theory]
@@ -94,7 +96,8 @@ namespace DalleNo.Tests
                 var navigation = Resolver.Resolve<INavigationService>();
                 (point ? navigation.NavigateToPointMeteogramView(TestApp.Route[0], Menu.AppState, "", CancellationToken.None)
                     : navigation.NavigateToMeteogramView(TestApp.Route, Menu.AppState, "", CancellationToken.None)).Wait();
-                Assert.True(SpinWait.SpinUntil(() => Shown(point ? "PointMeteogram" : "MeteogramViewVertical"), 20000));
+                Assert.True(SpinWait.SpinUntil(() => Shown(point ? "PointMeteogram" : "MeteogramViewVertical")
+                    && ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage.BindingContext != null, 20000));
                 var vm = ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage.BindingContext;
                 OnMain(() => ((ICommand)vm.GetType().GetProperty("ShareMeteogramCommand").GetValue(vm)).Execute(null));
                 phone.Command("click buttonok"); // the proposed name

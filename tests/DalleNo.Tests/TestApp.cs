@@ -139,6 +139,17 @@ namespace DalleNo.Tests
                         SpinWait.SpinUntil(() => Field(Field(map.NavigationService, "decoratee"), "meteogramView") != null, 20000);
                 apps.Clear();
             }
+            // What they left on the thread pool and the main thread (the slider agent, page preloads) ends too.
+            int quiet = 0;
+            SpinWait.SpinUntil(() =>
+            {
+                using var flushed = new ManualResetEventSlim();
+                Xamarin.Forms.Platform.Android.MainThread.Post(flushed.Set);
+                flushed.Wait(5000);
+                Thread.Sleep(50);
+                quiet = ThreadPool.PendingWorkItemCount == 0 ? quiet + 1 : 0;
+                return quiet >= 6;
+            }, 20000);
             Resolver.SetResolver(null);
         }
         static readonly List<Application> apps = new List<Application>();
