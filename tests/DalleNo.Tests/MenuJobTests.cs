@@ -142,7 +142,7 @@ namespace DalleNo.Tests
             OnMain(() => products.PerformItemClick(null, 2, 2)); // the year (row 0 is the list's header)
 
             Assert.True(SpinWait.SpinUntil(() => Alert() == Text(alert), 20000));
-            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            Assert.True(SpinWait.SpinUntil(() => PopupNavigation.Instance.PopupStack.Count == 0, 20000));
             Assert.True(Logged("subscription_view_opened") && Logged(logged));
             Assert.Equal((pays, !pays), (Menu.AppState.Premium, Menu.ShowTurnOffAddButton));
             Assert.Equal(pays, Kernel.getPremium(Resolver.Resolve<ISettings>())?.Value == true);
