@@ -22,7 +22,7 @@ namespace DalleNo.Tests
 
         static WidgetWeatherEntry Entry(int hour, string distance = "0") =>
             new WidgetWeatherEntry(new DateEntry("Mon", new[] { new Span(hour + ".", 12), new Span("00", 10) }, At(hour)), "sun.png",
-                new WidgetTemperatureEntry(hour + "°", White, new Color2(1.0, 0.5, 0.25, 0.0), hour, hour), "n.png", "5", "m/s", 5, 1013, "1013 hPa", "rain.png", distance, "Kilometer", White);
+                new WidgetTemperatureEntry(hour + "°", White, new Color2(1.0, 0.5, 0.25, 0.0), hour, hour), "n.png", "5", "m/s", 5, 1013, "1013 hPa", "rain.png", distance, "mph", White);
 
         static PointWeatherEntryForUI Forecast(int hour, double celsius) =>
             new PointWeatherEntryForUI(new DateEntry("Mon", new Span[0], At(hour)), new TemperatureEntryForUI(celsius + "°", White, new Color2(1.0, 1.0, 0.0, 0.0)), "rain.png", White, "1000 hPa", "cloud.png", "s.png",
@@ -82,7 +82,7 @@ namespace DalleNo.Tests
             var asked = new List<Coordinate>();
             WidgetData updated = Some(Services.updateWidgetData(Point(13, 14), Provider(asked, Forecast(15, 21.7), Forecast(16, -3.7)), 6, 14, Now));
             Assert.Equal(new[] { A }, asked);
-            Assert.Equal(new[] { "21.7° 21", "-3.7° -3" }, ((WidgetData.PointWidget)updated).Item2.Select(e => e.Temperature.TemperatureText + " " + e.Temperature.TemperatureCelsius));
+            Assert.Equal(new[] { "21.7° 22", "-3.7° -4" }, ((WidgetData.PointWidget)updated).Item2.Select(e => e.Temperature.TemperatureText + " " + e.Temperature.TemperatureCelsius));
             Assert.Equal(new[] { At(15), At(16) }, ((WidgetData.PointWidget)updated).Item2.Select(e => e.Date.FullDate));
         }
 
@@ -110,7 +110,7 @@ namespace DalleNo.Tests
             var asked = new List<Coordinate>();
             WidgetData updated = Some(Services.updateWidgetData(Track(), Provider(asked, Forecast(14, 10), Forecast(15, 11), Forecast(16, 12)), 6, 15, Now));
             Assert.Equal(new[] { B }, asked);
-            Assert.Equal(new[] { "10° 0", "11° 50", "12° 100" }, ((WidgetData.TrackWidget)updated).Item2.Select(e => e.Temperature.TemperatureText + " " + e.Distance));
+            Assert.Equal(new[] { "10° 0 mph", "11° 50 mph", "12° 100 mph" }, ((WidgetData.TrackWidget)updated).Item2.Select(e => e.Temperature.TemperatureText + " " + e.Distance + " " + e.DistanceUnit));
         }
 
         [Fact]
@@ -119,7 +119,7 @@ namespace DalleNo.Tests
             var asked = new List<Coordinate>();
             WidgetData updated = Some(Services.updateWidgetData(Track(), Provider(asked, Forecast(17, 30), Forecast(18, 31)), 6, 16, At(17)));
             Assert.Equal(new[] { C }, asked);
-            Assert.Equal(new[] { "14° 0", "15° 50", "30° 100" }, ((WidgetData.TrackWidget)updated).Item2.Select(e => e.Temperature.TemperatureText + " " + e.Distance));
+            Assert.Equal(new[] { "14° 0 mph", "15° 50 mph", "30° 100 mph" }, ((WidgetData.TrackWidget)updated).Item2.Select(e => e.Temperature.TemperatureText + " " + e.Distance + " " + e.DistanceUnit));
         }
 
         class FakeBilling : IInAppBilling

@@ -131,7 +131,8 @@ namespace DalleNo.Droid.Widget
                     {
                         // Parsed with the current culture, so the stored distance text must use
                         // the device's decimal separator.
-                        var distance = DalleNo.SharedKernel.Distance.NewDistance(double.Parse(firstEntry.Distance), SpeedUnit.From(firstEntry.DistanceUnit));
+                        var stored = DalleNo.SharedKernel.Distance.NewDistance(double.Parse(firstEntry.Distance), SpeedUnit.From(firstEntry.DistanceUnit));
+                        var distance = DalleNo.SharedKernel.Distance.NewDistance(stored.GetValueIn(speedUnit), speedUnit);
                         updateViews.SetTextViewText(Resource.Id.widgetdistance, ((int)distance.GetValueIn(speedUnit)).ToString());
                         updateViews.SetTextViewText(Resource.Id.widget_spunit, distance.GetDisplayUnit());
                     }

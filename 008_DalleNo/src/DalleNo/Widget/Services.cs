@@ -30,7 +30,7 @@ namespace DalleNo.Widget
             // Casting to int truncates toward zero, so 21.9 becomes 21 and -3.7 becomes -3.
             int temperatureValue = (int)temperature.Item1;
             temperature = x.Record.Temperature;
-            WidgetTemperatureEntry temperatureEntry = new WidgetTemperatureEntry(temperatureText, temperatureColor, temperatureColorRef, temperatureValue, (int)temperature.Item1);
+            WidgetTemperatureEntry temperatureEntry = new WidgetTemperatureEntry(temperatureText, temperatureColor, temperatureColorRef, temperatureValue, (int)Math.Round(temperature.GetValueIn(TemperatureUnit.Celsius)));
             string windImage = x.WindImage;
             WindSpeed windSpeed = x.Record.WindSpeed;
             double windValue = windSpeed.Item1;
@@ -54,7 +54,7 @@ namespace DalleNo.Widget
             Temperature temperature = x.Record.Temperature;
             int temperatureValue = (int)temperature.Item1;
             temperature = x.Record.Temperature;
-            WidgetTemperatureEntry temperatureEntry = new WidgetTemperatureEntry(temperatureText, temperatureColor, temperatureColorRef, temperatureValue, (int)temperature.Item1);
+            WidgetTemperatureEntry temperatureEntry = new WidgetTemperatureEntry(temperatureText, temperatureColor, temperatureColorRef, temperatureValue, (int)Math.Round(temperature.GetValueIn(TemperatureUnit.Celsius)));
             string windImage = x.WindImage;
             WindSpeed windSpeed = x.Record.WindSpeed;
             double windValue = windSpeed.Item1;
@@ -262,7 +262,7 @@ namespace DalleNo.Widget
 
         /// <summary>
         /// Overwrites an entry whose FullDate equals the target with the given entry's values but
-        /// keeps x.ap from the stored entry. Other entries pass through unchanged.
+        /// keeps the distance (x.ap) and its unit (x.aq) from the stored entry. Other entries pass through unchanged.
         /// </summary>
         internal class ReplaceMatchingEntry : FSharpFunc<WidgetWeatherEntry, FSharpOption<WidgetWeatherEntry>>
         {
@@ -279,7 +279,7 @@ namespace DalleNo.Widget
             {
                 if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<DateTime>(x.af.FullDate, TargetDate))
                 {
-                    return FSharpOption<WidgetWeatherEntry>.Some(new WidgetWeatherEntry(firstEntry.af, firstEntry.ag, firstEntry.ah, firstEntry.ai, firstEntry.aj, firstEntry.ak, firstEntry.al, firstEntry.am, firstEntry.an, firstEntry.ao, x.ap, firstEntry.aq, firstEntry.ar));
+                    return FSharpOption<WidgetWeatherEntry>.Some(new WidgetWeatherEntry(firstEntry.af, firstEntry.ag, firstEntry.ah, firstEntry.ai, firstEntry.aj, firstEntry.ak, firstEntry.al, firstEntry.am, firstEntry.an, firstEntry.ao, x.ap, x.aq, firstEntry.ar));
                 }
                 return FSharpOption<WidgetWeatherEntry>.Some(x);
             }
@@ -305,7 +305,7 @@ namespace DalleNo.Widget
 
         /// <summary>
         /// Replaces each stored entry with the first forecast entry that has the same FullDate,
-        /// keeping x.ap from the stored one. Entries without a match stay as they are.
+        /// keeping the stored distance (x.ap) and its unit (x.aq). Entries without a match stay as they are.
         /// </summary>
         internal class MergeDetailedEntry<TEntries> : FSharpFunc<WidgetWeatherEntry, FSharpOption<WidgetWeatherEntry>> where TEntries : IEnumerable<PointWeatherEntryForUI>
         {
@@ -327,7 +327,7 @@ namespace DalleNo.Widget
                 }
                 PointWeatherEntryForUI value = found.Value;
                 WidgetWeatherEntry item = Services.toWidgetWeatherEntry(value);
-                return FSharpOption<WidgetWeatherEntry>.Some(new WidgetWeatherEntry(item.af, item.ag, item.ah, item.ai, item.aj, item.ak, item.al, item.am, item.an, item.ao, x.ap, item.aq, item.ar));
+                return FSharpOption<WidgetWeatherEntry>.Some(new WidgetWeatherEntry(item.af, item.ag, item.ah, item.ai, item.aj, item.ak, item.al, item.am, item.an, item.ao, x.ap, x.aq, item.ar));
             }
         }
 
