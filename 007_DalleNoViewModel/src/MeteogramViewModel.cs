@@ -1608,9 +1608,7 @@ namespace DalleNo.ViewModel
                 else
                 {
                     IEntryPopupLoader loader = Resolver.Resolve<IEntryPopupLoader>();
-                    // Raw resource keys are passed here, not localized strings, unlike the save
-                    // alert.
-                    loader.DisplayAlertTimeout("MeteogramLoadErrorHeaderText", "MeteogramLoadErrorBodyText");
+                    loader.DisplayAlertTimeout(Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorHeaderText"), Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorBodyText"));
                     updateStep = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
 
@@ -2268,7 +2266,7 @@ namespace DalleNo.ViewModel
                 else
                 {
                     IEntryPopupLoader loader = Resolver.Resolve<IEntryPopupLoader>();
-                    loader.DisplayAlertTimeout("MeteogramLoadErrorHeaderText", "MeteogramLoadErrorBodyText");
+                    loader.DisplayAlertTimeout(Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorHeaderText"), Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorBodyText"));
                     updateStep = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
 
