@@ -112,6 +112,7 @@ namespace Android.App
         public int RequestCode { get; }
         public Intent Intent { get; }
         public PendingIntentFlags Flags { get; }
+        public bool IsBroadcast => broadcast;
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, requestCode, intent, flags, false);
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, requestCode, intent, flags, true);
         public void Send()

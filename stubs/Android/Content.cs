@@ -370,6 +370,7 @@ namespace Android.OS
         internal readonly Dictionary<string, object> Map = new Dictionary<string, object>();
         internal void Put(string key, object value) => Map[key] = value;
         public object Get(string key) => Map.TryGetValue(key, out var v) ? v : null;
+        public ICollection<string> KeySet() => Map.Keys.ToList();
         public void PutString(string key, string value) => Put(key, value);
         public string GetString(string key) => Get(key) as string;
         public int[] GetIntArray(string key) => Get(key) as int[];

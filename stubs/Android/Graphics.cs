@@ -100,6 +100,13 @@ namespace Android.Graphics
     public class BitmapFactory : Java.Lang.Object
     {
         public class Options : Java.Lang.Object { }
+        /// <summary>The app's drawables are blank here: the bitmap of one is a blank pixel that keeps the drawable's id.</summary>
+        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id)
+        {
+            var bitmap = Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888);
+            bitmap.ResourceId = id;
+            return bitmap;
+        }
     }
 
     /// <summary>An ARGB pixel bitmap; Compress writes it as PNG.</summary>
@@ -112,6 +119,8 @@ namespace Android.Graphics
         Bitmap(int width, int height) { Width = width; Height = height; Pixels = new int[width * height]; }
         public int Width { get; }
         public int Height { get; }
+        /// <summary>The drawable it was decoded from (0 if none).</summary>
+        internal int ResourceId { get; set; }
         public bool IsRecycled { get; private set; }
         public void Recycle() => IsRecycled = true;
         public static Bitmap CreateBitmap(int width, int height, Config config)
@@ -223,7 +232,12 @@ namespace Android.Graphics.Drawables
 
     public class BitmapDrawable : Drawable
     {
-        public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
+        public BitmapDrawable(Bitmap bitmap)
+        {
+            Bitmap = bitmap;
+            ResourceId = bitmap?.ResourceId ?? 0;
+            ResourceName = ResourceId == 0 ? null : Android.Content.Res.Resources.NameOf(ResourceId);
+        }
         public Bitmap Bitmap { get; }
         public override int IntrinsicWidth => Bitmap?.Width ?? 0;
         public override int IntrinsicHeight => Bitmap?.Height ?? 0;

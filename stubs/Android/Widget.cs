@@ -55,6 +55,10 @@ namespace Android.Widget
         public virtual Typeface Typeface { get; set; } = Typeface.Default;
         public virtual void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = Typeface.Create(tf, style);
         public virtual string Hint { get; set; }
+        Drawable[] compound = new Drawable[4];
+        /// <summary>The images beside the text: left, top, right, bottom.</summary>
+        public Drawable[] GetCompoundDrawables() => (Drawable[])compound.Clone();
+        public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) => compound = new[] { left, top, right, bottom };
         public virtual InputTypes InputType { get; set; }
         public virtual ImeAction ImeOptions { get; set; }
         protected override (int width, int height) MeasureContent(int widthMeasureSpec, int heightMeasureSpec)
@@ -69,26 +73,72 @@ namespace Android.Widget
     public class EditText : TextView { public EditText(Context context) : base(context) { } }
     public class Button : TextView { public Button(Context context) : base(context) { } }
 
-    /// <summary>Typing (setting Text) runs the adapter's filter from Threshold characters on; PerformItemClick picks a suggestion.</summary>
+    /// <summary>Typing (setting Text) runs the adapter's filter from Threshold characters on; the suggestions the adapter then
+    /// announces are shown in a drop-down list (DropDown, while IsPopupShowing), whose item click (PerformItemClick) picks one.</summary>
     public class AutoCompleteTextView : EditText
     {
         bool completing;
+        IListAdapter adapter;
         public AutoCompleteTextView(Context context) : base(context)
         {
             TextChanged += (s, e) =>
             {
                 if (!completing && Adapter is IFilterable f && Text.Length >= Threshold) f.Filter?.InvokeFilter(new CharSequence(Text));
             };
+            DropDown = new ListView(context);
+            DropDown.ItemClick += (s, e) => PerformItemClick(e.Position);
         }
         public int Threshold { get; set; } = 2;
-        public virtual IListAdapter Adapter { get; set; }
+        public virtual IListAdapter Adapter
+        {
+            get => adapter;
+            set
+            {
+                adapter = value;
+                if (!(value is BaseAdapter announcing)) return;
+                announcing.DataSetChanged += (s, e) => ShowDropDown();
+                announcing.DataSetInvalidated += (s, e) => DismissDropDown();
+            }
+        }
+        /// <summary>The drop-down list of suggestions, a row per adapter item.</summary>
+        public ListView DropDown { get; }
+        public bool IsPopupShowing { get; private set; }
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
         public event EventHandler<AdapterView.ItemSelectedEventArgs> ItemSelected;
+        public void ShowDropDown()
+        {
+            DropDown.RemoveAllViews();
+            for (int i = 0; i < Adapter.Count; i++) DropDown.AddView(Adapter.GetView(i, null, DropDown));
+            IsPopupShowing = Adapter.Count > 0;
+        }
+        public void DismissDropDown() { IsPopupShowing = false; DropDown.RemoveAllViews(); }
         public void PerformItemClick(int position)
         {
             completing = true;
             try { Text = Adapter.GetItem(position)?.ToString(); } finally { completing = false; }
+            DismissDropDown();
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, position));
+        }
+    }
+
+    /// <summary>A slider: Progress from 0 to Max; the user's moves are announced.</summary>
+    public class SeekBar : View
+    {
+        public SeekBar(Context context) : base(context) { }
+        public int Max { get; set; } = 100;
+        public int Progress { get; private set; }
+        public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
+        public void SetProgress(int progress, bool fromUser)
+        {
+            Progress = System.Math.Clamp(progress, 0, Max);
+            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
+        }
+        public sealed class ProgressChangedEventArgs : EventArgs
+        {
+            public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; }
+            public SeekBar SeekBar { get; }
+            public int Progress { get; }
+            public bool FromUser { get; }
         }
     }
 
@@ -243,5 +293,14 @@ namespace Android.Support.V7.App
 
 namespace Android.Support.V4.Widget
 {
-    public class DrawerLayout : ViewGroup { public DrawerLayout(Context context) : base(context) { } }
+    /// <summary>A layout whose drawer (its last child) slides in over the content; opening and closing are announced.</summary>
+    public class DrawerLayout : ViewGroup
+    {
+        bool open;
+        public DrawerLayout(Context context) : base(context) { }
+        public event EventHandler DrawerOpened, DrawerClosed;
+        public bool IsDrawerOpen(int drawerGravity) => open;
+        public void OpenDrawer(int gravity) { if (open) return; open = true; DrawerOpened?.Invoke(this, EventArgs.Empty); }
+        public void CloseDrawer(int gravity) { if (!open) return; open = false; DrawerClosed?.Invoke(this, EventArgs.Empty); }
+    }
 }

@@ -1,22 +1,26 @@
 // Stand-in for Android itself (the system that runs an app), as far as DalleNo.Droid needs it: the manifest's launcher
-// activity, activity lifecycles, broadcasts, started services, a home-screen widget and its alarms; the popup window
-// that Rg.Plugins.Popup's Android half would open; the user's clicks, map taps and back key.
+// activity, activity lifecycles, broadcasts, started services, a home-screen widget and its alarms, the end of the app's
+// process; the popup window that Rg.Plugins.Popup's Android half would open; what the screen shows, and the user's
+// clicks, long presses, typing, pickers, slider, side menu, map taps, drawing, back, home and launcher keys.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 using System.Xml.Linq;
 using Android.App;
 using Android.Appwidget;
 using Android.Content;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
+using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using Rg.Plugins.Popup.Events;
 using Rg.Plugins.Popup.Services;
+using Android.Support.V4.Widget;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 
@@ -24,10 +28,11 @@ namespace AndroidHost
 {
     /// <summary>
     /// Plays Android's part for one app: reads its manifest, starts the launcher activity and every activity asked for,
-    /// moving them through their lifecycle (only the top one resumed, a noHistory one finished once covered); delivers
-    /// broadcasts to the receivers they name or whose filters take them; runs started services; places a widget and
-    /// sends its due alarms. The app's calls run on its main thread; what it asks from any thread is queued there.
-    /// Runtime.Exit ends the app's activities, not this program. Writes a line for each activity, page, popup and widget shown,
+    /// moving them through their lifecycle (only the top one resumed, a stopped one's instance state saved, a noHistory one
+    /// finished once covered); delivers broadcasts to the receivers they name or whose filters take them; runs started
+    /// services; places a widget and sends its due alarms. The app's calls run on its main thread; what it asks from any
+    /// thread is queued there. Runtime.Exit ends the app's process where ExitProcess is set (the start command runs the
+    /// app in a process of its own), else only its activities. Writes a line for each activity, page, popup and widget shown,
     /// and lays the screen out when a page appears.
     /// </summary>
     public sealed class Phone : IDisposable
@@ -46,6 +51,7 @@ namespace AndroidHost
         AView widget;
         string widgetLine;
         int startId;
+        readonly List<Intent> requested = new List<Intent>(); // activities asked for and not started yet
 
         public Phone(Assembly app, TextWriter log)
         {
@@ -54,6 +60,10 @@ namespace AndroidHost
             using var manifest = app.GetManifestResourceStream(app.GetManifestResourceNames().Single(n => n.EndsWith("AndroidManifest.xml")));
             application = XDocument.Load(manifest).Root.Element("application");
         }
+
+        /// <summary>Ends the app's process (Runtime.Exit), given the phone's state for the app's next process (SaveState);
+        /// unset, Runtime.Exit ends only the app's activities.</summary>
+        public Action<string> ExitProcess { get; set; }
 
         public static Context Context => Android.App.Application.Context;
         public Activity Top { get { lock (stack) return stack.LastOrDefault(); } }
@@ -73,7 +83,7 @@ namespace AndroidHost
             Context.ServiceRequested += OnServiceRequested;
             Context.BroadcastSent += OnBroadcastSent;
             Activity.Finished += OnFinished;
-            Java.Lang.Runtime.Exited += OnExit;
+            Java.Lang.Runtime.Exited += OnRuntimeExit;
             PopupNavigation.Instance.Pushed += OnPopupPushed;
             PopupNavigation.Instance.Popped += OnPopupPopped;
         }
@@ -93,15 +103,22 @@ namespace AndroidHost
             Context.ServiceRequested -= OnServiceRequested;
             Context.BroadcastSent -= OnBroadcastSent;
             Activity.Finished -= OnFinished;
-            Java.Lang.Runtime.Exited -= OnExit;
+            Java.Lang.Runtime.Exited -= OnRuntimeExit;
             PopupNavigation.Instance.Pushed -= OnPopupPushed;
             PopupNavigation.Instance.Popped -= OnPopupPopped;
             MainThread.Stop();
             foreach (var service in services.Values.OfType<IntentService>()) service.Work.Wait(20000);
         }
 
-        void OnActivityRequested(Context from, Intent intent) => MainThread.Post(() =>
+        void OnActivityRequested(Context from, Intent intent)
         {
+            lock (requested) requested.Add(intent);
+            MainThread.Post(() => StartActivity(intent));
+        }
+
+        void StartActivity(Intent intent)
+        {
+            lock (requested) if (!requested.Remove(intent)) return; // the process that asked for it has ended
             if (Declared("activity", intent) == null) { Say("intent: " + intent); return; }
             var top = Top;
             if (top?.GetType() == intent.ComponentType && Is(top, "launchMode", "singleTop")) return;
@@ -116,7 +133,7 @@ namespace AndroidHost
             if (top == null) return;
             MoveTo(top, 1);
             if (Is(top, "noHistory", "true")) top.Finish();
-        });
+        }
 
         void OnFinished(Activity activity) => MainThread.Post(() =>
         {
@@ -126,7 +143,15 @@ namespace AndroidHost
             if (top && Top != null) MoveTo(Top, 3);
         });
 
-        /// <summary>The process ends: its activities are destroyed, top first (an activity it asked for before still starts).</summary>
+        /// <summary>The app's process ends: in a process of its own, at once, the activities it asked for left to start in the
+        /// next one; else its activities are destroyed, top first (an activity it asked for before still starts).</summary>
+        void OnRuntimeExit(int status)
+        {
+            List<Intent> asked;
+            lock (requested) { asked = requested.ToList(); if (ExitProcess != null) requested.Clear(); }
+            if (ExitProcess != null) ExitProcess(SaveState(asked)); else OnExit(status);
+        }
+
         void OnExit(int status)
         {
             List<Activity> ended;
@@ -150,6 +175,7 @@ namespace AndroidHost
             while (s > state)
             {
                 states[a] = --s;
+                if (s == 1 && state == 1 && !a.IsFinishing) a.PerformSaveInstanceState(new Android.OS.Bundle()); // stopped, to come back
                 if (s == 2) a.PerformPause(); else if (s == 1) a.PerformStop(); else a.PerformDestroy();
             }
             if (state == 0) states.Remove(a);
@@ -211,14 +237,63 @@ namespace AndroidHost
         /// <summary>The user places the app's widget on the home screen: the first one enables the provider, each one is updated.</summary>
         public void PlaceWidget()
         {
-            var receiver = application.Elements("receiver").First(r => r.Elements("meta-data").Any(m => Name(m) == "android.appwidget.provider"));
-            var type = app.GetType(Name(receiver));
             var manager = AppWidgetManager.GetInstance(Context);
-            widgetProvider = new ComponentName(Context, Name(receiver));
+            var type = WidgetProvider();
             var id = manager.GetAppWidgetIds(widgetProvider).Length + 1;
             manager.BindAppWidgetIdIfAllowed(id, widgetProvider);
             if (id == 1) Broadcast(new Intent(Context, type).SetAction(AppWidgetManager.ActionAppwidgetEnabled));
             Broadcast(new Intent(Context, type).SetAction(AppWidgetManager.ActionAppwidgetUpdate).PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { id }));
+        }
+
+        /// <summary>The receiver that provides the app's widget.</summary>
+        Type WidgetProvider()
+        {
+            var receiver = application.Elements("receiver").First(r => r.Elements("meta-data").Any(m => Name(m) == "android.appwidget.provider"));
+            widgetProvider = new ComponentName(Context, Name(receiver));
+            return app.GetType(Name(receiver));
+        }
+
+        sealed record SavedIntent(string Component, string Action, Dictionary<string, string> Strings, Dictionary<string, int[]> IntArrays);
+        sealed record SavedAlarm(AlarmType Type, long TriggerAtMillis, long IntervalMillis, int RequestCode, PendingIntentFlags Flags, bool Broadcast, SavedIntent Intent);
+        sealed record SavedState(List<SavedIntent> Activities, int[] Widgets, List<SavedAlarm> Alarms);
+
+        static SavedIntent Save(Intent intent)
+        {
+            var extras = intent.Extras;
+            var keys = extras?.KeySet() ?? new List<string>();
+            return new SavedIntent(intent.Component?.ClassName, intent.Action, keys.Where(k => extras.Get(k) is string).ToDictionary(k => k, k => extras.GetString(k)),
+                keys.Where(k => extras.Get(k) is int[]).ToDictionary(k => k, k => extras.GetIntArray(k)));
+        }
+
+        Intent Load(SavedIntent saved)
+        {
+            var intent = (saved.Component == null ? new Intent() : new Intent(Context, app.GetType(saved.Component))).SetAction(saved.Action);
+            foreach (var p in saved.Strings) intent.PutExtra(p.Key, p.Value);
+            foreach (var p in saved.IntArrays) intent.PutExtra(p.Key, p.Value);
+            return intent;
+        }
+
+        /// <summary>What of the phone outlives the app's process: the activities to start, the widgets placed, the alarms set.</summary>
+        public string SaveState(IEnumerable<Intent> start) => JsonSerializer.Serialize(new SavedState(start.Select(Save).ToList(),
+            widgetProvider == null ? new int[0] : AppWidgetManager.GetInstance(Context).GetAppWidgetIds(widgetProvider),
+            AlarmManager.Alarms.Select(a => new SavedAlarm(a.Type, a.TriggerAtMillis, a.IntervalMillis, a.Operation.RequestCode, a.Operation.Flags, a.Operation.IsBroadcast, Save(a.Operation.Intent))).ToList()));
+
+        /// <summary>A new process of the app (after SaveState): the widgets placed before are on the home screen again and
+        /// updated by their provider, the alarms set before go on, and the activities asked for start.</summary>
+        public void Restore(string state)
+        {
+            var saved = JsonSerializer.Deserialize<SavedState>(state);
+            if (saved.Widgets.Length > 0)
+            {
+                var type = WidgetProvider();
+                foreach (var id in saved.Widgets) AppWidgetManager.GetInstance(Context).BindAppWidgetIdIfAllowed(id, widgetProvider);
+                Broadcast(new Intent(Context, type).SetAction(AppWidgetManager.ActionAppwidgetUpdate).PutExtra(AppWidgetManager.ExtraAppwidgetIds, saved.Widgets));
+            }
+            var alarms = (AlarmManager)Context.GetSystemService(Context.AlarmService);
+            foreach (var a in saved.Alarms)
+                alarms.SetInexactRepeating(a.Type, a.TriggerAtMillis, a.IntervalMillis, a.Broadcast ? PendingIntent.GetBroadcast(Context, a.RequestCode, Load(a.Intent), a.Flags)
+                    : PendingIntent.GetActivity(Context, a.RequestCode, Load(a.Intent), a.Flags));
+            foreach (var intent in saved.Activities) OnActivityRequested(Context, Load(intent));
         }
 
         void ShowWidget()
@@ -247,29 +322,149 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>One line of the user's input: click &lt;view id or image&gt;, tap &lt;latitude&gt; &lt;longitude&gt;, back.</summary>
+        const string Commands = "commands: screen, click <id | image | text>, longclick <text>, type <text>, pick <item>, slide <value>, menu, " +
+            "tap <latitude> <longitude>, draw <latitude> <longitude> <latitude> <longitude> [...], back, home, launch";
+
+        /// <summary>One line of the user's input (Commands); each acts on what is shown now, on the app's main thread.</summary>
         public void Command(string line)
         {
             var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 2 && w[0] == "click") MainThread.Post(() => { if (!Click(w[1])) Say("no view to click: " + w[1]); });
-            else if (w.Length == 3 && w[0] == "tap" && double.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
-                && double.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude)) MainThread.Post(() => TapMap(latitude, longitude));
-            else if (w.Length == 1 && w[0] == "back") MainThread.Post(() => { if (Dialog.Showing.LastOrDefault() is Dialog d) d.OnBackPressed(); else Top?.OnBackPressed(); });
-            else if (w.Length > 0) Say("commands: click <view id or image>, tap <latitude> <longitude>, back");
+            var rest = w.Length > 1 ? line.Trim().Substring(w[0].Length).Trim() : "";
+            var numbers = w.Skip(1).Select(x => double.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out var n) ? n : double.NaN).ToArray();
+            bool places = numbers.Length >= 2 && numbers.Length % 2 == 0 && !numbers.Any(double.IsNaN);
+            Action action = (w.FirstOrDefault(), rest != "") switch
+            {
+                ("screen", false) => Screen,
+                ("click", true) => () => { if (!Click(rest)) Say("no view to click: " + rest); },
+                ("longclick", true) => () => { if (!LongClick(rest)) Say("no view to long-click: " + rest); },
+                ("type", true) => () => { if (!Type(rest)) Say("no text box shown"); },
+                ("pick", true) => () => { if (!Shown().OfType<PickerRenderer>().Any(p => p.Select(rest))) Say("no picker shown holds " + rest); },
+                ("slide", true) when numbers.Length == 1 && !double.IsNaN(numbers[0]) =>
+                    () => { if (Shown().OfType<SliderRenderer>().FirstOrDefault() is SliderRenderer r) r.Element.Value = numbers[0]; else Say("no slider shown"); },
+                ("menu", false) => () => Shown().OfType<DrawerLayout>().FirstOrDefault()?.OpenDrawer((int)GravityFlags.Left),
+                ("tap", true) when places && numbers.Length == 2 => () => TapMap(numbers[0], numbers[1]),
+                ("draw", true) when places && numbers.Length >= 4 =>
+                    () => Draw(Enumerable.Range(0, numbers.Length / 2).Select(i => new LatLng(numbers[2 * i], numbers[2 * i + 1])).ToList()),
+                ("back", false) => () => { if (Dialog.Showing.LastOrDefault() is Dialog d) d.OnBackPressed(); else Top?.OnBackPressed(); },
+                ("home", false) => () => { if (Top != null) MoveTo(Top, 1); },
+                ("launch", false) => () => { if (Top == null) Launch(); else MoveTo(Top, 3); },
+                (null, _) => null,
+                _ => () => Say(Commands),
+            };
+            if (action != null) MainThread.Post(action);
         }
 
         static IEnumerable<AView> All(AView v) => v is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => All(g.GetChildAt(i))).Prepend(v)
             : v == null ? Enumerable.Empty<AView>() : new[] { v };
 
-        /// <summary>Clicks the view of that id, or the clickable image of that drawable, in the dialog on top, else in the
-        /// top activity, else on the widget.</summary>
-        public bool Click(string name)
+        /// <summary>What is shown, top first, each with its views: while the app is in front (its top activity resumed) the
+        /// dialogs, the drop-down of a text box, the top activity's popups and its content; then the widget on the home screen.</summary>
+        IEnumerable<(string Name, AView Root)> Layers()
+        {
+            var inFront = Top != null && states.TryGetValue(Top, out var state) && state == 3;
+            foreach (var dialog in Dialog.Showing.Reverse().Where(d => inFront)) yield return ("dialog", dialog.Window.DecorView);
+            var decor = inFront ? Top.Window.DecorView : null;
+            foreach (var box in Visible(decor).OfType<AutoCompleteTextView>().Where(b => b.IsPopupShowing)) yield return ("suggestions", box.DropDown);
+            for (int i = (decor?.ChildCount ?? 0) - 1; i >= 0; i--) yield return (i == 0 ? Top.GetType().Name : "popup", decor.GetChildAt(i));
+            if (widget != null) yield return ("widget", widget);
+        }
+
+        /// <summary>The view and the visible views in it, in reading order; an open drawer before the content under it.</summary>
+        static IEnumerable<AView> Visible(AView v)
+        {
+            if (v == null || v.Visibility != ViewStates.Visible) return Enumerable.Empty<AView>();
+            if (!(v is ViewGroup g)) return new[] { v };
+            var children = Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt);
+            return (g is DrawerLayout ? children.Reverse() : children).SelectMany(Visible).Prepend(v);
+        }
+
+        IEnumerable<AView> Shown() => Layers().SelectMany(l => Visible(l.Root));
+
+        /// <summary>The view shown with that id, image (drawable) or text (or line of text), top layer first.</summary>
+        AView Find(string name)
         {
             var id = Context.Resources.GetIdentifier(name, "id", null);
-            var roots = Dialog.Showing.Reverse().Select(d => (AView)d.Window.DecorView).Append(Top?.Window.DecorView).Append(widget);
-            var view = roots.SelectMany(All).FirstOrDefault(v => id != 0 && v.Id == id || v.HasOnClickListeners && (v as ImageView)?.Drawable?.ResourceName == name);
-            try { return view != null && view.PerformClick(); }
-            catch (InvalidOperationException e) when (All(widget).Contains(view)) { Say("widget: " + e.Message); return true; } // the launcher's, not the app's
+            return Shown().FirstOrDefault(v => id != 0 && v.Id == id || Images(v).Contains(name, StringComparer.OrdinalIgnoreCase)
+                || v is TextView t && t.Text.Split('\n').Select(l => l.Trim()).Append(t.Text).Contains(name));
+        }
+
+        /// <summary>The names of the drawables the view shows: an image view's, a text view's beside its text.</summary>
+        static IEnumerable<string> Images(AView v) => (v is ImageView i ? new[] { i.Drawable } : (v as TextView)?.GetCompoundDrawables() ?? new Drawable[0])
+            .Select(d => d?.ResourceName).Where(n => n != null);
+
+        /// <summary>Clicks what shows that id, image or text: the touch goes to the first of it and its parents that takes a click,
+        /// or that is a row of a list (the list's item click); the widget's clicks are the launcher's.</summary>
+        public bool Click(string name)
+        {
+            for (var v = Find(name); v != null; v = v.Parent)
+            {
+                try { if (v.HasOnClickListeners) return v.PerformClick(); }
+                catch (InvalidOperationException e) when (All(widget).Contains(v)) { Say("widget: " + e.Message); return true; } // the launcher's, not the app's
+                if (v.Parent is AdapterView list)
+                {
+                    var position = Enumerable.Range(0, list.ChildCount).First(i => list.GetChildAt(i) == v);
+                    return list.PerformItemClick(v, position, position);
+                }
+            }
+            return false;
+        }
+
+        /// <summary>A long press on what shows that id, image or text: the first of it and its parents that takes one.</summary>
+        bool LongClick(string name)
+        {
+            for (var v = Find(name); v != null; v = v.Parent) if (v.PerformLongClick()) return true;
+            return false;
+        }
+
+        /// <summary>Enters the text into the text box shown (a picker's box aside), in place of what it held.</summary>
+        bool Type(string text)
+        {
+            var box = Shown().OfType<EditText>().FirstOrDefault(e => !(e.Parent is PickerRenderer));
+            if (box != null) box.Text = text;
+            return box != null;
+        }
+
+        /// <summary>Prints what the screen shows, top layer first: the texts, text boxes [..], images (..), sliders and maps of
+        /// the visible views; a list's row, a toolbar or a horizontal row of views on one line.</summary>
+        void Screen()
+        {
+            var lines = new List<string> { "screen:" };
+            foreach (var (name, root) in Layers())
+            {
+                var shown = Describe(root).Where(l => l != "").ToList();
+                if (shown.Count > 0) lines.AddRange(shown.Select(l => "    " + l).Prepend("  " + name + ":"));
+            }
+            Say(string.Join(Environment.NewLine, lines));
+        }
+
+        static IEnumerable<string> Describe(AView v)
+        {
+            if (v == null || v.Visibility != ViewStates.Visible) yield break;
+            var own = v switch
+            {
+                EditText box => "[" + (box.Text != "" ? box.Text : box.Hint) + "]",
+                TextView text => string.Join(" ", Images(text).Select(n => "(" + n + ")").Concat(text.Text.Split('\n').Select(l => l.Trim())).Where(l => l != "")),
+                ImageView image => image.Drawable?.ResourceName is string drawable ? "(" + drawable + ")" : null,
+                SeekBar => $"<slider {(v.Parent as SliderRenderer)?.Element.Value:0.#}>",
+                MapView map => MapShown(map),
+                _ => null,
+            };
+            if (own != null) yield return own;
+            if (!(v is ViewGroup g)) yield break;
+            var children = Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt);
+            if (g is DrawerLayout) children = children.Reverse();
+            if (g is AdapterView) foreach (var row in children) yield return string.Join("  ", Describe(row).Where(l => l != ""));
+            else if (g is Android.Support.V7.Widget.Toolbar || g is LinearLayout { Orientation: Orientation.Horizontal }) yield return string.Join("  ", children.SelectMany(Describe).Where(l => l != ""));
+            else foreach (var line in children.SelectMany(Describe)) yield return line;
+        }
+
+        static string MapShown(MapView view)
+        {
+            var map = (GoogleMap)typeof(MapView).GetField("map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+            if (map == null) return "(map)";
+            var at = map.CameraPosition;
+            return FormattableString.Invariant($"(map at {at.Target.Latitude:0.00}, {at.Target.Longitude:0.00}, zoom {at.Zoom:0.#})")
+                + string.Concat(map.Markers.Select(m => FormattableString.Invariant($" (marker at {m.Position.Latitude:0.00}, {m.Position.Longitude:0.00}") + (string.IsNullOrEmpty(m.Title) ? "" : " " + m.Title) + ")"));
         }
 
         /// <summary>Taps the map of the top activity at that place.</summary>
@@ -277,6 +472,36 @@ namespace AndroidHost
         {
             var map = All(Top?.Window.DecorView).OfType<MapView>().FirstOrDefault();
             map?.GetMapAsync(new MapReady(m => m.PerformMapClick(new LatLng(latitude, longitude))));
+        }
+
+        /// <summary>A finger on the view: the touch goes to it, then to its parents, until one takes it.</summary>
+        static AView Touch(AView v, MotionEventActions action, float x = 0, float y = 0)
+        {
+            for (; v != null; v = v.Parent) if (v.OnTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))) return v;
+            return null;
+        }
+
+        /// <summary>Holds the map's left thumb, draws through the places (screen points of the map's projection) on whatever
+        /// on top takes the finger, lifts it and lets the thumb go.</summary>
+        void Draw(List<LatLng> places)
+        {
+            var thumb = Shown().FirstOrDefault(v => Images(v).Contains("ic_launcher_thumb_l"));
+            var mapView = Shown().OfType<MapView>().FirstOrDefault();
+            if (thumb == null || mapView == null) { Say("no map with a thumb to draw on"); return; }
+            mapView.GetMapAsync(new MapReady(map =>
+            {
+                var points = places.Select(map.Projection.ToScreenLocation).ToList();
+                Touch(thumb, MotionEventActions.Down);
+                // Android gives the touch to the top view first: the views in reverse drawing order, each before its parent.
+                static IEnumerable<AView> TopFirst(AView v) => v == null || v.Visibility != ViewStates.Visible ? Enumerable.Empty<AView>()
+                    : v is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Reverse().SelectMany(i => TopFirst(g.GetChildAt(i))).Append(v) : new[] { v };
+                MotionEvent At(MotionEventActions action, Android.Graphics.Point p) => MotionEvent.Obtain(0, 0, action, p.X, p.Y, 0);
+                var layer = TopFirst(Top.Window.DecorView.GetChildAt(0)).FirstOrDefault(v => v.OnTouchEvent(At(MotionEventActions.Down, points[0])));
+                foreach (var p in points.Skip(1).SkipLast(1)) layer?.OnTouchEvent(At(MotionEventActions.Move, p));
+                layer?.OnTouchEvent(At(MotionEventActions.Up, points[^1]));
+                Touch(thumb, MotionEventActions.Up);
+                if (layer == null) Say("nothing took the drawing");
+            }));
         }
 
         sealed class MapReady : IOnMapReadyCallback

@@ -18,6 +18,12 @@ using AView = Android.Views.View;
 [assembly: ExportRenderer(typeof(NavigationPage), typeof(NavigationPageRenderer))]
 [assembly: ExportRenderer(typeof(Cell), typeof(CellRenderer))]
 [assembly: ExportRenderer(typeof(ViewCell), typeof(ViewCellRenderer))]
+[assembly: ExportRenderer(typeof(TextCell), typeof(TextCellRenderer))]
+[assembly: ExportRenderer(typeof(Image), typeof(ImageRenderer))]
+[assembly: ExportRenderer(typeof(ImageButton), typeof(ImageButtonRenderer))]
+[assembly: ExportRenderer(typeof(Entry), typeof(EntryRenderer))]
+[assembly: ExportRenderer(typeof(Picker), typeof(PickerRenderer))]
+[assembly: ExportRenderer(typeof(Slider), typeof(SliderRenderer))]
 
 namespace Xamarin.Forms.Platform.Android
 {

@@ -2,9 +2,13 @@
 // that DalleNo.Droid's renderers extend: an Android view that follows one Forms element (SetElement calls OnElementChanged,
 // the element's property changes call OnElementPropertyChanged), holds its children's renderers and shows a native control;
 // a list whose rows its cells' renderers make (GetCell); the drawer of a master-detail page; and the colour, font and
-// bitmap helpers the renderers call.
+// bitmap helpers the renderers call. The plain Forms controls the app's pages hold get native views that take the user's
+// touches as the platform's do: images and image buttons, text entries, pickers, sliders, text cells, and a tap on an
+// element with a TapGestureRecognizer.
 using System;
+using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
 using Android.Content;
@@ -16,6 +20,9 @@ using AColor = Android.Graphics.Color;
 using ATextView = Android.Widget.TextView;
 using AButton = Android.Widget.Button;
 using AListView = Android.Widget.ListView;
+using AImageView = Android.Widget.ImageView;
+using AEditText = Android.Widget.EditText;
+using ASeekBar = Android.Widget.SeekBar;
 
 namespace Xamarin.Forms.Platform.Android
 {
@@ -54,6 +61,8 @@ namespace Xamarin.Forms.Platform.Android
                 Element.PropertyChanged += ElementPropertyChanged;
                 Visibility = Element.IsVisible ? ViewStates.Visible : ViewStates.Gone;
                 if (AutoPackage && old == null) Platform.Package(Element, this, this);
+                if (old == null && Element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                    Click += (s, a) => { foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(view); };
             }
             OnElementChanged(new ElementChangedEventArgs<TElement>(old, Element));
         }
@@ -103,7 +112,7 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    /// <summary>A native button: its text follows the element's, and its click is the element's Clicked.</summary>
+    /// <summary>A native button: its text and image follow the element's, and its click is the element's Clicked.</summary>
     public class ButtonRenderer : ViewRenderer<Button, AButton>
     {
         protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
@@ -114,14 +123,145 @@ namespace Xamarin.Forms.Platform.Android
                 SetNativeControl(new AButton(Context));
                 Control.Click += (s, a) => ((IButtonController)Element)?.SendClicked();
             }
-            if (e.NewElement != null) Control.Text = e.NewElement.Text;
+            if (e.NewElement != null) Show();
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Button.TextProperty.PropertyName) Control.Text = Element.Text;
+            if (e.PropertyName == Button.TextProperty.PropertyName || e.PropertyName == Button.ImageSourceProperty.PropertyName) Show();
         }
+
+        void Show()
+        {
+            Control.Text = Element.Text;
+            var id = Element.ImageSource is FileImageSource file ? Resources.GetIdentifier(Path.GetFileNameWithoutExtension(file.File), "drawable", null) : 0;
+            Control.SetCompoundDrawablesWithIntrinsicBounds(id == 0 ? null : Resources.GetDrawable(id), null, null, null);
+        }
+    }
+
+    /// <summary>A native image showing the app's drawable named by the source's file ("sun.png" shows sun).</summary>
+    public class ImageRenderer : ViewRenderer<Image, AImageView>
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<Image> e)
+        {
+            base.OnElementChanged(e);
+            if (Control == null) SetNativeControl(new AImageView(Context));
+            if (e.NewElement != null) Show(Control, e.NewElement.Source);
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Image.SourceProperty.PropertyName) Show(Control, Element.Source);
+        }
+
+        internal static void Show(AImageView view, ImageSource source)
+        {
+            var id = source is FileImageSource file ? view.Resources.GetIdentifier(Path.GetFileNameWithoutExtension(file.File), "drawable", null) : 0;
+            if (id != 0) view.SetImageResource(id); else view.SetImageBitmap(null);
+        }
+    }
+
+    /// <summary>A native image whose click is the image button's Clicked.</summary>
+    public class ImageButtonRenderer : ViewRenderer<ImageButton, AImageView>
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<ImageButton> e)
+        {
+            base.OnElementChanged(e);
+            if (Control == null)
+            {
+                SetNativeControl(new AImageView(Context));
+                Control.Click += (s, a) => ((IButtonController)Element)?.SendClicked();
+            }
+            if (e.NewElement != null) ImageRenderer.Show(Control, e.NewElement.Source);
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == ImageButton.SourceProperty.PropertyName) ImageRenderer.Show(Control, Element.Source);
+        }
+    }
+
+    /// <summary>A native text box: what the user types is the entry's Text, and the entry's Text is shown.</summary>
+    public class EntryRenderer : ViewRenderer<Entry, AEditText>
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            base.OnElementChanged(e);
+            if (Control == null)
+            {
+                SetNativeControl(new AEditText(Context));
+                Control.TextChanged += (s, a) => { if (Element != null && Element.Text != Control.Text) Element.Text = Control.Text; };
+            }
+            if (e.NewElement == null) return;
+            Control.Text = e.NewElement.Text;
+            Control.Hint = e.NewElement.Placeholder;
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Entry.TextProperty.PropertyName && Control.Text != (Element.Text ?? "")) Control.Text = Element.Text;
+        }
+    }
+
+    /// <summary>A native box showing the picker's selected item; the picker's list dialog sets SelectedIndex (Select).</summary>
+    public class PickerRenderer : ViewRenderer<Picker, AEditText>
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<Picker> e)
+        {
+            base.OnElementChanged(e);
+            if (Control == null) SetNativeControl(new AEditText(Context));
+            if (e.NewElement == null) return;
+            ((INotifyCollectionChanged)e.NewElement.Items).CollectionChanged += (s, a) => ShowSelected();
+            ShowSelected();
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Picker.SelectedIndexProperty.PropertyName) ShowSelected();
+        }
+
+        void ShowSelected()
+        {
+            Control.Hint = Element.Title;
+            Control.Text = Element.SelectedIndex >= 0 && Element.SelectedIndex < Element.Items.Count ? Element.Items[Element.SelectedIndex] : "";
+        }
+
+        /// <summary>The user chooses the item in the picker's list dialog; false if the picker has no such item.</summary>
+        public bool Select(string item)
+        {
+            var index = Element.Items.IndexOf(item);
+            if (index < 0) return false;
+            Element.SelectedIndex = index;
+            return true;
+        }
+    }
+
+    /// <summary>A native slider: moving it sets the slider's Value, and the Value sets its position (0..1000 over Minimum..Maximum).</summary>
+    public class SliderRenderer : ViewRenderer<Slider, ASeekBar>
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<Slider> e)
+        {
+            base.OnElementChanged(e);
+            if (Control == null)
+            {
+                SetNativeControl(new ASeekBar(Context) { Max = 1000 });
+                Control.ProgressChanged += (s, a) => { if (a.FromUser) Element.Value = Element.Minimum + (Element.Maximum - Element.Minimum) * a.Progress / Control.Max; };
+            }
+            if (e.NewElement != null) ShowValue();
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Slider.ValueProperty.PropertyName || e.PropertyName == Slider.MinimumProperty.PropertyName || e.PropertyName == Slider.MaximumProperty.PropertyName) ShowValue();
+        }
+
+        void ShowValue() => Control.SetProgress((int)Math.Round(Element.Maximum > Element.Minimum ? (Element.Value - Element.Minimum) / (Element.Maximum - Element.Minimum) * Control.Max : 0), false);
     }
 
     /// <summary>A native list whose adapter makes the header, a row per cell and the footer; the rows shown follow the cells.</summary>
@@ -189,6 +329,23 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    /// <summary>The row of a TextCell: its Text above its Detail.</summary>
+    public class TextCellRenderer : CellRenderer
+    {
+        protected override AView GetCellCore(Cell item, AView convertView, ViewGroup parent, Context context)
+        {
+            var cell = (TextCell)item;
+            var row = new global::Android.Widget.LinearLayout(context) { Orientation = global::Android.Widget.Orientation.Vertical };
+            ATextView text = new ATextView(context), detail = new ATextView(context);
+            void Show() { text.Text = cell.Text; detail.Text = cell.Detail; }
+            cell.PropertyChanged += (s, e) => Show();
+            Show();
+            row.AddView(text);
+            row.AddView(detail);
+            return row;
+        }
+    }
+
     public static class ColorExtensions
     {
         public static AColor ToAndroid(this Color self) =>
@@ -207,36 +364,48 @@ namespace Xamarin.Forms.Platform.Android
 
     public static class ResourceManager
     {
-        /// <summary>The drawable of that file name (e.g. "sun.png"), made off the calling thread; null if the app has none.
-        /// The app's drawables are blank here, so the bitmap is a blank pixel.</summary>
+        /// <summary>The drawable of that file name (e.g. "sun.png"), decoded off the calling thread; null if the app has none.</summary>
         public static Task<Bitmap> GetBitmapAsync(Resources resource, string name) => Task.Run(() =>
-            resource.GetIdentifier(Path.GetFileNameWithoutExtension(name), "drawable", null) == 0 ? null : Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888));
+            resource.GetIdentifier(Path.GetFileNameWithoutExtension(name), "drawable", null) is int id && id != 0 ? BitmapFactory.DecodeResource(resource, id) : null);
     }
 }
 
 namespace Xamarin.Forms.Platform.Android.AppCompat
 {
-    /// <summary>The drawer showing a master-detail page: child 0 holds the master page, child 1 the detail; both start
-    /// below the status bar (TopPadding).</summary>
+    /// <summary>The drawer showing a master-detail page: child 0 holds the detail page, child 1 the master page, which is the
+    /// drawer, shown while the page IsPresented; both start below the status bar (TopPadding). Opening or closing the drawer
+    /// (the toolbar's menu button, a swipe) sets IsPresented.</summary>
     public class MasterDetailPageRenderer : global::Android.Support.V4.Widget.DrawerLayout, IVisualElementRenderer
     {
         public MasterDetailPageRenderer() : base(Forms.Context)
         {
             AddView(new MasterDetailContainer(Context));
             AddView(new MasterDetailContainer(Context));
+            DrawerOpened += (s, e) => { if (Element is MasterDetailPage page) page.IsPresented = true; };
+            DrawerClosed += (s, e) => { if (Element is MasterDetailPage page) page.IsPresented = false; };
         }
 
         public VisualElement Element { get; private set; }
         public AView View => this;
 
-        /// <summary>The master page's renderer goes in child 0, the detail page's in child 1.</summary>
+        /// <summary>The detail page's renderer goes in child 0, the master page's in child 1.</summary>
         public void SetElement(VisualElement element)
         {
             var old = Element;
             Element = element;
             if (element is MasterDetailPage page)
-                for (int i = 0; i < 2; i++) ((ViewGroup)GetChildAt(i)).AddView(Platform.CreateRenderer(i == 0 ? page.Master : page.Detail).View);
+            {
+                for (int i = 0; i < 2; i++) ((ViewGroup)GetChildAt(i)).AddView(Platform.CreateRenderer(i == 0 ? page.Detail : page.Master).View);
+                page.PropertyChanged += (s, e) => { if (e.PropertyName == MasterDetailPage.IsPresentedProperty.PropertyName) ShowMaster(page); };
+                ShowMaster(page);
+            }
             OnElementChanged(old, element);
+        }
+
+        void ShowMaster(MasterDetailPage page)
+        {
+            GetChildAt(1).Visibility = page.IsPresented ? ViewStates.Visible : ViewStates.Gone;
+            if (page.IsPresented) OpenDrawer((int)GravityFlags.Left); else CloseDrawer((int)GravityFlags.Left);
         }
 
         protected virtual void OnElementChanged(VisualElement oldElement, VisualElement newElement) { }

@@ -124,6 +124,8 @@ namespace Android.Gms.Maps
         }
         public LatLng FromScreenLocation(Android.Graphics.Point point) =>
             new LatLng(Mercator.Latitude((originY + point.Y) / worldPixels), Mercator.Longitude((originX + point.X) / worldPixels));
+        public Android.Graphics.Point ToScreenLocation(LatLng location) =>
+            new Android.Graphics.Point((int)Math.Round(Mercator.X(location.Longitude) * worldPixels - originX), (int)Math.Round(Mercator.Y(location.Latitude) * worldPixels - originY));
     }
 
     /// <summary>Which gestures and controls the map offers the user.</summary>
