@@ -345,13 +345,21 @@ namespace AndroidHost
                 ("tap", true) when places && numbers.Length == 2 => () => TapMap(numbers[0], numbers[1]),
                 ("draw", true) when places && numbers.Length >= 4 =>
                     () => Draw(Enumerable.Range(0, numbers.Length / 2).Select(i => new LatLng(numbers[2 * i], numbers[2 * i + 1])).ToList()),
-                ("back", false) => () => { if (Dialog.Showing.LastOrDefault() is Dialog d) d.OnBackPressed(); else Top?.OnBackPressed(); },
+                ("back", false) => Back,
                 ("home", false) => () => { if (Top != null) MoveTo(Top, 1); },
                 ("launch", false) => () => { if (Top == null) Launch(); else MoveTo(Top, 3); },
                 (null, _) => null,
                 _ => () => Say(Commands),
             };
             if (action != null) MainThread.Post(action);
+        }
+
+        /// <summary>The back key: to the dialog on top, else to an open drawer (which closes), else to the top activity.</summary>
+        void Back()
+        {
+            if (Dialog.Showing.LastOrDefault() is Dialog dialog) dialog.OnBackPressed();
+            else if (Shown().OfType<DrawerLayout>().FirstOrDefault(d => d.IsDrawerOpen((int)GravityFlags.Left)) is DrawerLayout drawer) drawer.CloseDrawer((int)GravityFlags.Left);
+            else Top?.OnBackPressed();
         }
 
         static IEnumerable<AView> All(AView v) => v is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => All(g.GetChildAt(i))).Prepend(v)
