@@ -483,10 +483,9 @@ namespace AndroidHost
         }
 
         /// <summary>A finger on the view: the touch goes to it, then to its parents, until one takes it.</summary>
-        static AView Touch(AView v, MotionEventActions action, float x = 0, float y = 0)
+        static void Touch(AView v, MotionEventActions action)
         {
-            for (; v != null; v = v.Parent) if (v.OnTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))) return v;
-            return null;
+            for (; v != null; v = v.Parent) if (v.OnTouchEvent(MotionEvent.Obtain(0, 0, action, 0, 0, 0))) return;
         }
 
         /// <summary>Holds the map's left thumb, draws through the places (screen points of the map's projection) on whatever
