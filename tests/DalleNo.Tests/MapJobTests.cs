@@ -9,6 +9,7 @@ using Android.Widget;
 using AndroidHost;
 using DalleNo.Droid;
 using DalleNo.Droid.Renderers;
+using DalleNo.ExternalAPIs;
 using DalleNo.SharedKernel;
 using DalleNo.SharedKernel.Generic;
 using DalleNo.ViewModel;
@@ -201,6 +202,25 @@ namespace DalleNo.Tests
             Open(1);
             Until(() => run.Pages.CurrentPage is MeteogramViewVertical);
             Assert.NotEmpty(((DalleNo.ViewModel.MeteogramViewModel.Meteogram2)run.Pages.CurrentPage.BindingContext).Weather);
+        }
+
+        [Fact]
+        public void RouteThatCannotBeFetchedAgainIsSaidSoInTheAppsLanguage()
+        {
+            TrackRepository.saveTrack(Track.NewRoadTrack(new RoadTrack(DateTime.Now, "Trip", TestApp.Route, 90)), false, new DalleNo.Droid.Settings());
+            using var run = new Run();
+            run.Do(() => { run.Map.IsPresented = true; Tap((View)run.Map.FindByName<Label>("savedTracksLabel").Parent); });
+            run.Do(() => run.Views().OfType<ViewCellRenderer.ViewCellContainer>().Single().PerformClick());
+            Until(() => run.Pages.CurrentPage is MeteogramViewVertical);
+            var api = Environment.GetEnvironmentVariable(ApiBase.Variable);
+            Environment.SetEnvironmentVariable(ApiBase.Variable, "http://127.0.0.1:1");
+            try
+            {
+                run.Phone.Command("click refresh");
+                var header = Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorHeaderText");
+                Until(() => Dialog.Showing.Any(d => d.ContentView is Android.Views.ViewGroup alert && (alert.GetChildAt(0) as TextView)?.Text == header));
+            }
+            finally { Environment.SetEnvironmentVariable(ApiBase.Variable, api); }
         }
 
         [Fact]
