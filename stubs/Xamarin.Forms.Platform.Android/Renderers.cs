@@ -135,7 +135,7 @@ namespace Xamarin.Forms.Platform.Android
         void Show()
         {
             Control.Text = Element.Text;
-            var id = Element.ImageSource is FileImageSource file ? Resources.GetIdentifier(Path.GetFileNameWithoutExtension(file.File), "drawable", null) : 0;
+            var id = ResourceManager.DrawableOf(Resources, Element.ImageSource);
             Control.SetCompoundDrawablesWithIntrinsicBounds(id == 0 ? null : Resources.GetDrawable(id), null, null, null);
         }
     }
@@ -158,7 +158,7 @@ namespace Xamarin.Forms.Platform.Android
 
         internal static void Show(AImageView view, ImageSource source)
         {
-            var id = source is FileImageSource file ? view.Resources.GetIdentifier(Path.GetFileNameWithoutExtension(file.File), "drawable", null) : 0;
+            var id = ResourceManager.DrawableOf(view.Resources, source);
             if (id != 0) view.SetImageResource(id); else view.SetImageBitmap(null);
         }
     }
@@ -366,7 +366,11 @@ namespace Xamarin.Forms.Platform.Android
     {
         /// <summary>The drawable of that file name (e.g. "sun.png"), decoded off the calling thread; null if the app has none.</summary>
         public static Task<Bitmap> GetBitmapAsync(Resources resource, string name) => Task.Run(() =>
-            resource.GetIdentifier(Path.GetFileNameWithoutExtension(name), "drawable", null) is int id && id != 0 ? BitmapFactory.DecodeResource(resource, id) : null);
+            DrawableOf(resource, name) is int id && id != 0 ? BitmapFactory.DecodeResource(resource, id) : null);
+
+        /// <summary>The id of the app's drawable named by the file ("sun.png" is sun), 0 if it has none.</summary>
+        internal static int DrawableOf(Resources resource, string file) => resource.GetIdentifier(Path.GetFileNameWithoutExtension(file), "drawable", null);
+        internal static int DrawableOf(Resources resource, ImageSource source) => source is FileImageSource file ? DrawableOf(resource, file.File) : 0;
     }
 }
 
