@@ -1608,7 +1608,8 @@ namespace DalleNo.ViewModel
                 else
                 {
                     IEntryPopupLoader loader = Resolver.Resolve<IEntryPopupLoader>();
-                    loader.DisplayAlertTimeout(Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorHeaderText"), Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorBodyText"));
+                    ILocalize localize = Resolver.Resolve<ILocalize>();
+                    loader.DisplayAlertTimeout(localize.GetString("MeteogramLoadErrorHeaderText"), localize.GetString("MeteogramLoadErrorBodyText"));
                     updateStep = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
 
@@ -2266,7 +2267,8 @@ namespace DalleNo.ViewModel
                 else
                 {
                     IEntryPopupLoader loader = Resolver.Resolve<IEntryPopupLoader>();
-                    loader.DisplayAlertTimeout(Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorHeaderText"), Resolver.Resolve<ILocalize>().GetString("MeteogramLoadErrorBodyText"));
+                    ILocalize localize = Resolver.Resolve<ILocalize>();
+                    loader.DisplayAlertTimeout(localize.GetString("MeteogramLoadErrorHeaderText"), localize.GetString("MeteogramLoadErrorBodyText"));
                     updateStep = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
 
