@@ -76,14 +76,7 @@ namespace DalleNo.Tests
             public void Touch(string item) => ((IMenuItemController)Map.FindByName<ToolbarItem>(item)).Activate();
 
             /// <summary>Does it on the app's main thread, as the user's touch comes.</summary>
-            public void Do(Action action)
-            {
-                using var done = new ManualResetEventSlim();
-                Exception failed = null;
-                MainThread.Post(() => { try { action(); } catch (Exception e) { failed = e; } finally { done.Set(); } });
-                Assert.True(done.Wait(20000));
-                if (failed != null) throw failed;
-            }
+            public void Do(Action action) => TestApp.OnMain(action);
 
             public void Dispose()
             {

@@ -72,16 +72,6 @@ namespace DalleNo.Tests
         /// <summary>The header of the alert on top.</summary>
         static string Alert() => (Dialog.Showing.LastOrDefault()?.ContentView as ViewGroup)?.GetChildAt(0) is TextView t ? t.Text : null;
 
-        /// <summary>Runs on the app's main thread, as the user's touches do, and waits for it.</summary>
-        static void OnMain(Action a)
-        {
-            using var done = new ManualResetEventSlim();
-            Exception error = null;
-            MainThread.Post(() => { try { a(); } catch (Exception e) { error = e; } finally { done.Set(); } });
-            Assert.True(done.Wait(20000));
-            if (error != null) throw error;
-        }
-
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -99,7 +89,7 @@ namespace DalleNo.Tests
                 Assert.True(SpinWait.SpinUntil(() => Shown(point ? "PointMeteogram" : "MeteogramViewVertical")
                     && ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage.BindingContext != null, 20000));
                 var vm = ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage.BindingContext;
-                OnMain(() => ((ICommand)vm.GetType().GetProperty("ShareMeteogramCommand").GetValue(vm)).Execute(null));
+                TestApp.OnMain(() => ((ICommand)vm.GetType().GetProperty("ShareMeteogramCommand").GetValue(vm)).Execute(null));
                 phone.Command("click buttonok"); // the proposed name
                 Assert.True(SpinWait.SpinUntil(() => chooser != null, 20000));
             }
@@ -116,13 +106,13 @@ namespace DalleNo.Tests
         public void InstructionOpensFromTheMenuAndCloses()
         {
             Launch();
-            OnMain(() => Menu.OpenMenuCommand.Execute(null));
-            OnMain(() => Menu.ShowInstructionCommand.Execute(null));
+            TestApp.OnMain(() => Menu.OpenMenuCommand.Execute(null));
+            TestApp.OnMain(() => Menu.ShowInstructionCommand.Execute(null));
 
             var instruction = Assert.IsType<ShowInstructionDialog>(Map.DalleNoContent);
             Assert.False(Menu.IsMenuOpen);
             Assert.True(Logged("instruction_displayed"));
-            OnMain(() => ((ShowInstuctionDialogViewModel)instruction.BindingContext).HideInstructionCommand.Execute(null));
+            TestApp.OnMain(() => ((ShowInstuctionDialogViewModel)instruction.BindingContext).HideInstructionCommand.Execute(null));
             Assert.Null(Map.DalleNoContent);
         }
 
@@ -134,12 +124,12 @@ namespace DalleNo.Tests
         {
             PlayStore.UserPays = pays;
             Launch();
-            OnMain(() => Menu.SubscribeCommand.Execute(null));
+            TestApp.OnMain(() => Menu.SubscribeCommand.Execute(null));
             SubscribeDialog dialog = null;
             Assert.True(SpinWait.SpinUntil(() => (dialog = PopupNavigation.Instance.PopupStack.OfType<SubscribeDialog>().FirstOrDefault())?.AvailableProducts.Count == 2, 20000));
             Assert.Equal(new[] { "subskrypcja.miesiac", "subskrypcja.rok" }, dialog.AvailableProducts.Select(p => p.ProductIdentifier));
             var products = ((ListViewRenderer)Platform.GetRenderer(dialog.FindByName<Xamarin.Forms.ListView>("productsListView"))).Control;
-            OnMain(() => products.PerformItemClick(null, 2, 2)); // the year (row 0 is the list's header)
+            TestApp.OnMain(() => products.PerformItemClick(null, 2, 2)); // the year (row 0 is the list's header)
 
             Assert.True(SpinWait.SpinUntil(() => Alert() == Text(alert), 20000));
             Assert.True(SpinWait.SpinUntil(() => PopupNavigation.Instance.PopupStack.Count == 0, 20000));
@@ -165,7 +155,7 @@ namespace DalleNo.Tests
         public void PrivacyPolicyOpensInTheBrowser()
         {
             Launch();
-            OnMain(() => Menu.OpenPrivacyPolicyCommand.Execute(null));
+            TestApp.OnMain(() => Menu.OpenPrivacyPolicyCommand.Execute(null));
             Assert.Equal(new Uri("https://privacy.example/policy.html"), PlatformServices.OpenedUris.Last());
         }
 
@@ -180,7 +170,7 @@ namespace DalleNo.Tests
                 return (ShowForecastDialogViewModel)Map.DalleNoContent.BindingContext;
             }
             var dialog = Tap();
-            OnMain(() => dialog.CloseForecastDialogCommand.Execute(null));
+            TestApp.OnMain(() => dialog.CloseForecastDialogCommand.Execute(null));
             Assert.Null(Map.DalleNoContent);
             Assert.True(Logged("point_meteogram_canceled"));
 
@@ -192,11 +182,11 @@ namespace DalleNo.Tests
             try
             {
                 dialog = Tap();
-                OnMain(() => dialog.ShowForecastCommand.Execute(null));
+                TestApp.OnMain(() => dialog.ShowForecastCommand.Execute(null));
                 using var request = slow.AcceptTcpClient();
                 Assert.True(Dialog.Showing.Single().Cancelable);
                 phone.Command("back");
-                OnMain(() => { });
+                TestApp.OnMain(() => { });
                 var stream = request.GetStream();
                 var body = new HttpClient().GetStringAsync(api + new StreamReader(stream).ReadLine().Split(' ')[1]).Result;
                 var answer = System.Text.Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nConnection: close\r\nContent-Length: " + System.Text.Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body);
@@ -208,7 +198,7 @@ namespace DalleNo.Tests
                 Environment.SetEnvironmentVariable(ApiBase.Variable, api);
                 slow.Stop();
             }
-            OnMain(() => { });
+            TestApp.OnMain(() => { });
             Assert.False(Shown("PointMeteogram"));
             Assert.Empty(Dialog.Showing);
         }

@@ -119,6 +119,16 @@ namespace DalleNo.Tests
             return (T)pages.CurrentPage.BindingContext;
         }
 
+        /// <summary>Runs on the app's main thread, as the user's touches do, and waits for it.</summary>
+        public static void OnMain(Action action)
+        {
+            using var done = new ManualResetEventSlim();
+            Exception failed = null;
+            Xamarin.Forms.Platform.Android.MainThread.Post(() => { try { action(); } catch (Exception e) { failed = e; } finally { done.Set(); } });
+            Assert.True(done.Wait(20000));
+            if (failed != null) throw failed;
+        }
+
         /// <summary>The name popup as the user sees it: header, proposed name, OK and Cancel.</summary>
         public object[] NamePopup() => Popups.Last("ShowPopupFilledWithCancelCont");
         public void Ok(string name) => ((Action<string>)NamePopup()[2])(name);
