@@ -341,7 +341,11 @@ namespace DalleNo.Droid
 
                         var unit = SettingsRepository.getSpeedUnit(Resolver.Resolve<ISettings>(), new DefaultSettings("KM/H", "CELSIUS (C)", "MPH"));
 
-                        var path = (Path)data.Item3;
+                        var appState = new AppState(Resolver.Resolve<ISettings>());
+
+                        // The stored distances are shown in the user's present unit, as the widget shows them.
+                        var stored = (Path)data.Item3;
+                        var path = (Path)SharedKernel.RoadPath.NewPath(stored.Item1.Select(triple => Tuple.Create(triple.Item1, triple.Item2, Distance.NewDistance(triple.Item3, stored.Item2).GetValueIn(appState.SpeedUnit))).ToArray(), appState.SpeedUnit);
 
 
                         var now = DateTime.Now;
@@ -373,7 +377,7 @@ namespace DalleNo.Droid
 
                         Resolver.Resolve<ISpinnerService>().ShowSpinner(cancelListener);
 
-                        await navigation.NavigateToMeteogramViewWithoutBuildingPath(path.Item1, new AppState(Resolver.Resolve<ISettings>()), data.Name(), pathToSend, spinerCancellationSource.Token);
+                        await navigation.NavigateToMeteogramViewWithoutBuildingPath(path.Item1, appState, data.Name(), pathToSend, spinerCancellationSource.Token);
 
                         Resolver.Resolve<ISpinnerService>().HideSpinner();
 

@@ -154,7 +154,7 @@ namespace DalleNo.SharedKernel
     /// <summary>The value in its own unit (bound in XAML).</summary>
     public double Value => item1;
     public double GetValue() => item1;
-    public double GetValueIn(WindSpeedUnit unit) => item1 * item2.InMetersPerSecond / unit.InMetersPerSecond;
+    public double GetValueIn(WindSpeedUnit unit) => item1 * (item2.InMetersPerSecond / unit.InMetersPerSecond);
     public int CompareTo(WindSpeed obj)
     {
       if ((object)obj == null) return 1;
@@ -184,7 +184,7 @@ namespace DalleNo.SharedKernel
     public int Tag => 0;
     /// <summary>The value in its own unit (bound in XAML).</summary>
     public double Value => item1;
-    public double GetValueIn(SpeedUnit unit) => item1 * item2.InKilometers / unit.InKilometers;
+    public double GetValueIn(SpeedUnit unit) => item1 * (item2.InKilometers / unit.InKilometers);
     /// <summary>"km", or "m" for miles, as the meteogram's distance header shows them.</summary>
     public string GetDisplayUnit() => item2.IsMile ? "m" : "km";
     public int CompareTo(Distance obj)

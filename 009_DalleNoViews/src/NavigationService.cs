@@ -137,6 +137,8 @@ namespace DalleNo.Views
 
                     if (meteogramView == null)
                         PreloadMeteogramView();
+                    // The one view is bound and pushed, though a map page started meanwhile preloads another.
+                    var view = meteogramView;
 
                     if (canncellationToken.IsCancellationRequested)
                         return;
@@ -145,7 +147,7 @@ namespace DalleNo.Views
                     // that order, so the view is bound before it is pushed. Cancellation is
                     // checked between them, so a cancel can leave the view bound but never shown.
                     Device.BeginInvokeOnMainThread(() => {
-                        meteogramView.AssignVM(vm);
+                        view.AssignVM(vm);
                     });
 
 
@@ -161,7 +163,7 @@ namespace DalleNo.Views
                         {
                             vm.Settings = settings;
 
-                            Application.Current.MainPage.Navigation.PushAsync(meteogramView);
+                            Application.Current.MainPage.Navigation.PushAsync(view);
                             App.ChangeLogo(true);;
                         }
                         else

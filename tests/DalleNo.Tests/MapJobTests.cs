@@ -241,9 +241,11 @@ namespace DalleNo.Tests
         [InlineData(false)]
         public void WidgetOpensItsFullMeteogram(bool point)
         {
-            var (path, rows) = TestApp.RouteForecast();
+            // A route put on the widget in miles, opened after a switch to kilometres.
+            var (path, rows) = TestApp.RouteForecast(miles: true);
             WidgetRepository.saveWidgetData(point ? WidgetData.NewPointWidget(new PointTrack(DateTime.Now, "Home", Krakow), rows.Select(Services.ConvertUiEntry))
-                : WidgetData.NewTrackWidget(new RoadTrack(DateTime.Now, "Trip", TestApp.Route, 60), rows.Select(Services.ConvertUiEntry), RoadPath.NewPath(path, SpeedUnit.Kilometer)), new DalleNo.Droid.Settings());
+                : WidgetData.NewTrackWidget(new RoadTrack(DateTime.Now, "Trip", TestApp.Route, 60), rows.Select(Services.ConvertUiEntry), RoadPath.NewPath(path, SpeedUnit.Mile)), new DalleNo.Droid.Settings());
+            DalleNo.SharedKernel.Generic.Settings.SettingsRepository.saveSpeedUnit(new DalleNo.Droid.Settings(), SpeedUnit.Kilometer);
             using var run = new Run(phone =>
             {
                 phone.PlaceWidget();
@@ -252,6 +254,9 @@ namespace DalleNo.Tests
             });
             Until(() => run.Pages.CurrentPage?.GetType() == (point ? typeof(PointMeteogram) : typeof(MeteogramViewVertical)));
             Assert.Contains(point ? "activity: StartPointMeteogramActivity" : "activity: StartTrackMeteogramActivity", run.Lines);
+            if (!point)
+                Assert.Equal(path.Select(p => Distance.NewDistance(p.Item3, SpeedUnit.Mile).GetValueIn(SpeedUnit.Kilometer)),
+                    ((DalleNo.ViewModel.MeteogramViewModel.Meteogram2)run.Pages.CurrentPage.BindingContext).Weather.Select(r => r.Record.Distance.Item1));
         }
     }
 }

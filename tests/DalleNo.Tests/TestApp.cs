@@ -178,10 +178,10 @@ namespace DalleNo.Tests
         public static Result<WeatherRecord[], WorldWeatherOnlineAPI.Error> Success(IEnumerable<WeatherRecord> r) => Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>.NewSuccess(r.ToArray());
 
         /// <summary>Route timed at 60 km/h from now and its meteogram rows over Forecast.</summary>
-        public static (IEnumerable<Tuple<Coordinate, DateTime, double>> Path, List<WeatherEntryForUI> Rows) RouteForecast()
+        public static (IEnumerable<Tuple<Coordinate, DateTime, double>> Path, List<WeatherEntryForUI> Rows) RouteForecast(bool miles = false)
         {
-            var path = ((RoadPath.Path)TrackMeteogramTemplateBuilder.buildInKilometers(Route, DateTime.Now, 60)).Item1;
-            var rows = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)TrackMeteogramUIBuilder.buildFor(TemperatureUnit.Celsius, WindSpeedUnit.KilometerPerHour, SpeedUnit.Kilometer, path,
+            var path = ((RoadPath.Path)(miles ? TrackMeteogramTemplateBuilder.buildInMiles(Route, DateTime.Now, 60) : TrackMeteogramTemplateBuilder.buildInKilometers(Route, DateTime.Now, 60))).Item1;
+            var rows = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)TrackMeteogramUIBuilder.buildFor(TemperatureUnit.Celsius, WindSpeedUnit.KilometerPerHour, miles ? SpeedUnit.Mile : SpeedUnit.Kilometer, path,
                 FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>>.FromConverter(ps => Success(ps.Select(Forecast))))).Item;
             return (path, rows);
         }

@@ -32,7 +32,7 @@ namespace DalleNo.Tests
 
         static WidgetData Track() => WidgetData.NewTrackWidget(new RoadTrack(At(1), "Route", new[] { A, B, C }, 50),
             new[] { Entry(14, "0"), Entry(15, "50"), Entry(16, "100") },
-            RoadPath.NewPath(new[] { Tuple.Create(A, At(14), 0.0), Tuple.Create(B, At(15), 50.0), Tuple.Create(C, At(16), 100.0) }, SpeedUnit.Kilometer));
+            RoadPath.NewPath(new[] { Tuple.Create(A, At(14), 0.0), Tuple.Create(B, At(15), 50.0), Tuple.Create(C, At(16), 100.0) }, SpeedUnit.Mile));
 
         static string Describe(WidgetWeatherEntry e) =>
             $"{e.Date.Date} {string.Join("|", e.Date.Hour.Select(s => s.Text + s.FontSize))} {e.Date.FullDate:yyyy-MM-dd HH:mm:ss.fffffff} {e.Weather} {e.Temperature.TemperatureText} {e.Temperature.TemperatureCelsius} {e.Temperature.TemperatureColorRef.G} {e.Wind} {e.Pressure} {e.Distance}";

@@ -155,9 +155,8 @@ namespace DalleNo.Widget
                     source2[index] = ba(jsonValueArray2[index]);
                 tupleArray = source2;
             }
-            // The path is always rebuilt with SpeedUnit.Kilometer, since no speed unit is stored
-            // in the JSON.
-            return WidgetOption.NewSome(WidgetData.NewTrackWidget(roadTrack, array1, RoadPath.NewPath(tupleArray, SpeedUnit.Kilometer)));
+            // The path's distances are in the unit its rows were saved in.
+            return WidgetOption.NewSome(WidgetData.NewTrackWidget(roadTrack, array1, RoadPath.NewPath(tupleArray, SpeedUnit.From(array1[0].DistanceUnit))));
         }
 
         internal static WidgetOption ParsePointWidget(Tuple<string, JsonValue> fields, Unit unitVar)
