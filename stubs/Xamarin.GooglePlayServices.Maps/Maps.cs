@@ -194,8 +194,24 @@ namespace Android.Gms.Maps
         public void AnimateCamera(CameraUpdate update) => MoveCamera(update);
         public void SetPadding(int left, int top, int right, int bottom) => Padding = new[] { left, top, right, bottom };
 
-        // The user's tap on the map (the host calls this).
-        public void PerformMapClick(LatLng point) => MapClick?.Invoke(this, new MapClickEventArgs(point));
+        /// <summary>A marker's icon, in density-independent pixels: about this wide and high, standing on its position.</summary>
+        const double MarkerIcon = 48;
+
+        // The user's tap on the map (the host calls this): on a shown marker's icon it clicks the topmost such marker, as
+        // Google Maps does, and the map is not clicked; elsewhere it clicks the map.
+        public void PerformMapClick(LatLng point)
+        {
+            var projection = Projection;
+            var tap = projection.ToScreenLocation(point);
+            var icon = MarkerIcon * view.Resources.DisplayMetrics.Density;
+            var marker = Markers.LastOrDefault(m =>
+            {
+                var at = projection.ToScreenLocation(m.Position);
+                return Math.Abs(tap.X - at.X) <= icon / 2 && at.Y - tap.Y >= 0 && at.Y - tap.Y <= icon;
+            });
+            if (marker != null) MarkerClick?.Invoke(this, new MarkerClickEventArgs(true, marker));
+            else MapClick?.Invoke(this, new MapClickEventArgs(point));
+        }
     }
 
     public class MapView : ViewGroup
