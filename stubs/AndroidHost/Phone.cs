@@ -471,18 +471,18 @@ namespace AndroidHost
             var map = (GoogleMap)typeof(MapView).GetField("map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
             if (map == null) return "(map)";
             var at = map.CameraPosition;
-            return "(map at " + Shown(at.Target) + FormattableString.Invariant($", zoom {at.Zoom:0.#})")
-                + string.Concat(map.Markers.Select(m => " (marker at " + Shown(m.Position) + (string.IsNullOrEmpty(m.Title) ? "" : " " + m.Title) + ")"));
+            return "(map at " + PlaceText(at.Target) + FormattableString.Invariant($", zoom {at.Zoom:0.#})")
+                + string.Concat(map.Markers.Select(m => " (marker at " + PlaceText(m.Position) + (string.IsNullOrEmpty(m.Title) ? "" : " " + m.Title) + ")"));
         }
 
-        static string Shown(LatLng place) => FormattableString.Invariant($"{place.Latitude:0.00}, {place.Longitude:0.00}");
+        static string PlaceText(LatLng place) => FormattableString.Invariant($"{place.Latitude:0.00}, {place.Longitude:0.00}");
 
         /// <summary>Taps the map of the top activity at that place; at a marker's place as the screen shows it, on its pin.</summary>
         public void TapMap(double latitude, double longitude)
         {
             var map = All(Top?.Window.DecorView).OfType<MapView>().FirstOrDefault();
             var place = new LatLng(latitude, longitude);
-            map?.GetMapAsync(new MapReady(m => m.PerformMapClick(m.Markers.LastOrDefault(k => Shown(k.Position) == Shown(place))?.Position ?? place)));
+            map?.GetMapAsync(new MapReady(m => m.PerformMapClick(m.Markers.LastOrDefault(k => PlaceText(k.Position) == PlaceText(place))?.Position ?? place)));
         }
 
         /// <summary>A finger on the view: the touch goes to it, then to its parents, until one takes it.</summary>
