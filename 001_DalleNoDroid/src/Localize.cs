@@ -73,8 +73,8 @@ namespace DalleNo.Droid
 			var ci = new CultureInfo(AndroidToDotnetLanguage(androidLocale));
 
 			// This runs before the thread cultures are set, so Java formatting follows the new
-			// choice too.
-			Locale.Default = locale;
+			// choice too. With no language picked yet the default stays.
+			Locale.Default = locale ?? originalLocale;
 			Thread.CurrentThread.CurrentCulture = ci;
 			Thread.CurrentThread.CurrentUICulture = ci;
 			// Setting the defaults as well means threads started later inherit the chosen culture.

@@ -75,14 +75,15 @@ namespace DalleNo.Droid
         public async Task<Coordinate> GetPositionWithUpdates()
         {
             // Busy-waits on a pool thread for the connection, for at most ten seconds; the
-            // spinning task keeps running after the delay wins.
+            // spinning task ends with the delay.
+            var timeout = Task.Delay(10 * 1000);
             await Task.WhenAny(
                 Task.Run(() =>
                 {
-                    while (!apiClient.IsConnected)
+                    while (!apiClient.IsConnected && !timeout.IsCompleted)
                         ;
                 }),
-                Task.Delay(10 * 1000));
+                timeout);
 
 
             // After a timeout the client may still be unconnected, so the result is checked again
@@ -98,13 +99,14 @@ namespace DalleNo.Droid
                 await LocationServices.FusedLocationApi.RequestLocationUpdatesAsync(apiClient, locRequest, this).ConfigureAwait(false);
 
                 // Waits up to ten seconds for OnLocationChanged to store a first fix.
+                var fixTimeout = Task.Delay(10 * 1000);
                 await Task.WhenAny(
                     Task.Run(() =>
                     {
-                        while (location == null)
+                        while (location == null && !fixTimeout.IsCompleted)
                             ;
                     }),
-                    Task.Delay(10 * 1000)).ConfigureAwait(false);
+                    fixTimeout).ConfigureAwait(false);
 
                 // Read once into a local so a callback cannot swap the value between the null
                 // check and its use.
@@ -121,13 +123,14 @@ namespace DalleNo.Droid
 
         public async Task<Coordinate> GetPosition()
         {
+            var timeout = Task.Delay(10 * 1000);
             await Task.WhenAny(
                 Task.Run(() =>
                 {
-                    while (!apiClient.IsConnected)
+                    while (!apiClient.IsConnected && !timeout.IsCompleted)
                         ;
                 }),
-                Task.Delay(10 * 1000)).ConfigureAwait(false);
+                timeout).ConfigureAwait(false);
 
 
             if (apiClient.IsConnected)
@@ -148,8 +151,9 @@ namespace DalleNo.Droid
             if (apiClient.IsConnected)
             {
                 await LocationServices.FusedLocationApi.RemoveLocationUpdates(apiClient, this);
-                apiClient.Disconnect();
             }
+            // A client still connecting is disconnected too.
+            apiClient.Disconnect();
         }
 
         public bool IsAvailable()

@@ -284,6 +284,13 @@ namespace DalleNo.Droid
             ((Localize)Resolver.Resolve<ILocalize>()).updateConfig(this, BaseContext.Resources.Configuration);
         }
 
+        protected override void OnDestroy()
+        {
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironmentOnUnhandledExceptionRaiser;
+            base.OnDestroy();
+        }
+
         private void restartActivity()
         {
             Finish();

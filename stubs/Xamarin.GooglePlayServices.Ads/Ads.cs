@@ -34,8 +34,13 @@ namespace Android.Gms.Ads
         public string AdUnitId { get; set; }
         public AdListener AdListener { get; set; }
         public bool IsLoaded { get; private set; }
+        public bool IsLoading { get; private set; }
 
-        public void LoadAd(AdRequest adRequest) => Later(() => { IsLoaded = true; AdListener?.OnAdLoaded(); });
+        public void LoadAd(AdRequest adRequest)
+        {
+            IsLoading = true;
+            Later(() => { IsLoading = false; IsLoaded = true; AdListener?.OnAdLoaded(); });
+        }
 
         /// <summary>Shows the loaded ad, which is then closed; an ad not loaded is not shown.</summary>
         public void Show()

@@ -117,17 +117,23 @@ namespace DalleNo.Tests
         public void SearchedPlaceMovesTheMapThere()
         {
             using var run = new Run();
-            run.Do(() => run.Touch("searchToolbar"));
-            AutoCompleteTextView box = null;
-            Until(() => (box = run.Views().OfType<AutoCompleteTextView>().FirstOrDefault()) != null);
-            run.Do(() => box.Text = "Krak");
-            Until(() => box.Adapter.Count > 0);
-            Assert.Equal("Kraków, Poland", box.Adapter.GetItem(0).ToString());
-            run.Do(() => box.PerformItemClick(0));
+            void Search(string text, string place)
+            {
+                run.Do(() => run.Touch("searchToolbar"));
+                AutoCompleteTextView box = null;
+                Until(() => (box = run.Views().OfType<AutoCompleteTextView>().FirstOrDefault()) != null);
+                run.Do(() => box.Text = text);
+                Until(() => box.Adapter.Count > 0);
+                Assert.Equal(place, box.Adapter.GetItem(0).ToString());
+                run.Do(() => box.PerformItemClick(0));
+            }
+            Search("Krak", "Kraków, Poland");
 
             Assert.True(Near(Krakow, run.GoogleMap.CameraPosition.Target));
             Assert.Null(run.ViewModel.DalleNoContent);
             Assert.Single(run.GoogleMap.Markers);
+            Search("Madr", "Madrid, Spain"); // the marker of the place found before gives way
+            Assert.True(Near(new Coordinate(40.4168, -3.7038), Assert.Single(run.GoogleMap.Markers).Position));
         }
 
         [Theory]
@@ -255,8 +261,8 @@ namespace DalleNo.Tests
             Until(() => run.Pages.CurrentPage?.GetType() == (point ? typeof(PointMeteogram) : typeof(MeteogramViewVertical)));
             Assert.Contains(point ? "activity: StartPointMeteogramActivity" : "activity: StartTrackMeteogramActivity", run.Lines);
             if (!point)
-                Assert.Equal(path.Select(p => Distance.NewDistance(p.Item3, SpeedUnit.Mile).GetValueIn(SpeedUnit.Kilometer)),
-                    ((DalleNo.ViewModel.MeteogramViewModel.Meteogram2)run.Pages.CurrentPage.BindingContext).Weather.Select(r => r.Record.Distance.Item1));
+                Assert.Equal(path.Select(p => Math.Round(Distance.NewDistance(p.Item3, SpeedUnit.Mile).GetValueIn(SpeedUnit.Kilometer), 9)), // as stored in text
+                    ((DalleNo.ViewModel.MeteogramViewModel.Meteogram2)run.Pages.CurrentPage.BindingContext).Weather.Select(r => Math.Round(r.Record.Distance.Item1, 9)));
         }
     }
 }

@@ -18,10 +18,10 @@ namespace DalleNo.Droid.Ads
 		public void Show(string adUnit, TaskCompletionSource<bool> cont, CancellationToken cancellationToken)
 		{
 
-			// A preloaded ad with no listener yet is reused. Calling OnAdLoaded by hand shows it
-			// right away if loading has already finished. Otherwise the real load callback shows
-			// it later.
-			if (_ad != null && _ad.AdListener == null)
+			// A preloaded ad with no listener yet is reused, unless its load has failed. Calling
+			// OnAdLoaded by hand shows it right away if loading has already finished. Otherwise
+			// the real load callback shows it later.
+			if (_ad != null && _ad.AdListener == null && (_ad.IsLoaded || _ad.IsLoading))
 			{
 				var listener = new InterstitialAdListener(_ad, cont, cancellationToken);
 				_ad.AdListener = listener;
@@ -145,11 +145,11 @@ namespace DalleNo.Droid.Ads
 		{
 			base.OnAdLoaded();
 
-            // The IsCompleted check avoids a second SetResult, which would throw. Cancellation is
-            // only checked when the ad finishes loading; after that the ad shows anyway.
-            if (cancellationToken.IsCancellationRequested && !tcs.Task.IsCompleted)
+            // TrySetResult avoids a second SetResult, which would throw. Cancellation is only
+            // checked when the ad finishes loading; a cancelled Show never shows the ad.
+            if (cancellationToken.IsCancellationRequested)
             {
-				tcs.SetResult(false);
+				tcs.TrySetResult(false);
                 return;
             }
 

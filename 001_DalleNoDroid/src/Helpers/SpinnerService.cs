@@ -30,8 +30,8 @@ namespace DalleNo.Droid.Helpers
     }
 
     /// <summary>
-    /// Holds a single dialog reference. Showing again replaces the field without closing the
-    /// previous dialog, so HideSpinner only closes the latest one.
+    /// Holds a single dialog reference. Showing again closes the previous dialog first, so
+    /// HideSpinner leaves none on screen.
     /// </summary>
     public class SpinnerService : ISpinnerService
     {
@@ -39,6 +39,7 @@ namespace DalleNo.Droid.Helpers
 		
         public void ShowSpinner()
         {
+			HideSpinner();
 			dialog = new Android.App.Dialog(Forms.Context);
 			dialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
 			// This spinner blocks the whole screen and cannot be closed by the user; only
@@ -63,6 +64,7 @@ namespace DalleNo.Droid.Helpers
         /// </summary>
         public void ShowSpinner(string title)
         {
+			HideSpinner();
 			dialog = new Android.App.Dialog(Forms.Context);
 			dialog.SetTitle(title);
 			dialog.SetCancelable(false);
@@ -73,6 +75,7 @@ namespace DalleNo.Droid.Helpers
 
         public void ShowSpinner(ICancelSpinerListener cancelSpinerListener)
         {
+			HideSpinner();
 			dialog = new Android.App.Dialog(Forms.Context);
 			dialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
 			// This spinner can be closed with back or a touch outside, which calls the listener's

@@ -40,6 +40,8 @@ namespace DalleNo.Droid.Renderers
             base.OnElementChanged(e);
 
             formsView = e.NewElement;
+            if (formsView == null)
+                return;
 
             autoCompleteTextView = new AutoCompleteTextView(Context) {Tag = this,
                                                                         ImeOptions = ImeAction.Done,
@@ -168,12 +170,11 @@ namespace DalleNo.Droid.Renderers
                         var results = GPlacesApi.placesFor(constraint.ToString(),
                                                            XLabs.Ioc.Resolver.Resolve<IPlacesHttpClientPool>().Get().GetStringAsync);
 
-                        // Assign the data to the FilterResults
-                        adapter.resultList = results;
-                        // resultList is set on the worker thread before PublishResults runs on the
-                        // UI thread, so Count and GetItem already see the new list.
-                        filterResults.Values = new Java.Util.ArrayList(adapter.resultList.ToList());
-                        filterResults.Count = adapter.resultList.Count();
+                        // Assign the data to the FilterResults; PublishResults hands them to the
+                        // adapter on the UI thread, so the list shown never changes under it.
+                        var list = results.ToList();
+                        filterResults.Values = new Java.Util.ArrayList(list);
+                        filterResults.Count = list.Count;
                     }
                     catch
                     {
@@ -193,6 +194,7 @@ namespace DalleNo.Droid.Renderers
             {
                 if (results != null && results.Count > 0)
                 {
+                    adapter.resultList = ((Java.Util.ArrayList)results.Values).Cast<object>().Select(o => o.ToString()).ToList();
                     adapter.NotifyDataSetChanged();
                 }
                 else

@@ -132,10 +132,11 @@ namespace DalleNo.Droid.Renderers {
             var logoSize = CalculateResizeToFit(new Xamarin.Forms.Size(canvasBoundsElement.MinimumWidth, canvasBoundsElement.MinimumHeight),
                 new Xamarin.Forms.Size(width, l));
             // The logo is centred horizontally and clamped to x = 0 when it is wider than the
-            // image; SetBounds takes right and bottom coordinates, so the scaled width and height
-            // are used as those coordinates, not as sizes.
-            canvasBoundsElement.SetBounds((int)(width / 2 - logoSize.Width / 2) < 0 ? 0 : (int)(width / 2 - logoSize.Width / 2), 0,
-                (int)logoSize.Width,
+            // image; SetBounds takes right and bottom coordinates, so the right edge is the left
+            // edge plus the scaled width.
+            var logoLeft = (int)(width / 2 - logoSize.Width / 2) < 0 ? 0 : (int)(width / 2 - logoSize.Width / 2);
+            canvasBoundsElement.SetBounds(logoLeft, 0,
+                logoLeft + (int)logoSize.Width,
             (int)logoSize.Height);
             canvasBoundsElement.Draw(canvas);
 
@@ -253,7 +254,8 @@ namespace DalleNo.Droid.Renderers {
                     return sendIntent;
                 }).ContinueWith(task => {
                     action();
-                    return task.Result;
+                    // A failed drawing opens no share dialog, as a failed save does.
+                    return task.IsFaulted ? null : task.Result;
                 });
 
             Resolver.Resolve<ISpinnerService>().HideSpinner();

@@ -17,19 +17,23 @@ using static Android.Views.View;
 
 namespace DalleNo.Droid.Renderers {
     /// <summary>
-    /// Sets tap and long-press handlers on native cells. Each handler is removed before it is
-    /// added, so a reused convertView never gets them twice.
+    /// Sets tap and long-press handlers on native cells. The handlers of the renderer that wired
+    /// a reused convertView before are removed first, so it never gets them twice.
     /// </summary>
     public class CustomViewCellRenderer : ViewCellRenderer {
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<global::Android.Views.View, CustomViewCellRenderer> wiredBy =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<global::Android.Views.View, CustomViewCellRenderer>();
 
         protected override global::Android.Views.View GetCellCore(Cell item, global::Android.Views.View convertView, ViewGroup parent, Context context) {
             global::Android.Views.View nativeCell = base.GetCellCore(item, convertView, parent, context);
             nativeCell.LongClickable = true;
             nativeCell.Clickable = true;
-            nativeCell.LongClick -= CellCore_LongClick;
+            var wired = wiredBy.GetValue(nativeCell, v => this);
+            nativeCell.LongClick -= wired.CellCore_LongClick;
             nativeCell.LongClick += CellCore_LongClick;
-            nativeCell.Click -= CellCore_Click;
+            nativeCell.Click -= wired.CellCore_Click;
             nativeCell.Click += CellCore_Click;
+            wiredBy.AddOrUpdate(nativeCell, this);
 
             return nativeCell;
         }

@@ -62,6 +62,8 @@ namespace DalleNo.Droid.Renderers {
                 var point = ((MapWithProjection)Map).Point;
                 if (point != null)
                 {
+                    // The marker shown before gives way to the new one.
+                    this.marker?.Remove();
                     // The label "ac" selects the current-position icon and an empty title; any
                     // other label becomes the marker title with the search icon.
                     if (point.Label == "ac")
@@ -72,8 +74,6 @@ namespace DalleNo.Droid.Renderers {
                         m.SetSnippet(point.Address);
                         m.SetIcon(BitmapDescriptorFactory
                             .FromResource(Resource.Drawable.info_current_position));
-                        // Only the newest marker is kept in the field, so a null Point removes
-                        // just that one and earlier markers stay on the map.
                         this.marker = NativeMap.AddMarker(m);
                     }
                     else
@@ -160,6 +160,7 @@ namespace DalleNo.Droid.Renderers {
                 } else {
                     NativeMap.SetPadding(0, 0, 0, 160);
                     NativeMap.MapClick += NativeMap_MapClick;
+                    NativeMap.MarkerClick += this.NativeMap_MarkerClick;
                 }
             }
         }

@@ -47,7 +47,7 @@ namespace DalleNo.Droid.Renderers
             var workingString = new Java.Lang.StringBuilder();
             foreach (var span in formattedString)
             {
-                workingString.Append(span.Text);
+                workingString.Append(span.Text ?? string.Empty);
             }
 
             var result = new SpannableString(workingString.ToString());
@@ -181,6 +181,8 @@ namespace DalleNo.Droid.Renderers
                 }
             }
 
+            // A load still pending for the row this view showed before sees another tag and is dropped.
+            imageView.Tag = imageName;
             if (!String.IsNullOrWhiteSpace(imageName))
             {
                 // The continuation runs on the captured UI context because the ImageView may only
@@ -191,7 +193,7 @@ namespace DalleNo.Droid.Renderers
                     {
                         var bitmap = t.Result;
 
-                        if (bitmap != null)
+                        if (bitmap != null && imageView.Tag?.ToString() == imageName)
                         {
                             imageView.SetImageBitmap(bitmap);
                             // Disposing here releases only the managed wrapper. The Java bitmap

@@ -160,16 +160,18 @@ namespace DalleNo.Droid.Renderers
                 }
             }
             
+            // A load still pending for the row this view showed before sees another tag and is dropped.
+            imageView.Tag = imageName;
             if (!string.IsNullOrWhiteSpace(imageName))
             {
                 // Completion runs on the current synchronization context. By the time it runs, a
-                // recycled row may have been rebound to other data.
+                // recycled row may have been rebound to other data, and then the tag differs.
                 ResourceManager.GetBitmapAsync(context.Resources, imageName)
                                .ContinueWith(t =>
                                              {
                         var bitmap = t.Result;
 
-                        if (bitmap != null)
+                        if (bitmap != null && imageView.Tag?.ToString() == imageName)
                         {
                             imageView.SetImageBitmap(bitmap);
                             bitmap.Dispose();

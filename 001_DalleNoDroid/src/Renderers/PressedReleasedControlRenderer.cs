@@ -19,10 +19,10 @@ namespace DalleNo.Droid.Renderers
         {
             var res = base.OnTouchEvent(e);
 
-            // Every action except Down counts as a release, including Move and Cancel.
+            // Every action except Down and Move counts as a release, including Cancel.
             if (e.Action == MotionEventActions.Down)
                 SetPressed();
-            else
+            else if (e.Action != MotionEventActions.Move)
                 SetReleased();
 
             return res;

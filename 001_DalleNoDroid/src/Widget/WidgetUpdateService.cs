@@ -31,12 +31,12 @@ namespace DalleNo.Droid.Widget
         /// -1 means nothing has been shown yet. These are passed to updateWidgetData so it can tell
         /// whether the displayed day or hour has changed.
         /// </summary>
-        private int dayDisplayed = -1;
-        private int hourDisplayed = -1;
+        private static int dayDisplayed = -1;
+        private static int hourDisplayed = -1;
 
         /// <summary>
-        /// Builds the widget view from the saved widget data. Returns null if anything throws,
-        /// since the catch below swallows it.
+        /// Builds the widget view from the saved widget data. Returns null if anything throws; the
+        /// catch below writes the error out.
         /// </summary>
         public RemoteViews buildUpdate(Context context)
         {
@@ -76,9 +76,8 @@ namespace DalleNo.Droid.Widget
                                                                     | ActivityFlags.NewTask);
                         StartPointMeteogramIntent.PutExtra("Meteogram", "ShowMeteogram");
                         // Point and track use different request codes (1 and 2) so their
-                        // PendingIntents do not replace each other. OneShot makes each one usable
-                        // for a single tap until the next refresh rebuilds it.
-                        PendingIntent pendingIntentSP = PendingIntent.GetActivity(context, 1, StartPointMeteogramIntent, PendingIntentFlags.OneShot);
+                        // PendingIntents do not replace each other; each can be tapped again and again.
+                        PendingIntent pendingIntentSP = PendingIntent.GetActivity(context, 1, StartPointMeteogramIntent, PendingIntentFlags.UpdateCurrent);
                         updateViews.SetOnClickPendingIntent(Resource.Id.widget_loc_name, pendingIntentSP);
 
                     }
@@ -90,7 +89,7 @@ namespace DalleNo.Droid.Widget
                         StartTrackMeteogramIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop
                                                                     | ActivityFlags.NewTask);
                         StartTrackMeteogramIntent.PutExtra("Meteogram", "ShowMeteogram");
-                        PendingIntent pendingIntentTP = PendingIntent.GetActivity(context, 2, StartTrackMeteogramIntent, PendingIntentFlags.OneShot);
+                        PendingIntent pendingIntentTP = PendingIntent.GetActivity(context, 2, StartTrackMeteogramIntent, PendingIntentFlags.UpdateCurrent);
                         updateViews.SetOnClickPendingIntent(Resource.Id.widget_loc_name, pendingIntentTP);
                     }
 
@@ -137,8 +136,8 @@ namespace DalleNo.Droid.Widget
                         updateViews.SetTextViewText(Resource.Id.widget_spunit, distance.GetDisplayUnit());
                     }
                     // Stored so the next update can detect that the hour or day has moved on.
-                    this.dayDisplayed = firstEntry.Date.FullDate.Day;
-                    this.hourDisplayed = firstEntry.Date.FullDate.Hour;
+                    dayDisplayed = firstEntry.Date.FullDate.Day;
+                    hourDisplayed = firstEntry.Date.FullDate.Hour;
                 }
                 else {
                     updateViews = new RemoteViews(context.PackageName,
@@ -154,6 +153,7 @@ namespace DalleNo.Droid.Widget
             }
             catch (System.Exception ex)
             {
+                Debug.WriteLine(ex);
             }
 
             return updateViews;
@@ -184,6 +184,9 @@ namespace DalleNo.Droid.Widget
         protected override void OnHandleIntent(Intent intent)
         {
             RemoteViews updateViews = buildUpdate(this);
+            // A failed build keeps the views shown before.
+            if (updateViews == null)
+                return;
 
             ComponentName thisWidget = new ComponentName(this, Java.Lang.Class.FromType(typeof(DalleNoWidget)).Name);
             AppWidgetManager manager = AppWidgetManager.GetInstance(this);
