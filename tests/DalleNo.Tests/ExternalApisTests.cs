@@ -55,6 +55,16 @@ namespace DalleNo.Tests
         }
 
         [Fact]
+        public void SpanishTextNamesTheConditionOfItsCode()
+        {
+            // Kraków's answer with patchy light rain with thunder (code 386) every hour.
+            var provider = WorldWeatherOnlineAPI.createProviderForOnePlace(Language.Spanish,
+                async url => System.Text.RegularExpressions.Regex.Replace(await Http.GetStringAsync(url), "\"weatherCode\":\"\\d+\"", "\"weatherCode\":\"386\""));
+            var records = ((Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>.Success)provider.Invoke(Krakow)).Item;
+            Assert.All(records, r => Assert.Equal("Lluvia ligera en zona con truenos", r.Details.WeatherDescription));
+        }
+
+        [Fact]
         public void FailedDownloadIsTimeoutAndUnreadableAnswerIsInvalidResponse()
         {
             var points = new[] { Tuple.Create(Krakow, DateTime.Today.AddHours(12)) };

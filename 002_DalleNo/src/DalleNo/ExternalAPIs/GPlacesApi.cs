@@ -26,9 +26,8 @@ namespace DalleNo.ExternalAPIs
         
         public static Coordinate coordinatesFor(string address) {
             IJsonDocument[] results;
-            // The address is inserted into the query string as given, with no URL encoding applied
-            // here, so callers must pass text that is already valid in a URL.
-            string url = ApiBase.redirect(PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, string>>(new UrlStringIdentity(), new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string>("https://maps.googleapis.com/maps/api/geocode/json?address=%s")).Invoke(address));
+            // The address is URL-encoded into the query string, as placesFor encodes its input.
+            string url = ApiBase.redirect(PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, string>>(new UrlStringIdentity(), new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string>("https://maps.googleapis.com/maps/api/geocode/json?address=%s")).Invoke(Uri.EscapeDataString(address)));
             // The download blocks the calling thread until the whole response is read; no timeout
             // or cancellation token is passed, so a stalled request stalls the caller.
             results = JsonRuntime.ConvertArray<IJsonDocument>(JsonRuntime.GetPropertyPackedOrNull(JsonDocument.Create(FSharpAsync.RunSynchronously<TextReader>(FSharp.Data.Runtime.IO.asyncReadTextAtRuntime(false, @"C:\Repositories\dalleno\DalleNo.ExternalAPIs", "", "JSON", "", url), FSharpOption<int>.None, FSharpOption<System.Threading.CancellationToken>.None)), "results"), new Func<IJsonDocument, IJsonDocument>(new JsonDocumentIdentity().Invoke));
