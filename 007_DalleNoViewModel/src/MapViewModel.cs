@@ -892,6 +892,7 @@ namespace DalleNo.ViewModel
                                                                                 x.Latitude,
                                                                                 x.Longitude)),
                                                                         routePoints)));
+                                                            Resolver.Resolve<ISpinnerService>().HideSpinner();
                                                             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                                                         }))));
 

@@ -1948,8 +1948,8 @@ namespace DalleNo.ViewModel
                 // from the first and last forecast entries.
                 DateTime item_3 = SeqModule.Head<WeatherEntryForUI>(((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).Weather).Date.FullDate;
                 DateTime item_4 = SeqModule.Last<WeatherEntryForUI>(((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).Weather).Date.FullDate;
-                // ClearRefreshingAction is passed as the completion callback. This is the only
-                // place the share flow clears IsRefreshing.
+                // ClearRefreshingAction is passed as the completion callback; a cancelled name
+                // popup clears IsRefreshing in ShareCanceledAction.
                 item.Share(item_1, item_2, item_3, item_4, (new Action(new ClearRefreshingAction(this.@this).Invoke)));
                 return null;
             }
@@ -1968,6 +1968,7 @@ namespace DalleNo.ViewModel
             public override Unit Invoke(Unit unitVar0)
             {
                 this.@this.uxLogger.ShareCanceled();
+                new ClearRefreshingAction(this.@this).Invoke();
                 return null;
             }
         }

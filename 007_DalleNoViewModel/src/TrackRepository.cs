@@ -108,8 +108,7 @@ namespace DalleNo.ViewModel
                         DateTime item6 = StringExtensions.AsDateTime(stringExtensions2, null);
                         // The speed is stored as a JSON number (decimal) and truncated toward zero
                         // by the cast, so 12.9 reads back as 12. A value outside the int range
-                        // throws OverflowException, which getTracks catches and handles by
-                        // clearing all saved tracks.
+                        // throws OverflowException, and jsonToTracks skips this track.
                         int item7 = (int)item;
                         return FSharpOption<Track>.Some(Track.NewRoadTrack(new RoadTrack(item6, stringExtensions, source, item7)));
                     }
@@ -182,9 +181,9 @@ namespace DalleNo.ViewModel
             {
                 var array = (JsonValue.Array)value2;
                 JsonValue[] elements = array.elements;
-                // Entries that ParseTrack cannot read are skipped, so a single bad track does not
-                // hide the others.
-                return FSharpOption<IEnumerable<Track>>.Some(SeqModule.OfArray<Track>(ArrayModule.Choose<FSharpOption<Track>, Track>(new TrackRepository.IdentityTrackChooser(), elements.Select<JsonValue, FSharpOption<Track>>(ParseTrack).ToArray())));
+                // Entries that ParseTrack cannot read, or that it throws on, are skipped, so a
+                // single bad track does not hide the others.
+                return FSharpOption<IEnumerable<Track>>.Some(SeqModule.OfArray<Track>(ArrayModule.Choose<FSharpOption<Track>, Track>(new TrackRepository.IdentityTrackChooser(), elements.Select<JsonValue, FSharpOption<Track>>(e => { try { return ParseTrack(e); } catch (Exception) { return null; } }).ToArray())));
             }
             // Valid JSON that is not an array yields null. The caller treats this as "no tracks"
             // and leaves the stored text unchanged.

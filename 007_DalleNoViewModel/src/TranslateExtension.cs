@@ -39,7 +39,7 @@ namespace DalleNo.ViewModel
 				string message =
 					string.Format(
 						"Key {0} was not found in resources {1} for culture {2}", Text,
-						resourceId, culture.Name);
+						resourceId, (culture ?? CultureInfo.CurrentUICulture).Name);
 				// A key absent from the resources raises an error instead of showing blank text.
 				throw new ArgumentException(message, "Text");
 			}

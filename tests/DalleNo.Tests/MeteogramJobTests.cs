@@ -87,6 +87,7 @@ namespace DalleNo.Tests
             Await(app.Logger, "TrackMeteogramDisplayed");
             Assert.Equal(Flight.Select(c => string.Format(CultureInfo.InvariantCulture, "{0:F6},{1:F6}", c.Latitude, c.Longitude)), (string[])app.Logger.Last("TrackMeteogramDisplayed")[0]);
             Assert.Null(map.DalleNoContent);
+            Await(app.Spinner, "HideSpinner");
         }
 
         [Fact]
@@ -142,6 +143,16 @@ namespace DalleNo.Tests
             Assert.Equal(!premium, app.Ads.Last("DisplayRefreshTrackMeteogramAd") != null);
             Assert.NotSame(shown, vm.Weather);
             Assert.Equal(Expected(premium, Flight), Temperatures(vm));
+        }
+
+        [Fact]
+        public void CancelledShareLeavesTheMeteogramIdle()
+        {
+            var vm = Open(true);
+            vm.ShareMeteogramCommand.Execute(null);
+            ((Action)app.NamePopup()[3])();
+            Assert.False(vm.IsRefreshing);
+            Assert.Null(app.Share.Last("Share"));
         }
 
         [Fact]

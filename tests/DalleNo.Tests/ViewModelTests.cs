@@ -87,6 +87,10 @@ namespace DalleNo.Tests
             ((Action)app.Popups.Last("ShowOkCancelWithCancelCont")[1])();
             Assert.Equal(new[] { "Home" }, names());
             Assert.Equal(new[] { "Home" }, Map().Settings.Tracks.Select(t => ((Track.RoadTrack)t).Item.name));
+            // A stored track that can't be read (its speed out of range) hides none of the others.
+            app.Settings.SaveStringValue("TracksJson", app.Settings.GetStringValue("TracksJson").Insert(1,
+                "{\"Case\":\"RoadTrack\",\"Fields\":[{\"creationDate\":\"2026-01-01T00:00:00\",\"name\":\"Bad\",\"speed\":99999999999,\"points\":[]}]},"));
+            Assert.Equal(new[] { "Home" }, Map().Settings.Tracks.Select(t => ((Track.RoadTrack)t).Item.name));
         }
 
         [Fact]

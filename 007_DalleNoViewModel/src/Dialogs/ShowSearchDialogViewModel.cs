@@ -41,7 +41,7 @@ namespace DalleNo.ViewModel.Dialogs
         if (this.initStage < 1)
           LanguagePrimitives.IntrinsicFunctions.FailInit();
         this.searchText = value;
-        if (this.SearchText.Length <= 3)
+        if ((this.SearchText?.Length ?? 0) <= 3)
           return;
 
       }
@@ -82,9 +82,8 @@ namespace DalleNo.ViewModel.Dialogs
         // logged even if the lookup below throws.
         if (!string.IsNullOrEmpty(this.LocationToDisplay))
           this.uxLogger.SearchedFor(this.locationToDisplay);
-        // Only the empty string stops here. A null value skips logging but still reaches the
-        // coordinate lookup.
-        if (string.Equals(this.LocationToDisplay, string.Empty))
+        // A null or empty value stops here, before the coordinate lookup.
+        if (string.IsNullOrEmpty(this.LocationToDisplay))
           return;
         // By this point the field is already stored and logged. If this lookup throws, the
         // keyboard stays up and the map does not move.
