@@ -161,7 +161,7 @@ namespace Widget.Comparison
     {
             // string.Equals on two nulls returns true, so entries with the same missing text still
             // count as equal.
-            if (string.Equals(@this.aj, that.aj))
+            if (string.Equals(@this.ai, that.ai) && string.Equals(@this.aj, that.aj))
             {
                 if (string.Equals(@this.ak, that.ak))
                 {
@@ -194,8 +194,8 @@ namespace Widget.Comparison
             return false;
     }
     /// <summary>
-    /// Like WeatherEntriesEqualWith, but it also checks ai first, and it compares ar with the
-    /// colour's own Equals instead of a supplied comparer.
+    /// Like WeatherEntriesEqualWith, but it compares ar with the colour's own Equals instead of a
+    /// supplied comparer.
     /// </summary>
     internal static bool WeatherEntriesEqual(DalleNo.Widget.WidgetWeatherEntry @this, DalleNo.Widget.WidgetWeatherEntry obj, Microsoft.FSharp.Core.Unit unitVar)
     {
