@@ -580,15 +580,17 @@ namespace DalleNo.Views
         }
 
         /// <summary>
-        /// This does not hide the spinner or check the background state, unlike the other failure
-        /// handlers.
+        /// Like the timeout: the spinner is hidden, and the alert shows only in the foreground.
         /// </summary>
         static void NavigationFailedDueToUnknownError()
         {
             var localize = Resolver.Resolve<ILocalize>();
             var alert = Resolver.Resolve<IEntryPopupLoader>();
             Device.BeginInvokeOnMainThread(() => {
-                alert.DisplayAlert(localize.GetString("MeteogramFailedHeader"), localize.GetString("MeteogramFailedBody"));
+                Resolver.Resolve<ISpinnerService>().HideSpinner();
+
+                if (!App.IsBackgrounded)
+                    alert.DisplayAlert(localize.GetString("MeteogramFailedHeader"), localize.GetString("MeteogramFailedBody"));
             });
         }
 

@@ -69,6 +69,19 @@ namespace DalleNo.Tests
         }
 
         [Fact]
+        public void UnreadableForecastHidesTheSpinnerAndSaysItFailed()
+        {
+            app.Start();
+            string api = Environment.GetEnvironmentVariable(ApiBase.Variable);
+            Environment.SetEnvironmentVariable(ApiBase.Variable, api + "/maps/api/place/autocomplete/json?input=Krak&then="); // answers with places
+            try { Resolver.Resolve<INavigationService>().NavigateToPointMeteogramView(Krakow, new AppState(app.Settings), "", CancellationToken.None).Wait(); }
+            finally { Environment.SetEnvironmentVariable(ApiBase.Variable, api); }
+            Assert.True(SpinWait.SpinUntil(() => app.Popups.Last("DisplayAlert") != null, 20000));
+            Assert.Equal(new object[] { "MeteogramFailedHeader", "MeteogramFailedBody" }, app.Popups.Last("DisplayAlert"));
+            Assert.NotNull(app.Spinner.Last("HideSpinner"));
+        }
+
+        [Fact]
         public void SaveKeepsThePlaceAsAPointTrack()
         {
             var vm = Open(false, null);

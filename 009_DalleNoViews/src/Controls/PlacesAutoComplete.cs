@@ -215,6 +215,7 @@ namespace DalleNo.Views.Controls
                 // Fewer than three characters sends no request and hides the list.
                 if (string.IsNullOrEmpty(SearchText) || (SearchText.Length < 3))
                 {
+                    _predictions = null;
                     _autoCompleteListView.ItemsSource = null;
                     _autoCompleteListView.IsVisible = false;
                     _autoCompleteListView.HeightRequest = 0;
@@ -238,6 +239,7 @@ namespace DalleNo.Views.Controls
                 else
                 {
                     // No result.
+                    _predictions = null;
                     _autoCompleteListView.HeightRequest = 0;
                     _autoCompleteListView.IsVisible = false;
                 }
@@ -248,7 +250,8 @@ namespace DalleNo.Views.Controls
         }
 
         /// <summary>
-        /// Holds the last non-empty result set. The search button picks its first entry.
+        /// Holds the result set of the present text, or null when it has none. The search button
+        /// picks its first entry.
         /// </summary>
         IEnumerable<string> _predictions;
 
