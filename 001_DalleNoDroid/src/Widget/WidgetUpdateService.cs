@@ -132,7 +132,7 @@ namespace DalleNo.Droid.Widget
                         // the device's decimal separator.
                         var stored = DalleNo.SharedKernel.Distance.NewDistance(double.Parse(firstEntry.Distance), SpeedUnit.From(firstEntry.DistanceUnit));
                         var distance = DalleNo.SharedKernel.Distance.NewDistance(stored.GetValueIn(speedUnit), speedUnit);
-                        updateViews.SetTextViewText(Resource.Id.widgetdistance, ((int)distance.GetValueIn(speedUnit)).ToString());
+                        updateViews.SetTextViewText(Resource.Id.widgetdistance, ((int)distance.Value).ToString());
                         updateViews.SetTextViewText(Resource.Id.widget_spunit, distance.GetDisplayUnit());
                     }
                     // Stored so the next update can detect that the hour or day has moved on.
