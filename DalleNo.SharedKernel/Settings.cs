@@ -122,7 +122,7 @@ namespace DalleNo.SharedKernel.Generic.Settings
 namespace DalleNo.SharedKernel.Forecast
 {
   /// <summary>
-  /// Holds the namespace that 007's ShowForecastDialog imports; nothing in it is used.
+  /// Holds the namespace that the view model's ShowForecastDialog imports; nothing in it is used.
   /// </summary>
   internal static class ForecastNamespace { }
 }
