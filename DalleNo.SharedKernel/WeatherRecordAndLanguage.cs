@@ -78,22 +78,22 @@ namespace DalleNo.SharedKernel
         if (object.ReferenceEquals(obj,null)) return 1; else {
           int c = Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer, this.date,obj.date);if (c < 0) return c; else {
             if (c > 0) return c; else {
-              c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare((object)this.temp,(object)obj.temp);if (c < 0) return c; else {
+              c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare(this.temp,obj.temp);if (c < 0) return c; else {
                 if (c > 0) return c; else {
-                  c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare((object)this.pressure,(object)obj.pressure);if (c < 0) return c; else {
+                  c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare(this.pressure,obj.pressure);if (c < 0) return c; else {
                     if (c > 0) return c; else {
-                      c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare((object)this.windSpeed,(object)obj.windSpeed);if (c < 0) return c; else {
+                      c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare(this.windSpeed,obj.windSpeed);if (c < 0) return c; else {
                         if (c > 0) return c; else {
                           // Ordinal comparison matches the ordinal String.Equals used for
                           // equality, so two records that compare as 0 here are also equal by
                           // direction.
                           c = System.String.CompareOrdinal(this.windDir,obj.windDir);if (c < 0) return c; else {
                             if (c > 0) return c; else {
-                              c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare((object)this.weatherCode,(object)obj.weatherCode);if (c < 0) return c; else {
+                              c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare(this.weatherCode,obj.weatherCode);if (c < 0) return c; else {
                                 if (c > 0) return c; else {
-                                  c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare((object)this.dayNightInfo,(object)obj.dayNightInfo);if (c < 0) return c; else {
+                                  c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare(this.dayNightInfo,obj.dayNightInfo);if (c < 0) return c; else {
                                     if (c > 0) return c; else {
-                                      c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare((object)this.details,(object)obj.details);if (c < 0) return c; else {
+                                      c = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer.Compare(this.details,obj.details);if (c < 0) return c; else {
                                         if (c > 0) return c; else {
                                           return 0;
                                         }
@@ -137,19 +137,19 @@ namespace DalleNo.SharedKernel
         if (object.ReferenceEquals(objTyped,null)) return 1; else {
           int c = Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, this.date,objTyped.date);if (c < 0) return c; else {
             if (c > 0) return c; else {
-              c = comp.Compare((object)this.temp,(object)objTyped.temp);if (c < 0) return c; else {
+              c = comp.Compare(this.temp,objTyped.temp);if (c < 0) return c; else {
                 if (c > 0) return c; else {
-                  c = comp.Compare((object)this.pressure,(object)objTyped.pressure);if (c < 0) return c; else {
+                  c = comp.Compare(this.pressure,objTyped.pressure);if (c < 0) return c; else {
                     if (c > 0) return c; else {
-                      c = comp.Compare((object)this.windSpeed,(object)objTyped.windSpeed);if (c < 0) return c; else {
+                      c = comp.Compare(this.windSpeed,objTyped.windSpeed);if (c < 0) return c; else {
                         if (c > 0) return c; else {
                           c = System.String.CompareOrdinal(this.windDir,objTyped.windDir);if (c < 0) return c; else {
                             if (c > 0) return c; else {
-                              c = comp.Compare((object)this.weatherCode,(object)objTyped.weatherCode);if (c < 0) return c; else {
+                              c = comp.Compare(this.weatherCode,objTyped.weatherCode);if (c < 0) return c; else {
                                 if (c > 0) return c; else {
-                                  c = comp.Compare((object)this.dayNightInfo,(object)objTyped.dayNightInfo);if (c < 0) return c; else {
+                                  c = comp.Compare(this.dayNightInfo,objTyped.dayNightInfo);if (c < 0) return c; else {
                                     if (c > 0) return c; else {
-                                      c = comp.Compare((object)this.details,(object)objTyped.details);if (c < 0) return c; else {
+                                      c = comp.Compare(this.details,objTyped.details);if (c < 0) return c; else {
                                         if (c > 0) return c; else {
                                           return 0;
                                         }
@@ -182,15 +182,15 @@ namespace DalleNo.SharedKernel
       
       if (object.ReferenceEquals(this,null)) return 0; else {
         int hash = 0;
-        hash = -1640531527 + (comp.GetHashCode((object)this.details) + ((hash << 6) + (hash >> 2)));
-        hash = -1640531527 + (comp.GetHashCode((object)this.dayNightInfo) + ((hash << 6) + (hash >> 2)));
-        hash = -1640531527 + (comp.GetHashCode((object)this.weatherCode) + ((hash << 6) + (hash >> 2)));
+        hash = -1640531527 + (comp.GetHashCode(this.details) + ((hash << 6) + (hash >> 2)));
+        hash = -1640531527 + (comp.GetHashCode(this.dayNightInfo) + ((hash << 6) + (hash >> 2)));
+        hash = -1640531527 + (comp.GetHashCode(this.weatherCode) + ((hash << 6) + (hash >> 2)));
         // The direction is hashed with its own GetHashCode rather than comp, and a null direction
         // contributes 0.
         hash = -1640531527 + ((!object.ReferenceEquals(this.windDir,null) ? this.windDir.GetHashCode() : 0) + ((hash << 6) + (hash >> 2)));
-        hash = -1640531527 + (comp.GetHashCode((object)this.windSpeed) + ((hash << 6) + (hash >> 2)));
-        hash = -1640531527 + (comp.GetHashCode((object)this.pressure) + ((hash << 6) + (hash >> 2)));
-        hash = -1640531527 + (comp.GetHashCode((object)this.temp) + ((hash << 6) + (hash >> 2)));
+        hash = -1640531527 + (comp.GetHashCode(this.windSpeed) + ((hash << 6) + (hash >> 2)));
+        hash = -1640531527 + (comp.GetHashCode(this.pressure) + ((hash << 6) + (hash >> 2)));
+        hash = -1640531527 + (comp.GetHashCode(this.temp) + ((hash << 6) + (hash >> 2)));
         hash = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, this.date) + ((hash << 6) + (hash >> 2)));
         return hash;
       }
@@ -208,13 +208,13 @@ namespace DalleNo.SharedKernel
         if (this == null || obj == null || !(obj is WeatherRecord)) return false; else {
           WeatherRecord objTyped = (WeatherRecord)obj;
           if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, this.date, objTyped.date))
-          if (comp.Equals((object)this.temp, (object)objTyped.temp))
-          if (comp.Equals((object)this.pressure, (object)objTyped.pressure))
-          if (comp.Equals((object)this.windSpeed, (object)objTyped.windSpeed))
+          if (comp.Equals(this.temp, objTyped.temp))
+          if (comp.Equals(this.pressure, objTyped.pressure))
+          if (comp.Equals(this.windSpeed, objTyped.windSpeed))
           if (System.String.Equals(this.windDir, objTyped.windDir))
           if (this.weatherCode==objTyped.weatherCode)
-          if (comp.Equals((object)this.dayNightInfo, (object)objTyped.dayNightInfo))
-          if (comp.Equals((object)this.details, (object)objTyped.details))
+          if (comp.Equals(this.dayNightInfo, objTyped.dayNightInfo))
+          if (comp.Equals(this.details, objTyped.details))
             return true; else return false; else return false; else return false; else return false; else return false; else return false; else return false; else return false;
         }
       }
