@@ -425,25 +425,25 @@ namespace DalleNo.SharedKernel
     /// MatchFailureException.
     /// </summary>
     public static Language From(string str) {
-      string asd = str.ToUpperInvariant();
+      string name = str.ToUpperInvariant();
       
       // Polish is accepted both as "Polish" and as its display name "Polski".
-      if (System.String.Equals(asd, "POLISH")) {
+      if (System.String.Equals(name, "POLISH")) {
         return Language.Polish;
       } else {
-        if (System.String.Equals(asd, "POLSKI")) {
+        if (System.String.Equals(name, "POLSKI")) {
           return Language.Polish;
         } else {
-          if (System.String.Equals(asd, "DEUTSCH")) {
+          if (System.String.Equals(name, "DEUTSCH")) {
             return Language.Deutsch;
           } else {
-            if (System.String.Equals(asd, "SPANISH")) {
+            if (System.String.Equals(name, "SPANISH")) {
               return Language.Spanish;
             } else {
-              if (System.String.Equals(asd, "ENGLISH (USA)")) {
+              if (System.String.Equals(name, "ENGLISH (USA)")) {
                 return Language.EnglishUSA;
               } else {
-                if (System.String.Equals(asd, "ENGLISH (UK)")) {
+                if (System.String.Equals(name, "ENGLISH (UK)")) {
                   return Language.EnglishUK;
                 } else {
                   // An unrecognised name ends here and throws MatchFailureException.
