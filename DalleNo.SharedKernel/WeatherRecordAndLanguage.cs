@@ -333,10 +333,8 @@ namespace DalleNo.SharedKernel
         if (object.ReferenceEquals(obj,null)) return 0; else return -1;
       } else {
         if (object.ReferenceEquals(obj,null)) return 1; else {
-          int tagc = this._tag;
-          int tagc2 = obj._tag;
-          if (tagc < tagc2) return -1;
-          else if (tagc > tagc2) return 1;
+          if (this._tag < obj._tag) return -1;
+          else if (this._tag > obj._tag) return 1;
           else return 0;
         }
       }
@@ -359,10 +357,8 @@ namespace DalleNo.SharedKernel
         if (object.ReferenceEquals(objTyped,null)) return 0; else return -1;
       } else {
         if (object.ReferenceEquals(objTyped,null)) return 1; else {
-          int tagc = this._tag;
-          int tagc2 = objTyped._tag;
-          if (tagc < tagc2) return -1;
-          else if (tagc > tagc2) return 1;
+          if (this._tag < objTyped._tag) return -1;
+          else if (this._tag > objTyped._tag) return 1;
           else return 0;
         }
       }
@@ -398,9 +394,7 @@ namespace DalleNo.SharedKernel
       if (object.ReferenceEquals(this,obj)) return true; else {
         if (this == null || obj == null || !(obj is Language)) return false; else {
           Language objTyped = (Language)obj;
-          int this_tag = this._tag;
-          int that_tag = objTyped._tag;
-          if (this_tag == that_tag) return true; else return false;
+          if (this._tag == objTyped._tag) return true; else return false;
         }
       }
     }
@@ -463,9 +457,7 @@ namespace DalleNo.SharedKernel
     public bool Equals(Language obj) {
       if (object.ReferenceEquals(this,null)) return object.ReferenceEquals(obj,null); else {
         if (object.ReferenceEquals(obj,null)) return false; else {
-          int tag1 = this._tag;
-          int tag2 = obj._tag;
-          return tag1 == tag2;
+          return this._tag == obj._tag;
         }
       }
     }
