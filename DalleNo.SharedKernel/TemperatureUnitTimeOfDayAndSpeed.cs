@@ -293,31 +293,30 @@ namespace DalleNo.SharedKernel
         /// </summary>
         public static global::DalleNo.SharedKernel.TemperatureUnit From(string str)
         {
-            string text = str;
             // Uppercasing with the invariant culture keeps matching the same whatever the current
             // culture is. "°c" becomes "°C" and "k" becomes "K".
-            string text2 = text.ToUpperInvariant();
-            if (string.Equals(text2, "°C"))
+            string label = str.ToUpperInvariant();
+            if (string.Equals(label, "°C"))
             {
                 return global::DalleNo.SharedKernel.TemperatureUnit.Celsius;
             }
-            if (string.Equals(text2, "CELSIUS (C)"))
+            if (string.Equals(label, "CELSIUS (C)"))
                 return global::DalleNo.SharedKernel.TemperatureUnit.Celsius;
-            if (string.Equals(text2, "CELSJUSZ (C)"))
+            if (string.Equals(label, "CELSJUSZ (C)"))
                 return global::DalleNo.SharedKernel.TemperatureUnit.Celsius;
-            if (string.Equals(text2, "GRAD CELSIUS (C)"))
+            if (string.Equals(label, "GRAD CELSIUS (C)"))
                 return global::DalleNo.SharedKernel.TemperatureUnit.Celsius;
-            if (string.Equals(text2, "°F"))
+            if (string.Equals(label, "°F"))
             {
                 return global::DalleNo.SharedKernel.TemperatureUnit.Fahrenheit;
             }
-            if (string.Equals(text2, "FAHRENHEIT (F)"))
+            if (string.Equals(label, "FAHRENHEIT (F)"))
                 return global::DalleNo.SharedKernel.TemperatureUnit.Fahrenheit;
-            if (string.Equals(text2, "K"))
+            if (string.Equals(label, "K"))
             {
                 return global::DalleNo.SharedKernel.TemperatureUnit.Kelvin;
             }
-            if (string.Equals(text2, "KELVIN (K)"))
+            if (string.Equals(label, "KELVIN (K)"))
                 return global::DalleNo.SharedKernel.TemperatureUnit.Kelvin;
             // Any label not listed above ends here. Adding a new accepted label means adding a
             // branch before this line.
