@@ -141,15 +141,13 @@ namespace DalleNo.SharedKernel
             {
                 return 1;
             }
-            int _tag = this._tag;
-            int _tag2 = obj._tag;
-            if (_tag == _tag2)
+            if (this._tag == obj._tag)
             {
                 return 0;
             }
             // The result is the tag difference, not just -1 or 1. Celsius against Kelvin gives 0 -
             // 2 = -2, so callers should test only the sign.
-            return _tag - _tag2;
+            return this._tag - obj._tag;
         }
 
         public int CompareTo(object obj)
@@ -165,20 +163,18 @@ namespace DalleNo.SharedKernel
             global::DalleNo.SharedKernel.TemperatureUnit other = (global::DalleNo.SharedKernel.TemperatureUnit)obj;
             if ((object)this == null)
             {
-                if ((object)((global::DalleNo.SharedKernel.TemperatureUnit)obj) == null) return 0;
+                if ((object)other == null) return 0;
                 return -1;
             }
-            if ((object)((global::DalleNo.SharedKernel.TemperatureUnit)obj) == null)
+            if ((object)other == null)
             {
                 return 1;
             }
-            int _tag = this._tag;
-            int _tag2 = other._tag;
-            if (_tag == _tag2)
+            if (this._tag == other._tag)
             {
                 return 0;
             }
-            return _tag - _tag2;
+            return this._tag - other._tag;
         }
 
         /// <summary>
@@ -225,9 +221,7 @@ namespace DalleNo.SharedKernel
             global::DalleNo.SharedKernel.TemperatureUnit objA = obj as global::DalleNo.SharedKernel.TemperatureUnit;
             if ((object)objA != null)
             {
-                int _tag = this._tag;
-                int _tag2 = objA._tag;
-                return _tag == _tag2;
+                return this._tag == objA._tag;
             }
             return false;
         }
@@ -268,9 +262,7 @@ namespace DalleNo.SharedKernel
             {
                 return false;
             }
-            int _tag = this._tag;
-            int _tag2 = obj._tag;
-            return _tag == _tag2;
+            return this._tag == obj._tag;
         }
 
         /// <summary>
@@ -425,13 +417,11 @@ namespace DalleNo.SharedKernel
             {
                 return 1;
             }
-            int _tag = this._tag;
-            int _tag2 = obj._tag;
-            if (_tag == _tag2)
+            if (this._tag == obj._tag)
             {
                 return 0;
             }
-            return _tag - _tag2;
+            return this._tag - obj._tag;
         }
 
         public int CompareTo(object obj)
@@ -446,20 +436,18 @@ namespace DalleNo.SharedKernel
             global::DalleNo.SharedKernel.TimeOfDay other = (global::DalleNo.SharedKernel.TimeOfDay)obj;
             if ((object)this == null)
             {
-                if ((object)((global::DalleNo.SharedKernel.TimeOfDay)obj) == null) return 0;
+                if ((object)other == null) return 0;
                 return -1;
             }
-            if ((object)((global::DalleNo.SharedKernel.TimeOfDay)obj) == null)
+            if ((object)other == null)
             {
                 return 1;
             }
-            int _tag = this._tag;
-            int _tag2 = other._tag;
-            if (_tag == _tag2)
+            if (this._tag == other._tag)
             {
                 return 0;
             }
-            return _tag - _tag2;
+            return this._tag - other._tag;
         }
 
         /// <summary>
@@ -491,9 +479,7 @@ namespace DalleNo.SharedKernel
             global::DalleNo.SharedKernel.TimeOfDay objA = obj as global::DalleNo.SharedKernel.TimeOfDay;
             if ((object)objA != null)
             {
-                int _tag = this._tag;
-                int _tag2 = objA._tag;
-                return _tag == _tag2;
+                return this._tag == objA._tag;
             }
             return false;
         }
@@ -508,9 +494,7 @@ namespace DalleNo.SharedKernel
             {
                 return false;
             }
-            int _tag = this._tag;
-            int _tag2 = obj._tag;
-            return _tag == _tag2;
+            return this._tag == obj._tag;
         }
 
         public sealed override bool Equals(object obj)
