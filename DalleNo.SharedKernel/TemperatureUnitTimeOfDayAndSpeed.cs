@@ -598,11 +598,9 @@ namespace DalleNo.SharedKernel
             {
                 return 1;
             }
-            global::DalleNo.SharedKernel.Speed thisSpeed = this;
-            global::DalleNo.SharedKernel.Speed otherSpeed = obj;
             global::System.Collections.IComparer comparer = global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-            double thisValue = thisSpeed.item1;
-            double otherValue = otherSpeed.item1;
+            double thisValue = this.item1;
+            double otherValue = obj.item1;
             int valueComparison;
             if (thisValue < otherValue)
             {
@@ -632,10 +630,9 @@ namespace DalleNo.SharedKernel
             }
             // Reached only when the numbers compare equal. The sign of the result then comes from
             // the unit ordering.
-            comparer = global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-            global::DalleNo.SharedKernel.SpeedUnit thisUnit = thisSpeed.item2;
-            global::DalleNo.SharedKernel.SpeedUnit otherUnit = otherSpeed.item2;
-            return thisUnit.CompareTo((object)otherUnit, comparer);
+            global::DalleNo.SharedKernel.SpeedUnit thisUnit = this.item2;
+            global::DalleNo.SharedKernel.SpeedUnit otherUnit = obj.item2;
+            return thisUnit.CompareTo(otherUnit, comparer);
         }
 
         public int CompareTo(object obj)
@@ -653,17 +650,15 @@ namespace DalleNo.SharedKernel
             global::DalleNo.SharedKernel.Speed other = (global::DalleNo.SharedKernel.Speed)obj;
             if ((object)this == null)
             {
-                if ((object)((global::DalleNo.SharedKernel.Speed)obj) == null) return 0;
+                if ((object)other == null) return 0;
                 return -1;
             }
-            if ((object)((global::DalleNo.SharedKernel.Speed)obj) == null)
+            if ((object)other == null)
             {
                 return 1;
             }
-            global::DalleNo.SharedKernel.Speed thisSpeed = this;
-            global::DalleNo.SharedKernel.Speed otherSpeed = other;
-            double thisValue = thisSpeed.item1;
-            double otherValue = otherSpeed.item1;
+            double thisValue = this.item1;
+            double otherValue = other.item1;
             int valueComparison;
             if (thisValue < otherValue)
             {
@@ -689,9 +684,9 @@ namespace DalleNo.SharedKernel
             {
                 return result;
             }
-            global::DalleNo.SharedKernel.SpeedUnit thisUnit = thisSpeed.item2;
-            global::DalleNo.SharedKernel.SpeedUnit otherUnit = otherSpeed.item2;
-            return thisUnit.CompareTo((object)otherUnit, comp);
+            global::DalleNo.SharedKernel.SpeedUnit thisUnit = this.item2;
+            global::DalleNo.SharedKernel.SpeedUnit otherUnit = other.item2;
+            return thisUnit.CompareTo(otherUnit, comp);
         }
 
         /// <summary>
@@ -702,10 +697,8 @@ namespace DalleNo.SharedKernel
         {
             if ((object)this == null) return 0;
             int hash = 0;
-            global::DalleNo.SharedKernel.Speed speed = this;
-            double value = speed.item1;
-            global::DalleNo.SharedKernel.SpeedUnit unit = speed.item2;
-            hash = 0;
+            double value = this.item1;
+            global::DalleNo.SharedKernel.SpeedUnit unit = this.item2;
             // Since hash starts at 0, this step gives -1640531527 + unit.GetHashCode(comp). The
             // additions and shifts wrap on overflow in the default unchecked context.
             hash = -1640531527 + (unit.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
@@ -732,13 +725,12 @@ namespace DalleNo.SharedKernel
             }
             global::DalleNo.SharedKernel.Speed other = obj as global::DalleNo.SharedKernel.Speed;
             if ((object)other == null) return false;
-            global::DalleNo.SharedKernel.Speed speed = this;
-            double thisValue = speed.item1;
+            double thisValue = this.item1;
             double otherValue = other.item1;
             if (thisValue != otherValue) return false;
-            global::DalleNo.SharedKernel.SpeedUnit thisUnit = speed.item2;
+            global::DalleNo.SharedKernel.SpeedUnit thisUnit = this.item2;
             global::DalleNo.SharedKernel.SpeedUnit otherUnit = other.item2;
-            return thisUnit.Equals((object)otherUnit, comp);
+            return thisUnit.Equals(otherUnit, comp);
         }
 
         public bool Equals(global::DalleNo.SharedKernel.Speed obj)
@@ -753,8 +745,7 @@ namespace DalleNo.SharedKernel
             }
             // Unlike the comparer-based Equals, this overload counts two NaN values as equal, so a
             // Speed holding NaN equals itself. 0.0 and -0.0 are equal through ==.
-            global::DalleNo.SharedKernel.Speed speed = this;
-            double thisValue = speed.item1;
+            double thisValue = this.item1;
             double otherValue = obj.item1;
             bool bothNaN;
             // x != x is true only for NaN. bothNaN is set only when both values are NaN.
@@ -768,7 +759,7 @@ namespace DalleNo.SharedKernel
             }
             // Both the value and the unit must match. Equal numbers with different units are not
             // equal.
-            return (bothNaN || thisValue == otherValue) && speed.item2.Equals(obj.item2);
+            return (bothNaN || thisValue == otherValue) && this.item2.Equals(obj.item2);
         }
 
         public sealed override bool Equals(object obj)
