@@ -18,9 +18,9 @@ namespace DalleNo.SharedKernel
     /// same object.
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    internal static readonly RoadPath _unique_TooShort = (RoadPath)new RoadPath._TooShort();
+    internal static readonly RoadPath _unique_TooShort = new RoadPath._TooShort();
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    internal static readonly RoadPath _unique_TooLong = (RoadPath)new RoadPath._TooLong();
+    internal static readonly RoadPath _unique_TooLong = new RoadPath._TooLong();
 
     [DebuggerNonUserCode]
     internal RoadPath()
@@ -64,7 +64,7 @@ namespace DalleNo.SharedKernel
       IEnumerable<Tuple<Coordinate, DateTime, double>> item1,
       SpeedUnit item2)
     {
-      return (RoadPath)new RoadPath.Path(item1, item2);
+      return new RoadPath.Path(item1, item2);
     }
 
     [DebuggerNonUserCode]
@@ -169,9 +169,7 @@ namespace DalleNo.SharedKernel
       RoadPath.Path path2 = (RoadPath.Path)obj1;
       if (!LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<IEnumerable<Tuple<Coordinate, DateTime, double>>>(comp, path1.item1, path2.item1))
         return false;
-      SpeedUnit second1 = path1.item2;
-      SpeedUnit second2 = path2.item2;
-      return second1.Equals((object)second2, comp);
+      return path1.item2.Equals(path2.item2, comp);
     }
 
     public bool Equals(RoadPath obj)
