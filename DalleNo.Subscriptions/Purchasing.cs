@@ -34,8 +34,7 @@ namespace DalleNo.Subscriptions {
         this.inAppBilling = inAppBilling;
         this.builder = builder;
       }
-      public override FSharpAsync<IReadOnlyList<Product>> Invoke(IReadOnlyList<Product> _arg2) {
-        IReadOnlyList<Product> products = _arg2;
+      public override FSharpAsync<IReadOnlyList<Product>> Invoke(IReadOnlyList<Product> products) {
         this.inAppBilling.Disconnect();
         return this.builder.Return<IReadOnlyList<Product>>(products);
       }
