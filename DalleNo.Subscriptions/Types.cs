@@ -126,7 +126,7 @@ namespace DalleNo.Subscriptions
                 && string.Equals(this.description, other.description)
                 && string.Equals(this.price, other.price)
                 && string.Equals(this.type, other.type)
-                && this.color.Equals((object)other.color, comp)
+                && this.color.Equals(other.color, comp)
                 && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<object>(comp, this.tag, other.tag);
         }
 
