@@ -8,6 +8,6 @@ namespace DalleNo.Subscriptions
     }
 }
 
-// Named only by using directives (007/AppState.cs, 009/PointMeteogram.xaml.cs); nothing in them is used.
+// Named only by using directives (DalleNo.ViewModel/AppState.cs, DalleNo.Views/PointMeteogram.xaml.cs); nothing in them is used.
 namespace DalleNo.Subscriptions.Domain { internal static class NamespaceMarker { } }
 namespace DalleNo.Subscriptions.Validation { internal static class NamespaceMarker { } }
