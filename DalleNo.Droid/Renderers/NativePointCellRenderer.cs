@@ -98,47 +98,47 @@ namespace DalleNo.Droid.Renderers
 
         protected override Android.Views.View GetCellCore(Cell item, Android.Views.View convertView, Android.Views.ViewGroup parent, Context context)
         {
-            var d = (NativePointCell)item;
+            var cell = (NativePointCell)item;
             var view = convertView;
 
             if (view == null) {
-                // Inflates by a raw numeric id, and assumes an Activity context.
-                view = (context as Android.App.Activity).LayoutInflater.Inflate(2130903095, null);}
+                // Assumes an Activity context.
+                view = (context as Android.App.Activity).LayoutInflater.Inflate(Resource.Layout.NativePointCellLayout, null);}
 
             var layout = view.FindViewById<LinearLayout>(Resource.Id.DayContainer);
-            layout.SetBackgroundColor(d.Background.ToAndroid());
+            layout.SetBackgroundColor(cell.Background.ToAndroid());
 
             var date = view.FindViewById<TextView>(Resource.Id.date);
             date.Typeface = font;
-            // This writes the prefixed sequence back into d.Hour. After that the count is no
+            // This writes the prefixed sequence back into cell.Hour. After that the count is no
             // longer 2, so a recycled cell does not prefix the date twice.
-            if (d.Hour.Count() == 2)
+            if (cell.Hour.Count() == 2)
             {
                 // Union drops duplicate spans from the combined sequence.
-                d.Hour = Enumerable.Union(new Meteogram.UI.Span[] { 
-                    new Meteogram.UI.Span(String.Format("{0}\r\n",d.Date), 12),
-                },d.Hour);
+                cell.Hour = Enumerable.Union(new Meteogram.UI.Span[] { 
+                    new Meteogram.UI.Span(String.Format("{0}\r\n",cell.Date), 12),
+                },cell.Hour);
             }
-            date.TextFormatted = ToAttributed(d.Hour, Font.Default, Color.Black, date);
+            date.TextFormatted = ToAttributed(cell.Hour, Font.Default, Color.Black, date);
 
-            LoadImage(context, view, Resource.Id.weatherImage, d.WeatherImage);
+            LoadImage(context, view, Resource.Id.weatherImage, cell.WeatherImage);
 
             var temperature = view.FindViewById<TextView>(Resource.Id.temperature);
-            temperature.Text = d.TemperatureText;
+            temperature.Text = cell.TemperatureText;
             temperature.Typeface = font;
-            temperature.SetTextColor(d.TemperatureColor.ToAndroid());
+            temperature.SetTextColor(cell.TemperatureColor.ToAndroid());
 
             var wind = view.FindViewById<TextView>(Resource.Id.wind);
-            wind.Text = d.WindSpeed;
+            wind.Text = cell.WindSpeed;
             wind.Typeface = font;
 
-            LoadImage(context, view, Resource.Id.windImage, d.WindImage);
+            LoadImage(context, view, Resource.Id.windImage, cell.WindImage);
 
             var pressure = view.FindViewById<TextView>(Resource.Id.pressure);
-            pressure.Text = d.PressureText;
+            pressure.Text = cell.PressureText;
             pressure.Typeface = font;
 
-            LoadImage(context, view, Resource.Id.expect, d.ExpectImage);
+            LoadImage(context, view, Resource.Id.expect, cell.ExpectImage);
 
             return view;
         }

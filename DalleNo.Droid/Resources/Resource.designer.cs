@@ -1,5 +1,5 @@
 // The app's resource ids, as Xamarin.Android's build writes them into Resource.designer.cs from the files under Resources/.
-// Layout ids start at 0x7F030034 so that the layout NativePointCellRenderer inflates by number (2130903095 = 0x7F030037) keeps it.
+// Layout ids start at 0x7F030034, which gives NativePointCellLayout 2130903095 (0x7F030037).
 [assembly: global::Android.Runtime.ResourceDesignerAttribute("DalleNo.Droid.Resource", IsApplication=true)]
 
 namespace DalleNo.Droid
