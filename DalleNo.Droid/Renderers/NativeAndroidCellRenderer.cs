@@ -106,7 +106,7 @@ namespace DalleNo.Droid.Renderers
                 var scaledSize = Font.ToScaledPixel();
                 // Converts the Font's scaled size from sp to pixels using this view's display
                 // metrics, so the result follows the user's text-size setting.
-                paint.TextSize = (float)TypedValue.ApplyDimension(ComplexUnitType.Sp, scaledSize, TextView.Resources.DisplayMetrics);
+                paint.TextSize = TypedValue.ApplyDimension(ComplexUnitType.Sp, scaledSize, TextView.Resources.DisplayMetrics);
             }
         }
 

@@ -105,7 +105,7 @@ namespace DalleNo.Droid.Renderers
 			{
 				paint.SetTypeface(Font.ToTypeface());
 				var scaledSize = Font.ToScaledPixel();
-				paint.TextSize = (float)TypedValue.ApplyDimension(ComplexUnitType.Sp, scaledSize, TextView.Resources.DisplayMetrics);
+				paint.TextSize = TypedValue.ApplyDimension(ComplexUnitType.Sp, scaledSize, TextView.Resources.DisplayMetrics);
 			}
 		}
 

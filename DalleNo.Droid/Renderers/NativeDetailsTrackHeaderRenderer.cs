@@ -202,14 +202,14 @@ namespace DalleNo.Droid.Renderers
                 ResourceManager.GetBitmapAsync(context.Resources, imageName)
                                .ContinueWith(t =>
                                              {
-                        var bitmap1 = t.Result;
+                        var bitmap = t.Result;
 
-                        if (bitmap1 != null)
+                        if (bitmap != null)
                         {
-                            imageView.SetImageBitmap(bitmap1);
+                            imageView.SetImageBitmap(bitmap);
                             // Only the managed wrapper is released here, while the ImageView keeps
                             // the Java bitmap it was given.
-                            bitmap1.Dispose();
+                            bitmap.Dispose();
                         }
                     }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
             }
