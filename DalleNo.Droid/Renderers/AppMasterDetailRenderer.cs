@@ -20,16 +20,16 @@ namespace DalleNo.Droid.Renderers
 			if(newElement == null)
 				return;
 
-			if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+			if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
 			{
 				var child = GetChildAt(0);
-				var descendingContainer = GetChildAt(1);
+				var secondChild = GetChildAt(1);
 				// TopPadding is not public, so it is reached by reflection. A renamed property
 				// would make this null and throw.
-				var topPaddingField = child.GetType().GetRuntimeProperty("TopPadding");
-				int topPadding = (int)topPaddingField.GetValue(child);
-				topPaddingField.SetValue(descendingContainer, 0);
-				topPaddingField.SetValue(child, 0);
+				var topPaddingProperty = child.GetType().GetRuntimeProperty("TopPadding");
+				int topPadding = (int)topPaddingProperty.GetValue(child);
+				topPaddingProperty.SetValue(secondChild, 0);
+				topPaddingProperty.SetValue(child, 0);
 			}
 		}
 	}

@@ -14,7 +14,7 @@ namespace DalleNo.Droid.Renderers
         protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Xamarin.Forms.Button> e)
         {
             base.OnElementChanged(e);
-            if (Control != null && (int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Control != null && Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 Control.StateListAnimator = null;
             }
