@@ -66,12 +66,12 @@ namespace DalleNo.Droid.Widget
             // The first trigger is the top of the current hour (for example 14:00:00.020). That is
             // already past, so the alarm fires soon and then repeats about every hour.
             var currentHour = DateTime.Now.Hour;
-            Java.Util.Calendar t1calendar = Java.Util.Calendar.Instance;
-            t1calendar.Set(Java.Util.CalendarField.HourOfDay, currentHour);
-            t1calendar.Set(Java.Util.CalendarField.Minute, 0);
-            t1calendar.Set(Java.Util.CalendarField.Second, 0);
-            t1calendar.Set(Java.Util.CalendarField.Millisecond, 20);
-            ((AlarmManager)context.GetSystemService(Context.AlarmService)).SetInexactRepeating(AlarmType.Rtc, t1calendar.TimeInMillis, DalleNoWidget.OneHour, pending);
+            Java.Util.Calendar calendar = Java.Util.Calendar.Instance;
+            calendar.Set(Java.Util.CalendarField.HourOfDay, currentHour);
+            calendar.Set(Java.Util.CalendarField.Minute, 0);
+            calendar.Set(Java.Util.CalendarField.Second, 0);
+            calendar.Set(Java.Util.CalendarField.Millisecond, 20);
+            ((AlarmManager)context.GetSystemService(Context.AlarmService)).SetInexactRepeating(AlarmType.Rtc, calendar.TimeInMillis, DalleNoWidget.OneHour, pending);
 
             Xamarin.Facebook.FacebookSdk.ApplicationId = "YOUR_FACEBOOK_APP_ID";
             Xamarin.Facebook.FacebookSdk.ApplicationName = "DalleNo";

@@ -44,26 +44,26 @@ namespace DalleNo.Droid.Widget
 
             try
             {
-                WidgetSettings local = new WidgetSettings(context);
-                DefaultSettings _defaultSettings = new DefaultSettings("KM/H", "CELSIUS (C)", "MPH");
-                var temperatureUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getTemperatureUnit(local, _defaultSettings);
-                var windSpeedUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getWindSpeedUnit(local, _defaultSettings);
-                var speedUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getSpeedUnit(local, _defaultSettings);
+                WidgetSettings settings = new WidgetSettings(context);
+                DefaultSettings defaultSettings = new DefaultSettings("KM/H", "CELSIUS (C)", "MPH");
+                var temperatureUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getTemperatureUnit(settings, defaultSettings);
+                var windSpeedUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getWindSpeedUnit(settings, defaultSettings);
+                var speedUnit = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getSpeedUnit(settings, defaultSettings);
                 // An empty fallback here, where the activities pass the device language.
-                var language = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getLanguage(local,"");
+                var language = DalleNo.SharedKernel.Generic.Settings.SettingsRepository.getLanguage(settings,"");
 
-                var widgetDataOption = WidgetRepository.getWidgetData(local);
+                var widgetDataOption = WidgetRepository.getWidgetData(settings);
                 if (widgetDataOption.IsSome)
                 {
                     WidgetData widgetData = ((WidgetRepository.WidgetOption.Some)widgetDataOption).Item;
                     var pointMeteogram = PointMeteogramUIBuilder.dataProviderForPoint(language, (url) => new HttpClient().GetStringAsync(url), temperatureUnit, windSpeedUnit);
                     // updateWidgetData returns a new value only when it refreshed the data. That
                     // value is saved so the next run starts from it.
-                    var widgetDataOptionSome = Services.updateWidgetData(widgetData, pointMeteogram, dayDisplayed, hourDisplayed, DateTime.Now);
-                    if (widgetDataOptionSome.IsSome)
+                    var updatedWidgetData = Services.updateWidgetData(widgetData, pointMeteogram, dayDisplayed, hourDisplayed, DateTime.Now);
+                    if (updatedWidgetData.IsSome)
                     {
-                        widgetData = ((WidgetRepository.WidgetOption.Some)widgetDataOptionSome).Item;
-                        WidgetRepository.saveWidgetData(widgetData, local);
+                        widgetData = ((WidgetRepository.WidgetOption.Some)updatedWidgetData).Item;
+                        WidgetRepository.saveWidgetData(widgetData, settings);
                     }
                     // The entry shown is chosen relative to the current time.
                     WidgetWeatherEntry firstEntry = widgetData.FirstEntry(DateTime.Now);
@@ -102,28 +102,28 @@ namespace DalleNo.Droid.Widget
                     var color = firstEntry.Temperature.TemperatureColorRef;
                     // The colour components are fractions from 0 to 1, scaled to bytes. For
                     // example 0.5 * 255 gives 127.
-                    Android.Graphics.Color  colorPoints = new Android.Graphics.Color((byte)(color.R * 255), (byte)(color.G * 255), (byte)(color.B * 255), (byte)(color.A * 255));
-                    updateViews.SetTextColor(Resource.Id.widget_yearT, colorPoints);
+                    Android.Graphics.Color  temperatureColor = new Android.Graphics.Color((byte)(color.R * 255), (byte)(color.G * 255), (byte)(color.B * 255), (byte)(color.A * 255));
+                    updateViews.SetTextColor(Resource.Id.widget_yearT, temperatureColor);
 
                     updateViews.SetTextViewText(Resource.Id.widget_tunit, temperatureUnit.ToString());
 
                     // Drops the last four characters of the stored name (for example a
                     // four-character file extension), lowercases the rest and looks it up as a
                     // drawable. GetIdentifier returns 0 when no drawable is found.
-                    var imageResourceW = getResourseId(context, firstEntry.Weather.Substring(0, firstEntry.Weather.Length - 4).ToLower(), context.PackageName);
-                    updateViews.SetImageViewResource(Resource.Id.widgetweather, imageResourceW);
+                    var weatherImageResource = getResourceId(context, firstEntry.Weather.Substring(0, firstEntry.Weather.Length - 4).ToLower(), context.PackageName);
+                    updateViews.SetImageViewResource(Resource.Id.widgetweather, weatherImageResource);
 
                     var wind = WindSpeed.NewWindSpeed(firstEntry.WindSpeedMetersPerSec, WindSpeedUnit.MeterPerSecond);
                     updateViews.SetTextViewText(Resource.Id.widgetwindvalue, ((int)wind.GetValueIn(windSpeedUnit)).ToString());
                     updateViews.SetTextViewText(Resource.Id.widgetwindunit, windSpeedUnit.ToString());
 
-                    var imageResource = getResourseId(context, firstEntry.Wind.Substring(0, firstEntry.Wind.Length - 4).ToLower(), context.PackageName);
-                    updateViews.SetImageViewResource(Resource.Id.widgetwind, imageResource);
+                    var windImageResource = getResourceId(context, firstEntry.Wind.Substring(0, firstEntry.Wind.Length - 4).ToLower(), context.PackageName);
+                    updateViews.SetImageViewResource(Resource.Id.widgetwind, windImageResource);
 
                     updateViews.SetTextViewText(Resource.Id.widgetpressurevalue, firstEntry.Pressure.ToString());
                     updateViews.SetTextViewText(Resource.Id.widgetpressuretextview, "hPa");
 
-                    var imageResourcePrecipitation = getResourseId(context, firstEntry.Expect.Substring(0, firstEntry.Expect.Length - 4).ToLower(), context.PackageName);
+                    var imageResourcePrecipitation = getResourceId(context, firstEntry.Expect.Substring(0, firstEntry.Expect.Length - 4).ToLower(), context.PackageName);
                     updateViews.SetImageViewResource(Resource.Id.widgetprecipitation, imageResourcePrecipitation);
 
                     if (widgetData.IsTrackWidget)
@@ -163,9 +163,9 @@ namespace DalleNo.Droid.Widget
         /// <summary>
         /// Looks up a drawable by name at runtime and returns 0 if none exists.
         /// </summary>
-        public static int getResourseId(Context context, string pVariableName, string pPackageName)
+        public static int getResourceId(Context context, string name, string packageName)
         {
-            return context.Resources.GetIdentifier(pVariableName, "drawable", pPackageName);
+            return context.Resources.GetIdentifier(name, "drawable", packageName);
         }
 
         /// <summary>
@@ -174,8 +174,8 @@ namespace DalleNo.Droid.Widget
         public static int getResId(string variableName)
         {
             Java.Lang.Class type = Java.Lang.Class.FromType(typeof(Resource.Drawable));
-            Java.Lang.Reflect.Field myResource = type.GetField(variableName);
-            return myResource.GetInt(null);
+            Java.Lang.Reflect.Field field = type.GetField(variableName);
+            return field.GetInt(null);
         }
 
         /// <summary>
