@@ -57,8 +57,8 @@ namespace DalleNo.Droid.Renderers {
             // One more than the item count, so the adapter is asked for an extra position beyond
             // the items; the total height and the count passed on both include that extra view.
             var count = Count(Element.ItemsSource) + 1;
-            var _height = 0;
-            var _views = new List<WView>();
+            var height = 0;
+            var views = new List<WView>();
 
             for (var i = 0; i < count; i++) {
                 // Passing null as convertView makes the adapter build a fresh view for each
@@ -69,10 +69,10 @@ namespace DalleNo.Droid.Renderers {
                 viewCell.Measure(WView.MeasureSpec.MakeMeasureSpec(listView.Width, MeasureSpecMode.Exactly), WView.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
                 viewCell.Layout(0, 0, viewCell.MeasuredWidth, viewCell.MeasuredHeight);
                 viewCell.Invalidate();
-                _views.Add(viewCell);
-                _height += viewCell.MeasuredHeight;
+                views.Add(viewCell);
+                height += viewCell.MeasuredHeight;
             }
-            return Tuple.Create(listView.MeasuredWidth, _height, count, _views);
+            return Tuple.Create(listView.MeasuredWidth, height, count, views);
         }
 
 
@@ -91,46 +91,46 @@ namespace DalleNo.Droid.Renderers {
         } 
 
         Bitmap getWholeListViewItemsToBitmap(int width, int height, int itemsCount, List<Bitmap> bmps, string name, DateTime start, DateTime end){
-            const int nameFontSize = 12;
+            const int webAddressFontSize = 12;
             const int dateFontSize = 14;
-            var scaledNameFontSize = nameFontSize * Xamarin.Forms.Forms.Context.Resources.DisplayMetrics.ScaledDensity;
+            var scaledWebAddressFontSize = webAddressFontSize * Xamarin.Forms.Forms.Context.Resources.DisplayMetrics.ScaledDensity;
             var scaledDateFontSize = dateFontSize * Xamarin.Forms.Forms.Context.Resources.DisplayMetrics.ScaledDensity;
 
             //BLUE LOGO background
-            var paint2 = new Paint(PaintFlags.AntiAlias);
-            var fontMetrics2 = new Paint.FontMetrics();
+            var paint = new Paint(PaintFlags.AntiAlias);
+            var fontMetrics = new Paint.FontMetrics();
 
-            paint2.Color = Color.ParseColor("#b2ebf2");
-            paint2.TextSize = scaledNameFontSize;
-            paint2.GetFontMetrics(fontMetrics2);
+            paint.Color = Color.ParseColor("#b2ebf2");
+            paint.TextSize = scaledWebAddressFontSize;
+            paint.GetFontMetrics(fontMetrics);
             //PADDING_BETWEEN_TEXT
             const int paddingBetweenText = 15;
             //PADDING_TEXT
             const int paddingTextVertically = 50;
-            var str2 = "www.weather-share.example";
+            var webAddress = "www.weather-share.example";
 
             // The header is one and a half average rows tall, e.g. 1000 px over 4 views gives a
             // 375 px band; an itemsCount of zero would divide by zero, but the +1 in GetListViews
             // keeps it at least one.
-            var l = ((1.5f) * height) / itemsCount;
+            var headerHeight = ((1.5f) * height) / itemsCount;
             // Final height is the header band, the text strip (font bottom + 50 + 50) and the sum
             // of all row heights.
             var image = Bitmap.CreateBitmap(
                 width, 
-                (int)(l + height + fontMetrics2.Bottom + paddingTextVertically + 50f), //Extra padding
+                (int)(headerHeight + height + fontMetrics.Bottom + paddingTextVertically + 50f), //Extra padding
                 Bitmap.Config.Argb8888);
             var canvas = new Canvas(image);
 
-            var paint3 = new Paint(PaintFlags.AntiAlias);
+            var bitmapPaint = new Paint(PaintFlags.AntiAlias);
 
             var itemTop = 0;
-            canvas.DrawRect(0, 0, width, l, new Paint { AntiAlias = true, Color = Color.ParseColor("#b2ebf2") });
+            canvas.DrawRect(0, 0, width, headerHeight, new Paint { AntiAlias = true, Color = Color.ParseColor("#b2ebf2") });
 
-            paint2.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
+            paint.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
             //CANVAS
             var canvasBoundsElement = Forms.Context.Resources.GetDrawable(Resource.Drawable.Logo_DalleNo_context);
             var logoSize = CalculateResizeToFit(new Xamarin.Forms.Size(canvasBoundsElement.MinimumWidth, canvasBoundsElement.MinimumHeight),
-                new Xamarin.Forms.Size(width, l));
+                new Xamarin.Forms.Size(width, headerHeight));
             // The logo is centred horizontally and clamped to x = 0 when it is wider than the
             // image; SetBounds takes right and bottom coordinates, so the right edge is the left
             // edge plus the scaled width.
@@ -141,23 +141,23 @@ namespace DalleNo.Droid.Renderers {
             canvasBoundsElement.Draw(canvas);
 
             //DATA PREPARATION
-            canvas.DrawRect(0, l - 2, width, l + fontMetrics2.Bottom + paddingTextVertically + 50f, paint2);
-            var nameWidth = paint2.MeasureText(str2);
-            var nameBounds = new Rect();
+            canvas.DrawRect(0, headerHeight - 2, width, headerHeight + fontMetrics.Bottom + paddingTextVertically + 50f, paint);
+            var webAddressWidth = paint.MeasureText(webAddress);
+            var webAddressBounds = new Rect();
             // The height of "a" serves as the line height that vertically centres the web address
             // inside its white strip.
-            paint2.GetTextBounds("a", 0, 1, nameBounds);
-            paint2.Color = Color.White;
-            canvas.DrawRect(0, l, width, l + (2 * paddingBetweenText + nameBounds.Height()), paint2);
-            paint2.Color = Color.ParseColor("#295069");
-            var nameX = ((width / 2) - (nameWidth / 2));
-            var nameY = l + ((2 * paddingBetweenText + nameBounds.Height()) / 2) + (nameBounds.Height() / 2);
-            canvas.DrawText(str2, nameX < 0 ? 0 : nameX, nameY, paint2);
+            paint.GetTextBounds("a", 0, 1, webAddressBounds);
+            paint.Color = Color.White;
+            canvas.DrawRect(0, headerHeight, width, headerHeight + (2 * paddingBetweenText + webAddressBounds.Height()), paint);
+            paint.Color = Color.ParseColor("#295069");
+            var webAddressX = ((width / 2) - (webAddressWidth / 2));
+            var webAddressY = headerHeight + ((2 * paddingBetweenText + webAddressBounds.Height()) / 2) + (webAddressBounds.Height() / 2);
+            canvas.DrawText(webAddress, webAddressX < 0 ? 0 : webAddressX, webAddressY, paint);
 
 
 
-            paint2.Color = Color.ParseColor("#e74538");
-            paint2.TextSize = scaledDateFontSize;
+            paint.Color = Color.ParseColor("#e74538");
+            paint.TextSize = scaledDateFontSize;
 
 
 
@@ -168,23 +168,23 @@ namespace DalleNo.Droid.Renderers {
                 content = string.Format("{0} - {1}", start.ToString("dd.MM.yyyy"), end.ToString("dd.MM.yyyy"));
             }
             var text = string.Format("{0} {1}", name, content);
-            var q = new Rect();
-            paint2.GetTextBounds("A", 0, 1, q);
+            var textBounds = new Rect();
+            paint.GetTextBounds("A", 0, 1, textBounds);
 
-            // Despite its name this is the x coordinate that centres the text, clamped to 0 below
-            // when the text is wider than the image.
-            var y1f = (((width / 2) - (paint2.MeasureText(text) / 2)));
-            var paginationTopTextY = l + 2 * paddingBetweenText + nameBounds.Height();
-            var textHeight = (int)(l + fontMetrics2.Bottom + paddingTextVertically + 50f);
+            // The x coordinate that centres the text, clamped to 0 below when the text is wider
+            // than the image.
+            var textX = (((width / 2) - (paint.MeasureText(text) / 2)));
+            var paginationTopTextY = headerHeight + 2 * paddingBetweenText + webAddressBounds.Height();
+            var textHeight = (int)(headerHeight + fontMetrics.Bottom + paddingTextVertically + 50f);
             // Centres the name and date line in the gap between the bottom of the white strip and
             // the top of the first row.
-            var y2f = paginationTopTextY + ((textHeight - paginationTopTextY) / 2f + q.Height() / 2);
-            canvas.DrawText(text, y1f < 0 ? 0 : y1f, y2f, paint2);
+            var textY = paginationTopTextY + ((textHeight - paginationTopTextY) / 2f + textBounds.Height() / 2);
+            canvas.DrawText(text, textX < 0 ? 0 : textX, textY, paint);
 
-            itemTop += (int)(l + fontMetrics2.Bottom + paddingTextVertically + 50f);
+            itemTop += (int)(headerHeight + fontMetrics.Bottom + paddingTextVertically + 50f);
             for (int i = 0; i < bmps.Count; i++) {
                 var bmp = bmps[i];
-                canvas.DrawBitmap(bmp, 0, itemTop, paint3);
+                canvas.DrawBitmap(bmp, 0, itemTop, bitmapPaint);
                 itemTop += bmp.Height;
                 // Each row bitmap is recycled right after being copied, so the list passed in can
                 // no longer be used afterwards.
@@ -219,7 +219,7 @@ namespace DalleNo.Droid.Renderers {
         /// </summary>
         int Count(System.Collections.IEnumerable enumerable){
             var count = 0;
-            foreach (var stringy in enumerable){
+            foreach (var item in enumerable){
                 count++;
             }
             return count;
@@ -234,12 +234,12 @@ namespace DalleNo.Droid.Renderers {
 
             // Views are measured and laid out on the UI thread; only the drawing into bitmaps runs
             // on the worker task below.
-            var _views = GetListViews();
+            var views = GetListViews();
             await Task.Delay(1000);
             GC.Collect();
             var intent = await Task.Run<Intent>(() => {
-                    var bmps = GetBitmapsFromItems(_views.Item4);
-                    var bmpConcat = getWholeListViewItemsToBitmap(_views.Item1, _views.Item2, _views.Item3, bmps,
+                    var bmps = GetBitmapsFromItems(views.Item4);
+                    var bmpConcat = getWholeListViewItemsToBitmap(views.Item1, views.Item2, views.Item3, bmps,
                         userName + " - " + name, start, end);
                     fixMediaDir();
                     string url = insertImage(Xamarin.Forms.Forms.Context.ContentResolver, bmpConcat,
