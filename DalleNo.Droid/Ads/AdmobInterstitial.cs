@@ -15,7 +15,7 @@ namespace DalleNo.Droid.Ads
 		InterstitialAd _ad;
 
 
-		public void Show(string adUnit, TaskCompletionSource<bool> cont, CancellationToken cancellationToken)
+		public void Show(string adUnit, TaskCompletionSource<bool> tcs, CancellationToken cancellationToken)
 		{
 
 			// A preloaded ad with no listener yet is reused, unless its load has failed. Calling
@@ -23,7 +23,7 @@ namespace DalleNo.Droid.Ads
 			// the real load callback shows it later.
 			if (_ad != null && _ad.AdListener == null && (_ad.IsLoaded || _ad.IsLoading))
 			{
-				var listener = new InterstitialAdListener(_ad, cont, cancellationToken);
+				var listener = new InterstitialAdListener(_ad, tcs, cancellationToken);
 				_ad.AdListener = listener;
 				listener.OnAdLoaded();
 
@@ -41,7 +41,7 @@ namespace DalleNo.Droid.Ads
 
 				_ad.AdUnitId = adUnit;
 		
-				var listener = new InterstitialAdListener(_ad, cont, cancellationToken);
+				var listener = new InterstitialAdListener(_ad, tcs, cancellationToken);
 				listener.OnAdLoaded();
 				_ad.AdListener = listener;
 
@@ -58,13 +58,13 @@ namespace DalleNo.Droid.Ads
 
 		}
 
-		public void Preload(AdType value)
+		public void Preload(AdType adType)
 		{
 			// AdType picks the unit. Any type that is not point, track or refresh-point falls
 			// through to the last unit, which is also the refresh-track unit.
-			var adunit = value.IsPointMeteogram ? "ca-app-pub-0000000000000000/0000000001"
-									: value.IsTrackMeteogram ? "ca-app-pub-0000000000000000/0000000002"
-									: value.IsRefreshPointMeteogram ? "ca-app-pub-0000000000000000/0000000003"
+			var adunit = adType.IsPointMeteogram ? "ca-app-pub-0000000000000000/0000000001"
+									: adType.IsTrackMeteogram ? "ca-app-pub-0000000000000000/0000000002"
+									: adType.IsRefreshPointMeteogram ? "ca-app-pub-0000000000000000/0000000003"
 									: "ca-app-pub-0000000000000000/0000000004";
 			PreloadAd(adunit);
 

@@ -45,7 +45,7 @@ namespace DalleNo.Droid.Ads
             return source.Task;
 		}
 
-		void ViewModel.IAdmobInterstitial.Preload(AdType value)
+		void ViewModel.IAdmobInterstitial.Preload(AdType adType)
 		{
 			// The AdType is ignored here, since there is only one test unit.
 			PreloadAd("ca-app-pub-3940256099942544/1033173712");
