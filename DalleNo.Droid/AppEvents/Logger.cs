@@ -40,7 +40,7 @@ namespace DalleNo.Droid.AppEvents
 		const string TrackMeteogramOpenedFromWidgetEventName = "track_mgram_from_widget";
 		const string WidgetDeletedFromScreenEventName = "widget_deleted_from_screen";
 		const string TrackDeletedEventName = "track_deleted";
-		const string TrackDeletionCanceled_EventName = "track_deleted_canceled";
+		const string TrackDeletionCanceledEventName = "track_deleted_canceled";
 
 		/// <summary>
 		/// The Facebook logger is built on the first logged event, not when this class is
@@ -56,9 +56,9 @@ namespace DalleNo.Droid.AppEvents
 		/// Only the Lazy is stored here. Any failure in the factory surfaces on the first LogEvent
 		/// call, not in this constructor.
 		/// </summary>
-		public Logger(System.Lazy<AppEventsLogger> loggerFunc)
+		public Logger(System.Lazy<AppEventsLogger> lazyLogger)
 		{
-			initializer = loggerFunc;
+			initializer = lazyLogger;
 		}
 		public void PremiumAppOpened()
 		{
@@ -265,7 +265,7 @@ namespace DalleNo.Droid.AppEvents
 		/// </summary>
 		public void TrackDeletionCanceled()
 		{
-			logger.LogEvent(TrackDeletionCanceled_EventName);
+			logger.LogEvent(TrackDeletionCanceledEventName);
 		}
 	
 	}
