@@ -255,7 +255,7 @@ namespace DalleNo.Droid
 
         private void SetUserSettings()
         {
-            var settingsRepository = Resolver.Resolve<ISettings>();
+            var settings = Resolver.Resolve<ISettings>();
             // The default is the device language's English display name. US and GB locales map to
             // the two English variants, and a stored user choice takes precedence.
             var defaultLanguageSetting = Java.Util.Locale.Default.GetDisplayLanguage(Java.Util.Locale.English);
@@ -267,10 +267,10 @@ namespace DalleNo.Droid
             {
                 defaultLanguageSetting = "English (UK)";
             }
-            var userLanuage = SettingsRepository.getLanguage(settingsRepository, defaultLanguageSetting);
-            SettingsRepository.setAppLanguage(Resolver.Resolve<ILocalize>(), userLanuage);
+            var userLanguage = SettingsRepository.getLanguage(settings, defaultLanguageSetting);
+            SettingsRepository.setAppLanguage(Resolver.Resolve<ILocalize>(), userLanguage);
 
-            SettingsRepository.defaultSettingsFor(userLanuage);
+            SettingsRepository.defaultSettingsFor(userLanguage);
 
             ((Localize)Resolver.Resolve<ILocalize>()).updateConfig(this, BaseContext.Resources.Configuration);
         }
