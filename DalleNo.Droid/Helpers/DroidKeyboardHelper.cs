@@ -21,7 +21,7 @@ namespace DalleNo.Droid.Helpers
             {
                 var activity = context as Activity;
                 // With no focused view the token is null.
-                var token = (context as Activity)?.CurrentFocus?.WindowToken;
+                var token = activity.CurrentFocus?.WindowToken;
                 inputMethodManager.HideSoftInputFromWindow(token, HideSoftInputFlags.None);
                 // Clears focus so a focused entry does not bring the keyboard back.
                 activity.Window.DecorView.ClearFocus();

@@ -19,11 +19,10 @@ namespace DalleNo.Droid.Renderers
         {
             base.OnElementChanged(e);
 
-            TextView textView = Control as TextView;
             // Loads the typeface from the app assets each time an element is attached, so
             // Lato-Regular.ttf must be bundled as an asset.
             Typeface font = Typeface.CreateFromAsset(Forms.Context.Assets, "Lato-Regular.ttf");
-            textView.Typeface = font;
+            Control.Typeface = font;
         }
     }
 }
