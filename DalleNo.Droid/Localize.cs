@@ -45,36 +45,36 @@ namespace DalleNo.Droid
 		{
 			// The thread cultures come from the language-only locale, so "en-gb" still gives the
 			// culture parsed from "en".
-			Locale originalLocale = Locale.Default;
+			Locale languageLocale = Locale.Default;
 			switch (country) {
 				case "en-us":
-					originalLocale = Locale.English;
+					languageLocale = Locale.English;
 					locale = new Locale("en", "US");
 					break;
 				case "en-gb":
-					originalLocale = Locale.English;
+					languageLocale = Locale.English;
 					locale = new Locale("en", "GB");
 					break;
 				case "pl":
-					originalLocale = new Locale("pl");
+					languageLocale = new Locale("pl");
 					locale = new Locale("pl", "PL");
 					break;
 				case "de":
-					originalLocale = new Locale("de");
+					languageLocale = new Locale("de");
 					locale = new Locale("de", "DE");
 					break;
 				case "es":
-					originalLocale = new Locale("es");
+					languageLocale = new Locale("es");
 					locale = new Locale("es", "ES");
 					break;
 			}
 
-			var androidLocale = originalLocale.ToString().Replace("_", "-");
+			var androidLocale = languageLocale.ToString().Replace("_", "-");
 			var ci = new CultureInfo(AndroidToDotnetLanguage(androidLocale));
 
 			// This runs before the thread cultures are set, so Java formatting follows the new
 			// choice too. With no language picked yet the default stays.
-			Locale.Default = locale ?? originalLocale;
+			Locale.Default = locale ?? languageLocale;
 			Thread.CurrentThread.CurrentCulture = ci;
 			Thread.CurrentThread.CurrentUICulture = ci;
 			// Setting the defaults as well means threads started later inherit the chosen culture.
