@@ -108,16 +108,16 @@ namespace DalleNo.Droid.Renderers {
             // Latitude is kept within ±85 degrees, near the usable limit of the map's projection.
             span = span.ClampLatitude(85, -85);
 
-            var ne = new LatLng(span.Center.Latitude + span.LatitudeDegrees / 2, span.Center.Longitude + span.LongitudeDegrees / 2);
+            var northEast = new LatLng(span.Center.Latitude + span.LatitudeDegrees / 2, span.Center.Longitude + span.LongitudeDegrees / 2);
 
             // Bounds are built from the span's centre ± half its extents; moving the camera before
             // layout can throw IllegalStateException, which is ignored.
-            var cameraFactory = CameraUpdateFactory.NewLatLngBounds(new LatLngBounds(new LatLng(span.Center.Latitude - span.LatitudeDegrees / 2, span.Center.Longitude - span.LongitudeDegrees / 2), ne), 0);
+            var cameraUpdate = CameraUpdateFactory.NewLatLngBounds(new LatLngBounds(new LatLng(span.Center.Latitude - span.LatitudeDegrees / 2, span.Center.Longitude - span.LongitudeDegrees / 2), northEast), 0);
             try {
                 if (animate)
-                    map.AnimateCamera(cameraFactory);
+                    map.AnimateCamera(cameraUpdate);
                 else
-                    map.MoveCamera(cameraFactory);
+                    map.MoveCamera(cameraUpdate);
             } catch (Java.Lang.IllegalStateException iex) {
 
             }
@@ -142,15 +142,15 @@ namespace DalleNo.Droid.Renderers {
             
             // The larger of the two diagonal extents is used, so a rotated or tilted camera still
             // reports the full visible height; longitude is handled the same way.
-            var LatitudeDegrees = Math.Max(distanceTop, distanceLeft);
+            var latitudeDegrees = Math.Max(distanceTop, distanceLeft);
 
-            var LongitudeDegrees = Math.Max(Math.Abs(topLeft.Longitude - bottomRight.Longitude), Math.Abs(topRight.Longitude - bottomLeft.Longitude));
-            ((MapWithProjection)Element).VisibleRegion = new MapSpan(new Position(pos.Latitude, pos.Longitude), LatitudeDegrees, LongitudeDegrees);
+            var longitudeDegrees = Math.Max(Math.Abs(topLeft.Longitude - bottomRight.Longitude), Math.Abs(topRight.Longitude - bottomLeft.Longitude));
+            ((MapWithProjection)Element).VisibleRegion = new MapSpan(new Position(pos.Latitude, pos.Longitude), latitudeDegrees, longitudeDegrees);
         }
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Maps.Map> e) {
             base.OnElementChanged(e);
-            var map = e.OldElement;
-            if (map == null)
+            var oldMap = e.OldElement;
+            if (oldMap == null)
             {
                 ((MapWithProjection)e.NewElement).CoordsConverter = this;
                 // When the native map isn't ready, GetMapAsync is called and OnMapReady wires the
