@@ -11,17 +11,17 @@ namespace DalleNo.Droid.Helpers
     public class CancelClickListener : Java.Lang.Object, View.IOnClickListener
     {
         private readonly Dialog dialog;
-        private readonly Action value;
+        private readonly Action cancelHandler;
 
         public CancelClickListener(Dialog dialog)
         {
             this.dialog = dialog;
         }
 
-        public CancelClickListener(Dialog dialog, Action value)
+        public CancelClickListener(Dialog dialog, Action cancelHandler)
         {
             this.dialog = dialog;
-            this.value = value;
+            this.cancelHandler = cancelHandler;
         }
 
         public void OnClick(View v)
@@ -29,7 +29,7 @@ namespace DalleNo.Droid.Helpers
             dialog.Cancel();
 
             // The action is optional and is skipped when the single-argument constructor was used.
-            value?.Invoke();
+            cancelHandler?.Invoke();
         }
     }
 }

@@ -26,7 +26,7 @@ namespace DalleNo.Droid.Helpers
         /// Shows a text prompt prefilled with the given value. OK hands the edited text to the
         /// callback; Cancel only closes the dialog, so the callback never runs on cancel.
         /// </summary>
-        public void ShowPopupFilled(string title, string prefilled, Action<string> value)
+        public void ShowPopupFilled(string title, string prefilled, Action<string> handler)
         {
             // Every dialog is tied to Forms.Context, so it needs a live activity; calling this
             // while no activity is showing can fail when Show runs.
@@ -80,7 +80,7 @@ namespace DalleNo.Droid.Helpers
             // drawables and the padding set here.
             var buttonOk = new ImageView(Forms.Context);
             buttonOk.SetImageResource(Resource.Drawable.buttonok);
-            buttonOk.SetOnClickListener(new OkClickListener(dialog, edit, value));
+            buttonOk.SetOnClickListener(new OkClickListener(dialog, edit, handler));
             // Twenty pixels on the right of OK plus twenty on the left of Cancel gives a 40-pixel
             // gap between the two buttons.
             buttonOk.SetPadding(buttonOk.PaddingLeft, buttonOk.PaddingTop, 20, buttonOk.PaddingBottom);
@@ -103,7 +103,7 @@ namespace DalleNo.Droid.Helpers
         /// Confirmation with no input. The action runs only on OK. Cancel, back, or a touch outside
         /// the dialog just closes it, so the caller is never told that the user declined.
         /// </summary>
-        public void ShowOkCancel(string title, Action value)
+        public void ShowOkCancel(string title, Action okHandler)
         {
             var dialog = new Android.App.Dialog(Forms.Context, Resource.Style.DialogStyle);
 
@@ -126,7 +126,7 @@ namespace DalleNo.Droid.Helpers
 
             var buttonOk = new ImageView(Forms.Context);
             buttonOk.SetImageResource(Resource.Drawable.buttonok);
-            buttonOk.SetOnClickListener(new OkClickListener2(dialog, value));
+            buttonOk.SetOnClickListener(new OkActionClickListener(dialog, okHandler));
             buttonOk.SetPadding(buttonOk.PaddingLeft, buttonOk.PaddingTop, 20, buttonOk.PaddingBottom);
 
             var buttonCancel = new ImageView(Forms.Context);
@@ -148,7 +148,7 @@ namespace DalleNo.Droid.Helpers
         /// outside does not go through the Cancel button, so cancelCont does not run in those
         /// cases.
         /// </summary>
-        public void ShowOkCancelWithCancelCont(string title, Action value, Action cancelCont)
+        public void ShowOkCancelWithCancelCont(string title, Action okHandler, Action cancelCont)
         {
             var dialog = new Dialog(Forms.Context, Resource.Style.DialogStyle);
 
@@ -171,7 +171,7 @@ namespace DalleNo.Droid.Helpers
 
             var buttonOk = new ImageView(Forms.Context);
             buttonOk.SetImageResource(Resource.Drawable.buttonok);
-            buttonOk.SetOnClickListener(new OkClickListener2(dialog, value));
+            buttonOk.SetOnClickListener(new OkActionClickListener(dialog, okHandler));
             buttonOk.SetPadding(buttonOk.PaddingLeft, buttonOk.PaddingTop, 20, buttonOk.PaddingBottom);
 
             var buttonCancel = new ImageView(Forms.Context);
@@ -408,10 +408,10 @@ namespace DalleNo.Droid.Helpers
         }
 
         /// <summary>
-        /// Prompt with a Cancel action: value4 runs only when Cancel is tapped. Back or a touch
+        /// Prompt with a Cancel action: cancelAction runs only when Cancel is tapped. Back or a touch
         /// outside closes the dialog without calling either callback.
         /// </summary>
-        public void ShowPopupFilledWithCancelCont(string title, string prefilled, Action<string> value, Action value4)
+        public void ShowPopupFilledWithCancelCont(string title, string prefilled, Action<string> handler, Action cancelAction)
         {
             var dialog = new Android.App.Dialog(Forms.Context, Resource.Style.DialogStyle);
 
@@ -455,12 +455,12 @@ namespace DalleNo.Droid.Helpers
 
             var buttonOk = new ImageView(Forms.Context);
             buttonOk.SetImageResource(Resource.Drawable.buttonok);
-            buttonOk.SetOnClickListener(new OkClickListener(dialog, edit, value));
+            buttonOk.SetOnClickListener(new OkClickListener(dialog, edit, handler));
             buttonOk.SetPadding(buttonOk.PaddingLeft, buttonOk.PaddingTop, 20, buttonOk.PaddingBottom);
 
             var buttonCancel = new ImageView(Forms.Context);
             buttonCancel.SetImageResource(Resource.Drawable.buttoncancel);
-            buttonCancel.SetOnClickListener(new CancelClickListener(dialog, value4));
+            buttonCancel.SetOnClickListener(new CancelClickListener(dialog, cancelAction));
             buttonCancel.SetPadding(20, buttonCancel.PaddingTop, buttonCancel.PaddingRight, buttonCancel.PaddingBottom);
 
             bl.AddView(buttonOk);

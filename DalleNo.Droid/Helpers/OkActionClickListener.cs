@@ -8,21 +8,21 @@ namespace DalleNo.Droid.Helpers
     /// <summary>
     /// Dismisses the dialog, then runs the action. A null action throws.
     /// </summary>
-    public class OkClickListener2 : Java.Lang.Object, View.IOnClickListener
+    public class OkActionClickListener : Java.Lang.Object, View.IOnClickListener
     {
         private readonly Dialog dialog;
-        private readonly Action value;
+        private readonly Action handler;
 
-        public OkClickListener2(Dialog dialog, Action value)
+        public OkActionClickListener(Dialog dialog, Action handler)
         {
             this.dialog = dialog;
-            this.value = value;
+            this.handler = handler;
         }
 
         public void OnClick(View v)
         {
             dialog.Dismiss();
-            value();
+            handler();
         }
     }
 }

@@ -12,13 +12,13 @@ namespace DalleNo.Droid.Helpers
     {
         private readonly Dialog dialog;
         private readonly EditText editText;
-        private readonly Action<string> value;
+        private readonly Action<string> handler;
 
-        public OkClickListener(Dialog dialog, EditText editText, Action<string> value)
+        public OkClickListener(Dialog dialog, EditText editText, Action<string> handler)
         {
             this.dialog = dialog;
             this.editText = editText;
-            this.value = value;
+            this.handler = handler;
         }
 
         public void OnClick(View v)
@@ -26,7 +26,7 @@ namespace DalleNo.Droid.Helpers
             dialog.Dismiss();
             // The text is read after Dismiss, so the EditText must still be readable at that
             // point.
-            value(editText.Text);
+            handler(editText.Text);
         }
     }
 }
