@@ -128,17 +128,17 @@ namespace DalleNo.Droid.Renderers {
 
             paint.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
             //CANVAS
-            var canvasBoundsElement = Forms.Context.Resources.GetDrawable(Resource.Drawable.Logo_DalleNo_context);
-            var logoSize = CalculateResizeToFit(new Xamarin.Forms.Size(canvasBoundsElement.MinimumWidth, canvasBoundsElement.MinimumHeight),
+            var logo = Forms.Context.Resources.GetDrawable(Resource.Drawable.Logo_DalleNo_context);
+            var logoSize = CalculateResizeToFit(new Xamarin.Forms.Size(logo.MinimumWidth, logo.MinimumHeight),
                 new Xamarin.Forms.Size(width, headerHeight));
             // The logo is centred horizontally and clamped to x = 0 when it is wider than the
             // image; SetBounds takes right and bottom coordinates, so the right edge is the left
             // edge plus the scaled width.
             var logoLeft = (int)(width / 2 - logoSize.Width / 2) < 0 ? 0 : (int)(width / 2 - logoSize.Width / 2);
-            canvasBoundsElement.SetBounds(logoLeft, 0,
+            logo.SetBounds(logoLeft, 0,
                 logoLeft + (int)logoSize.Width,
             (int)logoSize.Height);
-            canvasBoundsElement.Draw(canvas);
+            logo.Draw(canvas);
 
             //DATA PREPARATION
             canvas.DrawRect(0, headerHeight - 2, width, headerHeight + fontMetrics.Bottom + paddingTextVertically + 50f, paint);
