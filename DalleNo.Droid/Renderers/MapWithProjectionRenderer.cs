@@ -13,6 +13,7 @@ using DalleNo.Views;
 using DalleNo.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Xamarin.Forms.Maps.Android;
 using Xamarin.Forms.Platform.Android;
 using XLabs.Ioc;
 using static DalleNo.ViewModel.MapSettingsRepository;
@@ -25,7 +26,7 @@ namespace DalleNo.Droid.Renderers {
     /// Puts point markers on the map, passes map and marker taps to the element, turns screen
     /// points into coordinates, and saves the camera position when asked.
     /// </summary>
-    public class MapWithProjectionRenderer : MapRenderer2, IScreenCoordsToLocationConverter
+    public class MapWithProjectionRenderer : MapRenderer, IScreenCoordsToLocationConverter
     {
 
         public MapWithProjectionRenderer() {

@@ -1,3 +1,5 @@
+// Stand-in for Xamarin.Forms.Maps' Android map renderer (Xamarin.Forms.Maps.Android.MapRenderer), the base of
+// DalleNo.Droid's MapWithProjectionRenderer: it shows the Forms map in the Google map stand-in's view.
 using System.ComponentModel;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
@@ -5,13 +7,13 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Platform.Android;
 
-namespace DalleNo.Droid.Renderers
+namespace Xamarin.Forms.Maps.Android
 {
     /// <summary>
     /// Shows a Forms map in a Google map view: the map opens at the element's region, follows its MoveToRegion
     /// requests and its scroll and zoom switches. Subclasses get the Google map in OnMapReady.
     /// </summary>
-    public class MapRenderer2 : ViewRenderer<Map, MapView>, IOnMapReadyCallback
+    public class MapRenderer : ViewRenderer<Map, MapView>, IOnMapReadyCallback
     {
         const string MoveMessageName = "MapMoveToRegion";
 
