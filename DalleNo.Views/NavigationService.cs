@@ -56,24 +56,24 @@ namespace DalleNo.Views
                 meteogramView.AssignVM((MeteogramViewModel)vm);
             });
             await Application.Current.MainPage.Navigation.PushAsync(meteogramView);
-            App.ChangeLogo(true);;
+            App.ChangeLogo(true);
         }
 
-        public Task NavigateToMeteogramViewWithoutBuildingPath(IEnumerable<Tuple<Coordinate, DateTime, double>> meteogramResult, AppState appState, string savedName, RoadPath original, CancellationToken canncellationToken)
+        public Task NavigateToMeteogramViewWithoutBuildingPath(IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints, AppState appState, string savedName, RoadPath roadPath, CancellationToken cancellationToken)
         {
             // Passing the token to Task.Run only stops the delegate from starting. Once it is
             // running, the explicit IsCancellationRequested checks are the only exits, and they
             // return silently without hiding the spinner or showing any alert.
             return Task.Run(() => {
 
-                if (canncellationToken.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                     return;
 
                 var weatherEntries = TrackMeteogramUIBuilder.buildFor(
                     appState.TempUnit,
                     appState.WindSpeedUnit,
                     appState.SpeedUnit,
-                    meteogramResult,
+                    timedPoints,
                     WorldWeatherOnlineAPI.createProviderForMultiple(
                     SettingsRepository.getLanguage(""),
                     async (y) =>
@@ -88,21 +88,21 @@ namespace DalleNo.Views
                 if (weatherEntries.IsSuccess)
                 {
                     var settings = Resolver.Resolve<ISettings>();
-                    var fsHarpString = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
+                    var nameOption = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
 
-                    // This cast assumes the original is always the Path case of RoadPath; another
+                    // This cast assumes roadPath is always the Path case of RoadPath; another
                     // case throws InvalidCastException inside the task, which surfaces as a
                     // faulted task rather than an alert.
-                    var path = (DalleNo.SharedKernel.RoadPath.Path)original;
+                    var path = (DalleNo.SharedKernel.RoadPath.Path)roadPath;
 
                     var points = new List<Coordinate>();
 
                     // When the track is a RoadPath.Path, the points come from its own Item1 list.
                     // Any other sequence is read directly, taking only the coordinate from each
                     // triple and dropping the time and value.
-                    if (meteogramResult is DalleNo.SharedKernel.RoadPath.Path)
+                    if (timedPoints is DalleNo.SharedKernel.RoadPath.Path)
                     {
-                        var path2 = (DalleNo.SharedKernel.RoadPath.Path)meteogramResult;
+                        var path2 = (DalleNo.SharedKernel.RoadPath.Path)timedPoints;
 
                         points = path2.Item1.Select(
                             triple =>
@@ -113,7 +113,7 @@ namespace DalleNo.Views
                     }
                     else {
 
-                        points = meteogramResult.Select(
+                        points = timedPoints.Select(
                             triple =>
                             new Coordinate(
                                 triple.Item1.Latitude,
@@ -127,7 +127,7 @@ namespace DalleNo.Views
                         ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)weatherEntries).Item,
                         points,
                         appState,
-                        fsHarpString,
+                        nameOption,
                         FSharpOption<IEnumerable<Coordinate>>.Some(path.Item1.Select(
                             triple => new Coordinate(
                                 triple.Item1.Latitude,
@@ -140,7 +140,7 @@ namespace DalleNo.Views
                     // The one view is bound and pushed, though a map page started meanwhile preloads another.
                     var view = meteogramView;
 
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
                     // AssignVM and the push are queued as two separate main-thread actions, in
@@ -151,7 +151,7 @@ namespace DalleNo.Views
                     });
 
 
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
                     Device.BeginInvokeOnMainThread(() => {
@@ -164,11 +164,11 @@ namespace DalleNo.Views
                             vm.Settings = settings;
 
                             Application.Current.MainPage.Navigation.PushAsync(view);
-                            App.ChangeLogo(true);;
+                            App.ChangeLogo(true);
                         }
                         else
                         {
-                            SaveState(points, ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)weatherEntries).Item, appState.CurrentSpeed, appState.Premium, meteogramResult);
+                            SaveState(points, ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)weatherEntries).Item, appState.CurrentSpeed, appState.Premium, timedPoints);
                         }
                     });
 
@@ -178,10 +178,10 @@ namespace DalleNo.Views
                     // is not inspected here.
                     NavigationFailedDueToTimeout();
                 }
-            }, canncellationToken);
+            }, cancellationToken);
         }
 
-        public Task NavigateToMeteogramView(List<Coordinate> value1, AppState appState, string savedName, CancellationToken canncellationToken)
+        public Task NavigateToMeteogramView(List<Coordinate> points, AppState appState, string savedName, CancellationToken cancellationToken)
         {
 
             return Task.Run(() => {
@@ -190,9 +190,9 @@ namespace DalleNo.Views
                 // behaviour.
                 var sw = new Stopwatch();
                 sw.Start();
-                var fsHarpString = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
+                var nameOption = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
 
-                if (canncellationToken.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                     return;
 
                 // From both builds the path and fetches the weather. Success carries the view
@@ -206,7 +206,7 @@ namespace DalleNo.Views
                     var request = await httpClientPool.Get().GetAsync(x);
 
                     return await request.Content.ReadAsStringAsync();
-                }, appState, value1, fsHarpString);
+                }, appState, points, nameOption);
 
 
                 if (result.IsSuccess)
@@ -214,7 +214,7 @@ namespace DalleNo.Views
                     sw.Stop();
                     sw.Restart();
 
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
                     var tuple = ((Result<Tuple<MeteogramViewModel, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.Success)result).Item;
@@ -230,7 +230,7 @@ namespace DalleNo.Views
 
                     sw.Stop();
 
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
                     Device.BeginInvokeOnMainThread(() => {
@@ -243,12 +243,12 @@ namespace DalleNo.Views
                             meteogramVM.Settings = Resolver.Resolve<ISettings>();
 
                             Application.Current.MainPage.Navigation.PushAsync(meteogramView);
-                            App.ChangeLogo(true);;
+                            App.ChangeLogo(true);
                             sw.Stop();
                         }
                         else
                         {
-                            SaveState(value1, meteogramVM.Weather, appState.CurrentSpeed, appState.Premium, track);
+                            SaveState(points, meteogramVM.Weather, appState.CurrentSpeed, appState.Premium, track);
                         }
                     });
                 }
@@ -265,21 +265,21 @@ namespace DalleNo.Views
                     else
                         NavigationFailedDueToTimeout();
                 }
-            }, canncellationToken);
+            }, cancellationToken);
         }
 
-        public Task NavigateToPointMeteogramView(Coordinate value, AppState appState, string savedName, CancellationToken canncellationToken)
+        public Task NavigateToPointMeteogramView(Coordinate location, AppState appState, string savedName, CancellationToken cancellationToken)
         {
             return Task.Run(() => {
 
-                if (canncellationToken.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                     return;
 
                 // Forecasts are requested from the current local time, so the same place gives
                 // different entries at different times. The language comes from settings with an
                 // empty-string default.
                 var entriesResult = PointMeteogramUIBuilder.buildFor(
-                    new Coordinate(value.Latitude, value.Longitude),
+                    new Coordinate(location.Latitude, location.Longitude),
                     appState.TempUnit,
                     appState.WindSpeedUnit,
                     WorldWeatherOnlineAPI.createProviderForOnePlace(SettingsRepository.getLanguage(""), httpClientPool.Get().GetStringAsync),
@@ -287,7 +287,7 @@ namespace DalleNo.Views
 
                 if (entriesResult.IsFailure)
                 {
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
                     if (((Result<List<PointWeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure)entriesResult).Item.IsTimeout)
@@ -297,47 +297,47 @@ namespace DalleNo.Views
                 }
                 else
                 {
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
-                    var fsharpString = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
+                    var nameOption = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
 
                     // The view model and page are built on the main thread because they are UI
                     // objects. The fetched entries were already captured by the closure.
                     Device.BeginInvokeOnMainThread(() => {
                         var localizedViewModel = new PointMeteogramViewModel(
                             ((Result<List<PointWeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)entriesResult).Item,
-                            new Coordinate(value.Latitude, value.Longitude),
+                            new Coordinate(location.Latitude, location.Longitude),
                             appState.TempUnit,
                             appState.WindSpeedUnit,
                             appState.Name,
-                            fsharpString,
+                            nameOption,
                             appState.Premium);
 
                         localizedViewModel.Settings = Resolver.Resolve<ISettings>();
                         var view = new PointMeteogram(localizedViewModel);
 
                         Application.Current.MainPage.Navigation.PushAsync(view);
-                        App.ChangeLogo(true);;
+                        App.ChangeLogo(true);
                     });
 
                 }
-            }, canncellationToken);
+            }, cancellationToken);
         }
 
         /// <summary>
         /// This variant differs from NavigateToPointMeteogramView only in awaiting the push and
         /// then trimming older chart pages from the stack.
         /// </summary>
-        public Task NavigateToPointMeteogramView_iOS(Coordinate value, AppState appState, string savedName, CancellationToken canncellationToken)
+        public Task NavigateToPointMeteogramView_iOS(Coordinate location, AppState appState, string savedName, CancellationToken cancellationToken)
         {
             return Task.Run(() =>
             {
-                if (canncellationToken.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                     return;
 
                 var entriesResult = PointMeteogramUIBuilder.buildFor(
-                    new Coordinate(value.Latitude, value.Longitude),
+                    new Coordinate(location.Latitude, location.Longitude),
                     appState.TempUnit,
                     appState.WindSpeedUnit,
                     WorldWeatherOnlineAPI.createProviderForOnePlace(SettingsRepository.getLanguage(""), httpClientPool.Get().GetStringAsync),
@@ -345,7 +345,7 @@ namespace DalleNo.Views
 
                 if (entriesResult.IsFailure)
                 {
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
                     if (((Result<List<PointWeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure)entriesResult).Item.IsTimeout)
@@ -355,20 +355,20 @@ namespace DalleNo.Views
                 }
                 else
                 {
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
-                    var opt = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
+                    var nameOption = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
 
                     Device.BeginInvokeOnMainThread(async () => {
 
                         var localizedViewModel = new PointMeteogramViewModel(
                             ((Result<List<PointWeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)entriesResult).Item,
-                            new Coordinate(value.Latitude, value.Longitude),
+                            new Coordinate(location.Latitude, location.Longitude),
                             appState.TempUnit,
                             appState.WindSpeedUnit,
                             appState.Name,
-                            opt,
+                            nameOption,
                             appState.Premium);
 
                         localizedViewModel.Settings = Resolver.Resolve<ISettings>();
@@ -388,25 +388,25 @@ namespace DalleNo.Views
                     });
 
                 }
-            }, canncellationToken);
+            }, cancellationToken);
         }
 
         /// <summary>
         /// This variant differs from NavigateToMeteogramViewWithoutBuildingPath by awaiting the
         /// push, recovering from a failed push and trimming the stack afterwards.
         /// </summary>
-        public Task NavigateToMeteogramViewWithoutBuildingPath_i0S(IEnumerable<Tuple<Coordinate, DateTime, double>> meteogramResult, AppState appState, string savedName, RoadPath original, CancellationToken canncellationToken)
+        public Task NavigateToMeteogramViewWithoutBuildingPath_i0S(IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints, AppState appState, string savedName, RoadPath roadPath, CancellationToken cancellationToken)
         {
             return Task.Run(() => {
 
-                if (canncellationToken.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                     return;
 
                 var weatherEntries = TrackMeteogramUIBuilder.buildFor(
                     appState.TempUnit,
                     appState.WindSpeedUnit,
                     appState.SpeedUnit,
-                    meteogramResult,
+                    timedPoints,
                     WorldWeatherOnlineAPI.createProviderForMultiple(
                     SettingsRepository.getLanguage(""),
                     async (y) =>
@@ -421,15 +421,15 @@ namespace DalleNo.Views
                 if (weatherEntries.IsSuccess)
                 {
                     var settings = Resolver.Resolve<ISettings>();
-                    var fsHarpString = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
+                    var nameOption = string.IsNullOrEmpty(savedName) ? FSharpOption<string>.None : FSharpOption<string>.Some(savedName);
 
-                    var path = (DalleNo.SharedKernel.RoadPath.Path)original;
+                    var path = (DalleNo.SharedKernel.RoadPath.Path)roadPath;
 
                     var points = new List<Coordinate>();
 
-                    if (meteogramResult is DalleNo.SharedKernel.RoadPath.Path)
+                    if (timedPoints is DalleNo.SharedKernel.RoadPath.Path)
                     {
-                        var path2 = (DalleNo.SharedKernel.RoadPath.Path)meteogramResult;
+                        var path2 = (DalleNo.SharedKernel.RoadPath.Path)timedPoints;
 
                         points = path2.Item1.Select(
                             triple =>
@@ -441,7 +441,7 @@ namespace DalleNo.Views
                     else
                     {
 
-                        points = meteogramResult.Select(
+                        points = timedPoints.Select(
                             triple =>
                             new Coordinate(
                                 triple.Item1.Latitude,
@@ -455,7 +455,7 @@ namespace DalleNo.Views
                         ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)weatherEntries).Item,
                         points,
                         appState,
-                        fsHarpString,
+                        nameOption,
                         FSharpOption<IEnumerable<Coordinate>>.Some(path.Item1.Select(
                             triple => new Coordinate(
                                 triple.Item1.Latitude,
@@ -466,7 +466,7 @@ namespace DalleNo.Views
                     if (meteogramView == null)
                         PreloadMeteogramView();
 
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
                     Device.BeginInvokeOnMainThread(() => {
@@ -474,7 +474,7 @@ namespace DalleNo.Views
                     });
 
 
-                    if (canncellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         return;
 
                     Device.BeginInvokeOnMainThread(async () => {
@@ -511,19 +511,19 @@ namespace DalleNo.Views
                                 Application.Current.MainPage.Navigation.RemovePage(Application.Current.MainPage.Navigation.NavigationStack[1]);
                             }
 
-                            App.ChangeLogo(true);;
+                            App.ChangeLogo(true);
 
                         }
                         else
                         {
-                            SaveState(points, ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)weatherEntries).Item, appState.CurrentSpeed, appState.Premium, meteogramResult);
+                            SaveState(points, ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)weatherEntries).Item, appState.CurrentSpeed, appState.Premium, timedPoints);
                         }
                     });
                 }
                 else {
                     NavigationFailedDueToTimeout();
                 }
-            }, canncellationToken);
+            }, cancellationToken);
         }
 
         /// <summary>
@@ -598,7 +598,7 @@ namespace DalleNo.Views
         /// Writes the type marker "Meteogram" first, then the entries, points, speed, premium flag
         /// and path. Speed is truncated toward zero, so 12.9 is stored as 12.
         /// </summary>
-        static void SaveState(List<Coordinate> points, List<WeatherEntryForUI> entries, double speed, bool premium, IEnumerable<Tuple<Coordinate, DateTime, double>> result)
+        static void SaveState(List<Coordinate> points, List<WeatherEntryForUI> entries, double speed, bool premium, IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints)
         {
             MeteogramStateRepository.saveType("Meteogram");
             MeteogramStateRepository.saveMeteogramToPersistence(Resolver.Resolve<ISettings>(), entries);
@@ -607,7 +607,7 @@ namespace DalleNo.Views
             // Premium is stored as the text produced by bool.ToString, which is "True" or "False".
             SettingsRepository.savePremium(premium.ToString());
 
-            MeteogramStateRepository.saveMeteogramPathToPersistence(result);
+            MeteogramStateRepository.saveMeteogramPathToPersistence(timedPoints);
         }
     }
 }

@@ -32,11 +32,11 @@ namespace DalleNo.Views
             this.localize = localize;
         }
 
-        public async Task NavigateToMeteogramView(List<Coordinate> value1, AppState value2, string value3, CancellationToken value4)
+        public async Task NavigateToMeteogramView(List<Coordinate> points, AppState appState, string savedName, CancellationToken cancellationToken)
         {
             // Checked once at call time; a connection lost afterwards is left to the decoratee.
             if (connectivity.IsOnline())
-                await decoratee.NavigateToMeteogramView(value1, value2, value3, value4);
+                await decoratee.NavigateToMeteogramView(points, appState, savedName, cancellationToken);
             else
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -47,10 +47,10 @@ namespace DalleNo.Views
                 });
         }
 
-        public async Task NavigateToMeteogramViewWithoutBuildingPath(IEnumerable<Tuple<Coordinate, DateTime, double>> value1, AppState value2, string value3, RoadPath value4, CancellationToken value5)
+        public async Task NavigateToMeteogramViewWithoutBuildingPath(IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints, AppState appState, string savedName, RoadPath roadPath, CancellationToken cancellationToken)
         {
             if (connectivity.IsOnline())
-                await decoratee.NavigateToMeteogramViewWithoutBuildingPath(value1, value2, value3, value4, value5);
+                await decoratee.NavigateToMeteogramViewWithoutBuildingPath(timedPoints, appState, savedName, roadPath, cancellationToken);
             else
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -60,10 +60,10 @@ namespace DalleNo.Views
         }
 
 
-        public async Task NavigateToMeteogramViewWithoutBuildingPath_i0S(IEnumerable<Tuple<Coordinate, DateTime, double>> value1, AppState value2, string value3, RoadPath value4, CancellationToken value5)
+        public async Task NavigateToMeteogramViewWithoutBuildingPath_i0S(IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints, AppState appState, string savedName, RoadPath roadPath, CancellationToken cancellationToken)
         {
             if (connectivity.IsOnline())
-                await decoratee.NavigateToMeteogramViewWithoutBuildingPath_i0S(value1, value2, value3, value4, value5);
+                await decoratee.NavigateToMeteogramViewWithoutBuildingPath_i0S(timedPoints, appState, savedName, roadPath, cancellationToken);
             else
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -72,10 +72,10 @@ namespace DalleNo.Views
                 });
         }
 
-        public async Task NavigateToMeteogramViewWithVM(object value)
+        public async Task NavigateToMeteogramViewWithVM(object meteogramVM)
         {
             if (connectivity.IsOnline())
-                await decoratee.NavigateToMeteogramViewWithVM(value);
+                await decoratee.NavigateToMeteogramViewWithVM(meteogramVM);
             else
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -84,10 +84,10 @@ namespace DalleNo.Views
                 });
         }
 
-        public async Task NavigateToPointMeteogramView(Coordinate value1, AppState value2, string value3, CancellationToken value4)
+        public async Task NavigateToPointMeteogramView(Coordinate location, AppState appState, string savedName, CancellationToken cancellationToken)
         {
             if (connectivity.IsOnline())
-                await decoratee.NavigateToPointMeteogramView(value1, value2, value3, value4);
+                await decoratee.NavigateToPointMeteogramView(location, appState, savedName, cancellationToken);
             else
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -96,10 +96,10 @@ namespace DalleNo.Views
                 });
         }
 
-        public async Task NavigateToPointMeteogramView_iOS(Coordinate value1, AppState value2, string value3, CancellationToken value4)
+        public async Task NavigateToPointMeteogramView_iOS(Coordinate location, AppState appState, string savedName, CancellationToken cancellationToken)
         {
             if (connectivity.IsOnline())
-                await decoratee.NavigateToPointMeteogramView_iOS(value1, value2, value3, value4);
+                await decoratee.NavigateToPointMeteogramView_iOS(location, appState, savedName, cancellationToken);
             else
                 Device.BeginInvokeOnMainThread(() =>
                 {
