@@ -35,7 +35,7 @@ namespace DalleNo.ViewModel
         /// <summary>
         /// iOS variant of the method above, with the same parameters.
         /// </summary>
-        Task NavigateToMeteogramViewWithoutBuildingPath_i0S(IEnumerable<Tuple<Coordinate, DateTime, double>> timedDirectionViewModels,
+        Task NavigateToMeteogramViewWithoutBuildingPath_iOS(IEnumerable<Tuple<Coordinate, DateTime, double>> timedDirectionViewModels,
             AppState appState, string locationName, RoadPath road, CancellationToken noAdCancellationToken);
     }
 }

@@ -395,7 +395,7 @@ namespace DalleNo.Views
         /// This variant differs from NavigateToMeteogramViewWithoutBuildingPath by awaiting the
         /// push, recovering from a failed push and trimming the stack afterwards.
         /// </summary>
-        public Task NavigateToMeteogramViewWithoutBuildingPath_i0S(IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints, AppState appState, string savedName, RoadPath roadPath, CancellationToken cancellationToken)
+        public Task NavigateToMeteogramViewWithoutBuildingPath_iOS(IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints, AppState appState, string savedName, RoadPath roadPath, CancellationToken cancellationToken)
         {
             return Task.Run(() => {
 

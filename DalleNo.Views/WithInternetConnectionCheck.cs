@@ -60,10 +60,10 @@ namespace DalleNo.Views
         }
 
 
-        public async Task NavigateToMeteogramViewWithoutBuildingPath_i0S(IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints, AppState appState, string savedName, RoadPath roadPath, CancellationToken cancellationToken)
+        public async Task NavigateToMeteogramViewWithoutBuildingPath_iOS(IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints, AppState appState, string savedName, RoadPath roadPath, CancellationToken cancellationToken)
         {
             if (connectivity.IsOnline())
-                await decoratee.NavigateToMeteogramViewWithoutBuildingPath_i0S(timedPoints, appState, savedName, roadPath, cancellationToken);
+                await decoratee.NavigateToMeteogramViewWithoutBuildingPath_iOS(timedPoints, appState, savedName, roadPath, cancellationToken);
             else
                 Device.BeginInvokeOnMainThread(() =>
                 {
