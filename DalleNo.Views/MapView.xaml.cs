@@ -207,7 +207,7 @@ namespace DalleNo.Views {
 			}
 		}
 
-		async void OnTrackTapped(object sender, EventArgs item) {
+		async void OnTrackTapped(object sender, EventArgs e) {
 			var track = (Track)sender;
 			var vm = (MapViewModel)BindingContext;
 			userExperienceLogger.SavedTrackOpened();
@@ -243,10 +243,10 @@ namespace DalleNo.Views {
 			public ReadOnlySettings(ISettings settings) {
 				this.settings = settings;
 			}
-			public string GetStringValue(string value) {
-				return settings.GetStringValue(value);
+			public string GetStringValue(string key) {
+				return settings.GetStringValue(key);
 			}
-			public void SaveStringValue(string value1, string value2) {
+			public void SaveStringValue(string key, string value) {
 			}
 		}
 

@@ -78,7 +78,7 @@ namespace DalleNo.Views {
             {
                 // The zoom value halves the span per step: 360 / 2^zoom degrees for both latitude
                 // and longitude, so zoom 3 gives 45 degrees and zoom 10 about 0.35 degrees.
-                double zoomLevel = 360 / Math.Pow(2, tuple.Item2);
+                double span = 360 / Math.Pow(2, tuple.Item2);
 
                 var pin = new Pin
                 {
@@ -88,7 +88,7 @@ namespace DalleNo.Views {
                 };
 
                 MyMap.Point = pin;
-                MyMap.MoveToRegion(new MapSpan(new Position(tuple.Item1.Latitude, tuple.Item1.Longitude), zoomLevel, zoomLevel));
+                MyMap.MoveToRegion(new MapSpan(new Position(tuple.Item1.Latitude, tuple.Item1.Longitude), span, span));
             }
         }
 
@@ -205,21 +205,19 @@ namespace DalleNo.Views {
 			// is hidden about 3 seconds later, whatever the lookup's outcome.
 			Task.Delay (3000).ContinueWith (_ => viewModel.HideHereYouAreLabel ());
 
-			var ls = XLabs.Ioc.Resolver.Resolve<DalleNo.ViewModel.ILocationService>();
-			ls.Start ();
-			if (ls.IsAvailable ()) {
-				FSharpCoordinate lastKnownPosition = await ls.GetPosition ();
-				FSharpCoordinate pos = lastKnownPosition;
+			var locationService = XLabs.Ioc.Resolver.Resolve<DalleNo.ViewModel.ILocationService>();
+			locationService.Start ();
+			if (locationService.IsAvailable ()) {
+				FSharpCoordinate pos = await locationService.GetPosition ();
 
 				// A position of exactly 0,0 counts as "no fix". It first retries with live
 				// updates, then falls back to the service's last Location, which may be null.
 				if (pos.Latitude == 0 && pos.Longitude == 0) {
 
-					FSharpCoordinate currentKnownPosition = await ls.GetPositionWithUpdates();
-					FSharpCoordinate currentPosition = currentKnownPosition;
+					FSharpCoordinate currentPosition = await locationService.GetPositionWithUpdates();
 
 					if (currentPosition.Latitude == 0 && currentPosition.Longitude == 0) {
-						currentPosition = ls.Location;
+						currentPosition = locationService.Location;
 					}
 
 					// Only moves the map when some position was found. Otherwise the call ends
@@ -236,7 +234,7 @@ namespace DalleNo.Views {
 			}
 			// The location service is stopped after every attempt, including when it is
 			// unavailable.
-			ls.Stop ();
+			locationService.Stop ();
 		}
 
 		async void OnMapTapped (object sender, DalleNo.Views.Controls.TapEventArgs args)
@@ -265,7 +263,7 @@ namespace DalleNo.Views {
 				}
 		}
 
-		async void OnTrackTapped(object sender, EventArgs item)
+		async void OnTrackTapped(object sender, EventArgs e)
 		{
 		    userExperienceLogger.SavedTrackOpened();
 
@@ -306,9 +304,9 @@ namespace DalleNo.Views {
                 this.settings = settings;
             }
 
-            public string GetStringValue (string value) { return settings.GetStringValue(value);  }
+            public string GetStringValue (string key) { return settings.GetStringValue(key);  }
 
-            public void SaveStringValue(string value1, string value2) { }
+            public void SaveStringValue(string key, string value) { }
         }
 
         static DalleNo.ViewModel.AppState CopyAppState(DalleNo.ViewModel.AppState appState, DalleNo.SharedKernel.Generic.ISettings settings, double currentSpeed)
