@@ -77,9 +77,9 @@ namespace DalleNo.Views.Controls
             MessagingCenter.Subscribe<Map, MapSpan>(this, MoveMessageName, OnMoveToRegionMessage);
         }
 
-        void OnMoveToRegionMessage(Map s, MapSpan a)
+        void OnMoveToRegionMessage(Map sender, MapSpan region)
         {            
-            LastMoveToRegion = a;
+            LastMoveToRegion = region;
         }
 
 		public MapSpan LastMoveToRegion { get; private set; }
@@ -121,30 +121,30 @@ namespace DalleNo.Views.Controls
                 if (MapSettingsRepository.areMapSettings_iOS(Resolver.Resolve<ISettings>()))
                 {
                     
-                    var s = MapSettingsRepository.getMapSettings_iOS(Resolver.Resolve<ISettings>());
-                    var a = new MapSpan(
-                        new Position(s.Latitude, s.Longitude),  
-                        s.ZoomLatitude,
-                        s.ZoomLongitude
+                    var mapSettings = MapSettingsRepository.getMapSettings_iOS(Resolver.Resolve<ISettings>());
+                    var span = new MapSpan(
+                        new Position(mapSettings.Latitude, mapSettings.Longitude),  
+                        mapSettings.ZoomLatitude,
+                        mapSettings.ZoomLongitude
                     );
-                    return a;
+                    return span;
                 }
             }
             else
             {
-                FSharpOption<MapSettingsRepository.MapSettings> s = MapSettingsRepository.getMapSettings (Resolver.Resolve<ISettings> ());
-                if (FSharpOption<MapSettingsRepository.MapSettings>.get_IsSome (s))
+                FSharpOption<MapSettingsRepository.MapSettings> savedSettings = MapSettingsRepository.getMapSettings (Resolver.Resolve<ISettings> ());
+                if (FSharpOption<MapSettingsRepository.MapSettings>.get_IsSome (savedSettings))
                 {
-                    MapSettingsRepository.MapSettings _s = s.Value;
+                    MapSettingsRepository.MapSettings mapSettings = savedSettings.Value;
                     // Turns the zoom level into degrees. For example, zoom 5 gives 360/32 = 11.25
                     // degrees.
-                    double zoom = 360.0 / Math.Pow (2, _s.Zoom);
-                    var a = new MapSpan (
-                        new Position (_s.Latitude, _s.Longitude),
-                        zoom, 
-                        zoom
+                    double degrees = 360.0 / Math.Pow (2, mapSettings.Zoom);
+                    var span = new MapSpan (
+                        new Position (mapSettings.Latitude, mapSettings.Longitude),
+                        degrees, 
+                        degrees
                     );
-                    return a;
+                    return span;
                 }
             }
 
@@ -176,11 +176,11 @@ namespace DalleNo.Views.Controls
 			}
 
 			// For example, scale 6 gives 360/64 = 5.625 degrees on each axis.
-			var zoomLevel = 360.0 / Math.Pow(2, scale);
+			var defaultDegrees = 360.0 / Math.Pow(2, scale);
 			var mapSpan = new MapSpan (
                 new Position(coordinate.Latitude, coordinate.Longitude), 
-                zoomLevel, 
-                zoomLevel
+                defaultDegrees, 
+                defaultDegrees
             );
 			return mapSpan;
 		}
