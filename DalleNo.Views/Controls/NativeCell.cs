@@ -30,20 +30,20 @@ namespace DalleNo.Views.Controls
 			// A null context leaves the previous values in place. Any other type makes the cast
 			// throw.
 			if (BindingContext != null) {
-				var _BindingContext = (WeatherEntryForUI)BindingContext;
-				Date = _BindingContext.Date.Date;
-				Hour = _BindingContext.Date.Hour;
-				WeatherImage = _BindingContext.WeatherImage;
-				TemperatureText = _BindingContext.Temperature.TemperatureText;
-				TemperatureColor = ConvertColor (_BindingContext.Temperature.TemperatureColor);
-				WindImage = _BindingContext.WindImage;
+				var entry = (WeatherEntryForUI)BindingContext;
+				Date = entry.Date.Date;
+				Hour = entry.Date.Hour;
+				WeatherImage = entry.WeatherImage;
+				TemperatureText = entry.Temperature.TemperatureText;
+				TemperatureColor = ConvertColor (entry.Temperature.TemperatureColor);
+				WindImage = entry.WindImage;
 				// The cast to int truncates the value, so 7.9 becomes "7". The same applies to
 				// distance.
-				WindSpeed = ((int)_BindingContext.Record.WindSpeed.Item1).ToString();
-				PressureText = _BindingContext.PressureText;
-				ExpectImage = _BindingContext.Expect;
-				Distance = ((int)_BindingContext.Record.Distance.Item1).ToString ();
-				Background = ConvertColor (_BindingContext.Background);
+				WindSpeed = ((int)entry.Record.WindSpeed.Item1).ToString();
+				PressureText = entry.PressureText;
+				ExpectImage = entry.Expect;
+				Distance = ((int)entry.Record.Distance.Item1).ToString ();
+				Background = ConvertColor (entry.Background);
 			}
 		}
 

@@ -26,18 +26,18 @@ namespace DalleNo.Views.Controls
 		{
 			base.OnBindingContextChanged ();
 			if (BindingContext != null) {
-				var _BindingContext = (PointWeatherEntryForUI)BindingContext;
-				Date = _BindingContext.Date.Date;
-				Hour = _BindingContext.Date.Hour;
-				WeatherImage = _BindingContext.WeatherImage;
-				TemperatureText = _BindingContext.Temperature.TemperatureText;
-				TemperatureColor = ConvertColor (_BindingContext.Temperature.TemperatureColor);
-				WindImage = _BindingContext.WindImage;
+				var entry = (PointWeatherEntryForUI)BindingContext;
+				Date = entry.Date.Date;
+				Hour = entry.Date.Hour;
+				WeatherImage = entry.WeatherImage;
+				TemperatureText = entry.Temperature.TemperatureText;
+				TemperatureColor = ConvertColor (entry.Temperature.TemperatureColor);
+				WindImage = entry.WindImage;
 				// The value is truncated to int, so 7.9 becomes "7".
-				WindSpeed = ((int)_BindingContext.Record.WindSpeed.GetValue()).ToString();
-				PressureText = _BindingContext.PressureText;
-				ExpectImage = _BindingContext.Expect;
-				Background = ConvertColor (_BindingContext.Background);
+				WindSpeed = ((int)entry.Record.WindSpeed.GetValue()).ToString();
+				PressureText = entry.PressureText;
+				ExpectImage = entry.Expect;
+				Background = ConvertColor (entry.Background);
 			}
 		}
 
