@@ -221,12 +221,9 @@ namespace DalleNo.Views.Controls
                     _autoCompleteListView.HeightRequest = 0;
                     return;
                 }
-				IEnumerable<string> result = null;
-
-				var strings = await Task.Run(()=>GPlacesApi.placesFor(
+				IEnumerable<string> result = await Task.Run(()=>GPlacesApi.placesFor(
                     SearchText, 
                     Resolver.Resolve<IPlacesHttpClientPool>().Get().GetStringAsync));
-                result = strings;
 
                 if (result != null && result.Any())
                 {
