@@ -9,14 +9,14 @@ namespace DalleNo.Views
     /// </summary>
     public class CancelSpinerListener : DalleNo.ViewModel.ICancelSpinerListener
     {
-        CancellationTokenSource token;
-        public CancelSpinerListener(CancellationTokenSource token)
+        CancellationTokenSource tokenSource;
+        public CancelSpinerListener(CancellationTokenSource tokenSource)
         {
-            this.token = token;
+            this.tokenSource = tokenSource;
         }
         public void Cancel()
         {
-            token.Cancel();
+            tokenSource.Cancel();
         }
     }
 }

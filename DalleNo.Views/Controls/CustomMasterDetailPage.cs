@@ -12,7 +12,7 @@ namespace DalleNo.Views.Controls
 		}
 
 		/// <summary>
-		/// The shown code never reads this. It is left for renderers to use.
+		/// Nothing in the app reads this. It is left for renderers to use.
 		/// </summary>
 		public Boolean CancelsTouchesInView
 		{

@@ -55,14 +55,14 @@ namespace DalleNo.Views.Details
 		/// Shrinks the three chance icons from 60 to 50 and the felt-temperature margins from 15 to
 		/// 10, so the popup fits the shorter landscape height; portrait restores the XAML defaults.
 		/// </summary>
-		private void MakeLandscapeFriendly(LandscapeMessage a) {
+		private void MakeLandscapeFriendly(LandscapeMessage message) {
 			this.cloudCover.HeightRequest = 50;
 			this.precip.HeightRequest = 50;
 			this.thunder.HeightRequest = 50;
 			this.feelsLike.Margin = new Thickness(0, 10, 0, 10);
 		}
 
-		private void MakePortraitFriendly(PortraitMessage a) {
+		private void MakePortraitFriendly(PortraitMessage message) {
 			this.cloudCover.HeightRequest = 60;
 			this.precip.HeightRequest = 60;
 			this.thunder.HeightRequest = 60;

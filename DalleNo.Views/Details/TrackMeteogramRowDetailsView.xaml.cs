@@ -43,7 +43,7 @@ namespace DalleNo.Views.Details
         /// Landscape trims the three icons from 60 to 50 and the feels-like margin from 15 to 10,
         /// so the dialog fits the shorter height.
         /// </summary>
-        private void MakeLandscapeFriendly(LandscapeMessage a)
+        private void MakeLandscapeFriendly(LandscapeMessage message)
         {
             cloudCover.HeightRequest = 50;
             precip.HeightRequest = 50;
@@ -54,7 +54,7 @@ namespace DalleNo.Views.Details
         /// <summary>
         /// These values must match the XAML defaults, because portrait restores the initial layout.
         /// </summary>
-        private void MakePortraitFriendly(PortraitMessage a)
+        private void MakePortraitFriendly(PortraitMessage message)
         {
             cloudCover.HeightRequest = 60;
             precip.HeightRequest = 60;
