@@ -102,9 +102,9 @@ namespace DalleNo.Views
                     // triple and dropping the time and value.
                     if (timedPoints is DalleNo.SharedKernel.RoadPath.Path)
                     {
-                        var path2 = (DalleNo.SharedKernel.RoadPath.Path)timedPoints;
+                        var timedPath = (DalleNo.SharedKernel.RoadPath.Path)timedPoints;
 
-                        points = path2.Item1.Select(
+                        points = timedPath.Item1.Select(
                             triple =>
                             new Coordinate(
                                 triple.Item1.Latitude,
@@ -429,9 +429,9 @@ namespace DalleNo.Views
 
                     if (timedPoints is DalleNo.SharedKernel.RoadPath.Path)
                     {
-                        var path2 = (DalleNo.SharedKernel.RoadPath.Path)timedPoints;
+                        var timedPath = (DalleNo.SharedKernel.RoadPath.Path)timedPoints;
 
-                        points = path2.Item1.Select(
+                        points = timedPath.Item1.Select(
                             triple =>
                             new Coordinate(
                                 triple.Item1.Latitude,
