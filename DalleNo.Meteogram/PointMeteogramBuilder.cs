@@ -16,31 +16,31 @@ namespace DalleNo.Meteogram
     public sealed class PointMeteoData : IEquatable<PointMeteoData>, IStructuralEquatable, IComparable<PointMeteoData>, IComparable, IStructuralComparable
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal DateTime Date2;
+      internal DateTime Date;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal double TemperatureCelsius;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal double Pressure2;
+      internal double Pressure;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal double WindSpeedMetersPerSecond;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal string WindDirection2;
+      internal string WindDirection;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal string ConditionCode;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal SharedKernel.DayInformation DayInfo;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal SharedKernel.WeatherRecordDetails Details2;
+      internal SharedKernel.WeatherRecordDetails Details;
       public PointMeteoData(DateTime date, double temperatureInCelsius, double pressure, double windSpeedInMetersPerSecond, string windDirection, string conditionCode, SharedKernel.DayInformation dayInformation, SharedKernel.WeatherRecordDetails details)
       {
-        this.Date2 = date;
+        this.Date = date;
         this.TemperatureCelsius = temperatureInCelsius;
-        this.Pressure2 = pressure;
+        this.Pressure = pressure;
         this.WindSpeedMetersPerSecond = windSpeedInMetersPerSecond;
-        this.WindDirection2 = windDirection;
+        this.WindDirection = windDirection;
         this.ConditionCode = conditionCode;
         this.DayInfo = dayInformation;
-        this.Details2 = details;
+        this.Details = details;
       }
       public int CompareTo(PointMeteoData obj)
       {
@@ -50,7 +50,7 @@ namespace DalleNo.Meteogram
           {
             // Date is compared first; a negative result returns at once, while zero or positive
             // falls through to ac with c passed along.
-            int c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTime>(LanguagePrimitives.GenericComparer, Date2, obj.Date2);
+            int c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTime>(LanguagePrimitives.GenericComparer, Date, obj.Date);
             if (c < 0)
             {
               return c;
@@ -93,7 +93,7 @@ namespace DalleNo.Meteogram
           {
             // Same ordering as CompareTo(PointMeteoData), but every field comparison uses the
             // supplied comparer instead of the default one.
-            int c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTime>(comp, Date2, objTemp.Date2);
+            int c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTime>(comp, Date, objTemp.Date);
             if (c < 0)
             {
               return c;
@@ -162,7 +162,7 @@ namespace DalleNo.Meteogram
           {
             // Date is checked before the other fields so that readings at different times fail
             // fast without comparing the doubles.
-            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<DateTime>(Date2, obj.Date2))
+            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<DateTime>(Date, obj.Date))
             {
               // Date is not tested again inside EqualMeteoData, so it must only be called after
               // the date check above.
@@ -201,7 +201,7 @@ namespace DalleNo.Meteogram
     internal static int ac(PointMeteoData self, PointMeteoData obj, int c, Unit unitVar)
     {
       if (c == 0) c = CompareFloats(LanguagePrimitives.GenericComparer, self.TemperatureCelsius, obj.TemperatureCelsius);
-      if (c == 0) c = CompareFloats(LanguagePrimitives.GenericComparer, self.Pressure2, obj.Pressure2);
+      if (c == 0) c = CompareFloats(LanguagePrimitives.GenericComparer, self.Pressure, obj.Pressure);
       return c != 0 ? c : CompareMeteoData(self, obj, null);
     }
     /// <summary>
@@ -210,7 +210,7 @@ namespace DalleNo.Meteogram
     internal static int ae(IComparer comp, PointMeteoData self, PointMeteoData obj, int c, Unit unitVar)
     {
       if (c == 0) c = CompareFloats(comp, self.TemperatureCelsius, obj.TemperatureCelsius);
-      if (c == 0) c = CompareFloats(comp, self.Pressure2, obj.Pressure2);
+      if (c == 0) c = CompareFloats(comp, self.Pressure, obj.Pressure);
       return c != 0 ? c : CompareMeteoDataWithComparer(comp, self, obj, null);
     }
     /// <summary>
@@ -275,7 +275,7 @@ namespace DalleNo.Meteogram
         {
           // Ordinal comparison orders by character code, independent of culture; null sorts before
           // any string.
-          int c2 = string.CompareOrdinal(self.WindDirection2, obj.WindDirection2);
+          int c2 = string.CompareOrdinal(self.WindDirection, obj.WindDirection);
           if (c2 < 0)
           {
             return c2;
@@ -323,8 +323,8 @@ namespace DalleNo.Meteogram
                     else
                     {
                       IComparer comp5 = LanguagePrimitives.GenericComparer;
-                      SharedKernel.WeatherRecordDetails ix2 = self.Details2;
-                      SharedKernel.WeatherRecordDetails iy2 = obj.Details2;
+                      SharedKernel.WeatherRecordDetails ix2 = self.Details;
+                      SharedKernel.WeatherRecordDetails iy2 = obj.Details;
                       return ix2.CompareTo((object)iy2, comp5);
                     }
                   }
@@ -382,7 +382,7 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          int c2 = string.CompareOrdinal(self.WindDirection2, objTemp.WindDirection2);
+          int c2 = string.CompareOrdinal(self.WindDirection, objTemp.WindDirection);
           if (c2 < 0)
           {
             return c2;
@@ -426,8 +426,8 @@ namespace DalleNo.Meteogram
                     }
                     else
                     {
-                      SharedKernel.WeatherRecordDetails ix2 = self.Details2;
-                      SharedKernel.WeatherRecordDetails iy2 = objTemp.Details2;
+                      SharedKernel.WeatherRecordDetails ix2 = self.Details;
+                      SharedKernel.WeatherRecordDetails iy2 = objTemp.Details;
                       return ix2.CompareTo((object)iy2, comp);
                     }
                   }
@@ -447,7 +447,7 @@ namespace DalleNo.Meteogram
     internal static int HashMeteoData(IEqualityComparer comp, PointMeteoData self, Unit unitVar)
     {
       int hash = 0;
-      SharedKernel.WeatherRecordDetails details = self.Details2;
+      SharedKernel.WeatherRecordDetails details = self.Details;
       // Null fields contribute 0 instead of throwing, so a reading with missing details still
       // hashes.
       hash = -1640531527 + ((details != null ? details.GetHashCode(comp) : 0) + ((hash << 6) + (hash >> 2)));
@@ -457,14 +457,14 @@ namespace DalleNo.Meteogram
       // String hashes use the default string hash rather than the comparer, matching the ordinal
       // string equality used by Equals.
       hash = -1640531527 + ((conditionCode != null ? conditionCode.GetHashCode() : 0) + ((hash << 6) + (hash >> 2)));
-      string windDirection = self.WindDirection2;
+      string windDirection = self.WindDirection;
       hash = -1640531527 + ((windDirection != null ? windDirection.GetHashCode() : 0) + ((hash << 6) + (hash >> 2)));
       // Doubles go through the comparer so that its treatment of NaN matches what equality with
       // that comparer decides.
       hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, self.WindSpeedMetersPerSecond) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, self.Pressure2) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, self.Pressure) + ((hash << 6) + (hash >> 2)));
       hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, self.TemperatureCelsius) + ((hash << 6) + (hash >> 2)));
-      return -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTime>(comp, self.Date2) + ((hash << 6) + (hash >> 2)));
+      return -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTime>(comp, self.Date) + ((hash << 6) + (hash >> 2)));
     }
     /// <summary>
     /// Field-by-field equality under the caller's comparer, checked in declaration order and
@@ -472,17 +472,17 @@ namespace DalleNo.Meteogram
     /// </summary>
     internal static bool EqualMeteoDataWithComparer(PointMeteoData self, PointMeteoData that, IEqualityComparer comp, Unit unitVar)
     {
-      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<DateTime>(comp, self.Date2, that.Date2))
+      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<DateTime>(comp, self.Date, that.Date))
       {
         // Plain == here means two NaN temperatures are unequal on this path, unlike
         // EqualMeteoData, which treats NaN as equal to NaN.
         if (self.TemperatureCelsius == that.TemperatureCelsius)
         {
-          if (self.Pressure2 == that.Pressure2)
+          if (self.Pressure == that.Pressure)
           {
             if (self.WindSpeedMetersPerSecond == that.WindSpeedMetersPerSecond)
             {
-              if (string.Equals(self.WindDirection2, that.WindDirection2))
+              if (string.Equals(self.WindDirection, that.WindDirection))
               {
                 if (string.Equals(self.ConditionCode, that.ConditionCode))
                 {
@@ -494,8 +494,8 @@ namespace DalleNo.Meteogram
                     if (ix.Equals((object)iy, comp))
                     {
                       {
-                        SharedKernel.WeatherRecordDetails ix1 = self.Details2;
-                        SharedKernel.WeatherRecordDetails iy1 = that.Details2;
+                        SharedKernel.WeatherRecordDetails ix1 = self.Details;
+                        SharedKernel.WeatherRecordDetails iy1 = that.Details;
                         return ix1.Equals((object)iy1, comp);
                       }
                     }
@@ -567,8 +567,8 @@ namespace DalleNo.Meteogram
         }
         if (t1)
         {
-          double ix1 = self.Pressure2;
-          double iy1 = obj.Pressure2;
+          double ix1 = self.Pressure;
+          double iy1 = obj.Pressure;
           bool t2;
           if (!(ix1 == ix1))
           {
@@ -611,7 +611,7 @@ namespace DalleNo.Meteogram
             }
             if (t5)
             {
-              if (string.Equals(self.WindDirection2, obj.WindDirection2))
+              if (string.Equals(self.WindDirection, obj.WindDirection))
               {
                 if (string.Equals(self.ConditionCode, obj.ConditionCode))
                 {
@@ -623,8 +623,8 @@ namespace DalleNo.Meteogram
                     if (ix3.Equals(iy3))
                     {
                       {
-                        SharedKernel.WeatherRecordDetails ix4 = self.Details2;
-                        SharedKernel.WeatherRecordDetails iy4 = obj.Details2;
+                        SharedKernel.WeatherRecordDetails ix4 = self.Details;
+                        SharedKernel.WeatherRecordDetails iy4 = obj.Details;
                         return ix4.Equals(iy4);
                       }
                     }
@@ -1354,7 +1354,7 @@ namespace DalleNo.Meteogram
     {
       double temperature = Math.Round(SharedKernel.Temperature.NewTemperature(x.TemperatureCelsius, SharedKernel.TemperatureUnit.Celsius).GetValueIn(tempUnit), 2);
       double windSpeed = Math.Round(SharedKernel.WindSpeed.NewWindSpeed(x.WindSpeedMetersPerSecond, SharedKernel.WindSpeedUnit.MeterPerSecond).GetValueIn(windSpeedUnit), 2);
-      return new PointWeatherRecord(x.Date2, SharedKernel.Temperature.NewTemperature(temperature, tempUnit), SharedKernel.Pressure.NewPressure(x.Pressure2), SharedKernel.WindSpeed.NewWindSpeed(windSpeed, windSpeedUnit), x.WindDirection2, x.ConditionCode, x.DayInfo.TimeOfDayAt(x.Date2), x.Details2);
+      return new PointWeatherRecord(x.Date, SharedKernel.Temperature.NewTemperature(temperature, tempUnit), SharedKernel.Pressure.NewPressure(x.Pressure), SharedKernel.WindSpeed.NewWindSpeed(windSpeed, windSpeedUnit), x.WindDirection, x.ConditionCode, x.DayInfo.TimeOfDayAt(x.Date), x.Details);
     }
     /// <summary>
     /// A forecast of the weather API as a reading at the given date (Celsius, m/s, code as text).
@@ -1372,7 +1372,7 @@ namespace DalleNo.Meteogram
       }
       public override bool Invoke(PointMeteoData x)
       {
-        return SeqModule.Contains<DateTime>(x.Date2, hours);
+        return SeqModule.Contains<DateTime>(x.Date, hours);
       }
     }
   }
