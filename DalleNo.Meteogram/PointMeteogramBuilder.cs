@@ -49,15 +49,15 @@ namespace DalleNo.Meteogram
           if ((object)obj != null)
           {
             // Date is compared first; a negative result returns at once, while zero or positive
-            // falls through to ac with c passed along.
+            // falls through to CompareMeteoDataAfterDate with c passed along.
             int c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTime>(LanguagePrimitives.GenericComparer, Date, obj.Date);
             if (c < 0)
             {
               return c;
             }
-            // ac receives the date result c, so it decides what a positive date result means as
+            // CompareMeteoDataAfterDate receives the date result c, so it decides what a positive date result means as
             // well as how ties are broken.
-            return PointMeteogramBuilder.ac(this, obj, c, null);
+            return PointMeteogramBuilder.CompareMeteoDataAfterDate(this, obj, c, null);
           }
           else
           {
@@ -98,7 +98,7 @@ namespace DalleNo.Meteogram
             {
               return c;
             }
-            return PointMeteogramBuilder.ae(comp, this, objTemp, c, null);
+            return PointMeteogramBuilder.CompareMeteoDataAfterDateWithComparer(comp, this, objTemp, c, null);
           }
           else
           {
@@ -198,16 +198,16 @@ namespace DalleNo.Meteogram
     /// Rest of PointMeteoData.CompareTo after the date: a later date (c &gt; 0) is returned as it
     /// is; equal dates go on to temperature, then pressure, then CompareMeteoData.
     /// </summary>
-    internal static int ac(PointMeteoData self, PointMeteoData obj, int c, Unit unitVar)
+    internal static int CompareMeteoDataAfterDate(PointMeteoData self, PointMeteoData obj, int c, Unit unitVar)
     {
       if (c == 0) c = CompareFloats(LanguagePrimitives.GenericComparer, self.TemperatureCelsius, obj.TemperatureCelsius);
       if (c == 0) c = CompareFloats(LanguagePrimitives.GenericComparer, self.Pressure, obj.Pressure);
       return c != 0 ? c : CompareMeteoData(self, obj, null);
     }
     /// <summary>
-    /// Same as ac with the supplied comparer.
+    /// Same as CompareMeteoDataAfterDate with the supplied comparer.
     /// </summary>
-    internal static int ae(IComparer comp, PointMeteoData self, PointMeteoData obj, int c, Unit unitVar)
+    internal static int CompareMeteoDataAfterDateWithComparer(IComparer comp, PointMeteoData self, PointMeteoData obj, int c, Unit unitVar)
     {
       if (c == 0) c = CompareFloats(comp, self.TemperatureCelsius, obj.TemperatureCelsius);
       if (c == 0) c = CompareFloats(comp, self.Pressure, obj.Pressure);
@@ -1339,9 +1339,9 @@ namespace DalleNo.Meteogram
       PointWeatherRecord[] records = new PointWeatherRecord[matched.Length];
       for (int i = 0; i < matched.Length; i++)
       {
-        // Unit conversion for temperature and wind speed happens per reading in am; pressure,
+        // Unit conversion for temperature and wind speed happens per reading in ToWeatherRecord; pressure,
         // direction, condition and details are carried across unchanged.
-        records[i] = am(tempUnit, windSpeedUnit, matched[i]);
+        records[i] = ToWeatherRecord(tempUnit, windSpeedUnit, matched[i]);
       }
       return records;
     }
@@ -1350,7 +1350,7 @@ namespace DalleNo.Meteogram
     /// (rounded to 2 decimals, as readers truncate to whole numbers and 24 km/h must not come back
     /// as 23.99...), and the day information plus the date into day or night.
     /// </summary>
-    internal static PointWeatherRecord am(SharedKernel.TemperatureUnit tempUnit, SharedKernel.WindSpeedUnit windSpeedUnit, PointMeteoData x)
+    internal static PointWeatherRecord ToWeatherRecord(SharedKernel.TemperatureUnit tempUnit, SharedKernel.WindSpeedUnit windSpeedUnit, PointMeteoData x)
     {
       double temperature = Math.Round(SharedKernel.Temperature.NewTemperature(x.TemperatureCelsius, SharedKernel.TemperatureUnit.Celsius).GetValueIn(tempUnit), 2);
       double windSpeed = Math.Round(SharedKernel.WindSpeed.NewWindSpeed(x.WindSpeedMetersPerSecond, SharedKernel.WindSpeedUnit.MeterPerSecond).GetValueIn(windSpeedUnit), 2);

@@ -53,7 +53,7 @@ namespace DalleNo.Meteogram
         {
             return path.Zip(forecasts, (point, forecast) =>
             {
-                PointMeteogramBuilder.PointWeatherRecord x = PointMeteogramBuilder.am(tempUnit, windSpeedUnit, PointMeteogramBuilder.ToMeteoData(point.Item2, forecast));
+                PointMeteogramBuilder.PointWeatherRecord x = PointMeteogramBuilder.ToWeatherRecord(tempUnit, windSpeedUnit, PointMeteogramBuilder.ToMeteoData(point.Item2, forecast));
                 return new TrackWeatherRecord(x.Date, x.Temperature, x.Pressure, x.WindSpeed, x.WindDirection, Distance.NewDistance(point.Item3, speedUnit), x.Condition, x.TimeOfTheDay, x.Details);
             }).ToArray();
         }
