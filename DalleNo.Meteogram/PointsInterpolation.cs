@@ -58,9 +58,9 @@ namespace DalleNo.Meteogram
             return Enumerable.Range(1, Math.Max(0, points.Length - 1)).Sum(i => FSharpFunc<Coordinate, Coordinate>.InvokeFast(distance, points[i - 1], points[i]));
         }
 
-        internal partial class SurfaceDistanceClosure : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Coordinate, Coordinate, double>
+        internal partial class SurfaceDistanceOnEarthKmClosure : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Coordinate, Coordinate, double>
         {
-            internal SurfaceDistanceClosure()
+            internal SurfaceDistanceOnEarthKmClosure()
             {
             }
             /// <summary>
@@ -72,13 +72,13 @@ namespace DalleNo.Meteogram
             }
         }
 
-        internal class SphereSurfaceDistanceClosure : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Coordinate, Coordinate, double>
+        internal class SurfaceDistanceOnEarthMilesClosure : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Coordinate, Coordinate, double>
         {
-            internal SphereSurfaceDistanceClosure()
+            internal SurfaceDistanceOnEarthMilesClosure()
             {
             }
             /// <summary>
-            /// Calls SphereSurfaceDistance with 3959.0 as its first argument.
+            /// Calls SphereSurfaceDistance with 3959.0, the earth's mean radius in miles.
             /// </summary>
             public override double Invoke(Coordinate loc1, Coordinate loc2)
             {
@@ -94,15 +94,15 @@ namespace Distances
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly FSharpFunc<Coordinate, FSharpFunc<Coordinate, double>> SurfaceDistanceOnEarthKm;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly FSharpFunc<Coordinate, FSharpFunc<Coordinate, double>> SphereSurfaceDistance;
+        internal static readonly FSharpFunc<Coordinate, FSharpFunc<Coordinate, double>> SurfaceDistanceOnEarthMiles;
         /// <summary>
         /// Both fields are created once here and shared by every caller. Each one is a two-argument
         /// closure, so it can also be called with both coordinates at once.
         /// </summary>
         static DistanceFunctions()
         {
-            SurfaceDistanceOnEarthKm = new DalleNo.Meteogram.PointsInterpolation.SurfaceDistanceClosure();
-            SphereSurfaceDistance = new DalleNo.Meteogram.PointsInterpolation.SphereSurfaceDistanceClosure();
+            SurfaceDistanceOnEarthKm = new DalleNo.Meteogram.PointsInterpolation.SurfaceDistanceOnEarthKmClosure();
+            SurfaceDistanceOnEarthMiles = new DalleNo.Meteogram.PointsInterpolation.SurfaceDistanceOnEarthMilesClosure();
         }
     }
 }

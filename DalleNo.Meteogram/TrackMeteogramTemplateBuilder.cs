@@ -21,7 +21,7 @@ namespace DalleNo.Meteogram
         /// <summary>Speed in mph; distances in miles.</summary>
         public static RoadPath buildInMiles(IEnumerable<Coordinate> points, DateTime start, double speed)
         {
-            return build(Distances.DistanceFunctions.SphereSurfaceDistance, SpeedUnit.Mile, points, start, speed);
+            return build(Distances.DistanceFunctions.SurfaceDistanceOnEarthMiles, SpeedUnit.Mile, points, start, speed);
         }
 
         /// <summary>
