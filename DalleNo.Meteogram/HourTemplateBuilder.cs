@@ -21,7 +21,7 @@ namespace DalleNo.Meteogram
             }
             // At idx 7, hour%3 gives 2 -> +1h, 1 -> +2h and 0 -> +3h. For example 14:00 becomes
             // 15:00 and 15:00 becomes 18:00, so later 3h steps fall on multiples of 3.
-            DateTime nextHour = idx <= 6 ? firstFullHour.AddHours(checked((double)idx)) : idx - 7 != 0 && idx > 7 && idx <= 12 ? previousDate.AddHours(3) : idx > 12 && idx <= 16 ? previousDate.AddHours(6) : idx > 16 && idx <= 18 ? previousDate.AddHours(12) : (checked((uint)previousDate.Hour % 3u) != 2u ? (checked((uint)previousDate.Hour % 3u) != 1u ? previousDate.AddHours(3) : previousDate.AddHours(2)) : previousDate.AddHours(1));
+            DateTime nextHour = idx <= 6 ? firstFullHour.AddHours(idx) : idx - 7 != 0 && idx > 7 && idx <= 12 ? previousDate.AddHours(3) : idx > 12 && idx <= 16 ? previousDate.AddHours(6) : idx > 16 && idx <= 18 ? previousDate.AddHours(12) : (checked((uint)previousDate.Hour % 3u) != 2u ? (checked((uint)previousDate.Hour % 3u) != 1u ? previousDate.AddHours(3) : previousDate.AddHours(2)) : previousDate.AddHours(1));
             return FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>.Some(Tuple.Create<DateTime, Tuple<int, DateTime>>(nextHour, Tuple.Create<int, DateTime>(newIdx, nextHour)));
         }
 
@@ -33,7 +33,7 @@ namespace DalleNo.Meteogram
             // 11:00.
             DateTime firstFullHour = new DateTime(startTime.Year, startTime.Month, startTime.Day, startTime.Hour, 0, 0).AddHours(1);
             // Yields exactly 19 times: indices 0 to 18.
-            return SeqModule.Unfold<Tuple<int, DateTime>, DateTime>((FSharpFunc<Tuple<int, DateTime>, FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>>)new TemplateHourStepper(firstFullHour), Tuple.Create<int, DateTime>(0, firstFullHour));
+            return SeqModule.Unfold<Tuple<int, DateTime>, DateTime>(new TemplateHourStepper(firstFullHour), Tuple.Create<int, DateTime>(0, firstFullHour));
         }
 
         public static IEnumerable<DateTime> getHoursForPointMeteogram(DateTime startTime)
@@ -46,11 +46,9 @@ namespace DalleNo.Meteogram
             }
             else
             {
-                DateTime dateTime = new DateTime(startTime.Year, startTime.Month, startTime.Day, startTime.Hour, 0, 0);
-                TimeSpan timeSpan = new TimeSpan(1, 0, 0);
-                firstFullHour = dateTime + timeSpan;
+                firstFullHour = new DateTime(startTime.Year, startTime.Month, startTime.Day, startTime.Hour, 0, 0) + new TimeSpan(1, 0, 0);
             }
-            return SeqModule.Unfold<Tuple<int, DateTime>, DateTime>((FSharpFunc<Tuple<int, DateTime>, FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>>)new PointHourStepper(firstFullHour), Tuple.Create<int, DateTime>(0, firstFullHour));
+            return SeqModule.Unfold<Tuple<int, DateTime>, DateTime>(new PointHourStepper(firstFullHour), Tuple.Create<int, DateTime>(0, firstFullHour));
         }
 
         internal class TemplateHourStepper : Microsoft.FSharp.Core.FSharpFunc<Tuple<int, DateTime>, FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>>
@@ -62,17 +60,17 @@ namespace DalleNo.Meteogram
             }
             public override FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>> Invoke(Tuple<int, DateTime> tupledArg)
             {
-                int item = tupledArg.Item1;
-                DateTime item2 = tupledArg.Item2;
+                int idx = tupledArg.Item1;
+                DateTime previousDate = tupledArg.Item2;
                 // The index grows by one each step, so the sequence ends after index 18.
-                int num = checked(item + 1);
-                if (item >= 19)
+                int newIdx = checked(idx + 1);
+                if (idx >= 19)
                 {
-                    return (FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>)null;
+                    return null;
                 }
                 else
                 {
-                    return HourTemplateBuilder.NextHourStep(firstFullHour, item2, item, num, (Unit)null);
+                    return HourTemplateBuilder.NextHourStep(firstFullHour, previousDate, idx, newIdx, null);
                 }
             }
         }
@@ -86,29 +84,29 @@ namespace DalleNo.Meteogram
             }
             public override FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>> Invoke(Tuple<int, DateTime> tupledArg)
             {
-                int item = tupledArg.Item1;
-                DateTime item2 = tupledArg.Item2;
+                int step = tupledArg.Item1;
+                DateTime lastTime = tupledArg.Item2;
                 // The state is (step in hours, last emitted time), not an index.
-                DateTime dateTime = item2.AddHours(checked((double)item));
+                DateTime nextTime = lastTime.AddHours(step);
                 // The first call emits the start time unchanged and sets the step to 3 hours.
-                if (item == 0)
+                if (step == 0)
                 {
-                    return FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>.Some(Tuple.Create<DateTime, Tuple<int, DateTime>>(item2, Tuple.Create<int, DateTime>(3, item2)));
+                    return FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>.Some(Tuple.Create<DateTime, Tuple<int, DateTime>>(lastTime, Tuple.Create<int, DateTime>(3, lastTime)));
                 }
                 // Ends at midnight three days after firstFullHour's date, so a late start gives a
                 // shorter span.
-                if (dateTime >= firstFullHour.Date + new TimeSpan(3, 0, 0, 0))
+                if (nextTime >= firstFullHour.Date + new TimeSpan(3, 0, 0, 0))
                 {
-                    return (FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>)null;
+                    return null;
                 }
                 // The threshold is (step/3)*24 hours. At step 3 that is 24h, so at 24h the step
                 // doubles to 6; at 48h it doubles to 12. The time emitted here still used the old
                 // step.
-                if ((dateTime - firstFullHour).TotalHours >= checked(unchecked(item / 3) * 24))
+                if ((nextTime - firstFullHour).TotalHours >= checked(unchecked(step / 3) * 24))
                 {
-                    return FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>.Some(Tuple.Create<DateTime, Tuple<int, DateTime>>(dateTime, Tuple.Create<int, DateTime>(checked(item * 2), dateTime)));
+                    return FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>.Some(Tuple.Create<DateTime, Tuple<int, DateTime>>(nextTime, Tuple.Create<int, DateTime>(checked(step * 2), nextTime)));
                 }
-                return FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>.Some(Tuple.Create<DateTime, Tuple<int, DateTime>>(dateTime, Tuple.Create<int, DateTime>(item, dateTime)));
+                return FSharpOption<Tuple<DateTime, Tuple<int, DateTime>>>.Some(Tuple.Create<DateTime, Tuple<int, DateTime>>(nextTime, Tuple.Create<int, DateTime>(step, nextTime)));
             }
         }
     }
