@@ -44,9 +44,9 @@ namespace DalleNo.Meteogram
       }
       public int CompareTo(PointMeteoData obj)
       {
-        if ((object)this != null)
+        if (this != null)
         {
-          if ((object)obj != null)
+          if (obj != null)
           {
             // Date is compared first; a negative result returns at once, while zero or positive
             // falls through to CompareMeteoDataAfterDate with c passed along.
@@ -66,7 +66,7 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          if ((object)obj != null)
+          if (obj != null)
           {
             return -1;
           }
@@ -87,9 +87,9 @@ namespace DalleNo.Meteogram
         // The cast throws InvalidCastException when obj is not a PointMeteoData; a null obj passes
         // the cast and sorts this instance after it.
         PointMeteoData objTemp = (PointMeteoData)obj;
-        if ((object)this != null)
+        if (this != null)
         {
-          if ((object)((PointMeteoData)obj) != null)
+          if (objTemp != null)
           {
             // Same ordering as CompareTo(PointMeteoData), but every field comparison uses the
             // supplied comparer instead of the default one.
@@ -107,7 +107,7 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          if ((object)((PointMeteoData)obj) != null)
+          if (objTemp != null)
           {
             return -1;
           }
@@ -119,7 +119,7 @@ namespace DalleNo.Meteogram
       }
       public int GetHashCode(IEqualityComparer comp)
       {
-        if ((object)this != null)
+        if (this != null)
         {
           // A null instance hashes to 0, in line with null equalling only null in Equals.
           return PointMeteogramBuilder.HashMeteoData(comp, this, null);
@@ -135,10 +135,10 @@ namespace DalleNo.Meteogram
       }
       public bool Equals(object obj, IEqualityComparer comp)
       {
-        if ((object)this != null)
+        if (this != null)
         {
           PointMeteoData objTemp = obj as PointMeteoData;
-          if ((object)objTemp != null)
+          if (objTemp != null)
           {
             // Unlike Equals(PointMeteoData), this path passes the comparer down and
             // EqualMeteoDataWithComparer compares the date itself.
@@ -151,14 +151,14 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          return (object)obj == null;
+          return obj == null;
         }
       }
       public bool Equals(PointMeteoData obj)
       {
-        if ((object)this != null)
+        if (this != null)
         {
-          if ((object)obj != null)
+          if (obj != null)
           {
             // Date is checked before the other fields so that readings at different times fail
             // fast without comparing the doubles.
@@ -180,14 +180,14 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          return (object)obj == null;
+          return obj == null;
         }
       }
       public sealed override bool Equals(object obj)
       {
         // Any object that is not a PointMeteoData, including null, is unequal.
         PointMeteoData temp1 = obj as PointMeteoData;
-        if ((object)temp1 != null)
+        if (temp1 != null)
         {
           return Equals(temp1);
         }
@@ -308,7 +308,7 @@ namespace DalleNo.Meteogram
                     SharedKernel.DayInformation iy1 = obj.DayInfo;
                     // DayInfo is not null-checked here, so a reading with null day information
                     // throws when compared on a tie up to this field.
-                    c4 = ix1.CompareTo((object)iy1, comp4);
+                    c4 = ix1.CompareTo(iy1, comp4);
                   }
                   if (c4 < 0)
                   {
@@ -325,7 +325,7 @@ namespace DalleNo.Meteogram
                       IComparer comp5 = LanguagePrimitives.GenericComparer;
                       SharedKernel.WeatherRecordDetails ix2 = self.Details;
                       SharedKernel.WeatherRecordDetails iy2 = obj.Details;
-                      return ix2.CompareTo((object)iy2, comp5);
+                      return ix2.CompareTo(iy2, comp5);
                     }
                   }
                 }
@@ -412,7 +412,7 @@ namespace DalleNo.Meteogram
                   {
                     SharedKernel.DayInformation ix1 = self.DayInfo;
                     SharedKernel.DayInformation iy1 = objTemp.DayInfo;
-                    c4 = ix1.CompareTo((object)iy1, comp);
+                    c4 = ix1.CompareTo(iy1, comp);
                   }
                   if (c4 < 0)
                   {
@@ -428,7 +428,7 @@ namespace DalleNo.Meteogram
                     {
                       SharedKernel.WeatherRecordDetails ix2 = self.Details;
                       SharedKernel.WeatherRecordDetails iy2 = objTemp.Details;
-                      return ix2.CompareTo((object)iy2, comp);
+                      return ix2.CompareTo(iy2, comp);
                     }
                   }
                 }
@@ -491,12 +491,12 @@ namespace DalleNo.Meteogram
                     SharedKernel.DayInformation iy = that.DayInfo;
                     // DayInfo is dereferenced without a null check, so null day information throws
                     // when every earlier field matches.
-                    if (ix.Equals((object)iy, comp))
+                    if (ix.Equals(iy, comp))
                     {
                       {
                         SharedKernel.WeatherRecordDetails ix1 = self.Details;
                         SharedKernel.WeatherRecordDetails iy1 = that.Details;
-                        return ix1.Equals((object)iy1, comp);
+                        return ix1.Equals(iy1, comp);
                       }
                     }
                     else
@@ -760,9 +760,9 @@ namespace DalleNo.Meteogram
       }
       public int CompareTo(PointWeatherRecord obj)
       {
-        if ((object)this != null)
+        if (this != null)
         {
-          if ((object)obj != null)
+          if (obj != null)
           {
             // Ordering is date, then temperature, then pressure, and only then the remaining
             // fields through CompareWeatherRecord; unlike PointMeteoData, temperature and pressure
@@ -787,7 +787,7 @@ namespace DalleNo.Meteogram
                   SharedKernel.Temperature iy = obj.TemperatureValue;
                   // Temperature is compared through its own CompareTo, so a null temperature on
                   // this instance throws once the dates tie.
-                  c1 = ix.CompareTo((object)iy, comp1);
+                  c1 = ix.CompareTo(iy, comp1);
                 }
                 if (c1 < 0)
                 {
@@ -806,7 +806,7 @@ namespace DalleNo.Meteogram
                     {
                       SharedKernel.Pressure ix1 = PressureValue;
                       SharedKernel.Pressure iy1 = obj.PressureValue;
-                      c2 = ix1.CompareTo((object)iy1, comp2);
+                      c2 = ix1.CompareTo(iy1, comp2);
                     }
                     if (c2 < 0)
                     {
@@ -835,7 +835,7 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          if ((object)obj != null)
+          if (obj != null)
           {
             return -1;
           }
@@ -854,9 +854,9 @@ namespace DalleNo.Meteogram
       public int CompareTo(object obj, IComparer comp)
       {
         PointWeatherRecord objTemp = (PointWeatherRecord)obj;
-        if ((object)this != null)
+        if (this != null)
         {
-          if ((object)((PointWeatherRecord)obj) != null)
+          if (objTemp != null)
           {
             // Same order as CompareTo(PointWeatherRecord), using the supplied comparer for every
             // field.
@@ -877,7 +877,7 @@ namespace DalleNo.Meteogram
                 {
                   SharedKernel.Temperature ix = TemperatureValue;
                   SharedKernel.Temperature iy = objTemp.TemperatureValue;
-                  c1 = ix.CompareTo((object)iy, comp);
+                  c1 = ix.CompareTo(iy, comp);
                 }
                 if (c1 < 0)
                 {
@@ -895,7 +895,7 @@ namespace DalleNo.Meteogram
                     {
                       SharedKernel.Pressure ix1 = PressureValue;
                       SharedKernel.Pressure iy1 = objTemp.PressureValue;
-                      c2 = ix1.CompareTo((object)iy1, comp);
+                      c2 = ix1.CompareTo(iy1, comp);
                     }
                     if (c2 < 0)
                     {
@@ -924,7 +924,7 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          if ((object)((PointWeatherRecord)obj) != null)
+          if (objTemp != null)
           {
             return -1;
           }
@@ -936,7 +936,7 @@ namespace DalleNo.Meteogram
       }
       public int GetHashCode(IEqualityComparer comp)
       {
-        if ((object)this != null)
+        if (this != null)
         {
           // A null instance hashes to 0, consistent with null equalling only null.
           return PointMeteogramBuilder.HashWeatherRecord(comp, this, null);
@@ -952,10 +952,10 @@ namespace DalleNo.Meteogram
       }
       public bool Equals(object obj, IEqualityComparer comp)
       {
-        if ((object)this != null)
+        if (this != null)
         {
           PointWeatherRecord objTemp = obj as PointWeatherRecord;
-          if ((object)objTemp != null)
+          if (objTemp != null)
           {
             // Date is checked first; EqualWeatherRecordWithComparer never compares the date, so it
             // depends on this check having passed.
@@ -975,14 +975,14 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          return (object)obj == null;
+          return obj == null;
         }
       }
       public bool Equals(PointWeatherRecord obj)
       {
-        if ((object)this != null)
+        if (this != null)
         {
-          if ((object)obj != null)
+          if (obj != null)
           {
             // Date first, then each field in declaration order; the nested values use their own
             // Equals and are not null-checked, so a null field throws once every earlier field
@@ -1045,13 +1045,13 @@ namespace DalleNo.Meteogram
         }
         else
         {
-          return (object)obj == null;
+          return obj == null;
         }
       }
       public sealed override bool Equals(object obj)
       {
         PointWeatherRecord temp1 = obj as PointWeatherRecord;
-        if ((object)temp1 != null)
+        if (temp1 != null)
         {
           return Equals(temp1);
         }
@@ -1070,7 +1070,7 @@ namespace DalleNo.Meteogram
         {
           SharedKernel.WindSpeed ix = self.WindSpeedValue;
           SharedKernel.WindSpeed iy = obj.WindSpeedValue;
-          c = ix.CompareTo((object)iy, comp1);
+          c = ix.CompareTo(iy, comp1);
         }
       }
       if (c < 0)
@@ -1118,7 +1118,7 @@ namespace DalleNo.Meteogram
                     SharedKernel.TimeOfDay ix1 = self.TimeOfDayValue;
                     SharedKernel.TimeOfDay iy1 = obj.TimeOfDayValue;
                     // Time of day is not null-checked, so null throws when all earlier fields tie.
-                    c3 = ix1.CompareTo((object)iy1, comp4);
+                    c3 = ix1.CompareTo(iy1, comp4);
                   }
                   if (c3 < 0)
                   {
@@ -1135,7 +1135,7 @@ namespace DalleNo.Meteogram
                       IComparer comp5 = LanguagePrimitives.GenericComparer;
                       SharedKernel.WeatherRecordDetails ix2 = self.DetailsValue;
                       SharedKernel.WeatherRecordDetails iy2 = obj.DetailsValue;
-                      return ix2.CompareTo((object)iy2, comp5);
+                      return ix2.CompareTo(iy2, comp5);
                     }
                   }
                 }
@@ -1154,7 +1154,7 @@ namespace DalleNo.Meteogram
       {
         SharedKernel.WindSpeed ix = self.WindSpeedValue;
         SharedKernel.WindSpeed iy = objTemp.WindSpeedValue;
-        c = ix.CompareTo((object)iy, comp);
+        c = ix.CompareTo(iy, comp);
       }
       if (c < 0)
       {
@@ -1198,7 +1198,7 @@ namespace DalleNo.Meteogram
                   {
                     SharedKernel.TimeOfDay ix1 = self.TimeOfDayValue;
                     SharedKernel.TimeOfDay iy1 = objTemp.TimeOfDayValue;
-                    c3 = ix1.CompareTo((object)iy1, comp);
+                    c3 = ix1.CompareTo(iy1, comp);
                   }
                   if (c3 < 0)
                   {
@@ -1214,7 +1214,7 @@ namespace DalleNo.Meteogram
                     {
                       SharedKernel.WeatherRecordDetails ix2 = self.DetailsValue;
                       SharedKernel.WeatherRecordDetails iy2 = objTemp.DetailsValue;
-                      return ix2.CompareTo((object)iy2, comp);
+                      return ix2.CompareTo(iy2, comp);
                     }
                   }
                 }
@@ -1254,17 +1254,17 @@ namespace DalleNo.Meteogram
       {
         SharedKernel.Temperature ix = self.TemperatureValue;
         SharedKernel.Temperature iy = that.TemperatureValue;
-        if (ix.Equals((object)iy, comp))
+        if (ix.Equals(iy, comp))
         {
           {
             SharedKernel.Pressure ix1 = self.PressureValue;
             SharedKernel.Pressure iy1 = that.PressureValue;
-            if (ix1.Equals((object)iy1, comp))
+            if (ix1.Equals(iy1, comp))
             {
               {
                 SharedKernel.WindSpeed ix2 = self.WindSpeedValue;
                 SharedKernel.WindSpeed iy2 = that.WindSpeedValue;
-                if (ix2.Equals((object)iy2, comp))
+                if (ix2.Equals(iy2, comp))
                 {
                   if (string.Equals(self.WindDirectionText, that.WindDirectionText))
                   {
@@ -1273,12 +1273,12 @@ namespace DalleNo.Meteogram
                       {
                         SharedKernel.TimeOfDay ix3 = self.TimeOfDayValue;
                         SharedKernel.TimeOfDay iy3 = that.TimeOfDayValue;
-                        if (ix3.Equals((object)iy3, comp))
+                        if (ix3.Equals(iy3, comp))
                         {
                           {
                             SharedKernel.WeatherRecordDetails ix4 = self.DetailsValue;
                             SharedKernel.WeatherRecordDetails iy4 = that.DetailsValue;
-                            return ix4.Equals((object)iy4, comp);
+                            return ix4.Equals(iy4, comp);
                           }
                         }
                         else
@@ -1330,7 +1330,7 @@ namespace DalleNo.Meteogram
       // Filter returns a new array and throws before this point on a null input array, so this
       // check guards only its result; the parameter name "array" matches what the library reports
       // for a null array.
-      if ((object)matched == null)
+      if (matched == null)
       {
         throw new ArgumentNullException("array");
       }
