@@ -57,7 +57,7 @@ namespace DalleNo.Meteogram.UI
         /// mild colour. From 11 to 29 it is a 20-stop gradient from the mild to the warm colour. At
         /// 30 and above it is the warm colour.
         /// </summary>
-        public static DalleNo.SharedKernel.Color bl(int temp)
+        public static DalleNo.SharedKernel.Color getTemperatureColor(int temp)
         {
             if ((temp <= -15))
             {
@@ -97,11 +97,11 @@ namespace DalleNo.Meteogram.UI
             }
         }
         /// <summary>
-        /// Same bands, colour constants and gradients as bl, but the result is copied into a Color2
+        /// Same bands, colour constants and gradients as getTemperatureColor, but the result is copied into a Color2
         /// with alpha passed first, then red, green and blue. A change to a band or a constant must
         /// be made in both methods.
         /// </summary>
-        public static DalleNo.Meteogram.UI.Color2 bm(int temp)
+        public static DalleNo.Meteogram.UI.Color2 getTemperatureColorRef(int temp)
         {
             if ((temp <= -15))
             {

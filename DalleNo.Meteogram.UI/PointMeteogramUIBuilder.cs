@@ -30,7 +30,7 @@ namespace DalleNo.Meteogram.UI
             bool day = x.TimeOfTheDay.IsDay;
             return new PointWeatherEntryForUI(
                 new DateEntry(Formatting.getShortDayName(x.Date), Formatting.formattedForHour(x.Date), x.Date),
-                new TemperatureEntryForUI(((int)Math.Round(x.Temperature.Item1)).ToString(), Formatting.bl(celsius), Formatting.bm(celsius)),
+                new TemperatureEntryForUI(((int)Math.Round(x.Temperature.Item1)).ToString(), Formatting.getTemperatureColor(celsius), Formatting.getTemperatureColorRef(celsius)),
                 Formatting.getExpectIcon(code, celsius, pressure),
                 day ? DayBackground : NightBackground,
                 pressure.ToString(),

@@ -66,7 +66,7 @@ namespace DalleNo.Meteogram.UI
         public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
     }
 
-    /// <summary>Temperature text with the colour of its band (Formatting.bl and its Color2 copy Formatting.bm).</summary>
+    /// <summary>Temperature text with the colour of its band (Formatting.getTemperatureColor and its Color2 copy Formatting.getTemperatureColorRef).</summary>
     public sealed class TemperatureEntryForUI : IEquatable<TemperatureEntryForUI>, IStructuralEquatable
     {
         internal readonly string temperatureText;

@@ -70,7 +70,7 @@ namespace DalleNo.Tests
             Assert.All(rows, r => Assert.True(r.Record.Distance.Item2.IsMile));
             Assert.All(rows, r => Assert.Equal("68", r.Temperature.TemperatureText));
             Assert.All(rows, r => Assert.Equal(24, (int)r.Record.WindSpeed.Item1));
-            Assert.All(rows, r => Assert.Equal(Formatting.bl(20), r.Temperature.TemperatureColor));
+            Assert.All(rows, r => Assert.Equal(Formatting.getTemperatureColor(20), r.Temperature.TemperatureColor));
             // 19:00 is before sunset, 21:00 after.
             Assert.Equal(new[] { "sun.png", "moon.png", "moon.png" }, rows.Select(r => r.WeatherImage));
         }
@@ -109,10 +109,10 @@ namespace DalleNo.Tests
         [Fact]
         public void TemperatureColoursRunFromColdToMildBetweenTheBands()
         {
-            Color cold = Formatting.bl(-15), nine = Formatting.bl(9), mild = Formatting.bl(10);
+            Color cold = Formatting.getTemperatureColor(-15), nine = Formatting.getTemperatureColor(9), mild = Formatting.getTemperatureColor(10);
             Assert.InRange(nine.r - mild.r, -0.03, 0.03);
             Assert.InRange(nine.b - mild.b, -0.03, 0.03);
-            Assert.True(Formatting.bl(0).r > cold.r + 0.2);
+            Assert.True(Formatting.getTemperatureColor(0).r > cold.r + 0.2);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace DalleNo.Tests
       Assert.Equal(16.09344, Distance.NewDistance(10, SpeedUnit.Mile).GetValueIn(SpeedUnit.Kilometer), 9);
       // In its own unit a value stays whole, as the widget truncates it: 41 mi is 41, not 40.99999.
       Assert.Equal(41, (int)Distance.NewDistance(41, SpeedUnit.Mile).GetValueIn(SpeedUnit.Mile));
-      // The colour gradient rebuilds colours from 0..255 components; HSL must match the constants of Formatting.bl.
+      // The colour gradient rebuilds colours from 0..255 components; HSL must match the constants of Formatting.getTemperatureColor.
       var c = Color.FromRgba(0.4117647111 * 255, 0.7058823705 * 255, 0.8235294223 * 255, 255);
       Assert.Equal(new[] { 1.0, 0.6176470518, 0.538461566, 0.5476190448 }, new[] { c.A, c.Luminosity, c.Saturation, c.Hue }, new Close());
     }
