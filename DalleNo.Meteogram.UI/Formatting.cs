@@ -65,8 +65,8 @@ namespace DalleNo.Meteogram.UI
             }
             else
             {
-                bool moreThat15AndLowerThat10 = ((temp > -15) && (temp < 10));
-                if (moreThat15AndLowerThat10)
+                bool moreThatMinus15AndLowerThat10 = ((temp > -15) && (temp < 10));
+                if (moreThatMinus15AndLowerThat10)
                 {
                     // idx = temp + 15, so -14 maps to stop 1 and 9 to stop 24, the last of 25
                     // stops. Stop 0 (-15) is returned directly above. Example: 0 gives stop 15.
@@ -114,8 +114,8 @@ namespace DalleNo.Meteogram.UI
             }
             else
             {
-                bool moreThat15AndLowerThat10 = ((temp > -15) && (temp < 10));
-                if (moreThat15AndLowerThat10)
+                bool moreThatMinus15AndLowerThat10 = ((temp > -15) && (temp < 10));
+                if (moreThatMinus15AndLowerThat10)
                 {
                     DalleNo.SharedKernel.Color colorA = gradientBetweenColors(new DalleNo.SharedKernel.Color(1, 0.4117647111, 0.7058823705, 0.8235294223, 0.6176470518, 0.538461566, 0.5476190448), new DalleNo.SharedKernel.Color(1, 0.9058823586, 0.3686274588, 0.1960784346, 0.5509803891, 0.7903930545, 0.04051565379), 25, temp + 15);
                     double colorA_a = colorA.a;
