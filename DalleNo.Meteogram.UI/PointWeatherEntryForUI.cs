@@ -130,7 +130,6 @@ namespace DalleNo.Meteogram.UI
                 // fieldHash + (k << 6) + (k >> 2). With k = 0 and a Record hash of 5, k becomes
                 // -1640531522.
                 k = (-1640531527 + (this.Record.GetHashCode(comp) + ((k << 6) + (k >> 2))));
-                Int32 j = -1640531527;
                 String WindImage = this.WindImage;
                 Int32 num;
                 // A null string adds 0, matching Equals, where two nulls compare equal. Rows that
@@ -148,8 +147,7 @@ namespace DalleNo.Meteogram.UI
                 // Int32 arithmetic here is unchecked, so sums wrap instead of throwing, and k >> 2
                 // keeps the sign of a negative k. A row whose values are all large still gets a
                 // hash.
-                k = (j + (num + ((k << 6) + (k >> 2))));
-                Int32 j2 = -1640531527;
+                k = (-1640531527 + (num + ((k << 6) + (k >> 2))));
                 String WeatherImage = this.WeatherImage;
                 Int32 num2;
                 if (WeatherImage != null)
@@ -160,8 +158,7 @@ namespace DalleNo.Meteogram.UI
                 {
                     num2 = 0;
                 }
-                k = (j2 + (num2 + ((k << 6) + (k >> 2))));
-                Int32 j3 = -1640531527;
+                k = (-1640531527 + (num2 + ((k << 6) + (k >> 2))));
                 String Pressure = this.PressureText;
                 Int32 num3;
                 if (Pressure != null)
@@ -172,11 +169,9 @@ namespace DalleNo.Meteogram.UI
                 {
                     num3 = 0;
                 }
-                k = (j3 + (num3 + ((k << 6) + (k >> 2))));
-                Int32 j4 = -1640531527;
+                k = (-1640531527 + (num3 + ((k << 6) + (k >> 2))));
                 DalleNo.SharedKernel.Color Background = this.Background;
-                k = (j4 + (Background.GetHashCode(comp) + ((k << 6) + (k >> 2))));
-                Int32 j5 = -1640531527;
+                k = (-1640531527 + (Background.GetHashCode(comp) + ((k << 6) + (k >> 2))));
                 String Expect = this.Expect;
                 Int32 num4;
                 if (Expect != null)
@@ -187,7 +182,7 @@ namespace DalleNo.Meteogram.UI
                 {
                     num4 = 0;
                 }
-                k = (j5 + (num4 + ((k << 6) + (k >> 2))));
+                k = (-1640531527 + (num4 + ((k << 6) + (k >> 2))));
                 k = (-1640531527 + (this.Temperature.GetHashCode(comp) + ((k << 6) + (k >> 2))));
                 k = (-1640531527 + (this.Date.GetHashCode(comp) + ((k << 6) + (k >> 2))));
                 return k;
@@ -210,42 +205,42 @@ namespace DalleNo.Meteogram.UI
         {
             if (this != null)
             {
-                PointWeatherEntryForUI PointWeatherEntryForUI = obj as PointWeatherEntryForUI;
-                if (PointWeatherEntryForUI != null)
+                PointWeatherEntryForUI that = obj as PointWeatherEntryForUI;
+                if (that != null)
                 {
                     DateEntry Date = this.Date;
-                    DateEntry Date2 = PointWeatherEntryForUI.Date;
+                    DateEntry Date2 = that.Date;
                     // Date, Temperature, Background and Record pass comp down, so a custom
                     // comparer reaches their nested values. The strings are always compared
                     // ordinally.
                     if (Date.Equals(Date2, comp))
                     {
                         TemperatureEntryForUI Temperature = this.Temperature;
-                        TemperatureEntryForUI Temperature2 = PointWeatherEntryForUI.Temperature;
+                        TemperatureEntryForUI Temperature2 = that.Temperature;
                         if (Temperature.Equals(Temperature2, comp))
                         {
                             String Expect = this.Expect;
-                            String Expect2 = PointWeatherEntryForUI.Expect;
+                            String Expect2 = that.Expect;
                             if (String.Equals(Expect, Expect2))
                             {
                                 DalleNo.SharedKernel.Color Background = this.Background;
-                                DalleNo.SharedKernel.Color Background2 = PointWeatherEntryForUI.Background;
+                                DalleNo.SharedKernel.Color Background2 = that.Background;
                                 if (Background.Equals(Background2, comp))
                                 {
                                     String Pressure = this.PressureText;
-                                    String Pressure2 = PointWeatherEntryForUI.PressureText;
+                                    String Pressure2 = that.PressureText;
                                     if (String.Equals(Pressure, Pressure2))
                                     {
                                         String WeatherImage = this.WeatherImage;
-                                        String WeatherImage2 = PointWeatherEntryForUI.WeatherImage;
+                                        String WeatherImage2 = that.WeatherImage;
                                         if (String.Equals(WeatherImage, WeatherImage2))
                                         {
                                             String WindImage = this.WindImage;
-                                            String WindImage2 = PointWeatherEntryForUI.WindImage;
+                                            String WindImage2 = that.WindImage;
                                             if (String.Equals(WindImage, WindImage2))
                                             {
                                                 PointMeteogramBuilder.PointWeatherRecord Record = this.Record;
-                                                PointMeteogramBuilder.PointWeatherRecord Record2 = PointWeatherEntryForUI.Record;
+                                                PointMeteogramBuilder.PointWeatherRecord Record2 = that.Record;
                                                 return Record.Equals(Record2, comp);
                                             }
                                             return false;
@@ -278,22 +273,21 @@ namespace DalleNo.Meteogram.UI
                 // A null argument gives false.
                 if (obj != null)
                 {
-                    PointWeatherEntryForUI obj2 = obj;
-                    if (this.Date.Equals(obj2.Date))
+                    if (this.Date.Equals(obj.Date))
                     {
-                        if (this.Temperature.Equals(obj2.Temperature))
+                        if (this.Temperature.Equals(obj.Temperature))
                         {
-                            if (String.Equals(this.Expect, obj2.Expect))
+                            if (String.Equals(this.Expect, obj.Expect))
                             {
-                                if (this.Background.Equals(obj2.Background))
+                                if (this.Background.Equals(obj.Background))
                                 {
-                                    if (String.Equals(this.PressureText, obj2.PressureText))
+                                    if (String.Equals(this.PressureText, obj.PressureText))
                                     {
-                                        if (String.Equals(this.WeatherImage, obj2.WeatherImage))
+                                        if (String.Equals(this.WeatherImage, obj.WeatherImage))
                                         {
-                                            if (String.Equals(this.WindImage, obj2.WindImage))
+                                            if (String.Equals(this.WindImage, obj.WindImage))
                                             {
-                                                return this.Record.Equals(obj2.Record);
+                                                return this.Record.Equals(obj.Record);
                                             }
                                             return false;
                                         }
@@ -318,8 +312,8 @@ namespace DalleNo.Meteogram.UI
         {
             // Anything that is not a PointWeatherEntryForUI, and null, gives false without calling
             // the typed Equals.
-            PointWeatherEntryForUI PointWeatherEntryForUI = obj as PointWeatherEntryForUI;
-            return (PointWeatherEntryForUI != null) && this.Equals(PointWeatherEntryForUI);
+            PointWeatherEntryForUI that = obj as PointWeatherEntryForUI;
+            return (that != null) && this.Equals(that);
         }
     }
 
