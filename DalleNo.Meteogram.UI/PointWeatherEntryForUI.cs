@@ -159,11 +159,11 @@ namespace DalleNo.Meteogram.UI
                     num2 = 0;
                 }
                 k = (-1640531527 + (num2 + ((k << 6) + (k >> 2))));
-                String Pressure = this.PressureText;
+                String PressureText = this.PressureText;
                 Int32 num3;
-                if (Pressure != null)
+                if (PressureText != null)
                 {
-                    num3 = Pressure.GetHashCode();
+                    num3 = PressureText.GetHashCode();
                 }
                 else
                 {
@@ -227,9 +227,9 @@ namespace DalleNo.Meteogram.UI
                                 DalleNo.SharedKernel.Color Background2 = that.Background;
                                 if (Background.Equals(Background2, comp))
                                 {
-                                    String Pressure = this.PressureText;
-                                    String Pressure2 = that.PressureText;
-                                    if (String.Equals(Pressure, Pressure2))
+                                    String PressureText = this.PressureText;
+                                    String PressureText2 = that.PressureText;
+                                    if (String.Equals(PressureText, PressureText2))
                                     {
                                         String WeatherImage = this.WeatherImage;
                                         String WeatherImage2 = that.WeatherImage;
