@@ -138,7 +138,7 @@ namespace DalleNo.Widget
                 bool pastEnd = true;
                 // With no upcoming point, the target date comes from the last stored entry. This
                 // throws if the entry sequence is empty.
-                target = new Tuple<bool, DateTime>(pastEnd, SeqModule.Last<WidgetWeatherEntry>(entry).af.FullDate);
+                target = new Tuple<bool, DateTime>(pastEnd, SeqModule.Last<WidgetWeatherEntry>(entry).date.FullDate);
             }
             bool pastTrackEnd = target.Item1;
             DateTime targetDate = target.Item2;
@@ -201,9 +201,9 @@ namespace DalleNo.Widget
             // The first stored entry decides the update check, so an empty point widget throws
             // here.
             WidgetWeatherEntry widgetWeatherEntry = SeqModule.Head<WidgetWeatherEntry>(entries);
-            DateTime fullDate = widgetWeatherEntry.af.FullDate;
+            DateTime fullDate = widgetWeatherEntry.date.FullDate;
             int day = fullDate.Day;
-            fullDate = widgetWeatherEntry.af.FullDate;
+            fullDate = widgetWeatherEntry.date.FullDate;
             int hour = fullDate.Hour;
             if (Services.shouldUpdate(day, hour, current))
             {
@@ -262,7 +262,7 @@ namespace DalleNo.Widget
 
         /// <summary>
         /// Overwrites an entry whose FullDate equals the target with the given entry's values but
-        /// keeps the distance (x.ap) and its unit (x.aq) from the stored entry. Other entries pass through unchanged.
+        /// keeps the distance (x.distance) and its unit (x.distanceUnit) from the stored entry. Other entries pass through unchanged.
         /// </summary>
         internal class ReplaceMatchingEntry : FSharpFunc<WidgetWeatherEntry, FSharpOption<WidgetWeatherEntry>>
         {
@@ -277,9 +277,9 @@ namespace DalleNo.Widget
 
             public override FSharpOption<WidgetWeatherEntry> Invoke(WidgetWeatherEntry x)
             {
-                if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<DateTime>(x.af.FullDate, TargetDate))
+                if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<DateTime>(x.date.FullDate, TargetDate))
                 {
-                    return FSharpOption<WidgetWeatherEntry>.Some(new WidgetWeatherEntry(firstEntry.af, firstEntry.ag, firstEntry.ah, firstEntry.ai, firstEntry.aj, firstEntry.ak, firstEntry.al, firstEntry.am, firstEntry.an, firstEntry.ao, x.ap, x.aq, firstEntry.ar));
+                    return FSharpOption<WidgetWeatherEntry>.Some(new WidgetWeatherEntry(firstEntry.date, firstEntry.weather, firstEntry.temperature, firstEntry.wind, firstEntry.windSpeed, firstEntry.windSpeedUnit, firstEntry.windSpeedMetersPerSec, firstEntry.pressure, firstEntry.pressureText, firstEntry.expect, x.distance, x.distanceUnit, firstEntry.background));
                 }
                 return FSharpOption<WidgetWeatherEntry>.Some(x);
             }
@@ -299,13 +299,13 @@ namespace DalleNo.Widget
 
             public override bool Invoke(PointWeatherEntryForUI y)
             {
-                return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<DateTime>(y.Date.FullDate, x.af.FullDate);
+                return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<DateTime>(y.Date.FullDate, x.date.FullDate);
             }
         }
 
         /// <summary>
         /// Replaces each stored entry with the first forecast entry that has the same FullDate,
-        /// keeping the stored distance (x.ap) and its unit (x.aq). Entries without a match stay as they are.
+        /// keeping the stored distance (x.distance) and its unit (x.distanceUnit). Entries without a match stay as they are.
         /// </summary>
         internal class MergeDetailedEntry<TEntries> : FSharpFunc<WidgetWeatherEntry, FSharpOption<WidgetWeatherEntry>> where TEntries : IEnumerable<PointWeatherEntryForUI>
         {
@@ -327,7 +327,7 @@ namespace DalleNo.Widget
                 }
                 PointWeatherEntryForUI value = found.Value;
                 WidgetWeatherEntry item = Services.toWidgetWeatherEntry(value);
-                return FSharpOption<WidgetWeatherEntry>.Some(new WidgetWeatherEntry(item.af, item.ag, item.ah, item.ai, item.aj, item.ak, item.al, item.am, item.an, item.ao, x.ap, x.aq, item.ar));
+                return FSharpOption<WidgetWeatherEntry>.Some(new WidgetWeatherEntry(item.date, item.weather, item.temperature, item.wind, item.windSpeed, item.windSpeedUnit, item.windSpeedMetersPerSec, item.pressure, item.pressureText, item.expect, x.distance, x.distanceUnit, item.background));
             }
         }
 
@@ -343,7 +343,7 @@ namespace DalleNo.Widget
             public override bool Invoke(WidgetWeatherEntry el)
             {
                 // An entry timed exactly at current is kept.
-                return el.af.FullDate >= current;
+                return el.date.FullDate >= current;
             }
         }
 

@@ -45,60 +45,60 @@ namespace DalleNo.Widget
     /// </summary>
     public sealed class WidgetWeatherEntry : IEquatable<WidgetWeatherEntry>, IStructuralEquatable
     {
-        internal readonly DateEntry af;
-        internal readonly string ag;
-        internal readonly WidgetTemperatureEntry ah;
-        internal readonly string ai;
-        internal readonly string aj;
-        internal readonly string ak;
-        internal readonly int al;
-        internal readonly int am;
-        internal readonly string an;
-        internal readonly string ao;
-        internal readonly string ap;
-        internal readonly string aq;
-        internal readonly Color ar;
+        internal readonly DateEntry date;
+        internal readonly string weather;
+        internal readonly WidgetTemperatureEntry temperature;
+        internal readonly string wind;
+        internal readonly string windSpeed;
+        internal readonly string windSpeedUnit;
+        internal readonly int windSpeedMetersPerSec;
+        internal readonly int pressure;
+        internal readonly string pressureText;
+        internal readonly string expect;
+        internal readonly string distance;
+        internal readonly string distanceUnit;
+        internal readonly Color background;
 
-        public DateEntry Date => this.af;
-        public string Weather => this.ag;
-        public WidgetTemperatureEntry Temperature => this.ah;
-        public string Wind => this.ai;
-        public string WindSpeed => this.aj;
-        public string WindSpeedUnit => this.ak;
-        public int WindSpeedMetersPerSec => this.al;
-        public int Pressure => this.am;
-        public string PressureText => this.an;
-        public string Expect => this.ao;
-        public string Distance => this.ap;
-        public string DistanceUnit => this.aq;
-        public Color Background => this.ar;
+        public DateEntry Date => this.date;
+        public string Weather => this.weather;
+        public WidgetTemperatureEntry Temperature => this.temperature;
+        public string Wind => this.wind;
+        public string WindSpeed => this.windSpeed;
+        public string WindSpeedUnit => this.windSpeedUnit;
+        public int WindSpeedMetersPerSec => this.windSpeedMetersPerSec;
+        public int Pressure => this.pressure;
+        public string PressureText => this.pressureText;
+        public string Expect => this.expect;
+        public string Distance => this.distance;
+        public string DistanceUnit => this.distanceUnit;
+        public Color Background => this.background;
 
         public WidgetWeatherEntry(DateEntry date, string weather, WidgetTemperatureEntry temperature, string wind, string windSpeed, string windSpeedUnit, int windSpeedMetersPerSec, int pressure, string pressureText, string expect, string distance, string distanceUnit, Color background)
         {
-            this.af = date;
-            this.ag = weather;
-            this.ah = temperature;
-            this.ai = wind;
-            this.aj = windSpeed;
-            this.ak = windSpeedUnit;
-            this.al = windSpeedMetersPerSec;
-            this.am = pressure;
-            this.an = pressureText;
-            this.ao = expect;
-            this.ap = distance;
-            this.aq = distanceUnit;
-            this.ar = background;
+            this.date = date;
+            this.weather = weather;
+            this.temperature = temperature;
+            this.wind = wind;
+            this.windSpeed = windSpeed;
+            this.windSpeedUnit = windSpeedUnit;
+            this.windSpeedMetersPerSec = windSpeedMetersPerSec;
+            this.pressure = pressure;
+            this.pressureText = pressureText;
+            this.expect = expect;
+            this.distance = distance;
+            this.distanceUnit = distanceUnit;
+            this.background = background;
         }
 
         public bool Equals(WidgetWeatherEntry obj) => obj != null && WidgetComparers.WeatherEntriesEqual(this, obj, null);
         public override bool Equals(object obj) => this.Equals(obj as WidgetWeatherEntry);
         public bool Equals(object obj, IEqualityComparer comp) => obj is WidgetWeatherEntry that && WidgetComparers.WeatherEntriesEqualWith(this, that, comp, null);
 
-        /// <summary>Mixes only aj..ar, the fields both equalities compare.</summary>
+        /// <summary>Mixes only windSpeed..background, the fields both equalities compare.</summary>
         public int GetHashCode(IEqualityComparer comp)
         {
             int x = 0;
-            foreach (object field in new object[] { this.aj, this.ak, this.al, this.am, this.an, this.ao, this.ap, this.aq, this.ar })
+            foreach (object field in new object[] { this.windSpeed, this.windSpeedUnit, this.windSpeedMetersPerSec, this.pressure, this.pressureText, this.expect, this.distance, this.distanceUnit, this.background })
                 x = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<object>(comp, field) + ((x << 6) + (x >> 2)));
             return x;
         }

@@ -154,35 +154,33 @@ namespace Widget.Comparison
             return 0;
     }
     /// <summary>
-    /// Checks fields in a fixed order and returns false at the first mismatch. The last field, ar,
+    /// Checks fields in a fixed order and returns false at the first mismatch. The last field, background,
     /// is compared with the caller's equality comparer.
     /// </summary>
     internal static bool WeatherEntriesEqualWith(DalleNo.Widget.WidgetWeatherEntry @this, DalleNo.Widget.WidgetWeatherEntry that, IEqualityComparer comp, Microsoft.FSharp.Core.Unit unitVar)
     {
             // string.Equals on two nulls returns true, so entries with the same missing text still
             // count as equal.
-            if (string.Equals(@this.ai, that.ai) && string.Equals(@this.aj, that.aj))
+            if (string.Equals(@this.wind, that.wind) && string.Equals(@this.windSpeed, that.windSpeed))
             {
-                if (string.Equals(@this.ak, that.ak))
+                if (string.Equals(@this.windSpeedUnit, that.windSpeedUnit))
                 {
-                    if (@this.al == that.al)
+                    if (@this.windSpeedMetersPerSec == that.windSpeedMetersPerSec)
                     {
-                        if (@this.am == that.am)
+                        if (@this.pressure == that.pressure)
                         {
 
-                            if (string.Equals(@this.an, that.an))
+                            if (string.Equals(@this.pressureText, that.pressureText))
                             {
-                                if (string.Equals(@this.ao, that.ao))
+                                if (string.Equals(@this.expect, that.expect))
                                 {
 
-                                    if (string.Equals(@this.ap, that.ap))
+                                    if (string.Equals(@this.distance, that.distance))
                                     {
-                                        if (string.Equals(@this.aq, that.aq))
+                                        if (string.Equals(@this.distanceUnit, that.distanceUnit))
                                         {
 
-                                            DalleNo.SharedKernel.Color ar = @this.ar;
-                                            DalleNo.SharedKernel.Color ar2 = that.ar;
-                                            return ar.Equals(ar2, comp);
+                                            return @this.background.Equals(that.background, comp);
                                         }
                                     }
                                 }
@@ -194,36 +192,33 @@ namespace Widget.Comparison
             return false;
     }
     /// <summary>
-    /// Like WeatherEntriesEqualWith, but it compares ar with the colour's own Equals instead of a
+    /// Like WeatherEntriesEqualWith, but it compares background with the colour's own Equals instead of a
     /// supplied comparer.
     /// </summary>
     internal static bool WeatherEntriesEqual(DalleNo.Widget.WidgetWeatherEntry @this, DalleNo.Widget.WidgetWeatherEntry obj, Microsoft.FSharp.Core.Unit unitVar)
     {
-            if (string.Equals(@this.ai, obj.ai))
+            if (string.Equals(@this.wind, obj.wind))
             {
-                if (string.Equals(@this.aj, obj.aj))
+                if (string.Equals(@this.windSpeed, obj.windSpeed))
                 {
-                    if (string.Equals(@this.ak, obj.ak))
+                    if (string.Equals(@this.windSpeedUnit, obj.windSpeedUnit))
                     {
-                        if (@this.al == obj.al)
+                        if (@this.windSpeedMetersPerSec == obj.windSpeedMetersPerSec)
                         {
-                            if (@this.am == obj.am)
+                            if (@this.pressure == obj.pressure)
                             {
 
-                                if (string.Equals(@this.an, obj.an))
+                                if (string.Equals(@this.pressureText, obj.pressureText))
                                 {
-                                    if (string.Equals(@this.ao, obj.ao))
+                                    if (string.Equals(@this.expect, obj.expect))
                                     {
 
-                                        if (string.Equals(@this.ap, obj.ap))
+                                        if (string.Equals(@this.distance, obj.distance))
                                         {
-                                            if (string.Equals(@this.aq, obj.aq))
+                                            if (string.Equals(@this.distanceUnit, obj.distanceUnit))
                                             {
 
-                                                DalleNo.SharedKernel.Color ar = @this.ar;
-
-                                                DalleNo.SharedKernel.Color ar2 = obj.ar;
-                                                return ar.Equals(ar2);
+                                                return @this.background.Equals(obj.background);
                                             }
                                         }
                                     }
@@ -314,7 +309,7 @@ namespace Widget.Comparison
       {
         // An entry whose time equals current is excluded, because the test is strictly greater
         // than.
-        return LanguagePrimitives.HashCompare.GenericGreaterThanIntrinsic<DateTime>(x.af.FullDate, current);
+        return LanguagePrimitives.HashCompare.GenericGreaterThanIntrinsic<DateTime>(x.date.FullDate, current);
       }
     }
   }
