@@ -85,7 +85,7 @@ namespace DalleNo.Widget
 
         internal static JsonValue TemperatureEntryToJson(WidgetTemperatureEntry t)
         {
-            return JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("TemperatureText", JsonValue.NewString(t.aa)), new Tuple<string, JsonValue>("TemperatureColorRef", JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("A", JsonValue.NewFloat(t.ac.A)), new Tuple<string, JsonValue>("R", JsonValue.NewFloat(t.ac.R)), new Tuple<string, JsonValue>("G", JsonValue.NewFloat(t.ac.G)), new Tuple<string, JsonValue>("B", JsonValue.NewFloat(t.ac.B)) })), new Tuple<string, JsonValue>("TemperatureValue", JsonValue.NewNumber(Convert.ToDecimal(t.ad))), new Tuple<string, JsonValue>("TemperatureCelsius", JsonValue.NewNumber(Convert.ToDecimal(t.ae))) });
+            return JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("TemperatureText", JsonValue.NewString(t.temperatureText)), new Tuple<string, JsonValue>("TemperatureColorRef", JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("A", JsonValue.NewFloat(t.temperatureColorRef.A)), new Tuple<string, JsonValue>("R", JsonValue.NewFloat(t.temperatureColorRef.R)), new Tuple<string, JsonValue>("G", JsonValue.NewFloat(t.temperatureColorRef.G)), new Tuple<string, JsonValue>("B", JsonValue.NewFloat(t.temperatureColorRef.B)) })), new Tuple<string, JsonValue>("TemperatureValue", JsonValue.NewNumber(Convert.ToDecimal(t.temperatureValue))), new Tuple<string, JsonValue>("TemperatureCelsius", JsonValue.NewNumber(Convert.ToDecimal(t.temperatureCelsius))) });
         }
         
         /// <summary>

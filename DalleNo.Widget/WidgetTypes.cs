@@ -14,25 +14,25 @@ namespace DalleNo.Widget
     /// </summary>
     public sealed class WidgetTemperatureEntry : IComparable<WidgetTemperatureEntry>, IComparable, IStructuralComparable
     {
-        internal readonly string aa;
-        internal readonly Color ab;
-        internal readonly Color2 ac;
-        internal readonly int ad;
-        internal readonly int ae;
+        internal readonly string temperatureText;
+        internal readonly Color temperatureColor;
+        internal readonly Color2 temperatureColorRef;
+        internal readonly int temperatureValue;
+        internal readonly int temperatureCelsius;
 
-        public string TemperatureText => this.aa;
-        public Color TemperatureColor => this.ab;
-        public Color2 TemperatureColorRef => this.ac;
-        public int TemperatureValue => this.ad;
-        public int TemperatureCelsius => this.ae;
+        public string TemperatureText => this.temperatureText;
+        public Color TemperatureColor => this.temperatureColor;
+        public Color2 TemperatureColorRef => this.temperatureColorRef;
+        public int TemperatureValue => this.temperatureValue;
+        public int TemperatureCelsius => this.temperatureCelsius;
 
         public WidgetTemperatureEntry(string temperatureText, Color temperatureColor, Color2 temperatureColorRef, int temperatureValue, int temperatureCelsius)
         {
-            this.aa = temperatureText;
-            this.ab = temperatureColor;
-            this.ac = temperatureColorRef;
-            this.ad = temperatureValue;
-            this.ae = temperatureCelsius;
+            this.temperatureText = temperatureText;
+            this.temperatureColor = temperatureColor;
+            this.temperatureColorRef = temperatureColorRef;
+            this.temperatureValue = temperatureValue;
+            this.temperatureCelsius = temperatureCelsius;
         }
 
         public int CompareTo(WidgetTemperatureEntry obj) => obj == null ? 1 : WidgetComparers.CompareTemperatureEntries(this, obj, null);

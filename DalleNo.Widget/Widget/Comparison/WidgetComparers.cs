@@ -9,7 +9,7 @@ namespace Widget.Comparison
   internal static class WidgetComparers
   {
     /// <summary>
-    /// Orders entries by ab, then ac, then ad, then ae, and returns the first non-zero result.
+    /// Orders entries by temperatureColor, then temperatureColorRef, then temperatureValue, then temperatureCelsius, and returns the first non-zero result.
     /// Nested colours are compared with the F# generic comparer.
     /// </summary>
     internal static int CompareTemperatureEntries(DalleNo.Widget.WidgetTemperatureEntry @this, DalleNo.Widget.WidgetTemperatureEntry obj, Microsoft.FSharp.Core.Unit unitVar)
@@ -17,9 +17,7 @@ namespace Widget.Comparison
             int num;
 
             IComparer genericComparer = LanguagePrimitives.GenericComparer;
-            DalleNo.SharedKernel.Color ab = @this.ab;
-            DalleNo.SharedKernel.Color ab2 = obj.ab;
-            num = ab.CompareTo(ab2, genericComparer);
+            num = @this.temperatureColor.CompareTo(obj.temperatureColor, genericComparer);
             if (num < 0)
             {
                 return num;
@@ -32,9 +30,7 @@ namespace Widget.Comparison
             genericComparer = LanguagePrimitives.GenericComparer;
             int result;
 
-            DalleNo.Meteogram.UI.Color2 ac = @this.ac;
-            DalleNo.Meteogram.UI.Color2 ac2 = obj.ac;
-            result = ac.CompareTo(ac2, genericComparer);
+            result = @this.temperatureColorRef.CompareTo(obj.temperatureColorRef, genericComparer);
             if (result < 0)
             {
                 return result;
@@ -47,20 +43,20 @@ namespace Widget.Comparison
             int num2;
 
 
-            int ad = @this.ad;
-            int ad2 = obj.ad;
-            // Uses explicit comparisons rather than ad - ad2, which could overflow. For example,
+            int value = @this.temperatureValue;
+            int value2 = obj.temperatureValue;
+            // Uses explicit comparisons rather than value - value2, which could overflow. For example,
             // int.MinValue - 1 would wrap to a positive number and give the wrong sign.
-            if (ad < ad2)
+            if (value < value2)
             {
                 num2 = -1;
             }
             else
             {
-                num2 = ((ad > ad2) ? 1 : 0);
+                num2 = ((value > value2) ? 1 : 0);
             }
 
-            // A non-zero result on ad decides the order, and ae is used only as the final
+            // A non-zero result on value decides the order, and celsius is used only as the final
             // tie-break.
             if (num2 < 0)
             {
@@ -71,13 +67,13 @@ namespace Widget.Comparison
                 return num2;
             }
 
-            int ae = @this.ae;
-            int ae2 = obj.ae;
-            if (ae < ae2)
+            int celsius = @this.temperatureCelsius;
+            int celsius2 = obj.temperatureCelsius;
+            if (celsius < celsius2)
             {
                 return -1;
             }
-            if (ae > ae2)
+            if (celsius > celsius2)
             {
                 return 1;
             }
@@ -92,9 +88,7 @@ namespace Widget.Comparison
     {
             int num;
 
-            DalleNo.SharedKernel.Color ab = @this.ab;
-            DalleNo.SharedKernel.Color ab2 = objTemp.ab;
-            num = ab.CompareTo(ab2, comp);
+            num = @this.temperatureColor.CompareTo(objTemp.temperatureColor, comp);
             if (num < 0)
             {
                 return num;
@@ -106,9 +100,7 @@ namespace Widget.Comparison
 
             int result;
 
-            DalleNo.Meteogram.UI.Color2 ac = @this.ac;
-            DalleNo.Meteogram.UI.Color2 ac2 = objTemp.ac;
-            result = ac.CompareTo(ac2, comp);
+            result = @this.temperatureColorRef.CompareTo(objTemp.temperatureColorRef, comp);
             if (result < 0)
             {
                 return result;
@@ -121,15 +113,15 @@ namespace Widget.Comparison
             int num2;
 
 
-            int ad = @this.ad;
-            int ad2 = objTemp.ad;
-            if (ad < ad2)
+            int value = @this.temperatureValue;
+            int value2 = objTemp.temperatureValue;
+            if (value < value2)
             {
                 num2 = -1;
             }
             else
             {
-                num2 = ((ad > ad2) ? 1 : 0);
+                num2 = ((value > value2) ? 1 : 0);
             }
 
             if (num2 < 0)
@@ -141,13 +133,13 @@ namespace Widget.Comparison
                 return num2;
             }
 
-            int ae = @this.ae;
-            int ae2 = objTemp.ae;
-            if (ae < ae2)
+            int celsius = @this.temperatureCelsius;
+            int celsius2 = objTemp.temperatureCelsius;
+            if (celsius < celsius2)
             {
                 return -1;
             }
-            if (ae > ae2)
+            if (celsius > celsius2)
             {
                 return 1;
             }
