@@ -433,7 +433,7 @@ namespace DalleNo.ViewModel
         public static FSharpOption<List<Coordinate>> getMeteogramPointsFromPersistence()
         {
             string text = MeteogramStateRepository.settings.GetStringValue("MeteogramPoints");
-            return string.IsNullOrEmpty(text) ? null : FSharpOption<List<Coordinate>>.Some(new List<Coordinate>(ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Coordinate>.FromConverter(DalleNo.Widget.WidgetRepository.az), global::FSharp.Data.JsonValue.Parse(text).AsArray())));
+            return string.IsNullOrEmpty(text) ? null : FSharpOption<List<Coordinate>>.Some(new List<Coordinate>(ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Coordinate>.FromConverter(DalleNo.Widget.WidgetRepository.jsonToCoordinate), global::FSharp.Data.JsonValue.Parse(text).AsArray())));
         }
 
         /// <summary>
@@ -449,7 +449,7 @@ namespace DalleNo.ViewModel
             string text = MeteogramStateRepository.settings.GetStringValue("MeteogramPath");
             if (string.IsNullOrEmpty(text))
                 return null;
-            Tuple<Coordinate, DateTime, double>[] path = ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Tuple<Coordinate, DateTime, double>>.FromConverter(DalleNo.Widget.WidgetRepository.ba), global::FSharp.Data.JsonValue.Parse(text).AsArray());
+            Tuple<Coordinate, DateTime, double>[] path = ArrayModule.Map(FSharpFunc<global::FSharp.Data.JsonValue, Tuple<Coordinate, DateTime, double>>.FromConverter(DalleNo.Widget.WidgetRepository.jsonToTuple), global::FSharp.Data.JsonValue.Parse(text).AsArray());
             return FSharpOption<IEnumerable<Tuple<Coordinate, DateTime, double>>>.Some(path);
         }
 

@@ -13,12 +13,12 @@ namespace DalleNo.Widget
 {
     public static partial class WidgetRepository
     {
-        internal static Span aw(JsonValue x)
+        internal static Span jsonToSpan(JsonValue x)
         {
             return new Span(x.GetProperty("Text").AsString(null), x.GetProperty("FontSize").AsFloat(null, null));
         }
 
-        internal static Coordinate az(JsonValue x)
+        internal static Coordinate jsonToCoordinate(JsonValue x)
         {
             return new Coordinate(x.GetProperty("Latitude").AsFloat(null, null), x.GetProperty("Longitude").AsFloat(null, null));
         }
@@ -26,9 +26,9 @@ namespace DalleNo.Widget
         /// <summary>
         /// Reads back a path point written by tupleToJson.
         /// </summary>
-        internal static Tuple<Coordinate, DateTime, double> ba(JsonValue x)
+        internal static Tuple<Coordinate, DateTime, double> jsonToTuple(JsonValue x)
         {
-            return new Tuple<Coordinate, DateTime, double>(az(x.GetProperty("Item1")), x.GetProperty("Item2").AsDateTime(null), x.GetProperty("Item3").AsFloat(null, null));
+            return new Tuple<Coordinate, DateTime, double>(jsonToCoordinate(x.GetProperty("Item1")), x.GetProperty("Item2").AsDateTime(null), x.GetProperty("Item3").AsFloat(null, null));
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace DalleNo.Widget
             string dateFormat = item4;
             for (int i = 0; i <= length - 1; i++)
             {
-                spanArray[i] = aw(jsonValueArray[i]);
+                spanArray[i] = jsonToSpan(jsonValueArray[i]);
             }
 
             // Background and text colour are always rebuilt from fixed constants, not read from
@@ -111,7 +111,7 @@ namespace DalleNo.Widget
             string Name2 = name1;
             DateTime creationDateTime2 = creationDateTime1;
             for (int index = 0; index <= num1 - 1; ++index)
-                coordinateArray[index] = az(jsonValueArray[index]);
+                coordinateArray[index] = jsonToCoordinate(jsonValueArray[index]);
             RoadTrack roadTrack = new RoadTrack(creationDateTime2, Name2, coordinateArray, speed);
             JsonValue[] jsonValueArray1 = item2.AsArray();
             if (jsonValueArray1 == null)
@@ -139,7 +139,7 @@ namespace DalleNo.Widget
                 int num3 = jsonValueArray2.Length;
                 Tuple<Coordinate, DateTime, double>[] source2 = new Tuple<Coordinate, DateTime, double>[num3];
                 for (int index = 0; index <= num3 - 1; ++index)
-                    source2[index] = ba(jsonValueArray2[index]);
+                    source2[index] = jsonToTuple(jsonValueArray2[index]);
                 tupleArray = source2;
             }
             else
@@ -152,7 +152,7 @@ namespace DalleNo.Widget
                 int num3 = jsonValueArray2.Length;
                 Tuple<Coordinate, DateTime, double>[] source2 = new Tuple<Coordinate, DateTime, double>[num3];
                 for (int index = 0; index <= num3 - 1; ++index)
-                    source2[index] = ba(jsonValueArray2[index]);
+                    source2[index] = jsonToTuple(jsonValueArray2[index]);
                 tupleArray = source2;
             }
             // The path's distances are in the unit its rows were saved in.
@@ -259,7 +259,7 @@ namespace DalleNo.Widget
         }
 
         /// <summary>
-        /// The names Item1, Item2 and Item3 mirror the tuple's members, and ba reads these points
+        /// The names Item1, Item2 and Item3 mirror the tuple's members, and jsonToTuple reads these points
         /// back. The timestamp is written with the round-trip "o" format.
         /// </summary>
         public static JsonValue tupleToJson(Coordinate WgsCoordinate, DateTime timestamp, double Speed)
