@@ -42,11 +42,11 @@ namespace DalleNo.Widget
         public static WidgetWeatherEntry jsonToWeatherEntry(JsonValue x)
         {
             JsonValue propertyValue = x.GetProperty("Temperature");
-            JsonValue item2 = propertyValue.GetProperty("TemperatureColorRef");
-            JsonValue item3 = x.GetProperty("Date");
-            JsonValue property = item3.GetProperty("Hour");
-            Color random = new Color(1.0, 1.0, 1.0, 1.0, 1.0, 0.0, 0.0);
-            string item4 = item3.GetProperty("Date").AsString(null);
+            JsonValue colorRef = propertyValue.GetProperty("TemperatureColorRef");
+            JsonValue date = x.GetProperty("Date");
+            JsonValue property = date.GetProperty("Hour");
+            Color background = new Color(1.0, 1.0, 1.0, 1.0, 1.0, 0.0, 0.0);
+            string dayName = date.GetProperty("Date").AsString(null);
             JsonValue[] jsonValueArray = property.AsArray();
             if (jsonValueArray == null)
             {
@@ -54,7 +54,6 @@ namespace DalleNo.Widget
             }
             int length = jsonValueArray.Length;
             Span[] spanArray = new Span[length];
-            string dateFormat = item4;
             for (int i = 0; i <= length - 1; i++)
             {
                 spanArray[i] = jsonToSpan(jsonValueArray[i]);
@@ -63,7 +62,7 @@ namespace DalleNo.Widget
             // Background and text colour are always rebuilt from fixed constants, not read from
             // the JSON. Only the temperature colour ref comes from the stored A, R, G and B
             // values.
-            return new WidgetWeatherEntry(new DateEntry(dateFormat, spanArray, item3.GetProperty("FullDate").AsDateTime(null)), x.GetProperty("Weather").AsString(null), new WidgetTemperatureEntry(propertyValue.GetProperty("TemperatureText").AsString(null), new Color(1.0, 1.0, 1.0, 1.0, 1.0, 0.0, 0.0), new Color2((double)item2.GetProperty("A").AsFloat(null, null), (double)item2.GetProperty("R").AsFloat(null, null), (double)item2.GetProperty("G").AsFloat(null, null), (double)item2.GetProperty("B").AsFloat(null, null)), propertyValue.GetProperty("TemperatureValue").AsInteger(null), propertyValue.GetProperty("TemperatureCelsius").AsInteger(null)), x.GetProperty("Wind").AsString(null), x.GetProperty("WindSpeed").AsString(null), x.GetProperty("WindSpeedUnit").AsString(null), x.GetProperty("WindSpeedMetersPerSec").AsInteger(null), x.GetProperty("Pressure").AsInteger(null), x.GetProperty("PressureText").AsString(null), x.GetProperty("Expect").AsString(null), x.GetProperty("Distance").AsString(null), x.GetProperty("DistanceUnit").AsString(null), random);
+            return new WidgetWeatherEntry(new DateEntry(dayName, spanArray, date.GetProperty("FullDate").AsDateTime(null)), x.GetProperty("Weather").AsString(null), new WidgetTemperatureEntry(propertyValue.GetProperty("TemperatureText").AsString(null), new Color(1.0, 1.0, 1.0, 1.0, 1.0, 0.0, 0.0), new Color2(colorRef.GetProperty("A").AsFloat(null, null), colorRef.GetProperty("R").AsFloat(null, null), colorRef.GetProperty("G").AsFloat(null, null), colorRef.GetProperty("B").AsFloat(null, null)), propertyValue.GetProperty("TemperatureValue").AsInteger(null), propertyValue.GetProperty("TemperatureCelsius").AsInteger(null)), x.GetProperty("Wind").AsString(null), x.GetProperty("WindSpeed").AsString(null), x.GetProperty("WindSpeedUnit").AsString(null), x.GetProperty("WindSpeedMetersPerSec").AsInteger(null), x.GetProperty("Pressure").AsInteger(null), x.GetProperty("PressureText").AsString(null), x.GetProperty("Expect").AsString(null), x.GetProperty("Distance").AsString(null), x.GetProperty("DistanceUnit").AsString(null), background);
         }
 
         /// <summary>
@@ -75,11 +74,7 @@ namespace DalleNo.Widget
             Tuple<string, JsonValue>[] tupleArray = new Tuple<string, JsonValue>[3];
             tupleArray[0] = new Tuple<string, JsonValue>("Date", JsonValue.NewString(d.Date));
             tupleArray[1] = new Tuple<string, JsonValue>("Hour", JsonValue.NewArray(Enumerable.Select(d.Hour, s => JsonValue.NewRecord(new Tuple<string, JsonValue>[] { new Tuple<string, JsonValue>("Text", JsonValue.NewString(s.Text)), new Tuple<string, JsonValue>("FontSize", JsonValue.NewFloat(s.FontSize)) })).ToArray<JsonValue>()));
-            Tuple<string, JsonValue>[] tupleArray2 = tupleArray;
-            int index = 2;
-            string item = "FullDate";
-            DateTime randDate = d.FullDate;
-            tupleArray2[index] = new Tuple<string, JsonValue>(item, JsonValue.NewString(randDate.ToString("o")));
+            tupleArray[2] = new Tuple<string, JsonValue>("FullDate", JsonValue.NewString(d.FullDate.ToString("o")));
             return JsonValue.NewRecord(tupleArray);
         }
 
