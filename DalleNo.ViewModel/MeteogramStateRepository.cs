@@ -54,13 +54,9 @@ namespace DalleNo.ViewModel
             Tuple<string, global::FSharp.Data.JsonValue>[] tuples = new Tuple<string, global::FSharp.Data.JsonValue>[3];
             tuples[0] = new Tuple<string, global::FSharp.Data.JsonValue>("Date", global::FSharp.Data.JsonValue.NewString(d.Date));
             tuples[1] = new Tuple<string, global::FSharp.Data.JsonValue>("Hour", global::FSharp.Data.JsonValue.NewArray(ArrayModule.OfSeq<global::FSharp.Data.JsonValue>(SeqModule.Map<Span, global::FSharp.Data.JsonValue>(new SpanToJson(), d.Hour))));
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray = tuples;
-            int num = 2;
-            string str = "FullDate";
-            DateTime fullDate = d.FullDate;
             // Use the round-trip "o" format so the reader gets back the same instant and kind,
             // independent of the device culture.
-            tupleArray[num] = new Tuple<string, global::FSharp.Data.JsonValue>(str, global::FSharp.Data.JsonValue.NewString(fullDate.ToString("o")));
+            tuples[2] = new Tuple<string, global::FSharp.Data.JsonValue>("FullDate", global::FSharp.Data.JsonValue.NewString(d.FullDate.ToString("o")));
             return global::FSharp.Data.JsonValue.NewRecord(tuples);
         }
 
@@ -80,18 +76,18 @@ namespace DalleNo.ViewModel
             }
         }
 
-        internal static Span SpanFromJson(global::FSharp.Data.JsonValue _arg1)
+        internal static Span SpanFromJson(global::FSharp.Data.JsonValue json)
         {
             // Match rules are positional: exactly two properties, "Text" then "FontSize", in the
             // order SpanToJson writes them. Anything else throws instead of returning None, so one
             // bad span aborts the whole load rather than skipping one entry.
-            if (_arg1.Tag == 3)
+            if (json.Tag == JsonValue.Tags.Record)
             {
-                global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)_arg1;
+                global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
                 Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
                 // FontSize must parse as a Number (tag 1). FSharp.Data reads numbers that fit a
                 // decimal as Number, so a value written with NewFloat comes back under that tag.
-                if ((properties != null) && ((int)properties.Length == 2) && String.Equals(record.properties[0].Item1, "Text") && 0 == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "FontSize") && 1 == record.properties[1].Item2.Tag)
+                if ((properties != null) && (properties.Length == 2) && String.Equals(record.properties[0].Item1, "Text") && JsonValue.Tags.String == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "FontSize") && JsonValue.Tags.Number == record.properties[1].Item2.Tag)
                 {
                     return new Span(((global::FSharp.Data.JsonValue.String)record.properties[0].Item2).Item, Convert.ToDouble(((global::FSharp.Data.JsonValue.Number)record.properties[1].Item2).Item));
                 }
@@ -104,12 +100,12 @@ namespace DalleNo.ViewModel
             // This accepts only a record with exactly "Date", "Hour" and "FullDate" in that order,
             // matching dateEntryToJson. Reordering the writer makes every saved entry read back as
             // None.
-            if (json.Tag == 3)
+            if (json.Tag == JsonValue.Tags.Record)
             {
                 global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
                 Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
                 // "Hour" must be an array (tag 4). An empty array gives a DateEntry with no spans.
-                if ((properties != null) && ((int)properties.Length == 3) && String.Equals(record.properties[0].Item1, "Date") && 0 == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "Hour") && 4 == record.properties[1].Item2.Tag && String.Equals(record.properties[2].Item1, "FullDate") && 0 == record.properties[2].Item2.Tag)
+                if ((properties != null) && (properties.Length == 3) && String.Equals(record.properties[0].Item1, "Date") && JsonValue.Tags.String == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "Hour") && JsonValue.Tags.Array == record.properties[1].Item2.Tag && String.Equals(record.properties[2].Item1, "FullDate") && JsonValue.Tags.String == record.properties[2].Item2.Tag)
                 {
                     global::FSharp.Data.JsonValue[] elements = ((global::FSharp.Data.JsonValue.Array)record.properties[1].Item2).elements;
                     if (elements == null)
@@ -138,41 +134,13 @@ namespace DalleNo.ViewModel
         internal static global::FSharp.Data.JsonValue colorToJson(Color c)
         {
             Tuple<string, global::FSharp.Data.JsonValue>[] tuples = new Tuple<string, global::FSharp.Data.JsonValue>[7];
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray = tuples;
-            int num = 0;
-            string str = "A";
-            Color color = c;
-            tupleArray[num] = new Tuple<string, global::FSharp.Data.JsonValue>(str, global::FSharp.Data.JsonValue.NewFloat(color.a));
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray1 = tuples;
-            int num1 = 1;
-            string str1 = "R";
-            color = c;
-            tupleArray1[num1] = new Tuple<string, global::FSharp.Data.JsonValue>(str1, global::FSharp.Data.JsonValue.NewFloat(color.r));
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray2 = tuples;
-            int num2 = 2;
-            string str2 = "G";
-            color = c;
-            tupleArray2[num2] = new Tuple<string, global::FSharp.Data.JsonValue>(str2, global::FSharp.Data.JsonValue.NewFloat(color.g));
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray3 = tuples;
-            int num3 = 3;
-            string str3 = "B";
-            color = c;
-            tupleArray3[num3] = new Tuple<string, global::FSharp.Data.JsonValue>(str3, global::FSharp.Data.JsonValue.NewFloat(color.b));
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray4 = tuples;
-            int num4 = 4;
-            string str4 = "Luminosity";
-            color = c;
-            tupleArray4[num4] = new Tuple<string, global::FSharp.Data.JsonValue>(str4, global::FSharp.Data.JsonValue.NewFloat(color.luminosity));
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray5 = tuples;
-            int num5 = 5;
-            string str5 = "Hue";
-            color = c;
-            tupleArray5[num5] = new Tuple<string, global::FSharp.Data.JsonValue>(str5, global::FSharp.Data.JsonValue.NewFloat(color.hue));
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray6 = tuples;
-            int num6 = 6;
-            string str6 = "Saturation";
-            color = c;
-            tupleArray6[num6] = new Tuple<string, global::FSharp.Data.JsonValue>(str6, global::FSharp.Data.JsonValue.NewFloat(color.saturation));
+            tuples[0] = new Tuple<string, global::FSharp.Data.JsonValue>("A", global::FSharp.Data.JsonValue.NewFloat(c.a));
+            tuples[1] = new Tuple<string, global::FSharp.Data.JsonValue>("R", global::FSharp.Data.JsonValue.NewFloat(c.r));
+            tuples[2] = new Tuple<string, global::FSharp.Data.JsonValue>("G", global::FSharp.Data.JsonValue.NewFloat(c.g));
+            tuples[3] = new Tuple<string, global::FSharp.Data.JsonValue>("B", global::FSharp.Data.JsonValue.NewFloat(c.b));
+            tuples[4] = new Tuple<string, global::FSharp.Data.JsonValue>("Luminosity", global::FSharp.Data.JsonValue.NewFloat(c.luminosity));
+            tuples[5] = new Tuple<string, global::FSharp.Data.JsonValue>("Hue", global::FSharp.Data.JsonValue.NewFloat(c.hue));
+            tuples[6] = new Tuple<string, global::FSharp.Data.JsonValue>("Saturation", global::FSharp.Data.JsonValue.NewFloat(c.saturation));
             return global::FSharp.Data.JsonValue.NewRecord(tuples);
         }
 
@@ -187,32 +155,32 @@ namespace DalleNo.ViewModel
 
         internal static FSharpOption<TemperatureEntryForUI> jsonToTemperature(global::FSharp.Data.JsonValue json)
         {
-            if (json.Tag == 3)
+            if (json.Tag == JsonValue.Tags.Record)
             {
                 global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
                 Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
                 // The third property is only checked by name here. Its contents are read later
                 // with GetProperty, which throws if a key is missing.
-                if ((properties != null) && ((int)properties.Length == 3) && String.Equals(record.properties[0].Item1, "TemperatureText") && 0 == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "TemperatureColorRef") && 3 == record.properties[1].Item2.Tag)
+                if ((properties != null) && (properties.Length == 3) && String.Equals(record.properties[0].Item1, "TemperatureText") && JsonValue.Tags.String == record.properties[0].Item2.Tag && String.Equals(record.properties[1].Item1, "TemperatureColorRef") && JsonValue.Tags.Record == record.properties[1].Item2.Tag)
                 {
-                    global::FSharp.Data.JsonValue.Record item = (global::FSharp.Data.JsonValue.Record)record.properties[1].Item2;
-                    properties = item.properties;
+                    global::FSharp.Data.JsonValue.Record colorRef = (global::FSharp.Data.JsonValue.Record)record.properties[1].Item2;
+                    properties = colorRef.properties;
                     // TemperatureColorRef must be exactly A, R, G, B, each a Number. Any other
                     // order or extra key yields None.
-                    if ((properties != null) && ((int)properties.Length == 4) && String.Equals(item.properties[0].Item1, "A") && 1 == item.properties[0].Item2.Tag && String.Equals(item.properties[1].Item1, "R") && 1 == item.properties[1].Item2.Tag && String.Equals(item.properties[2].Item1, "G") && 1 == item.properties[2].Item2.Tag && String.Equals(item.properties[3].Item1, "B") && 1 == item.properties[3].Item2.Tag && String.Equals(record.properties[2].Item1, "TemperatureColor"))
+                    if ((properties != null) && (properties.Length == 4) && String.Equals(colorRef.properties[0].Item1, "A") && JsonValue.Tags.Number == colorRef.properties[0].Item2.Tag && String.Equals(colorRef.properties[1].Item1, "R") && JsonValue.Tags.Number == colorRef.properties[1].Item2.Tag && String.Equals(colorRef.properties[2].Item1, "G") && JsonValue.Tags.Number == colorRef.properties[2].Item2.Tag && String.Equals(colorRef.properties[3].Item1, "B") && JsonValue.Tags.Number == colorRef.properties[3].Item2.Tag && String.Equals(record.properties[2].Item1, "TemperatureColor"))
                     {
-                        string item1 = ((global::FSharp.Data.JsonValue.String)record.properties[0].Item2).Item;
-                        global::FSharp.Data.JsonValue item2 = record.properties[2].Item2;
-                        decimal item3 = ((global::FSharp.Data.JsonValue.Number)item.properties[1].Item2).Item;
-                        decimal item4 = ((global::FSharp.Data.JsonValue.Number)item.properties[2].Item2).Item;
-                        decimal item5 = ((global::FSharp.Data.JsonValue.Number)item.properties[3].Item2).Item;
-                        decimal item6 = ((global::FSharp.Data.JsonValue.Number)item.properties[0].Item2).Item;
-                        // Color2 takes alpha first. item6 is A even though it is extracted last.
-                        Color2 color = new Color2(Convert.ToDouble(item6), Convert.ToDouble(item3), Convert.ToDouble(item4), Convert.ToDouble(item5));
+                        string temperatureText = ((global::FSharp.Data.JsonValue.String)record.properties[0].Item2).Item;
+                        global::FSharp.Data.JsonValue temperatureColor = record.properties[2].Item2;
+                        decimal r = ((global::FSharp.Data.JsonValue.Number)colorRef.properties[1].Item2).Item;
+                        decimal g = ((global::FSharp.Data.JsonValue.Number)colorRef.properties[2].Item2).Item;
+                        decimal b = ((global::FSharp.Data.JsonValue.Number)colorRef.properties[3].Item2).Item;
+                        decimal a = ((global::FSharp.Data.JsonValue.Number)colorRef.properties[0].Item2).Item;
+                        // Color2 takes alpha first. a is A even though it is extracted last.
+                        Color2 color = new Color2(Convert.ToDouble(a), Convert.ToDouble(r), Convert.ToDouble(g), Convert.ToDouble(b));
                         // The Color constructor takes luminosity, saturation, hue in that order,
                         // unlike the write order. Values are looked up by name, so the mismatch is
                         // harmless.
-                        return FSharpOption<TemperatureEntryForUI>.Some(new TemperatureEntryForUI(item1, new Color(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "A"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "R"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "G"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "B"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "Luminosity"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "Saturation"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(item2, "Hue"), null, null)), color));
+                        return FSharpOption<TemperatureEntryForUI>.Some(new TemperatureEntryForUI(temperatureText, new Color(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temperatureColor, "A"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temperatureColor, "R"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temperatureColor, "G"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temperatureColor, "B"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temperatureColor, "Luminosity"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temperatureColor, "Saturation"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temperatureColor, "Hue"), null, null)), color));
                     }
                 }
             }
@@ -226,17 +194,9 @@ namespace DalleNo.ViewModel
         internal static global::FSharp.Data.JsonValue trackWeatherRecordToJson(TrackMeteogramBuilder.TrackWeatherRecord value)
         {
             Tuple<string, global::FSharp.Data.JsonValue>[] tuples = new Tuple<string, global::FSharp.Data.JsonValue>[9];
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray = tuples;
-            int num = 0;
-            string str = "Date";
-            DateTime date = value.Date;
-            tupleArray[num] = new Tuple<string, global::FSharp.Data.JsonValue>(str, global::FSharp.Data.JsonValue.NewString(date.ToString("o")));
+            tuples[0] = new Tuple<string, global::FSharp.Data.JsonValue>("Date", global::FSharp.Data.JsonValue.NewString(value.Date.ToString("o")));
             tuples[1] = new Tuple<string, global::FSharp.Data.JsonValue>("Temperature", MeteogramStateRepository.temperatureDUToJson(value.Temperature));
-            Tuple<string, global::FSharp.Data.JsonValue>[] tupleArray1 = tuples;
-            int num1 = 2;
-            string str1 = "Pressure";
-            Pressure pressure = value.Pressure;
-            tupleArray1[num1] = new Tuple<string, global::FSharp.Data.JsonValue>(str1, global::FSharp.Data.JsonValue.NewFloat(pressure.Item));
+            tuples[2] = new Tuple<string, global::FSharp.Data.JsonValue>("Pressure", global::FSharp.Data.JsonValue.NewFloat(value.Pressure.Item));
             tuples[3] = new Tuple<string, global::FSharp.Data.JsonValue>("WindSpeed", MeteogramStateRepository.windSpeedDUToJson(value.WindSpeed));
             tuples[4] = new Tuple<string, global::FSharp.Data.JsonValue>("WindDirection", global::FSharp.Data.JsonValue.NewString(value.WindDirection));
             tuples[5] = new Tuple<string, global::FSharp.Data.JsonValue>("Distance", MeteogramStateRepository.distanceDUToJson(value.Distance));
@@ -283,15 +243,15 @@ namespace DalleNo.ViewModel
         /// </summary>
         internal static FSharpOption<WeatherRecordDetails> jsonToWeatherRecordDetails(global::FSharp.Data.JsonValue value)
         {
-            if (value.Tag == 3)
+            if (value.Tag == JsonValue.Tags.Record)
             {
                 global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)value;
                 Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
-                if ((properties != null) && ((int)properties.Length == 6) && 1 == record.properties[0].Item2.Tag && 1 == record.properties[1].Item2.Tag && 1 == record.properties[3].Item2.Tag && 1 == record.properties[4].Item2.Tag && 0 == record.properties[5].Item2.Tag)
+                if ((properties != null) && (properties.Length == 6) && JsonValue.Tags.Number == record.properties[0].Item2.Tag && JsonValue.Tags.Number == record.properties[1].Item2.Tag && JsonValue.Tags.Number == record.properties[3].Item2.Tag && JsonValue.Tags.Number == record.properties[4].Item2.Tag && JsonValue.Tags.String == record.properties[5].Item2.Tag)
                 {
                     // The decimal-to-int casts truncate toward zero, so 12.9 becomes 12. Index 3
                     // stays fractional as a double.
-                    return FSharpOption<WeatherRecordDetails>.Some(new WeatherRecordDetails(Temperature.NewTemperature(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(record.properties[2].Item2, "Value"), null, null), TemperatureUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(record.properties[2].Item2, "Unit"), null))), ((global::FSharp.Data.JsonValue.String)record.properties[5].Item2).Item, (int)((global::FSharp.Data.JsonValue.Number)record.properties[0].Item2).Item, Convert.ToDouble((decimal)((global::FSharp.Data.JsonValue.Number)record.properties[3].Item2).Item), (int)((global::FSharp.Data.JsonValue.Number)record.properties[4].Item2).Item, (int)((global::FSharp.Data.JsonValue.Number)record.properties[1].Item2).Item));
+                    return FSharpOption<WeatherRecordDetails>.Some(new WeatherRecordDetails(Temperature.NewTemperature(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(record.properties[2].Item2, "Value"), null, null), TemperatureUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(record.properties[2].Item2, "Unit"), null))), ((global::FSharp.Data.JsonValue.String)record.properties[5].Item2).Item, (int)((global::FSharp.Data.JsonValue.Number)record.properties[0].Item2).Item, Convert.ToDouble(((global::FSharp.Data.JsonValue.Number)record.properties[3].Item2).Item), (int)((global::FSharp.Data.JsonValue.Number)record.properties[4].Item2).Item, (int)((global::FSharp.Data.JsonValue.Number)record.properties[1].Item2).Item));
                 }
             }
             return null;
@@ -306,62 +266,58 @@ namespace DalleNo.ViewModel
             {
                 return null;
             }
-            FSharpOption<WeatherRecordDetails> maybeRecord = weatherRecordDetail;
-            WeatherRecordDetails weatherRecordDetail1 = maybeRecord.Value;
+            WeatherRecordDetails details = weatherRecordDetail.Value;
             // Any time-of-day text other than exactly "Day", including different casing, becomes
             // Night.
-            return FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord>.Some(new TrackMeteogramBuilder.TrackWeatherRecord(global::FSharp.Data.JsonExtensions.AsDateTime(date, null), Temperature.NewTemperature(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temp, "Value"), null, null), TemperatureUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(temp, "Unit"), null))), DalleNo.SharedKernel.Pressure.NewPressure(Convert.ToDouble(pressure)), WindSpeed.NewWindSpeed(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(windSpeed, "Value"), null, null), WindSpeedUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(windSpeed, "Unit"), null))), windDirection, Distance.NewDistance(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(distance, "Value"), null, null), SpeedUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(distance, "Unit"), null))), condition, string.Equals(timeOfTheDay, "Day") ? TimeOfDay.Day : TimeOfDay.Night, weatherRecordDetail1));
+            return FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord>.Some(new TrackMeteogramBuilder.TrackWeatherRecord(global::FSharp.Data.JsonExtensions.AsDateTime(date, null), Temperature.NewTemperature(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(temp, "Value"), null, null), TemperatureUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(temp, "Unit"), null))), DalleNo.SharedKernel.Pressure.NewPressure(Convert.ToDouble(pressure)), WindSpeed.NewWindSpeed(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(windSpeed, "Value"), null, null), WindSpeedUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(windSpeed, "Unit"), null))), windDirection, Distance.NewDistance(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(distance, "Value"), null, null), SpeedUnit.From(global::FSharp.Data.JsonExtensions.AsString(global::FSharp.Data.JsonExtensions.GetProperty(distance, "Unit"), null))), condition, string.Equals(timeOfTheDay, "Day") ? TimeOfDay.Day : TimeOfDay.Night, details));
         }
 
         internal static FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord> jsonToTrackWeatherRecord(global::FSharp.Data.JsonValue json)
         {
-            if (json.Tag == 3)
+            if (json.Tag == JsonValue.Tags.Record)
             {
                 global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
                 Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
                 // Only indices 2, 4, 6 and 7 are tag-checked. The other fields are records or
                 // strings read via GetProperty/AsDateTime, which throw rather than return None
                 // when malformed.
-                if ((properties != null) && ((int)properties.Length == 9) && 1 == record.properties[2].Item2.Tag && 0 == record.properties[4].Item2.Tag && 0 == record.properties[6].Item2.Tag && 0 == record.properties[7].Item2.Tag)
+                if ((properties != null) && (properties.Length == 9) && JsonValue.Tags.Number == record.properties[2].Item2.Tag && JsonValue.Tags.String == record.properties[4].Item2.Tag && JsonValue.Tags.String == record.properties[6].Item2.Tag && JsonValue.Tags.String == record.properties[7].Item2.Tag)
                 {
                     // Pressure arrives as a Number and is converted from decimal to double in
                     // BuildTrackWeatherRecord.
-                    return MeteogramStateRepository.BuildTrackWeatherRecord(record.properties[3].Item2, ((global::FSharp.Data.JsonValue.String)record.properties[4].Item2).Item, ((global::FSharp.Data.JsonValue.String)record.properties[7].Item2).Item, record.properties[1].Item2, (decimal)((global::FSharp.Data.JsonValue.Number)record.properties[2].Item2).Item, record.properties[5].Item2, record.properties[8].Item2, record.properties[0].Item2, ((global::FSharp.Data.JsonValue.String)record.properties[6].Item2).Item, null);
+                    return MeteogramStateRepository.BuildTrackWeatherRecord(record.properties[3].Item2, ((global::FSharp.Data.JsonValue.String)record.properties[4].Item2).Item, ((global::FSharp.Data.JsonValue.String)record.properties[7].Item2).Item, record.properties[1].Item2, ((global::FSharp.Data.JsonValue.Number)record.properties[2].Item2).Item, record.properties[5].Item2, record.properties[8].Item2, record.properties[0].Item2, ((global::FSharp.Data.JsonValue.String)record.properties[6].Item2).Item, null);
                 }
             }
             return null;
         }
 
-        internal static FSharpOption<WeatherEntryForUI> BuildWeatherEntry(string windImageValue, string weatherImageValue, global::FSharp.Data.JsonValue temperatureValue, global::FSharp.Data.JsonValue tc, global::FSharp.Data.JsonValue recordValue, string pressureTextValue, string expectValue, global::FSharp.Data.JsonValue dateValue, Unit unitVar)
+        internal static FSharpOption<WeatherEntryForUI> BuildWeatherEntry(string windImageValue, string weatherImageValue, global::FSharp.Data.JsonValue temperatureValue, global::FSharp.Data.JsonValue backgroundValue, global::FSharp.Data.JsonValue recordValue, string pressureTextValue, string expectValue, global::FSharp.Data.JsonValue dateValue, Unit unitVar)
         {
             FSharpOption<DateEntry> dateEntry = MeteogramStateRepository.jsonToDateEntry(dateValue);
             FSharpOption<TemperatureEntryForUI> temperature = MeteogramStateRepository.jsonToTemperature(temperatureValue);
             // The colour is parsed before the None checks below, so a malformed colour throws even
             // when another part would have produced None.
-            Color color = new Color(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "A"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "R"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "G"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "B"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "Luminosity"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "Saturation"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(tc, "Hue"), null, null));
+            Color color = new Color(global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(backgroundValue, "A"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(backgroundValue, "R"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(backgroundValue, "G"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(backgroundValue, "B"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(backgroundValue, "Luminosity"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(backgroundValue, "Saturation"), null, null), global::FSharp.Data.JsonExtensions.AsFloat(global::FSharp.Data.JsonExtensions.GetProperty(backgroundValue, "Hue"), null, null));
             FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord> trackWeatherRecord = MeteogramStateRepository.jsonToTrackWeatherRecord(recordValue);
             // An entry is built only when date, temperature and weather record all decode.
             // Otherwise the entry is dropped as None.
             if ((dateEntry != null) && (temperature != null) && (trackWeatherRecord != null))
             {
-                FSharpOption<TrackMeteogramBuilder.TrackWeatherRecord> maybe = trackWeatherRecord;
-                FSharpOption<TemperatureEntryForUI> option = temperature;
-                FSharpOption<DateEntry> date = dateEntry;
-                return FSharpOption<WeatherEntryForUI>.Some(new WeatherEntryForUI(date.Value, option.Value, expectValue, color, pressureTextValue, weatherImageValue, windImageValue, maybe.Value));
+                return FSharpOption<WeatherEntryForUI>.Some(new WeatherEntryForUI(dateEntry.Value, temperature.Value, expectValue, color, pressureTextValue, weatherImageValue, windImageValue, trackWeatherRecord.Value));
             }
             return null;
         }
 
         internal static FSharpOption<WeatherEntryForUI> jsonToWeatherEntryForUI(global::FSharp.Data.JsonValue json)
         {
-            if (json.Tag == 3)
+            if (json.Tag == JsonValue.Tags.Record)
             {
                 global::FSharp.Data.JsonValue.Record record = (global::FSharp.Data.JsonValue.Record)json;
                 Tuple<string, global::FSharp.Data.JsonValue>[] properties = record.properties;
                 // The entry record must have exactly eight properties. Strings are expected at 2,
                 // 4, 5 and 6. Index 6 is the wind image and 5 the weather image, matching
                 // BuildWeatherEntry's parameter order.
-                if ((properties != null) && ((int)properties.Length == 8) && 0 == record.properties[2].Item2.Tag && 0 == record.properties[4].Item2.Tag && 0 == record.properties[5].Item2.Tag && 0 == record.properties[6].Item2.Tag)
+                if ((properties != null) && (properties.Length == 8) && JsonValue.Tags.String == record.properties[2].Item2.Tag && JsonValue.Tags.String == record.properties[4].Item2.Tag && JsonValue.Tags.String == record.properties[5].Item2.Tag && JsonValue.Tags.String == record.properties[6].Item2.Tag)
                 {
                     return MeteogramStateRepository.BuildWeatherEntry(((global::FSharp.Data.JsonValue.String)record.properties[6].Item2).Item, ((global::FSharp.Data.JsonValue.String)record.properties[5].Item2).Item, record.properties[1].Item2, record.properties[3].Item2, record.properties[7].Item2, ((global::FSharp.Data.JsonValue.String)record.properties[4].Item2).Item, ((global::FSharp.Data.JsonValue.String)record.properties[2].Item2).Item, record.properties[0].Item2, null);
                 }
@@ -376,11 +332,10 @@ namespace DalleNo.ViewModel
         public static FSharpOption<List<WeatherEntryForUI>> getMeteogramFromPersistence(ISettings settings)
         {
             global::FSharp.Data.JsonValue jsonValue = global::FSharp.Data.JsonValue.Parse(settings.GetStringValue("MeteogramJson"));
-            if (jsonValue.Tag == 4)
+            if (jsonValue.Tag == JsonValue.Tags.Array)
             {
                 global::FSharp.Data.JsonValue.Array array = (global::FSharp.Data.JsonValue.Array)jsonValue;
                 global::FSharp.Data.JsonValue[] elements = array.elements;
-                FSharpFunc<FSharpOption<WeatherEntryForUI>, FSharpOption<WeatherEntryForUI>> fSharpFunc = new OptionIdentity();
                 if (elements == null)
                 {
                     throw new ArgumentNullException("array");
@@ -392,7 +347,7 @@ namespace DalleNo.ViewModel
                 }
                 // Choose with the identity function keeps the Some entries and silently drops the
                 // ones that failed to decode, preserving their order.
-                return FSharpOption<List<WeatherEntryForUI>>.Some(new List<WeatherEntryForUI>(ArrayModule.Choose<FSharpOption<WeatherEntryForUI>, WeatherEntryForUI>(fSharpFunc, weatherEntryForUIArray)));
+                return FSharpOption<List<WeatherEntryForUI>>.Some(new List<WeatherEntryForUI>(ArrayModule.Choose<FSharpOption<WeatherEntryForUI>, WeatherEntryForUI>(new OptionIdentity(), weatherEntryForUIArray)));
             }
             return null;
         }
