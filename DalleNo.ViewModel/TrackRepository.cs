@@ -24,15 +24,11 @@ namespace DalleNo.ViewModel
                 // record written with Longitude before Latitude would swap the two values.
                 if(!(properties == null) && properties.Length == 2 && properties[0].Item2.Tag == JsonValue.Tags.Number && properties[1].Item2.Tag == JsonValue.Tags.Number)
                 {
-                    var number = (JsonValue.Number)properties[0].Item2;
-                    var number2 = (JsonValue.Number)properties[1].Item2;
-                    string item = properties[1].Item1;
-                    decimal item2 = number2.Item;
-                    string item3 = properties[0].Item1;
-                    decimal item4 = number.Item;
+                    var latitude = (JsonValue.Number)properties[0].Item2;
+                    var longitude = (JsonValue.Number)properties[1].Item2;
                     // Converting decimal to double can lose precision. For example, 48.8566 may
                     // not round-trip exactly.
-                    return FSharpOption<Coordinate>.Some(new Coordinate(Convert.ToDouble(item4), Convert.ToDouble(item2)));
+                    return FSharpOption<Coordinate>.Some(new Coordinate(Convert.ToDouble(latitude.Item), Convert.ToDouble(longitude.Item)));
                 }
                 return null;
             }
@@ -41,36 +37,26 @@ namespace DalleNo.ViewModel
 
         internal  static FSharpOption<Track> ParsePointTrack(JsonValue[] fields, Unit unitVar)
         {
-            bool flag = fields != null && fields.Length == 1 && fields[0].Tag == JsonValue.Tags.Record;
-            if(flag)
+            if(fields != null && fields.Length == 1 && fields[0].Tag == JsonValue.Tags.Record)
             {
                 var record = (JsonValue.Record)fields[0];
                 Tuple<string, JsonValue>[] properties = record.properties;
                 // The third field is not type-checked here. It is passed to jsonToPoint, which
                 // returns null for anything that is not a two-number record, and in that case the
                 // whole track is rejected.
-                bool flag2 = !(properties == null) && properties.Length == 3 && record.properties[0].Item2.Tag == JsonValue.Tags.String && record.properties[1].Item2.Tag == JsonValue.Tags.String;
-                if(flag2)
+                if(!(properties == null) && properties.Length == 3 && record.properties[0].Item2.Tag == JsonValue.Tags.String && record.properties[1].Item2.Tag == JsonValue.Tags.String)
                 {
-                    var str = (JsonValue.String)record.properties[0].Item2;
-                    var str2 = (JsonValue.String)record.properties[1].Item2;
-                    var jsonValue = record.properties[2].Item2;
-                    string item = record.properties[2].Item1;
-                    var stringExtensions = str2.Item;
-                    string item2 = record.properties[1].Item1;
-                    var stringExtensions2 = str.Item;
-                    string item3 = record.properties[0].Item1;
-                    var jsonToPoint = TrackRepository.jsonToPoint(jsonValue);
-                    if(jsonToPoint == null)
+                    var creationDate = (JsonValue.String)record.properties[0].Item2;
+                    var name = (JsonValue.String)record.properties[1].Item2;
+                    var position = jsonToPoint(record.properties[2].Item2);
+                    if(position == null)
                     {
                         return null;
                     }
-                    var fSharpOption = jsonToPoint;
-                    var value = fSharpOption.Value;
-                    // The second string is parsed as the creation date and the first is used as
+                    // The first string is parsed as the creation date and the second is used as
                     // the name. This matches the order trackToJson writes: creationDate first,
                     // then name.
-                    return FSharpOption<Track>.Some(Track.NewPointTrack(new PointTrack(StringExtensions.AsDateTime(stringExtensions2, null), stringExtensions, value)));
+                    return FSharpOption<Track>.Some(Track.NewPointTrack(new PointTrack(StringExtensions.AsDateTime(creationDate.Item, null), name.Item, position.Value)));
                 }
             }
             return null;
@@ -78,62 +64,38 @@ namespace DalleNo.ViewModel
 
         internal  static FSharpOption<Track> ParseRoadTrack(JsonValue[] fields, Unit unitVar)
         {
-            bool flag = fields != null && fields.Length == 1 && fields[0].Tag == JsonValue.Tags.Record;
-            if(flag)
+            if(fields != null && fields.Length == 1 && fields[0].Tag == JsonValue.Tags.Record)
             {
                 var record = (JsonValue.Record)fields[0];
                 Tuple<string, JsonValue>[] properties = record.properties;
-                bool flag2 = !(properties == null) && properties.Length == 4 && record.properties[0].Item2.Tag == JsonValue.Tags.String && record.properties[1].Item2.Tag == JsonValue.Tags.String;
-                if(flag2)
+                if(!(properties == null) && properties.Length == 4 && record.properties[0].Item2.Tag == JsonValue.Tags.String && record.properties[1].Item2.Tag == JsonValue.Tags.String)
                 {
-                    var str = (JsonValue.String)record.properties[0].Item2;
-                    var str2 = (JsonValue.String)record.properties[1].Item2;
-                    bool flag3 = record.properties[2].Item2.Tag == JsonValue.Tags.Number && record.properties[3].Item2.Tag == JsonValue.Tags.Array;
-                    if(flag3)
+                    var creationDate = (JsonValue.String)record.properties[0].Item2;
+                    var name = (JsonValue.String)record.properties[1].Item2;
+                    if(record.properties[2].Item2.Tag == JsonValue.Tags.Number && record.properties[3].Item2.Tag == JsonValue.Tags.Array)
                     {
-                        var number = (JsonValue.Number)record.properties[2].Item2;
-                        var array = (JsonValue.Array)record.properties[3].Item2;
-                        decimal item = number.Item;
-                        string item2 = record.properties[2].Item1;
-                        JsonValue[] elements = array.elements;
-                        string item3 = record.properties[3].Item1;
-                        var stringExtensions = str2.Item;
-                        string item4 = record.properties[1].Item1;
-                        var stringExtensions2 = str.Item;
-                        string item5 = record.properties[0].Item1;
+                        var speed = (JsonValue.Number)record.properties[2].Item2;
+                        var points = (JsonValue.Array)record.properties[3].Item2;
                         // Points that fail jsonToPoint are dropped here, so a route keeps only its
                         // readable coordinates and may end up with fewer points than were saved,
                         // or none.
-                        Coordinate[] source = ArrayModule.Choose<FSharpOption<Coordinate>, Coordinate>(new TrackRepository.IdentityCoordinateChooser(), elements.Select<JsonValue, FSharpOption<Coordinate>>(jsonToPoint).ToArray());
-                        DateTime item6 = StringExtensions.AsDateTime(stringExtensions2, null);
+                        Coordinate[] source = ArrayModule.Choose<FSharpOption<Coordinate>, Coordinate>(new TrackRepository.IdentityCoordinateChooser(), points.elements.Select<JsonValue, FSharpOption<Coordinate>>(jsonToPoint).ToArray());
                         // The speed is stored as a JSON number (decimal) and truncated toward zero
                         // by the cast, so 12.9 reads back as 12. A value outside the int range
                         // throws OverflowException, and jsonToTracks skips this track.
-                        int item7 = (int)item;
-                        return FSharpOption<Track>.Some(Track.NewRoadTrack(new RoadTrack(item6, stringExtensions, source, item7)));
+                        return FSharpOption<Track>.Some(Track.NewRoadTrack(new RoadTrack(StringExtensions.AsDateTime(creationDate.Item, null), name.Item, source, (int)speed.Item)));
                     }
                     else
                     {
                         // This is the same record with Speed and Points in the opposite order. The
                         // parser matches fields by position and type, not by name, so both orders
                         // are accepted.
-                        bool flag4 = record.properties[2].Item2.Tag == JsonValue.Tags.Array && record.properties[3].Item2.Tag == JsonValue.Tags.Number;
-                        if(flag4)
+                        if(record.properties[2].Item2.Tag == JsonValue.Tags.Array && record.properties[3].Item2.Tag == JsonValue.Tags.Number)
                         {
-                            var array2 = (JsonValue.Array)record.properties[2].Item2;
-                            var number2 = (JsonValue.Number)record.properties[3].Item2;
-                            decimal item8 = number2.Item;
-                            string item9 = record.properties[3].Item1;
-                            JsonValue[] elements2 = array2.elements;
-                            string item10 = record.properties[2].Item1;
-                            var stringExtensions3 = str2.Item;
-                            string item11 = record.properties[1].Item1;
-                            var stringExtensions4 = str.Item;
-                            string item12 = record.properties[0].Item1;
-                            Coordinate[] source2 = ArrayModule.Choose<FSharpOption<Coordinate>, Coordinate>(new TrackRepository.IdentityCoordinateChooserAlt(), elements2.Select<JsonValue, FSharpOption<Coordinate>>(jsonToPoint).ToArray());
-                            DateTime item13 = StringExtensions.AsDateTime(stringExtensions4, null);
-                            int item14 = (int)item8;
-                            return FSharpOption<Track>.Some(Track.NewRoadTrack(new RoadTrack(item13, stringExtensions3, source2, item14)));
+                            var points = (JsonValue.Array)record.properties[2].Item2;
+                            var speed = (JsonValue.Number)record.properties[3].Item2;
+                            Coordinate[] source = ArrayModule.Choose<FSharpOption<Coordinate>, Coordinate>(new TrackRepository.IdentityCoordinateChooserPointsFirst(), points.elements.Select<JsonValue, FSharpOption<Coordinate>>(jsonToPoint).ToArray());
+                            return FSharpOption<Track>.Some(Track.NewRoadTrack(new RoadTrack(StringExtensions.AsDateTime(creationDate.Item, null), name.Item, source, (int)speed.Item)));
                         }
                     }
                 }
@@ -149,22 +111,18 @@ namespace DalleNo.ViewModel
                 Tuple<string, JsonValue>[] properties = record.properties;
                 if(!(properties == null) && properties.Length == 2 && record.properties[0].Item2.Tag == JsonValue.Tags.String && record.properties[1].Item2.Tag == JsonValue.Tags.Array)
                 {
-                    var str = (JsonValue.String)record.properties[0].Item2;
-                    var array = (JsonValue.Array)record.properties[1].Item2;
-                    string item = record.properties[1].Item1;
-                    JsonValue[] elements = array.elements;
-                    string item2 = str.Item;
-                    string item3 = record.properties[0].Item1;
+                    var caseName = (JsonValue.String)record.properties[0].Item2;
+                    var caseFields = (JsonValue.Array)record.properties[1].Item2;
                     // The comparison is ordinal and case-sensitive. Any Case value other than
                     // these two exact strings makes the entry skipped rather than failing the
                     // whole read.
-                    if(string.Equals(item2, "PointTrack"))
+                    if(string.Equals(caseName.Item, "PointTrack"))
                     {
-                        return ParsePointTrack(elements, null);
+                        return ParsePointTrack(caseFields.elements, null);
                     }
-                    if(string.Equals(item2, "RoadTrack"))
+                    if(string.Equals(caseName.Item, "RoadTrack"))
                     {
-                        return ParseRoadTrack(elements, null);
+                        return ParseRoadTrack(caseFields.elements, null);
                     }
                     return null;
                 }
@@ -176,10 +134,10 @@ namespace DalleNo.ViewModel
         {
             // JsonValue.Parse throws on malformed text. The exception reaches the catch block in
             // getTracks, which then wipes the stored value.
-            var value2 = JsonValue.Parse(value);
-            if(value2.Tag == JsonValue.Tags.Array)
+            var json = JsonValue.Parse(value);
+            if(json.Tag == JsonValue.Tags.Array)
             {
-                var array = (JsonValue.Array)value2;
+                var array = (JsonValue.Array)json;
                 JsonValue[] elements = array.elements;
                 // Entries that ParseTrack cannot read, or that it throws on, are skipped, so a
                 // single bad track does not hide the others.
@@ -205,12 +163,12 @@ namespace DalleNo.ViewModel
                     {
                         return SeqModule.Empty<Track>();
                     }
-                    var fSharpOption = jsonToTracks(stringValue);
-                    if(fSharpOption == null)
+                    var tracks = jsonToTracks(stringValue);
+                    if(tracks == null)
                     {
                         return SeqModule.Empty<Track>();
                     }
-                    return fSharpOption.Value;
+                    return tracks.Value;
                 }
                 catch(Exception)
                 {
@@ -228,58 +186,50 @@ namespace DalleNo.ViewModel
         /// </summary>
         internal  static JsonValue trackToJson(Track track)
         {
-            var fSharpFunc = new TrackRepository.CoordinateToJson();
+            var coordinateToJson = new TrackRepository.CoordinateToJson();
             if(track is Track.RoadTrack)
             {
                 var roadTrack = (Track.RoadTrack)track;
-                var item = roadTrack.Item;
-                var tuple = new Tuple<string, JsonValue>("Case", JsonValue.NewString("RoadTrack"));
-                var array = new Tuple<string, JsonValue>[2];
-                array[0] = tuple;
-                Tuple<string, JsonValue>[] parameters = array;
-                int num = 1;
-                string key = "Fields";
+                var road = roadTrack.Item;
+                var parameters = new Tuple<string, JsonValue>[2];
+                parameters[0] = new Tuple<string, JsonValue>("Case", JsonValue.NewString("RoadTrack"));
                 var source = new JsonValue[1];
                 // Speed is written before Points. ParseRoadTrack accepts both this order and the
                 // reverse.
                 source[0] = JsonValue.NewRecord(new Tuple<string, JsonValue>[]
                 {
-            new Tuple<string, JsonValue>("creationDate", JsonValue.NewString(item.creationDate.ToString("o"))),
-            new Tuple<string, JsonValue>("name", JsonValue.NewString(item.name)),
-            new Tuple<string, JsonValue>("Speed", JsonValue.NewNumber(Convert.ToDecimal(item.Speed))),
-            new Tuple<string, JsonValue>("Points", JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Coordinate, JsonValue>(fSharpFunc, item.Points))))
+            new Tuple<string, JsonValue>("creationDate", JsonValue.NewString(road.creationDate.ToString("o"))),
+            new Tuple<string, JsonValue>("name", JsonValue.NewString(road.name)),
+            new Tuple<string, JsonValue>("Speed", JsonValue.NewNumber(Convert.ToDecimal(road.Speed))),
+            new Tuple<string, JsonValue>("Points", JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Coordinate, JsonValue>(coordinateToJson, road.Points))))
                 });
-                parameters[num] = new Tuple<string, JsonValue>(key, JsonValue.NewArray(source));
+                parameters[1] = new Tuple<string, JsonValue>("Fields", JsonValue.NewArray(source));
                 return JsonValue.NewRecord(parameters);
             }
 
             var pointTrack = (Track.PointTrack)track;
-            var item2 = pointTrack.Item;
-            var tuple2 = new Tuple<string, JsonValue>("Case", JsonValue.NewString("PointTrack"));
-            var array2 = new Tuple<string, JsonValue>[2];
-            array2[0] = tuple2;
-            Tuple<string, JsonValue>[] parameters2 = array2;
-            int num2 = 1;
-            string key2 = "Fields";
+            var point = pointTrack.Item;
+            var parameters2 = new Tuple<string, JsonValue>[2];
+            parameters2[0] = new Tuple<string, JsonValue>("Case", JsonValue.NewString("PointTrack"));
             var source2 = new JsonValue[1];
             source2[0] = JsonValue.NewRecord(new Tuple<string, JsonValue>[]
             {
-            new Tuple<string, JsonValue>("creationDate", JsonValue.NewString(item2.creationDate.ToString("o"))),
-            new Tuple<string, JsonValue>("name", JsonValue.NewString(item2.name)),
+            new Tuple<string, JsonValue>("creationDate", JsonValue.NewString(point.creationDate.ToString("o"))),
+            new Tuple<string, JsonValue>("name", JsonValue.NewString(point.name)),
             new Tuple<string, JsonValue>("Position", JsonValue.NewRecord(new Tuple<string, JsonValue>[]
             {
-                new Tuple<string, JsonValue>("Latitude", JsonValue.NewFloat(item2.Position.Latitude)),
-                new Tuple<string, JsonValue>("Longitude", JsonValue.NewFloat(item2.Position.Longitude))
+                new Tuple<string, JsonValue>("Latitude", JsonValue.NewFloat(point.Position.Latitude)),
+                new Tuple<string, JsonValue>("Longitude", JsonValue.NewFloat(point.Position.Longitude))
             }))
             });
-            parameters2[num2] = new Tuple<string, JsonValue>(key2, JsonValue.NewArray(source2));
+            parameters2[1] = new Tuple<string, JsonValue>("Fields", JsonValue.NewArray(source2));
             return JsonValue.NewRecord(parameters2);
         }
 
         /// <summary>
         /// The track's name.
         /// </summary>
-        internal static string pp(Track track)
+        internal static string trackName(Track track)
         {
             return track is Track.RoadTrack ? ((Track.RoadTrack)track).Item.name : ((Track.PointTrack)track).Item.name;
         }
@@ -287,16 +237,16 @@ namespace DalleNo.ViewModel
         /// <summary>
         /// What tells one saved track from another: its creation time and name.
         /// </summary>
-        internal static string po(Track track)
+        internal static string trackKey(Track track)
         {
             DateTime creationDate = track is Track.RoadTrack ? ((Track.RoadTrack)track).Item.creationDate : ((Track.PointTrack)track).Item.creationDate;
-            return creationDate.ToString("o") + " " + pp(track);
+            return creationDate.ToString("o") + " " + trackName(track);
         }
 
         /// <summary>
         /// The same track under another name.
         /// </summary>
-        internal static Track pq(string newName, Track track)
+        internal static Track withName(string newName, Track track)
         {
             if (track is Track.RoadTrack)
             {
@@ -313,7 +263,7 @@ namespace DalleNo.ViewModel
         public static void saveTrack(Track track, bool premium, ISettings settings)
         {
             IEnumerable<Track> tracks = SeqModule.Append<Track>(getTracks(settings), SeqModule.Singleton<Track>(track));
-            settings.SaveStringValue("TracksJson", JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonAlternate(), tracks))).ToString(JsonSaveOptions.None, null));
+            settings.SaveStringValue("TracksJson", JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonForSave(), tracks))).ToString(JsonSaveOptions.None, null));
         }
 
         /// <summary>
@@ -322,11 +272,11 @@ namespace DalleNo.ViewModel
         public static void renameTrackByName(string oldName, string newName, ISettings settings)
         {
             IEnumerable<Track> tracks = SeqModule.Map<Track, Track>(new TrackRepository.TrackRenamer(oldName, newName), getTracks(settings));
-            settings.SaveStringValue("TracksJson", JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonFallback(), tracks))).ToString(JsonSaveOptions.None, null));
+            settings.SaveStringValue("TracksJson", JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonForRename(), tracks))).ToString(JsonSaveOptions.None, null));
         }
 
         /// <summary>
-        /// Reads the tracks, removes every track whose po value equals the given track's value, and
+        /// Reads the tracks, removes every track whose trackKey equals the given track's key, and
         /// writes the rest back. Duplicate entries are therefore all removed together. Because
         /// getTracks skips malformed entries, those entries are not written back either and are
         /// dropped from storage.
@@ -335,12 +285,12 @@ namespace DalleNo.ViewModel
         {
             var tracks = getTracks(settings);
             var source = SeqModule.Filter<Track>(new TrackRepository.TrackNotMatchingFilter(track), tracks);
-            string str = JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonMapper(), source))).ToString(JsonSaveOptions.None, null);
+            string json = JsonValue.NewArray(ArrayModule.OfSeq<JsonValue>(SeqModule.Map<Track, JsonValue>(new TrackRepository.TrackToJsonMapper(), source))).ToString(JsonSaveOptions.None, null);
             // When settings is null, getTracks has already returned an empty sequence, so nothing
             // is read or saved.
             if(!object.Equals(settings, null))
             {
-                settings.SaveStringValue("TracksJson", str);
+                settings.SaveStringValue("TracksJson", json);
             }
         }
         /// <summary>
@@ -354,7 +304,7 @@ namespace DalleNo.ViewModel
                 return x;
             }
         }
-        internal class IdentityCoordinateChooserAlt : FSharpFunc<FSharpOption<Coordinate>, FSharpOption<Coordinate>>
+        internal class IdentityCoordinateChooserPointsFirst : FSharpFunc<FSharpOption<Coordinate>, FSharpOption<Coordinate>>
         {
             public override FSharpOption<Coordinate> Invoke(FSharpOption<Coordinate> x)
             {
@@ -372,11 +322,11 @@ namespace DalleNo.ViewModel
         internal class CoordinateToJson : FSharpFunc<Coordinate, JsonValue>
         {
             
-            public override JsonValue Invoke(Coordinate w)
+            public override JsonValue Invoke(Coordinate coordinate)
             {
                 return JsonValue.NewRecord(new Tuple<string, JsonValue>[]{
-            new Tuple<string, JsonValue>("Latitude", JsonValue.NewFloat(w.Latitude)),
-            new Tuple<string, JsonValue>("Longitude",JsonValue.NewFloat(w.Longitude))});
+            new Tuple<string, JsonValue>("Latitude", JsonValue.NewFloat(coordinate.Latitude)),
+            new Tuple<string, JsonValue>("Longitude",JsonValue.NewFloat(coordinate.Longitude))});
             }
         }
         internal class TrackNotMatchingFilter : FSharpFunc<Track, bool>
@@ -386,11 +336,11 @@ namespace DalleNo.ViewModel
             {
                 this.track = track;
             }
-            public override bool Invoke(Track x)
+            public override bool Invoke(Track other)
             {
-                // Keeps a track only when its po value differs from the target's value. The
+                // Keeps a track only when its trackKey differs from the target's key. The
                 // comparison is ordinal and case-sensitive.
-                return !string.Equals(TrackRepository.po(track), TrackRepository.po(x));
+                return !string.Equals(TrackRepository.trackKey(track), TrackRepository.trackKey(other));
             }
         }
         internal class TrackToJsonMapper : FSharpFunc<Track, JsonValue>
@@ -400,14 +350,14 @@ namespace DalleNo.ViewModel
                 return TrackRepository.trackToJson(track);
             }
         }
-        internal partial class TrackToJsonAlternate : FSharpFunc<Track, JsonValue>
+        internal partial class TrackToJsonForSave : FSharpFunc<Track, JsonValue>
         {
             public override JsonValue Invoke(Track track)
             {
                 return TrackRepository.trackToJson(track);
             }
         }
-        internal partial class TrackToJsonFallback : FSharpFunc<Track, JsonValue>
+        internal partial class TrackToJsonForRename : FSharpFunc<Track, JsonValue>
         {
             public override JsonValue Invoke(Track track)
             {
@@ -425,11 +375,11 @@ namespace DalleNo.ViewModel
             }
             public override Track Invoke(Track old)
             {
-                // Only tracks whose pp value equals oldName exactly are passed to pq. All other
+                // Only tracks whose name equals oldName exactly are passed to withName. All other
                 // tracks are returned as the same instance.
-                if (string.Equals(TrackRepository.pp(old), oldName))
+                if (string.Equals(TrackRepository.trackName(old), oldName))
                 {
-                    return TrackRepository.pq(newName, old);
+                    return TrackRepository.withName(newName, old);
                 }
                 return old;
             }
