@@ -735,11 +735,9 @@ namespace DalleNo.ViewModel
 
             internal void raisePropertyChanged(string s)
             {
-                FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> this_1 = propertyChanged;
                 // Events are raised with self.contents as the sender. Reading it goes through
                 // CheckThis, so it fails if called while self is not yet filled.
-                Meteogram2 self_1 = ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents));
-                this_1.Trigger(self_1, (new PropertyChangedEventArgs(s)));
+                propertyChanged.Trigger(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents), new PropertyChangedEventArgs(s));
             }
 
             [CompilationArgumentCounts(new int[] {1, 1})]
@@ -748,18 +746,18 @@ namespace DalleNo.ViewModel
                 ISpinnerService spinner;
                 if (appState.Premium)
                 {
-                    ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).IsRefreshing = true;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = true;
                     spinner = Resolver.Resolve<ISpinnerService>();
                     spinner.ShowSpinner();
                     // The premium branch calls f synchronously. The reverse and refresh methods
                     // that f may start launch their own async work, so IsRefreshing is already
                     // false again before that work finishes.
                     f.Invoke(null);
-                    ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).IsRefreshing = false;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = false;
                 }
                 else
                 {
-                    ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).IsRefreshing = true;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = true;
                     // The UI SynchronizationContext is captured here, on the calling thread, so
                     // the async ad flow can switch back to it. Once the computation starts on the
                     // thread pool, Current would no longer be the UI context.
@@ -774,18 +772,17 @@ namespace DalleNo.ViewModel
                 }
             }
 
-            internal RoadPath buildMeteogram(IEnumerable<Coordinate> x)
+            internal RoadPath buildMeteogram(IEnumerable<Coordinate> points)
             {
-                // SpeedUnit tag 1 selects the miles builder; every other tag uses kilometres. The
-                // multiplication by 1 leaves the speed unchanged and only widens it to double.
+                // SpeedUnit tag 1 selects the miles builder; every other tag uses kilometres.
                 // DistanceHeader and From use the same tag test.
                 if (appState.SpeedUnit.Tag == 1)
                 {
-                    return TrackMeteogramTemplateBuilder.buildInMiles(x, DateTime.Now, (((double)appState.CurrentSpeed) * 1));
+                    return TrackMeteogramTemplateBuilder.buildInMiles(points, DateTime.Now, appState.CurrentSpeed);
                 }
                 else
                 {
-                    return TrackMeteogramTemplateBuilder.buildInKilometers(x, DateTime.Now, (((double)appState.CurrentSpeed) * 1));
+                    return TrackMeteogramTemplateBuilder.buildInKilometers(points, DateTime.Now, appState.CurrentSpeed);
                 }
             }
 
@@ -802,29 +799,29 @@ namespace DalleNo.ViewModel
             {
                 ILocalize localize = Resolver.Resolve<ILocalize>();
                 IEntryPopupLoader loader = Resolver.Resolve<IEntryPopupLoader>();
-                string str = localize.GetString(header);
+                string title = localize.GetString(header);
                 // Head and Last throw on an empty Weather list, so this popup needs at least one
                 // forecast entry.
-                DateTime t = SeqModule.Head<WeatherEntryForUI>(((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).Weather).Date.FullDate;
-                DateTime t_1 = SeqModule.Last<WeatherEntryForUI>(((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).Weather).Date.FullDate;
-                string item;
+                DateTime first = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).Weather).Date.FullDate;
+                DateTime last = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).Weather).Date.FullDate;
+                string dates;
                 // A single day shows one date, for example "05.03.2024". A trip across days shows
                 // a range such as "05.03.2024 - 06.03.2024". The date is always in dd.MM.yyyy
                 // form, whatever the culture.
-                if ((t.Date == t_1.Date))
+                if ((first.Date == last.Date))
                 {
-                    item = t.ToString("dd.MM.yyyy");
+                    dates = first.ToString("dd.MM.yyyy");
                 }
                 else
                 {
                     FSharpFunc<string, FSharpFunc<string, string>> rangeFormat = PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, FSharpFunc<string, string>>>(new DateRangeIdentity(), new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s - %s"));
-                    item = FSharpFunc<string, string>.InvokeFast<string>(new DateRangeFormatter(rangeFormat), t.ToString("dd.MM.yyyy"), t_1.ToString("dd.MM.yyyy"));
+                    dates = FSharpFunc<string, string>.InvokeFast<string>(new DateRangeFormatter(rangeFormat), first.ToString("dd.MM.yyyy"), last.ToString("dd.MM.yyyy"));
                 }
 
                 FSharpFunc<string, FSharpFunc<string, string>> nameFormat = PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, FSharpFunc<string, string>>>(new NameHeaderIdentity(), new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s %s"));
                 // The default name is the app-state Name, a space, and the date text. The
                 // callbacks only forward to the F# continuations.
-                loader.ShowPopupFilledWithCancelCont(str, FSharpFunc<string, string>.InvokeFast<string>(new NameFormatter(nameFormat), appState.Name, item), (new Action<string>(new AskNameContinuation(cont).Invoke)), (new Action(new AskNameCancelContinuation(cancelCont).Invoke)));
+                loader.ShowPopupFilledWithCancelCont(title, FSharpFunc<string, string>.InvokeFast<string>(new NameFormatter(nameFormat), appState.Name, dates), (new Action<string>(new AskNameContinuation(cont).Invoke)), (new Action(new AskNameCancelContinuation(cancelCont).Invoke)));
             }
 
             [CompilationArgumentCounts(new int[] {1, 1, 1, 1})]
@@ -832,8 +829,8 @@ namespace DalleNo.ViewModel
             {
                 ILocalize localize = Resolver.Resolve<ILocalize>();
                 IEntryPopupLoader loader = Resolver.Resolve<IEntryPopupLoader>();
-                string @string = localize.GetString(header);
-                loader.ShowPopupFilledWithCancelCont(@string, name, (new Action<string>(new PopupContinuation(cont).Invoke)), (new Action(new PopupCancelContinuation(cancelCont).Invoke)));
+                string title = localize.GetString(header);
+                loader.ShowPopupFilledWithCancelCont(title, name, (new Action<string>(new PopupContinuation(cont).Invoke)), (new Action(new PopupCancelContinuation(cancelCont).Invoke)));
             }
 
             internal void saveMeteogram()
@@ -843,21 +840,21 @@ namespace DalleNo.ViewModel
                 string header = localize.GetString("SaveTrackMeteogramDialogHeaderText");
                 // This repeats the date logic from askForName. Weather must be non-empty here too,
                 // or Head and Last throw.
-                DateTime t = SeqModule.Head<WeatherEntryForUI>(((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).Weather).Date.FullDate;
-                DateTime t_1 = SeqModule.Last<WeatherEntryForUI>(((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).Weather).Date.FullDate;
-                string item;
-                if ((t.Date == t_1.Date))
+                DateTime first = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).Weather).Date.FullDate;
+                DateTime last = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).Weather).Date.FullDate;
+                string dates;
+                if ((first.Date == last.Date))
                 {
-                    item = t.ToString("dd.MM.yyyy");
+                    dates = first.ToString("dd.MM.yyyy");
                 }
                 else
                 {
                     FSharpFunc<string, FSharpFunc<string, string>> rangeFormat = PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, FSharpFunc<string, string>>>(new SaveDateRangeIdentity(), new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s - %s"));
-                    item = FSharpFunc<string, string>.InvokeFast<string>(new SaveDateRangeFormatter(rangeFormat), t.ToString("dd.MM.yyyy"), t_1.ToString("dd.MM.yyyy"));
+                    dates = FSharpFunc<string, string>.InvokeFast<string>(new SaveDateRangeFormatter(rangeFormat), first.ToString("dd.MM.yyyy"), last.ToString("dd.MM.yyyy"));
                 }
 
                 FSharpFunc<string, FSharpFunc<string, string>> nameFormat = PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, FSharpFunc<string, string>>>(new SaveNameIdentity(), new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s %s"));
-                string defName = FSharpFunc<string, string>.InvokeFast<string>(new SaveNameFormatter(nameFormat), appState.Name, item);
+                string defName = FSharpFunc<string, string>.InvokeFast<string>(new SaveNameFormatter(nameFormat), appState.Name, dates);
                 // Confirming the popup saves the track under the name the user typed. Cancelling
                 // only logs the event.
                 loader.ShowPopupFilledWithCancelCont(header, defName, (new Action<string>(new SaveTrackContinuation(this, localize).Invoke)), (new Action(new SaveTrackCanceledAction(this).Invoke)));
@@ -865,7 +862,7 @@ namespace DalleNo.ViewModel
 
             internal void shareMeteogram()
             {
-                ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).IsRefreshing = true;
+                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = true;
                 IShareService shareService = Resolver.Resolve<IShareService>();
                 IEntryPopupLoader loader = Resolver.Resolve<IEntryPopupLoader>();
                 // The resolved loader is not used; askForName resolves its own.
@@ -884,14 +881,13 @@ namespace DalleNo.ViewModel
                 }
                 else
                 {
-                    FSharpOption<string> option_pattern = name;
-                    ShowNamedPopup("AddTrackWidgetDialogHeaderText", (cont), (new AddWidgetCanceledPopupAction(this)), option_pattern.Value);
+                    ShowNamedPopup("AddTrackWidgetDialogHeaderText", (cont), (new AddWidgetCanceledPopupAction(this)), name.Value);
                 }
             }
 
             internal void refreshMeteogram()
             {
-                ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents)).IsRefreshing = true;
+                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = true;
                 ISpinnerService spinner = Resolver.Resolve<ISpinnerService>();
                 FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new RefreshMeteogramAsync(this, spinner));
 
@@ -904,46 +900,42 @@ namespace DalleNo.ViewModel
                 RoadPath path;
                 if ((appState.SpeedUnit.Tag == 1))
                 {
-                    path = TrackMeteogramTemplateBuilder.buildInMiles(points, DateTime.Now, (((double)appState.CurrentSpeed) * 1));
+                    path = TrackMeteogramTemplateBuilder.buildInMiles(points, DateTime.Now, appState.CurrentSpeed);
                 }
                 else
                 {
-                    path = TrackMeteogramTemplateBuilder.buildInKilometers(points, DateTime.Now, (((double)appState.CurrentSpeed) * 1));
+                    path = TrackMeteogramTemplateBuilder.buildInKilometers(points, DateTime.Now, appState.CurrentSpeed);
                 }
 
-                RoadPath item = path;
-                if (item.IsTooShort)
+                if (path.IsTooShort)
                 {
                     return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.TooShort);
                 }
 
                 // Any RoadPath case other than Path and TooShort is mapped to TooLong here.
-                if (!(item is RoadPath.Path))
+                if (!(path is RoadPath.Path))
                 {
                     return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.TooLong);
                 }
 
-                RoadPath.Path path_1 = ((RoadPath.Path)item);
-                IEnumerable<Tuple<Coordinate, DateTime, double>> item_1 = path_1.Item1;
-                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> clo2 = (new WeatherRecordFetcher(downloader, downloader2));
+                IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints = ((RoadPath.Path)path).Item1;
+                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> fetcher = (new WeatherRecordFetcher(downloader, downloader2));
                 // buildFor is given the fetcher synchronously and returns a Result, so forecast
                 // errors come back as a Failure value here rather than as exceptions.
-                Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error> r = TrackMeteogramUIBuilder.buildFor(appState.TempUnit, appState.WindSpeedUnit, appState.SpeedUnit, item_1, clo2);
+                Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error> r = TrackMeteogramUIBuilder.buildFor(appState.TempUnit, appState.WindSpeedUnit, appState.SpeedUnit, timedPoints, fetcher);
                 if ((r is Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure))
                 {
                     Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure failure = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure)r);
-                    WorldWeatherOnlineAPI.Error item_2 = failure.Item;
-                    return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.NewApiError(item_2));
+                    return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.NewApiError(failure.Item));
                 }
                 else
                 {
                     Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success success = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)r);
-                    List<WeatherEntryForUI> item_3 = success.Item;
                     // The original points are passed in, not the timed path items. The returned
                     // tuple also carries the timed points so the caller can use their times and
                     // distances.
-                    Meteogram2 self = new Meteogram2(path, item_3, points, appState, savedName, null);
-                    return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewSuccess(new Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>(self, item_1));
+                    Meteogram2 viewModel = new Meteogram2(path, success.Item, points, appState, savedName, null);
+                    return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewSuccess(new Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>(viewModel, timedPoints));
                 }
             }
         }
@@ -1287,12 +1279,12 @@ namespace DalleNo.ViewModel
                 this.f = f;
             }
 
-            public override FSharpAsync<Unit> Invoke(Unit _arg2)
+            public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 // f runs only after the ad task completes. If the ad task faults, f is skipped and
                 // IsRefreshing stays true.
                 f.Invoke(null);
-                ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).IsRefreshing = false;
+                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).IsRefreshing = false;
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
@@ -1309,7 +1301,7 @@ namespace DalleNo.ViewModel
                 this.f = f;
             }
 
-            public override FSharpAsync<Unit> Invoke(Unit _arg1)
+            public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 Task adTask = Resolver.Resolve<IAdmobInterstitial>().DisplayRefreshTrackMeteogramAd();
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<Unit, Unit>(FSharpAsync.AwaitTask(adTask), (new RefreshCompletionAction(this.@this, f)));
@@ -1360,9 +1352,9 @@ namespace DalleNo.ViewModel
             {
             }
 
-            public override FSharpAsync<string> Invoke(HttpResponseMessage _arg4)
+            public override FSharpAsync<string> Invoke(HttpResponseMessage response)
             {
-                return FSharpAsync.AwaitTask<string>(_arg4.Content.ReadAsStringAsync());
+                return FSharpAsync.AwaitTask<string>(response.Content.ReadAsStringAsync());
             }
         }
 
@@ -1396,9 +1388,9 @@ namespace DalleNo.ViewModel
             {
             }
 
-            public override FSharpAsync<string> Invoke(HttpResponseMessage _arg5)
+            public override FSharpAsync<string> Invoke(HttpResponseMessage response)
             {
-                return FSharpAsync.AwaitTask<string>(_arg5.Content.ReadAsStringAsync());
+                return FSharpAsync.AwaitTask<string>(response.Content.ReadAsStringAsync());
             }
         }
 
@@ -1460,20 +1452,20 @@ namespace DalleNo.ViewModel
 
         internal class WeatherRecordFetcherAlt : FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>>
         {
-            public Func<string, Task<string>> f2;
-            public Func<FSharpList<Tuple<string, string>>, Task<string>> f;
+            public Func<string, Task<string>> urlDownloader;
+            public Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader;
 
-            internal WeatherRecordFetcherAlt(Func<string, Task<string>> f2, Func<FSharpList<Tuple<string, string>>, Task<string>> f)
+            internal WeatherRecordFetcherAlt(Func<string, Task<string>> urlDownloader, Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader)
             {
-                this.f2 = f2;
-                this.f = f;
+                this.urlDownloader = urlDownloader;
+                this.formDownloader = formDownloader;
             }
 
             public override Result<WeatherRecord[], WorldWeatherOnlineAPI.Error> Invoke(IEnumerable<Tuple<Coordinate, DateTime>> points)
             {
-                // The argument order differs from the constructor: f is the form downloader and f2
-                // the URL downloader, which matches the order of the API call.
-                return WorldWeatherOnlineAPI.getWeatherForecastForMultipleLocation(points, SettingsRepository.getLanguage.Invoke(""), (f), (f2));
+                // The argument order differs from the constructor: the form downloader comes first,
+                // then the URL downloader, which matches the order of the API call.
+                return WorldWeatherOnlineAPI.getWeatherForecastForMultipleLocation(points, SettingsRepository.getLanguage.Invoke(""), (formDownloader), (urlDownloader));
             }
         }
 
@@ -1521,7 +1513,7 @@ namespace DalleNo.ViewModel
                 this.spinner = spinner;
             }
 
-            public override FSharpAsync<Unit> Invoke(Unit _arg6)
+            public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 // The spinner belongs to the UI, so hiding it is marshalled onto the main thread.
                 Device.BeginInvokeOnMainThread((new HideSpinnerAction(this.spinner).Invoke));
@@ -1591,18 +1583,17 @@ namespace DalleNo.ViewModel
 
                 RoadPath.Path path = ((RoadPath.Path)roadPath);
                 IEnumerable<Tuple<Coordinate, DateTime, double>> points = path.Item1;
-                Func<string, Task<string>> f2 = new Func<string, Task<string>>(new UrlDownloaderAdapter(this.@this).Invoke);
-                Func<FSharpList<Tuple<string, string>>, Task<string>> f = new Func<FSharpList<Tuple<string, string>>, Task<string>>(new FormDownloaderAdapter(this.@this).Invoke);
-                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> clo2 = (new WeatherRecordFetcherAlt(f2, f));
-                r = TrackMeteogramUIBuilder.buildFor(this.@this.appState.TempUnit, this.@this.appState.WindSpeedUnit, this.@this.appState.SpeedUnit, points, clo2);
+                Func<string, Task<string>> urlDownloader = new Func<string, Task<string>>(new UrlDownloaderAdapter(this.@this).Invoke);
+                Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader = new Func<FSharpList<Tuple<string, string>>, Task<string>>(new FormDownloaderAdapter(this.@this).Invoke);
+                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> fetcher = (new WeatherRecordFetcherAlt(urlDownloader, formDownloader));
+                r = TrackMeteogramUIBuilder.buildFor(this.@this.appState.TempUnit, this.@this.appState.WindSpeedUnit, this.@this.appState.SpeedUnit, points, fetcher);
                 FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
 
                 FSharpAsync<Unit> updateStep;
                 if ((r is Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success))
                 {
                     Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success success = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)r);
-                    List<WeatherEntryForUI> item = success.Item;
-                    ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).Weather = item;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather = success.Item;
                     updateStep = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 else
@@ -1923,7 +1914,7 @@ namespace DalleNo.ViewModel
 
             internal void Invoke()
             {
-                ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).IsRefreshing = false;
+                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).IsRefreshing = false;
             }
         }
 
@@ -1939,18 +1930,16 @@ namespace DalleNo.ViewModel
                 this.shareService = shareService;
             }
 
-            public override Unit Invoke(string t)
+            public override Unit Invoke(string name)
             {
-                IShareService item = this.shareService;
-                string item_1 = this.@this.appState.Name;
-                string item_2 = t;
+                string userName = this.@this.appState.Name;
                 // Head and Last need a non-empty Weather list. The start and end dates shared come
                 // from the first and last forecast entries.
-                DateTime item_3 = SeqModule.Head<WeatherEntryForUI>(((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).Weather).Date.FullDate;
-                DateTime item_4 = SeqModule.Last<WeatherEntryForUI>(((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).Weather).Date.FullDate;
+                DateTime start = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather).Date.FullDate;
+                DateTime end = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather).Date.FullDate;
                 // ClearRefreshingAction is passed as the completion callback; a cancelled name
                 // popup clears IsRefreshing in ShareCanceledAction.
-                item.Share(item_1, item_2, item_3, item_4, (new Action(new ClearRefreshingAction(this.@this).Invoke)));
+                this.shareService.Share(userName, name, start, end, (new Action(new ClearRefreshingAction(this.@this).Invoke)));
                 return null;
             }
         }
@@ -2000,11 +1989,11 @@ namespace DalleNo.ViewModel
             {
                 // The widget stores the original points and the path made at construction, not
                 // currentPoints, so a reverse is not carried over to the widget.
-                RoadTrack item = new RoadTrack(DateTime.Now, name, this.@this.points, (int)this.@this.appState.CurrentSpeed);
+                RoadTrack track = new RoadTrack(DateTime.Now, name, this.@this.points, (int)this.@this.appState.CurrentSpeed);
                 // Weather is mapped lazily, so the sequence is evaluated when saveWidgetData
                 // enumerates it.
-                WidgetData item_1 = WidgetData.NewTrackWidget(item, SeqModule.Map<WeatherEntryForUI, WidgetWeatherEntry>(new WeatherEntryToWidgetMapper(), ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).Weather), this.@this.path);
-                WidgetRepository.saveWidgetData(item_1, (Resolver.Resolve<ISettings>()));
+                WidgetData widgetData = WidgetData.NewTrackWidget(track, SeqModule.Map<WeatherEntryForUI, WidgetWeatherEntry>(new WeatherEntryToWidgetMapper(), LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather), this.@this.path);
+                WidgetRepository.saveWidgetData(widgetData, (Resolver.Resolve<ISettings>()));
                 this.@this.uxLogger.TrackAddedToWidget();
                 // The message is sent only after the data is saved, so listeners that read the
                 // widget repository see the new entry.
@@ -2071,9 +2060,9 @@ namespace DalleNo.ViewModel
             {
             }
 
-            public override FSharpAsync<string> Invoke(HttpResponseMessage _arg8)
+            public override FSharpAsync<string> Invoke(HttpResponseMessage response)
             {
-                return FSharpAsync.AwaitTask<string>(_arg8.Content.ReadAsStringAsync());
+                return FSharpAsync.AwaitTask<string>(response.Content.ReadAsStringAsync());
             }
         }
 
@@ -2103,9 +2092,9 @@ namespace DalleNo.ViewModel
             {
             }
 
-            public override FSharpAsync<string> Invoke(HttpResponseMessage _arg9)
+            public override FSharpAsync<string> Invoke(HttpResponseMessage response)
             {
-                return FSharpAsync.AwaitTask<string>(_arg9.Content.ReadAsStringAsync());
+                return FSharpAsync.AwaitTask<string>(response.Content.ReadAsStringAsync());
             }
         }
 
@@ -2165,18 +2154,18 @@ namespace DalleNo.ViewModel
 
         internal class WeatherRecordFetcherAlt2 : FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>>
         {
-            public Func<FSharpList<Tuple<string, string>>, Task<string>> f;
-            public Func<string, Task<string>> f2;
+            public Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader;
+            public Func<string, Task<string>> urlDownloader;
 
-            internal WeatherRecordFetcherAlt2(Func<FSharpList<Tuple<string, string>>, Task<string>> f, Func<string, Task<string>> f2)
+            internal WeatherRecordFetcherAlt2(Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader, Func<string, Task<string>> urlDownloader)
             {
-                this.f = f;
-                this.f2 = f2;
+                this.formDownloader = formDownloader;
+                this.urlDownloader = urlDownloader;
             }
 
             public override Result<WeatherRecord[], WorldWeatherOnlineAPI.Error> Invoke(IEnumerable<Tuple<Coordinate, DateTime>> points)
             {
-                return WorldWeatherOnlineAPI.getWeatherForecastForMultipleLocation(points, SettingsRepository.getLanguage.Invoke(""), (f), (f2));
+                return WorldWeatherOnlineAPI.getWeatherForecastForMultipleLocation(points, SettingsRepository.getLanguage.Invoke(""), (formDownloader), (urlDownloader));
             }
         }
 
@@ -2239,7 +2228,7 @@ namespace DalleNo.ViewModel
                 this.@this.uxLogger.MeteogramRefreshed();
                 IEnumerable<Coordinate> currentPoints = this.@this.currentPoints;
 
-                Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error> r_1;
+                Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error> r;
                 RoadPath roadPath = this.@this.buildMeteogram(currentPoints);
                 // A refresh reuses the current points, which From has already accepted, so
                 // anything other than a Path aborts the whole async block. The exception surfaces
@@ -2250,19 +2239,18 @@ namespace DalleNo.ViewModel
                 }
 
                 RoadPath.Path path = ((RoadPath.Path)roadPath);
-                IEnumerable<Tuple<Coordinate, DateTime, double>> item = path.Item1;
-                Func<FSharpList<Tuple<string, string>>, Task<string>> f = new Func<FSharpList<Tuple<string, string>>, Task<string>>(new FormDownloaderAdapterAlt(this.@this).Invoke);
-                Func<string, Task<string>> f2 = new Func<string, Task<string>>(new UrlDownloaderAdapterAlt(this.@this).Invoke);
-                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> clo2 = (new WeatherRecordFetcherAlt2(f, f2));
-                r_1 = TrackMeteogramUIBuilder.buildFor(this.@this.appState.TempUnit, this.@this.appState.WindSpeedUnit, this.@this.appState.SpeedUnit, item, clo2);
+                IEnumerable<Tuple<Coordinate, DateTime, double>> points = path.Item1;
+                Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader = new Func<FSharpList<Tuple<string, string>>, Task<string>>(new FormDownloaderAdapterAlt(this.@this).Invoke);
+                Func<string, Task<string>> urlDownloader = new Func<string, Task<string>>(new UrlDownloaderAdapterAlt(this.@this).Invoke);
+                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> fetcher = (new WeatherRecordFetcherAlt2(formDownloader, urlDownloader));
+                r = TrackMeteogramUIBuilder.buildFor(this.@this.appState.TempUnit, this.@this.appState.WindSpeedUnit, this.@this.appState.SpeedUnit, points, fetcher);
                 FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
 
                 FSharpAsync<Unit> updateStep;
-                if ((r_1 is Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success))
+                if ((r is Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success))
                 {
-                    Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success success = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)r_1);
-                    List<WeatherEntryForUI> item_1 = success.Item;
-                    ((Meteogram2)LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents)).Weather = item_1;
+                    Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success success = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)r);
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather = success.Item;
                     updateStep = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 else
