@@ -54,15 +54,15 @@ namespace DalleNo.ViewModel
             Resolver.Resolve<IEntryPopupLoader>().DisplayAlert(localize.GetString("MeteogramInformation"), localize.GetString("TrackSavedBodyText"));
         }
 
-        internal static Task<string> FetchFormForecastAltAsync(Meteogram2 @this, FSharpList<Tuple<string, string>> x)
+        internal static Task<string> FetchFormForecastForRefreshAsync(Meteogram2 @this, FSharpList<Tuple<string, string>> x)
         {
-            FSharpAsync<string> request = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new PostWeatherFormAltAsync(x, @this));
+            FSharpAsync<string> request = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new PostWeatherFormForRefreshAsync(x, @this));
             return FSharpAsync.StartAsTask<string>(request, null, null);
         }
 
-        internal static Task<string> FetchUrlForecastAltAsync(Meteogram2 @this, string x)
+        internal static Task<string> FetchUrlForecastForRefreshAsync(Meteogram2 @this, string x)
         {
-            FSharpAsync<string> request = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new PostWeatherUrlAltAsync(x, @this));
+            FSharpAsync<string> request = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new PostWeatherUrlForRefreshAsync(x, @this));
             return FSharpAsync.StartAsTask<string>(request, null, null);
         }
 
@@ -1450,12 +1450,12 @@ namespace DalleNo.ViewModel
             }
         }
 
-        internal class WeatherRecordFetcherAlt : FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>>
+        internal class WeatherRecordFetcherForReverse : FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>>
         {
             public Func<string, Task<string>> urlDownloader;
             public Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader;
 
-            internal WeatherRecordFetcherAlt(Func<string, Task<string>> urlDownloader, Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader)
+            internal WeatherRecordFetcherForReverse(Func<string, Task<string>> urlDownloader, Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader)
             {
                 this.urlDownloader = urlDownloader;
                 this.formDownloader = formDownloader;
@@ -1585,7 +1585,7 @@ namespace DalleNo.ViewModel
                 IEnumerable<Tuple<Coordinate, DateTime, double>> points = path.Item1;
                 Func<string, Task<string>> urlDownloader = new Func<string, Task<string>>(new UrlDownloaderAdapter(this.@this).Invoke);
                 Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader = new Func<FSharpList<Tuple<string, string>>, Task<string>>(new FormDownloaderAdapter(this.@this).Invoke);
-                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> fetcher = (new WeatherRecordFetcherAlt(urlDownloader, formDownloader));
+                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> fetcher = (new WeatherRecordFetcherForReverse(urlDownloader, formDownloader));
                 r = TrackMeteogramUIBuilder.buildFor(this.@this.appState.TempUnit, this.@this.appState.WindSpeedUnit, this.@this.appState.SpeedUnit, points, fetcher);
                 FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
 
@@ -2039,9 +2039,9 @@ namespace DalleNo.ViewModel
             }
         }
 
-        internal class FormParamMapperAlt : FSharpFunc<Tuple<string, string>, KeyValuePair<string, string>>
+        internal class FormParamMapperForRefresh : FSharpFunc<Tuple<string, string>, KeyValuePair<string, string>>
         {
-            internal FormParamMapperAlt()
+            internal FormParamMapperForRefresh()
             {
             }
 
@@ -2054,9 +2054,9 @@ namespace DalleNo.ViewModel
             }
         }
 
-        internal class ReadFormResponseBodyAlt : FSharpFunc<HttpResponseMessage, FSharpAsync<string>>
+        internal class ReadFormResponseBodyForRefresh : FSharpFunc<HttpResponseMessage, FSharpAsync<string>>
         {
-            internal ReadFormResponseBodyAlt()
+            internal ReadFormResponseBodyForRefresh()
             {
             }
 
@@ -2066,13 +2066,13 @@ namespace DalleNo.ViewModel
             }
         }
 
-        internal partial class PostWeatherFormAltAsync : FSharpFunc<Unit, FSharpAsync<string>>
+        internal partial class PostWeatherFormForRefreshAsync : FSharpFunc<Unit, FSharpAsync<string>>
         {
             public FSharpList<Tuple<string, string>> x;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
-            internal PostWeatherFormAltAsync(FSharpList<Tuple<string, string>> x, Meteogram2 @this)
+            internal PostWeatherFormForRefreshAsync(FSharpList<Tuple<string, string>> x, Meteogram2 @this)
             {
                 this.x = x;
                 this.@this = @this;
@@ -2080,15 +2080,15 @@ namespace DalleNo.ViewModel
 
             public override FSharpAsync<string> Invoke(Unit unitVar)
             {
-                FormUrlEncodedContent item = new FormUrlEncodedContent(SeqModule.Map<Tuple<string, string>, KeyValuePair<string, string>>(new FormParamMapperAlt(), x));
+                FormUrlEncodedContent item = new FormUrlEncodedContent(SeqModule.Map<Tuple<string, string>, KeyValuePair<string, string>>(new FormParamMapperForRefresh(), x));
 
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<HttpResponseMessage, string>(FSharpAsync.AwaitTask<HttpResponseMessage>(this.@this.httpClientPool.Get().PostAsync("https://api.worldweatheronline.com/premium/v1/weather.ashx", (item))), (new ReadFormResponseBodyAlt()));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<HttpResponseMessage, string>(FSharpAsync.AwaitTask<HttpResponseMessage>(this.@this.httpClientPool.Get().PostAsync("https://api.worldweatheronline.com/premium/v1/weather.ashx", (item))), (new ReadFormResponseBodyForRefresh()));
             }
         }
 
-        internal class ReadUrlResponseBodyAlt : FSharpFunc<HttpResponseMessage, FSharpAsync<string>>
+        internal class ReadUrlResponseBodyForRefresh : FSharpFunc<HttpResponseMessage, FSharpAsync<string>>
         {
-            internal ReadUrlResponseBodyAlt()
+            internal ReadUrlResponseBodyForRefresh()
             {
             }
 
@@ -2098,13 +2098,13 @@ namespace DalleNo.ViewModel
             }
         }
 
-        internal partial class PostWeatherUrlAltAsync : FSharpFunc<Unit, FSharpAsync<string>>
+        internal partial class PostWeatherUrlForRefreshAsync : FSharpFunc<Unit, FSharpAsync<string>>
         {
             public string x;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
-            internal PostWeatherUrlAltAsync(string x, Meteogram2 @this)
+            internal PostWeatherUrlForRefreshAsync(string x, Meteogram2 @this)
             {
                 this.x = x;
                 this.@this = @this;
@@ -2112,52 +2112,52 @@ namespace DalleNo.ViewModel
 
             public override FSharpAsync<string> Invoke(Unit unitVar)
             {
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<HttpResponseMessage, string>(FSharpAsync.AwaitTask<HttpResponseMessage>(this.@this.httpClientPool.Get().PostAsync(x, (null))), (new ReadUrlResponseBodyAlt()));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<HttpResponseMessage, string>(FSharpAsync.AwaitTask<HttpResponseMessage>(this.@this.httpClientPool.Get().PostAsync(x, (null))), (new ReadUrlResponseBodyForRefresh()));
             }
         }
 
         [SpecialName]
         [CompilationMapping(SourceConstructFlags.Closure)]
-        internal sealed partial class FormDownloaderAdapterAlt
+        internal sealed partial class FormDownloaderAdapterForRefresh
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
-            internal FormDownloaderAdapterAlt(Meteogram2 @this)
+            internal FormDownloaderAdapterForRefresh(Meteogram2 @this)
             {
                 this.@this = @this;
             }
 
             internal Task<string> Invoke(FSharpList<Tuple<string, string>> arg)
             {
-                return MeteogramViewModel.FetchFormForecastAltAsync(this.@this, arg);
+                return MeteogramViewModel.FetchFormForecastForRefreshAsync(this.@this, arg);
             }
         }
 
         [SpecialName]
         [CompilationMapping(SourceConstructFlags.Closure)]
-        internal sealed partial class UrlDownloaderAdapterAlt
+        internal sealed partial class UrlDownloaderAdapterForRefresh
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Meteogram2 @this;
 
-            internal UrlDownloaderAdapterAlt(Meteogram2 @this)
+            internal UrlDownloaderAdapterForRefresh(Meteogram2 @this)
             {
                 this.@this = @this;
             }
 
             internal Task<string> Invoke(string arg)
             {
-                return MeteogramViewModel.FetchUrlForecastAltAsync(this.@this, arg);
+                return MeteogramViewModel.FetchUrlForecastForRefreshAsync(this.@this, arg);
             }
         }
 
-        internal class WeatherRecordFetcherAlt2 : FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>>
+        internal class WeatherRecordFetcherForRefresh : FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>>
         {
             public Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader;
             public Func<string, Task<string>> urlDownloader;
 
-            internal WeatherRecordFetcherAlt2(Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader, Func<string, Task<string>> urlDownloader)
+            internal WeatherRecordFetcherForRefresh(Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader, Func<string, Task<string>> urlDownloader)
             {
                 this.formDownloader = formDownloader;
                 this.urlDownloader = urlDownloader;
@@ -2240,9 +2240,9 @@ namespace DalleNo.ViewModel
 
                 RoadPath.Path path = ((RoadPath.Path)roadPath);
                 IEnumerable<Tuple<Coordinate, DateTime, double>> points = path.Item1;
-                Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader = new Func<FSharpList<Tuple<string, string>>, Task<string>>(new FormDownloaderAdapterAlt(this.@this).Invoke);
-                Func<string, Task<string>> urlDownloader = new Func<string, Task<string>>(new UrlDownloaderAdapterAlt(this.@this).Invoke);
-                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> fetcher = (new WeatherRecordFetcherAlt2(formDownloader, urlDownloader));
+                Func<FSharpList<Tuple<string, string>>, Task<string>> formDownloader = new Func<FSharpList<Tuple<string, string>>, Task<string>>(new FormDownloaderAdapterForRefresh(this.@this).Invoke);
+                Func<string, Task<string>> urlDownloader = new Func<string, Task<string>>(new UrlDownloaderAdapterForRefresh(this.@this).Invoke);
+                FSharpFunc<IEnumerable<Tuple<Coordinate, DateTime>>, Result<WeatherRecord[], WorldWeatherOnlineAPI.Error>> fetcher = (new WeatherRecordFetcherForRefresh(formDownloader, urlDownloader));
                 r = TrackMeteogramUIBuilder.buildFor(this.@this.appState.TempUnit, this.@this.appState.WindSpeedUnit, this.@this.appState.SpeedUnit, points, fetcher);
                 FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
 
