@@ -24,7 +24,7 @@ namespace DalleNo.ViewModel
     [CompilationMapping(SourceConstructFlags.Module)]
     public static partial class MeteogramViewModel
     {
-        internal static Task<string> FetchFormForecastAsync(Meteogram2 @this, FSharpList<Tuple<string, string>> x)
+        internal static Task<string> FetchFormForecastAsync(TrackMeteogramViewModel @this, FSharpList<Tuple<string, string>> x)
         {
             // Delay defers the HTTP call until StartAsTask runs it. The nulls mean the default
             // task options and no cancellation.
@@ -32,13 +32,13 @@ namespace DalleNo.ViewModel
             return FSharpAsync.StartAsTask<string>(request, null, null);
         }
 
-        internal static Task<string> FetchUrlForecastAsync(Meteogram2 @this, string x)
+        internal static Task<string> FetchUrlForecastAsync(TrackMeteogramViewModel @this, string x)
         {
             FSharpAsync<string> request = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new PostWeatherUrlAsync(x, @this));
             return FSharpAsync.StartAsTask<string>(request, null, null);
         }
 
-        internal static void SaveMeteogramTrack(Meteogram2 @this, ILocalize localize, string name)
+        internal static void SaveMeteogramTrack(TrackMeteogramViewModel @this, ILocalize localize, string name)
         {
             // The speed is cut down to an int, so a fractional speed loses its fraction in the
             // saved track.
@@ -49,18 +49,18 @@ namespace DalleNo.ViewModel
             Track track = Track.NewRoadTrack(new RoadTrack(DateTime.Now, name, trackPoints, speed));
             // Saving is synchronous. Only after it returns are other screens told through
             // "TrackSaved" and the user shown a confirmation.
-            TrackRepository.saveTrack(track, @this.appState.Premium, LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(@this.self.contents).Settings);
+            TrackRepository.saveTrack(track, @this.appState.Premium, LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(@this.self.contents).Settings);
             MessagingCenter.Send<object>(new object(), "TrackSaved");
             Resolver.Resolve<IEntryPopupLoader>().DisplayAlert(localize.GetString("MeteogramInformation"), localize.GetString("TrackSavedBodyText"));
         }
 
-        internal static Task<string> FetchFormForecastForRefreshAsync(Meteogram2 @this, FSharpList<Tuple<string, string>> x)
+        internal static Task<string> FetchFormForecastForRefreshAsync(TrackMeteogramViewModel @this, FSharpList<Tuple<string, string>> x)
         {
             FSharpAsync<string> request = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new PostWeatherFormForRefreshAsync(x, @this));
             return FSharpAsync.StartAsTask<string>(request, null, null);
         }
 
-        internal static Task<string> FetchUrlForecastForRefreshAsync(Meteogram2 @this, string x)
+        internal static Task<string> FetchUrlForecastForRefreshAsync(TrackMeteogramViewModel @this, string x)
         {
             FSharpAsync<string> request = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new PostWeatherUrlForRefreshAsync(x, @this));
             return FSharpAsync.StartAsTask<string>(request, null, null);
@@ -383,7 +383,7 @@ namespace DalleNo.ViewModel
         }
 
         [CompilationMapping(SourceConstructFlags.ObjectType)]
-        public partial class Meteogram2 : INotifyPropertyChanged
+        public partial class TrackMeteogramViewModel : INotifyPropertyChanged
         {
             internal bool refreshing;
             internal bool premium;
@@ -680,16 +680,16 @@ namespace DalleNo.ViewModel
             internal IEnumerable<Coordinate> points;
             internal RoadPath path;
             internal AppState appState;
-            internal FSharpRef<MeteogramViewModel.Meteogram2> self;
+            internal FSharpRef<MeteogramViewModel.TrackMeteogramViewModel> self;
             internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> propertyChanged;
             internal IUserExperienceLogger uxLogger;
             internal List<WeatherEntryForUI> weatherEntries;
             internal IHttpClientPool httpClientPool;
             internal IEnumerable<Coordinate> currentPoints;
 
-            public Meteogram2(RoadPath path, List<WeatherEntryForUI> weather, IEnumerable<Coordinate> points, AppState appState, FSharpOption<string> savedName, FSharpOption<IEnumerable<Coordinate>> currentPoints)
+            public TrackMeteogramViewModel(RoadPath path, List<WeatherEntryForUI> weather, IEnumerable<Coordinate> points, AppState appState, FSharpOption<string> savedName, FSharpOption<IEnumerable<Coordinate>> currentPoints)
             {
-                self = new FSharpRef<MeteogramViewModel.Meteogram2>(this);
+                self = new FSharpRef<MeteogramViewModel.TrackMeteogramViewModel>(this);
                 propertyChanged = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
                 this.path = path;
                 weatherList = weather;
@@ -737,7 +737,7 @@ namespace DalleNo.ViewModel
             {
                 // Events are raised with self.contents as the sender. Reading it goes through
                 // CheckThis, so it fails if called while self is not yet filled.
-                propertyChanged.Trigger(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents), new PropertyChangedEventArgs(s));
+                propertyChanged.Trigger(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents), new PropertyChangedEventArgs(s));
             }
 
             [CompilationArgumentCounts(new int[] {1, 1})]
@@ -746,18 +746,18 @@ namespace DalleNo.ViewModel
                 ISpinnerService spinner;
                 if (appState.Premium)
                 {
-                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = true;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).IsRefreshing = true;
                     spinner = Resolver.Resolve<ISpinnerService>();
                     spinner.ShowSpinner();
                     // The premium branch calls f synchronously. The reverse and refresh methods
                     // that f may start launch their own async work, so IsRefreshing is already
                     // false again before that work finishes.
                     f.Invoke(null);
-                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = false;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).IsRefreshing = false;
                 }
                 else
                 {
-                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = true;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).IsRefreshing = true;
                     // The UI SynchronizationContext is captured here, on the calling thread, so
                     // the async ad flow can switch back to it. Once the computation starts on the
                     // thread pool, Current would no longer be the UI context.
@@ -802,8 +802,8 @@ namespace DalleNo.ViewModel
                 string title = localize.GetString(header);
                 // Head and Last throw on an empty Weather list, so this popup needs at least one
                 // forecast entry.
-                DateTime first = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).Weather).Date.FullDate;
-                DateTime last = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).Weather).Date.FullDate;
+                DateTime first = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).Weather).Date.FullDate;
+                DateTime last = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).Weather).Date.FullDate;
                 string dates;
                 // A single day shows one date, for example "05.03.2024". A trip across days shows
                 // a range such as "05.03.2024 - 06.03.2024". The date is always in dd.MM.yyyy
@@ -840,8 +840,8 @@ namespace DalleNo.ViewModel
                 string header = localize.GetString("SaveTrackMeteogramDialogHeaderText");
                 // This repeats the date logic from askForName. Weather must be non-empty here too,
                 // or Head and Last throw.
-                DateTime first = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).Weather).Date.FullDate;
-                DateTime last = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).Weather).Date.FullDate;
+                DateTime first = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).Weather).Date.FullDate;
+                DateTime last = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).Weather).Date.FullDate;
                 string dates;
                 if ((first.Date == last.Date))
                 {
@@ -862,7 +862,7 @@ namespace DalleNo.ViewModel
 
             internal void shareMeteogram()
             {
-                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = true;
+                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).IsRefreshing = true;
                 IShareService shareService = Resolver.Resolve<IShareService>();
                 IEntryPopupLoader loader = Resolver.Resolve<IEntryPopupLoader>();
                 // The resolved loader is not used; askForName resolves its own.
@@ -887,7 +887,7 @@ namespace DalleNo.ViewModel
 
             internal void refreshMeteogram()
             {
-                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(self.contents).IsRefreshing = true;
+                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(self.contents).IsRefreshing = true;
                 ISpinnerService spinner = Resolver.Resolve<ISpinnerService>();
                 FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new RefreshMeteogramAsync(this, spinner));
 
@@ -895,7 +895,7 @@ namespace DalleNo.ViewModel
             }
 
             [CompilationArgumentCounts(new int[] {1, 1, 1, 1, 1})]
-            public static Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError> From(Func<FSharpList<Tuple<string, string>>, Task<string>> downloader, Func<string, Task<string>> downloader2, AppState appState, IEnumerable<Coordinate> points, FSharpOption<string> savedName)
+            public static Result<Tuple<TrackMeteogramViewModel, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError> From(Func<FSharpList<Tuple<string, string>>, Task<string>> downloader, Func<string, Task<string>> downloader2, AppState appState, IEnumerable<Coordinate> points, FSharpOption<string> savedName)
             {
                 RoadPath path;
                 if ((appState.SpeedUnit.Tag == 1))
@@ -909,13 +909,13 @@ namespace DalleNo.ViewModel
 
                 if (path.IsTooShort)
                 {
-                    return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.TooShort);
+                    return Result<Tuple<TrackMeteogramViewModel, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.TooShort);
                 }
 
                 // Any RoadPath case other than Path and TooShort is mapped to TooLong here.
                 if (!(path is RoadPath.Path))
                 {
-                    return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.TooLong);
+                    return Result<Tuple<TrackMeteogramViewModel, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.TooLong);
                 }
 
                 IEnumerable<Tuple<Coordinate, DateTime, double>> timedPoints = ((RoadPath.Path)path).Item1;
@@ -926,7 +926,7 @@ namespace DalleNo.ViewModel
                 if ((r is Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure))
                 {
                     Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure failure = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Failure)r);
-                    return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.NewApiError(failure.Item));
+                    return Result<Tuple<TrackMeteogramViewModel, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewFailure(MeteogramCreationError.NewApiError(failure.Item));
                 }
                 else
                 {
@@ -934,8 +934,8 @@ namespace DalleNo.ViewModel
                     // The original points are passed in, not the timed path items. The returned
                     // tuple also carries the timed points so the caller can use their times and
                     // distances.
-                    Meteogram2 viewModel = new Meteogram2(path, success.Item, points, appState, savedName, null);
-                    return Result<Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewSuccess(new Tuple<Meteogram2, IEnumerable<Tuple<Coordinate, DateTime, double>>>(viewModel, timedPoints));
+                    TrackMeteogramViewModel viewModel = new TrackMeteogramViewModel(path, success.Item, points, appState, savedName, null);
+                    return Result<Tuple<TrackMeteogramViewModel, IEnumerable<Tuple<Coordinate, DateTime, double>>>, MeteogramCreationError>.NewSuccess(new Tuple<TrackMeteogramViewModel, IEnumerable<Tuple<Coordinate, DateTime, double>>>(viewModel, timedPoints));
                 }
             }
         }
@@ -943,9 +943,9 @@ namespace DalleNo.ViewModel
         internal partial class ReverseMeteogramContinuation : FSharpFunc<Unit, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal ReverseMeteogramContinuation(Meteogram2 @this)
+            internal ReverseMeteogramContinuation(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -962,9 +962,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class ReverseMeteogramAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal ReverseMeteogramAction(Meteogram2 @this)
+            internal ReverseMeteogramAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -980,9 +980,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class SaveMeteogramAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal SaveMeteogramAction(Meteogram2 @this)
+            internal SaveMeteogramAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -998,9 +998,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class ShareMeteogramAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal ShareMeteogramAction(Meteogram2 @this)
+            internal ShareMeteogramAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1014,9 +1014,9 @@ namespace DalleNo.ViewModel
         internal partial class RefreshMeteogramContinuation : FSharpFunc<Unit, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal RefreshMeteogramContinuation(Meteogram2 @this)
+            internal RefreshMeteogramContinuation(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1033,9 +1033,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class RefreshMeteogramAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal RefreshMeteogramAction(Meteogram2 @this)
+            internal RefreshMeteogramAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1051,9 +1051,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class AddMeteogramToWidgetAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal AddMeteogramToWidgetAction(Meteogram2 @this)
+            internal AddMeteogramToWidgetAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1270,10 +1270,10 @@ namespace DalleNo.ViewModel
         internal partial class RefreshCompletionAction : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public FSharpFunc<Unit, Unit> f;
 
-            internal RefreshCompletionAction(Meteogram2 @this, FSharpFunc<Unit, Unit> f)
+            internal RefreshCompletionAction(TrackMeteogramViewModel @this, FSharpFunc<Unit, Unit> f)
             {
                 this.@this = @this;
                 this.f = f;
@@ -1284,7 +1284,7 @@ namespace DalleNo.ViewModel
                 // f runs only after the ad task completes. If the ad task faults, f is skipped and
                 // IsRefreshing stays true.
                 f.Invoke(null);
-                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).IsRefreshing = false;
+                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(this.@this.self.contents).IsRefreshing = false;
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
@@ -1292,10 +1292,10 @@ namespace DalleNo.ViewModel
         internal partial class ShowRefreshAdAction : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public FSharpFunc<Unit, Unit> f;
 
-            internal ShowRefreshAdAction(Meteogram2 @this, FSharpFunc<Unit, Unit> f)
+            internal ShowRefreshAdAction(TrackMeteogramViewModel @this, FSharpFunc<Unit, Unit> f)
             {
                 this.@this = @this;
                 this.f = f;
@@ -1311,11 +1311,11 @@ namespace DalleNo.ViewModel
         internal partial class HandleAppTypeAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public FSharpFunc<Unit, Unit> f;
             public SynchronizationContext ctx;
 
-            internal HandleAppTypeAsync(Meteogram2 @this, FSharpFunc<Unit, Unit> f, SynchronizationContext ctx)
+            internal HandleAppTypeAsync(TrackMeteogramViewModel @this, FSharpFunc<Unit, Unit> f, SynchronizationContext ctx)
             {
                 this.@this = @this;
                 this.f = f;
@@ -1362,9 +1362,9 @@ namespace DalleNo.ViewModel
         {
             public FSharpList<Tuple<string, string>> x;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal PostWeatherFormAsync(FSharpList<Tuple<string, string>> x, Meteogram2 @this)
+            internal PostWeatherFormAsync(FSharpList<Tuple<string, string>> x, TrackMeteogramViewModel @this)
             {
                 this.x = x;
                 this.@this = @this;
@@ -1398,9 +1398,9 @@ namespace DalleNo.ViewModel
         {
             public string x;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal PostWeatherUrlAsync(string x, Meteogram2 @this)
+            internal PostWeatherUrlAsync(string x, TrackMeteogramViewModel @this)
             {
                 this.x = x;
                 this.@this = @this;
@@ -1419,9 +1419,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class UrlDownloaderAdapter
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal UrlDownloaderAdapter(Meteogram2 @this)
+            internal UrlDownloaderAdapter(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1437,9 +1437,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class FormDownloaderAdapter
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal FormDownloaderAdapter(Meteogram2 @this)
+            internal FormDownloaderAdapter(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1474,9 +1474,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class RaiseWeatherChangedAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal RaiseWeatherChangedAction(Meteogram2 @this)
+            internal RaiseWeatherChangedAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1524,10 +1524,10 @@ namespace DalleNo.ViewModel
         internal partial class RaiseWeatherSleepHideAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public ISpinnerService spinner;
 
-            internal RaiseWeatherSleepHideAsync(Meteogram2 @this, ISpinnerService spinner)
+            internal RaiseWeatherSleepHideAsync(TrackMeteogramViewModel @this, ISpinnerService spinner)
             {
                 this.@this = @this;
                 this.spinner = spinner;
@@ -1550,10 +1550,10 @@ namespace DalleNo.ViewModel
         internal partial class ReverseMeteogramAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public ISpinnerService spinner;
 
-            internal ReverseMeteogramAsync(Meteogram2 @this, ISpinnerService spinner)
+            internal ReverseMeteogramAsync(TrackMeteogramViewModel @this, ISpinnerService spinner)
             {
                 this.@this = @this;
                 this.spinner = spinner;
@@ -1593,7 +1593,7 @@ namespace DalleNo.ViewModel
                 if ((r is Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success))
                 {
                     Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success success = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)r);
-                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather = success.Item;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(this.@this.self.contents).Weather = success.Item;
                     updateStep = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 else
@@ -1867,10 +1867,10 @@ namespace DalleNo.ViewModel
         internal sealed partial class SaveTrackContinuation
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public ILocalize localize;
 
-            internal SaveTrackContinuation(Meteogram2 @this, ILocalize localize)
+            internal SaveTrackContinuation(TrackMeteogramViewModel @this, ILocalize localize)
             {
                 this.@this = @this;
                 this.localize = localize;
@@ -1887,9 +1887,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class SaveTrackCanceledAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal SaveTrackCanceledAction(Meteogram2 @this)
+            internal SaveTrackCanceledAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1905,26 +1905,26 @@ namespace DalleNo.ViewModel
         internal sealed partial class ClearRefreshingAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal ClearRefreshingAction(Meteogram2 @this)
+            internal ClearRefreshingAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
 
             internal void Invoke()
             {
-                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).IsRefreshing = false;
+                LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(this.@this.self.contents).IsRefreshing = false;
             }
         }
 
         internal partial class ShareTrackContinuation : FSharpFunc<string, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public IShareService shareService;
 
-            internal ShareTrackContinuation(Meteogram2 @this, IShareService shareService)
+            internal ShareTrackContinuation(TrackMeteogramViewModel @this, IShareService shareService)
             {
                 this.@this = @this;
                 this.shareService = shareService;
@@ -1935,8 +1935,8 @@ namespace DalleNo.ViewModel
                 string userName = this.@this.appState.Name;
                 // Head and Last need a non-empty Weather list. The start and end dates shared come
                 // from the first and last forecast entries.
-                DateTime start = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather).Date.FullDate;
-                DateTime end = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather).Date.FullDate;
+                DateTime start = SeqModule.Head<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(this.@this.self.contents).Weather).Date.FullDate;
+                DateTime end = SeqModule.Last<WeatherEntryForUI>(LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(this.@this.self.contents).Weather).Date.FullDate;
                 // ClearRefreshingAction is passed as the completion callback; a cancelled name
                 // popup clears IsRefreshing in ShareCanceledAction.
                 this.shareService.Share(userName, name, start, end, (new Action(new ClearRefreshingAction(this.@this).Invoke)));
@@ -1947,9 +1947,9 @@ namespace DalleNo.ViewModel
         internal partial class ShareCanceledAction : FSharpFunc<Unit, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal ShareCanceledAction(Meteogram2 @this)
+            internal ShareCanceledAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1978,9 +1978,9 @@ namespace DalleNo.ViewModel
         internal partial class AddTrackWidgetContinuation : FSharpFunc<string, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal AddTrackWidgetContinuation(Meteogram2 @this)
+            internal AddTrackWidgetContinuation(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -1992,7 +1992,7 @@ namespace DalleNo.ViewModel
                 RoadTrack track = new RoadTrack(DateTime.Now, name, this.@this.points, (int)this.@this.appState.CurrentSpeed);
                 // Weather is mapped lazily, so the sequence is evaluated when saveWidgetData
                 // enumerates it.
-                WidgetData widgetData = WidgetData.NewTrackWidget(track, SeqModule.Map<WeatherEntryForUI, WidgetWeatherEntry>(new WeatherEntryToWidgetMapper(), LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather), this.@this.path);
+                WidgetData widgetData = WidgetData.NewTrackWidget(track, SeqModule.Map<WeatherEntryForUI, WidgetWeatherEntry>(new WeatherEntryToWidgetMapper(), LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(this.@this.self.contents).Weather), this.@this.path);
                 WidgetRepository.saveWidgetData(widgetData, (Resolver.Resolve<ISettings>()));
                 this.@this.uxLogger.TrackAddedToWidget();
                 // The message is sent only after the data is saved, so listeners that read the
@@ -2008,9 +2008,9 @@ namespace DalleNo.ViewModel
         internal partial class AddWidgetCanceledAskAction : FSharpFunc<Unit, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal AddWidgetCanceledAskAction(Meteogram2 @this)
+            internal AddWidgetCanceledAskAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -2025,9 +2025,9 @@ namespace DalleNo.ViewModel
         internal partial class AddWidgetCanceledPopupAction : FSharpFunc<Unit, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal AddWidgetCanceledPopupAction(Meteogram2 @this)
+            internal AddWidgetCanceledPopupAction(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -2070,9 +2070,9 @@ namespace DalleNo.ViewModel
         {
             public FSharpList<Tuple<string, string>> x;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal PostWeatherFormForRefreshAsync(FSharpList<Tuple<string, string>> x, Meteogram2 @this)
+            internal PostWeatherFormForRefreshAsync(FSharpList<Tuple<string, string>> x, TrackMeteogramViewModel @this)
             {
                 this.x = x;
                 this.@this = @this;
@@ -2102,9 +2102,9 @@ namespace DalleNo.ViewModel
         {
             public string x;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal PostWeatherUrlForRefreshAsync(string x, Meteogram2 @this)
+            internal PostWeatherUrlForRefreshAsync(string x, TrackMeteogramViewModel @this)
             {
                 this.x = x;
                 this.@this = @this;
@@ -2121,9 +2121,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class FormDownloaderAdapterForRefresh
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal FormDownloaderAdapterForRefresh(Meteogram2 @this)
+            internal FormDownloaderAdapterForRefresh(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -2139,9 +2139,9 @@ namespace DalleNo.ViewModel
         internal sealed partial class UrlDownloaderAdapterForRefresh
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
 
-            internal UrlDownloaderAdapterForRefresh(Meteogram2 @this)
+            internal UrlDownloaderAdapterForRefresh(TrackMeteogramViewModel @this)
             {
                 this.@this = @this;
             }
@@ -2174,10 +2174,10 @@ namespace DalleNo.ViewModel
         internal sealed partial class RaiseWeatherAndHideAction
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public ISpinnerService spinner;
 
-            internal RaiseWeatherAndHideAction(Meteogram2 @this, ISpinnerService spinner)
+            internal RaiseWeatherAndHideAction(TrackMeteogramViewModel @this, ISpinnerService spinner)
             {
                 this.@this = @this;
                 this.spinner = spinner;
@@ -2193,10 +2193,10 @@ namespace DalleNo.ViewModel
         internal partial class RaiseWeatherAndHideAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public ISpinnerService spinner;
 
-            internal RaiseWeatherAndHideAsync(Meteogram2 @this, ISpinnerService spinner)
+            internal RaiseWeatherAndHideAsync(TrackMeteogramViewModel @this, ISpinnerService spinner)
             {
                 this.@this = @this;
                 this.spinner = spinner;
@@ -2214,10 +2214,10 @@ namespace DalleNo.ViewModel
         internal partial class RefreshMeteogramAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Meteogram2 @this;
+            public TrackMeteogramViewModel @this;
             public ISpinnerService spinner;
 
-            internal RefreshMeteogramAsync(Meteogram2 @this, ISpinnerService spinner)
+            internal RefreshMeteogramAsync(TrackMeteogramViewModel @this, ISpinnerService spinner)
             {
                 this.@this = @this;
                 this.spinner = spinner;
@@ -2250,7 +2250,7 @@ namespace DalleNo.ViewModel
                 if ((r is Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success))
                 {
                     Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success success = ((Result<List<WeatherEntryForUI>, WorldWeatherOnlineAPI.Error>.Success)r);
-                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.Meteogram2>(this.@this.self.contents).Weather = success.Item;
+                    LanguagePrimitives.IntrinsicFunctions.CheckThis<MeteogramViewModel.TrackMeteogramViewModel>(this.@this.self.contents).Weather = success.Item;
                     updateStep = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 else

@@ -112,7 +112,7 @@ namespace DalleNo.Views
                     && FSharpOption<System.Collections.Generic.IEnumerable<Tuple<Coordinate, DateTime, double>>>.get_IsSome(path))
                 {
                     var appState = new AppState(Resolver.Resolve<ISettings>());
-                    var pm = new DalleNo.ViewModel.MeteogramViewModel.Meteogram2(
+                    var pm = new DalleNo.ViewModel.MeteogramViewModel.TrackMeteogramViewModel(
                         RoadPath.NewPath(path.Value, speed),
                         meteogramOpt.Value,
                         coordsOpt.Value,

@@ -19,7 +19,7 @@ namespace DalleNo.Views
             this.currentScreenLogger = Resolver.Resolve<ICurrentScreenLogger>();
         }
 
-        public void AssignVM(ViewModel.MeteogramViewModel.Meteogram2 viewModel)
+        public void AssignVM(ViewModel.MeteogramViewModel.TrackMeteogramViewModel viewModel)
         {
             BindingContext = viewModel;
         }
@@ -32,7 +32,7 @@ namespace DalleNo.Views
 
             // Logo and spinner are handled only once a MeteogramViewModel has been assigned
             // through AssignVM.
-            if (BindingContext is ViewModel.MeteogramViewModel.Meteogram2)
+            if (BindingContext is ViewModel.MeteogramViewModel.TrackMeteogramViewModel)
             {
                 App.ChangeLogo.Invoke(true);
                 Resolver.Resolve<ISpinnerService>().HideSpinner();

@@ -4,7 +4,7 @@ using DalleNo.SharedKernel;
 using DalleNo.SharedKernel.Generic;
 using DalleNo.ViewModel;
 using static DalleNo.ViewModel.MeteogramViewModel;
-using MeteogramViewModel = DalleNo.ViewModel.MeteogramViewModel.Meteogram2;
+using MeteogramViewModel = DalleNo.ViewModel.MeteogramViewModel.TrackMeteogramViewModel;
 using DalleNo.ViewModel.PointMeteogram;
 using Microsoft.FSharp.Core;
 using System;

@@ -16,7 +16,7 @@ using XLabs.Ioc;
 namespace DalleNo.ViewModel.PointMeteogram
 {
     /// <summary>
-    /// The forecast of one place, the point twin of MeteogramViewModel.Meteogram2: its rows, the column
+    /// The forecast of one place, the point twin of MeteogramViewModel.TrackMeteogramViewModel: its rows, the column
     /// headers and the toolbar commands (refresh, save as a point track, add to the widget, share).
     /// Settings is assigned by the caller after construction.
     /// </summary>

@@ -200,7 +200,7 @@ namespace DalleNo.Tests
             Until(() => run.Pages.CurrentPage == run.Map);
             Open(1);
             Until(() => run.Pages.CurrentPage is MeteogramViewVertical);
-            Assert.NotEmpty(((DalleNo.ViewModel.MeteogramViewModel.Meteogram2)run.Pages.CurrentPage.BindingContext).Weather);
+            Assert.NotEmpty(((DalleNo.ViewModel.MeteogramViewModel.TrackMeteogramViewModel)run.Pages.CurrentPage.BindingContext).Weather);
         }
 
         [Fact]
@@ -262,7 +262,7 @@ namespace DalleNo.Tests
             Assert.Contains(point ? "activity: StartPointMeteogramActivity" : "activity: StartTrackMeteogramActivity", run.Lines);
             if (!point)
                 Assert.Equal(path.Select(p => Math.Round(Distance.NewDistance(p.Item3, SpeedUnit.Mile).GetValueIn(SpeedUnit.Kilometer), 9)), // as stored in text
-                    ((DalleNo.ViewModel.MeteogramViewModel.Meteogram2)run.Pages.CurrentPage.BindingContext).Weather.Select(r => Math.Round(r.Record.Distance.Item1, 9)));
+                    ((DalleNo.ViewModel.MeteogramViewModel.TrackMeteogramViewModel)run.Pages.CurrentPage.BindingContext).Weather.Select(r => Math.Round(r.Record.Distance.Item1, 9)));
         }
     }
 }

@@ -14,7 +14,7 @@ using Microsoft.FSharp.Core;
 using Xamarin.Forms;
 using XLabs.Ioc;
 using Xunit;
-using Meteogram2 = DalleNo.ViewModel.MeteogramViewModel.Meteogram2;
+using Meteogram2 = DalleNo.ViewModel.MeteogramViewModel.TrackMeteogramViewModel;
 using MapViewModel = DalleNo.ViewModel.ViewModels.MapViewModel;
 using Kernel = DalleNo.SharedKernel.Generic.Settings.SettingsRepository;
 

@@ -10,7 +10,7 @@ using Xamarin.Forms;
 using XLabs.Ioc;
 using Xunit;
 using MapViewModel = DalleNo.ViewModel.ViewModels.MapViewModel;
-using MeteogramVM = DalleNo.ViewModel.MeteogramViewModel.Meteogram2;
+using MeteogramVM = DalleNo.ViewModel.MeteogramViewModel.TrackMeteogramViewModel;
 
 namespace DalleNo.Tests
 {

@@ -15,7 +15,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml.Diagnostics;
 using XLabs.Ioc;
 using Xunit;
-using MeteogramVM = DalleNo.ViewModel.MeteogramViewModel.Meteogram2;
+using MeteogramVM = DalleNo.ViewModel.MeteogramViewModel.TrackMeteogramViewModel;
 
 namespace DalleNo.Tests
 {
