@@ -278,9 +278,9 @@ namespace DalleNo.ViewModel.Dialogs
       /// <summary>
       /// Only state.CurrentSpeed changes here. The slider and sharedState are left as they are.
       /// </summary>
-      internal void setSpeed(double x)
+      internal void setSpeed(double speed)
       {
-        state.CurrentSpeed = x;
+        state.CurrentSpeed = speed;
       }
 
       /// <summary>
@@ -290,13 +290,9 @@ namespace DalleNo.ViewModel.Dialogs
       internal void handleStepIcons()
       {
         ShowTrackModeDialogViewModel showTrackModeDialogViewModel = this;
-        AppState appState = sharedState;
-        TrackMode track_mode;
-        
-        track_mode = TrackMode.Step;
         // TrackMode reaches sharedState before any flag changes, so it is already current when the
         // first PropertyChanged fires.
-        appState.TrackMode = track_mode;
+        sharedState.TrackMode = TrackMode.Step;
         // The new flag is set and announced before the others are cleared. A listener reacting
         // here can still see the previous mode's flag as true.
         LanguagePrimitives.IntrinsicFunctions.CheckThis<ShowTrackModeDialogViewModel>(this.self.contents).StepSelected = true;
@@ -312,11 +308,7 @@ namespace DalleNo.ViewModel.Dialogs
       internal void handleBikeIcons()
       {
         ShowTrackModeDialogViewModel showTrackModeDialogViewModel = this;
-        AppState appState = sharedState;
-        TrackMode track_mode;
-        
-        track_mode = TrackMode.Bike;
-        appState.TrackMode = track_mode;
+        sharedState.TrackMode = TrackMode.Bike;
         LanguagePrimitives.IntrinsicFunctions.CheckThis<ShowTrackModeDialogViewModel>(this.self.contents).BikeSelected = true;
         showTrackModeDialogViewModel.raisePropertyChanged("BikeSelected");
         showTrackModeDialogViewModel.clearCarSelection();
@@ -329,11 +321,7 @@ namespace DalleNo.ViewModel.Dialogs
       internal void handleCarIcons()
       {
         ShowTrackModeDialogViewModel showTrackModeDialogViewModel = this;
-        AppState appState = sharedState;
-        TrackMode track_mode;
-
-        track_mode = TrackMode.Car;
-        appState.TrackMode = track_mode;
+        sharedState.TrackMode = TrackMode.Car;
         LanguagePrimitives.IntrinsicFunctions.CheckThis<ShowTrackModeDialogViewModel>(this.self.contents).CarSelected = true;
         showTrackModeDialogViewModel.raisePropertyChanged("CarSelected");
         showTrackModeDialogViewModel.clearBikeSelection();
@@ -345,11 +333,7 @@ namespace DalleNo.ViewModel.Dialogs
       internal void handlePlaneIcons()
       {
         ShowTrackModeDialogViewModel showTrackModeDialogViewModel = this;
-        AppState appState = sharedState;
-        TrackMode track_mode;
-
-        track_mode = TrackMode.Plane;
-        appState.TrackMode = track_mode;
+        sharedState.TrackMode = TrackMode.Plane;
         LanguagePrimitives.IntrinsicFunctions.CheckThis<ShowTrackModeDialogViewModel>(this.self.contents).PlaneSelected = true;
         showTrackModeDialogViewModel.raisePropertyChanged("PlaneSelected");
         showTrackModeDialogViewModel.clearBikeSelection();
