@@ -199,10 +199,10 @@ namespace DalleNo.ViewModel {
 
     event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged {
       add {
-        ((IDelegateEvent<PropertyChangedEventHandler>)propertyChanged.Publish).AddHandler(value);
+        propertyChanged.Publish.AddHandler(value);
       }
       remove {
-        ((IDelegateEvent<PropertyChangedEventHandler>)propertyChanged.Publish).RemoveHandler(value);
+        propertyChanged.Publish.RemoveHandler(value);
       }
     }
 
@@ -241,17 +241,16 @@ namespace DalleNo.ViewModel {
     internal void raisePropertyChanged(string s)
     {
       // Handlers receive the object held in self as the sender.
-      var x = self.Value;
-      propertyChanged.Trigger(x, new PropertyChangedEventArgs(s));
+      propertyChanged.Trigger(self.Value, new PropertyChangedEventArgs(s));
 
     }
 
-    internal void postToSlider(double maximum, double minimum, double x)
+    internal void postToSlider(double maximum, double minimum, double value)
     {
       // With no available slider, the range reaches the view only through the bound properties.
       if (SliderLink is SliderCommunication.Available) {
         var v = (SliderCommunication.Available)SliderLink;
-        v.item.Post(new Tuple<double, double, double>(maximum, minimum, x));
+        v.item.Post(new Tuple<double, double, double>(maximum, minimum, value));
       };
     }
 
@@ -288,30 +287,30 @@ namespace DalleNo.ViewModel {
 
       var minimum = values.Item1;
       var maximum = values.Item2;
-      var cseed = values.Item3;
+      var startingSpeed = values.Item3;
 
       x.SpeedMaximum = maximum;
       x.SpeedMinimum = minimum;
       // The starting speeds are all at least 3, so the CurrentSpeed floor of 1.0 leaves them
-      // unchanged. Setting it also saves the seed.
-      x.CurrentSpeed = cseed;
+      // unchanged. Setting it also saves the starting speed.
+      x.CurrentSpeed = startingSpeed;
 
-      postToSlider(maximum, minimum, cseed);
+      postToSlider(maximum, minimum, startingSpeed);
     }
 
     internal void convertSpeedUnit()
     {
       var x = self.Value;
-      var y = x.CurrentSpeed;
-      // speedUnit already holds the new unit here while y is still in the old one. For example, 50
+      var speed = x.CurrentSpeed;
+      // speedUnit already holds the new unit here while speed is still in the old one. For example, 50
       // km/h becomes 50 × 0.621371 ≈ 31.07 mph.
       if (x.SpeedUnit.IsMile) {
         x.Notify = false;
-        x.CurrentSpeed = convertToMph(y);
+        x.CurrentSpeed = convertToMph(speed);
         x.Notify = true;
       } else {
         x.Notify = false;
-        x.CurrentSpeed = convertToKmh(y);
+        x.CurrentSpeed = convertToKmh(speed);
         x.Notify = true;
       }
     }
