@@ -148,7 +148,6 @@ namespace DalleNo.ViewModel
 
                 set
                 {
-                    bool flag = true;
                     SettingsPage page = this;
                     if (page.isInitialized < 1)
                     {
@@ -158,7 +157,7 @@ namespace DalleNo.ViewModel
                     // The screen logger is told about every assignment, even one that repeats the
                     // current value. True is logged as the settings screen, and false as a return
                     // to the map view.
-                    if (page.isMenuOpen == flag)
+                    if (page.isMenuOpen)
                     {
                         XLabs.Ioc.Resolver.Resolve<ICurrentScreenLogger>().SettingsScreen();
                     }
@@ -185,8 +184,7 @@ namespace DalleNo.ViewModel
 
                 set
                 {
-                    SettingsPage self = this;
-                    if (self.isInitialized < 1)
+                    if (this.isInitialized < 1)
                     {
                         Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
                     }
@@ -194,10 +192,10 @@ namespace DalleNo.ViewModel
                     // broadcast. Listeners of "TemperatureChanged" run last, so they already see
                     // the new unit both in storage and in AppState. This setter raises no
                     // PropertyChanged.
-                    self.selectedTemperatureUnit = value;
+                    this.selectedTemperatureUnit = value;
                     // Persisting happens on every set, with no check against the previous value.
                     global::DalleNo.ViewModel.SettingsRepository.saveTemperatureUnit.Invoke(value);
-                    self.AppState.TempUnit = value;
+                    this.AppState.TempUnit = value;
                     // The message carries a fresh object as its sender. Subscribers must listen
                     // with sender type object, or they will not receive it.
                     Xamarin.Forms.MessagingCenter.Send<object>(new object(), "TemperatureChanged");
@@ -217,8 +215,7 @@ namespace DalleNo.ViewModel
 
                 set
                 {
-                    SettingsPage self = this;
-                    if (self.isInitialized < 1)
+                    if (this.isInitialized < 1)
                     {
                         Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
                     }
@@ -226,14 +223,14 @@ namespace DalleNo.ViewModel
                     // non-null entry is stored and forwarded.
                     if (!Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<global::DalleNo.ViewModel.SettingsViewModel.LocalizableTemperatureUnit>(value, (global::DalleNo.ViewModel.SettingsViewModel.LocalizableTemperatureUnit)null))
                     {
-                        self.selectedLocalizableTempUnit = value;
+                        this.selectedLocalizableTempUnit = value;
                         // This goes through the public setter on self.contents rather than writing
                         // the field. That way the unit is saved, copied into AppState and
                         // broadcast in the same step.
-                        Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::DalleNo.ViewModel.SettingsViewModel.SettingsPage>(self.self.contents).SelectedTemperatureUnit = value.tempUnit;
+                        Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::DalleNo.ViewModel.SettingsViewModel.SettingsPage>(this.self.contents).SelectedTemperatureUnit = value.tempUnit;
                         // The typed unit setter raises nothing, so this is the only change notice
                         // the picker receives.
-                        self.raisePropertyChanged("SelectedLocalizableTemperatureUnit");
+                        this.raisePropertyChanged("SelectedLocalizableTemperatureUnit");
                     }
                 }
             }
@@ -251,17 +248,15 @@ namespace DalleNo.ViewModel
 
                 set
                 {
-                    SettingsPage self = this;
-                    if (self.isInitialized < 1)
+                    if (this.isInitialized < 1)
                     {
                         Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
                     }
                     // This follows the same order as the temperature setter: field, then storage,
                     // then AppState, then "SpeedUnitChanged".
-                    self.selectedSpeedUnit = value;
+                    this.selectedSpeedUnit = value;
                     global::DalleNo.ViewModel.SettingsRepository.saveSpeedUnit.Invoke(value);
-                    global::DalleNo.ViewModel.AppState appState = self.AppState;
-                    appState.SpeedUnit = value;
+                    this.AppState.SpeedUnit = value;
                     Xamarin.Forms.MessagingCenter.Send<object>(new object(), "SpeedUnitChanged");
                 }
             }
@@ -279,16 +274,15 @@ namespace DalleNo.ViewModel
 
                 set
                 {
-                    SettingsPage self = this;
-                    if (self.isInitialized < 1)
+                    if (this.isInitialized < 1)
                     {
                         Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
                     }
                     // This follows the same order as the temperature setter, and it ends with
                     // "WindSpeedUnitChanged".
-                    self.selectedWindSpeedUnit = value;
+                    this.selectedWindSpeedUnit = value;
                     global::DalleNo.ViewModel.SettingsRepository.saveWindSpeedUnit.Invoke(value);
-                    self.AppState.WindSpeedUnit = value;
+                    this.AppState.WindSpeedUnit = value;
                     Xamarin.Forms.MessagingCenter.Send<object>(new object(), "WindSpeedUnitChanged");
                 }
             }
@@ -355,15 +349,14 @@ namespace DalleNo.ViewModel
 
             public void GetTracks()
             {
-                SettingsPage self = this;
-                if (self.isInitialized < 1)
+                if (this.isInitialized < 1)
                 {
                     Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
                 }
                 // This reloads the list from the settings store and replaces Tracks with a new F#
                 // list. Tracks' own setter raises nothing, so the notice follows here.
-                Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::DalleNo.ViewModel.SettingsViewModel.SettingsPage>(self.self.contents).Tracks = Microsoft.FSharp.Collections.SeqModule.ToList<DalleNo.SharedKernel.Track>(DalleNo.ViewModel.TrackRepository.getTracks(self.settings));
-                self.raisePropertyChanged("Tracks");
+                Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::DalleNo.ViewModel.SettingsViewModel.SettingsPage>(this.self.contents).Tracks = Microsoft.FSharp.Collections.SeqModule.ToList<DalleNo.SharedKernel.Track>(DalleNo.ViewModel.TrackRepository.getTracks(this.settings));
+                this.raisePropertyChanged("Tracks");
             }
 
             public void InvalideTextResources()
@@ -969,10 +962,9 @@ namespace DalleNo.ViewModel
 
             internal void subscribeCommand()
             {
-                SettingsPage self = this;
                 // The opening is logged before the popup is pushed, so it is recorded even if the
                 // push fails.
-                self.uxLogger.SubscriptionViewOpened();
+                this.uxLogger.SubscriptionViewOpened();
                 // StartImmediate runs the push on the calling thread until its first wait, then
                 // continues without being awaited. Any failure is not seen here.
                 Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> task = Microsoft.FSharp.Control.FSharpAsync.AwaitTask(Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new DalleNo.ViewModel.Dialogs.SubscribeDialog(), true));
