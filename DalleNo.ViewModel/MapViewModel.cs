@@ -109,7 +109,7 @@ namespace DalleNo.ViewModel
                                     string.Empty,
                                     spinnerAsyncSource.Token)),
                         FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(
-                            _arg1 =>
+                            _ =>
                                 {
                                     // Runs only once the navigation task has completed, so the
                                     // spinner stays up for the whole load.
@@ -144,7 +144,7 @@ namespace DalleNo.ViewModel
                                     string.Empty,
                                     spinnerAsyncSource.Token)),
                         FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(
-                            _arg2 =>
+                            _ =>
                                 {
                                     Resolver.Resolve<ISpinnerService>().HideSpinner();
                                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -503,19 +503,17 @@ namespace DalleNo.ViewModel
                 set
                 {
                     this.dalleNoContent = value;
-                    View content = this.dalleNoContent;
-                    MapViewModel viewModel = this;
-                    if (!object.Equals(content, null))
+                    if (!object.Equals(this.dalleNoContent, null))
                     {
-                        viewModel.self.Value.IsDalleNoContentVisible = true;
+                        this.self.Value.IsDalleNoContentVisible = true;
                     }
                     else
                     {
-                        viewModel.self.Value.IsDalleNoContentVisible = false;
+                        this.self.Value.IsDalleNoContentVisible = false;
                     }
 
-                    viewModel.raisePropertyChanged("IsDalleNoContentVisible");
-                    viewModel.raisePropertyChanged("DalleNoContent");
+                    this.raisePropertyChanged("IsDalleNoContentVisible");
+                    this.raisePropertyChanged("DalleNoContent");
                 }
             }
 
@@ -526,22 +524,19 @@ namespace DalleNo.ViewModel
             /// </summary>
             public void ShowHereYouAreLabel()
             {
-                DalleNo.ViewModel.ViewModels.MapViewModel viewModel = this;
                 MessagingCenter.Send<UITransition.ContentTransition>(
                     UITransition.ContentTransition.HideContent,
                     UITransition.empty);
-                viewModel.changeSlidingLabel(viewModel.getResource("HereYouAreLabel"));
+                this.changeSlidingLabel(this.getResource("HereYouAreLabel"));
             }
 
             public void HideHereYouAreLabel()
             {
-                DalleNo.ViewModel.ViewModels.MapViewModel viewModel = this;
-
                 // Reverts only if the here-you-are text is still showing, so a label set by
                 // another step in the meantime is left alone.
-                if (string.Equals(viewModel.SlidingText, viewModel.getResource("HereYouAreLabel")))
+                if (string.Equals(this.SlidingText, this.getResource("HereYouAreLabel")))
                 {
-                    viewModel.changeSlidingLabel(viewModel.getResource("FingerOnMap"));
+                    this.changeSlidingLabel(this.getResource("FingerOnMap"));
                 }
             }
 
@@ -616,8 +611,7 @@ namespace DalleNo.ViewModel
                     // when no dialog has been supplied.
                     if (iosSearchDialog != null)
                     {
-                        var searchDialog = iosSearchDialog;
-                        searchDialog.Value.InvalidateTextResources();
+                        iosSearchDialog.Value.InvalidateTextResources();
                     }
                 }
             }
@@ -665,8 +659,8 @@ namespace DalleNo.ViewModel
             internal void showTrackModeBox()
             {
                 this.changeSlidingLabel(this.getResource("SelectTrackModeLabel"));
-                View forecastDialogContent = trackModeDialog.Value;
-                var dialogViewModel = (ShowTrackModeDialogViewModel)forecastDialogContent.BindingContext;
+                View trackModeContent = trackModeDialog.Value;
+                var dialogViewModel = (ShowTrackModeDialogViewModel)trackModeContent.BindingContext;
                 dialogViewModel.Notify = false;
                 this.self.Value.DalleNoContent = this.trackModeDialog.Value;
                 Resolver.Resolve<ICurrentScreenLogger>().TrackModeScreen();
@@ -686,9 +680,9 @@ namespace DalleNo.ViewModel
                         localize.GetString("NoInternetConnectionHeader"),
                         localize.GetString("NoInternetConnectionBody"));
 
-                    var cont = FSharpAsync.Ignore(FSharpAsync.AwaitTask(alert));
+                    var alertAsync = FSharpAsync.Ignore(FSharpAsync.AwaitTask(alert));
 
-                    FSharpAsync.Start(cont, null);
+                    FSharpAsync.Start(alertAsync, null);
                     return;
                 }
 
@@ -871,7 +865,7 @@ namespace DalleNo.ViewModel
                                                             string.Empty,
                                                             spinnerAsyncSource1.Token)),
                                                 FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(
-                                                    _arg4 =>
+                                                    _ =>
                                                         {
                                                             // Pins are cleared through the main thread because
                                                             // this continuation is not guaranteed to run on the
@@ -922,7 +916,7 @@ namespace DalleNo.ViewModel
                                                             string.Empty,
                                                             spinnerAsyncSource2.Token)),
                                                 FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(
-                                                    _arg3 =>
+                                                    _ =>
                                                         {
                                                             Device.BeginInvokeOnMainThread(
                                                                 () => this.self.Value.MapController.ClearPins());
@@ -971,16 +965,16 @@ namespace DalleNo.ViewModel
         /// </summary>
         internal sealed class CancelSpinnerListener : ICancelSpinerListener
         {
-            private readonly CancellationTokenSource cancellationToken;
+            private readonly CancellationTokenSource cancellationTokenSource;
 
-            internal CancelSpinnerListener(CancellationTokenSource cancellationToken)
+            internal CancelSpinnerListener(CancellationTokenSource cancellationTokenSource)
             {
-                this.cancellationToken = cancellationToken;
+                this.cancellationTokenSource = cancellationTokenSource;
             }
 
             void ICancelSpinerListener.Cancel()
             {
-                this.cancellationToken.Cancel();
+                this.cancellationTokenSource.Cancel();
             }
         }
 
