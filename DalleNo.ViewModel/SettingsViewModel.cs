@@ -306,7 +306,7 @@ namespace DalleNo.ViewModel
                     }
                     // Setting the language that is already selected does nothing. Nothing is
                     // saved, logged or broadcast.
-                    if (!this.selectedLanguage.Equals((object)value, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
+                    if (!this.selectedLanguage.Equals(value, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
                     {
                         // The previous language is kept only so the logger can report old and new
                         // values together.
@@ -378,21 +378,19 @@ namespace DalleNo.ViewModel
                 // while the content stays the same.
                 page.Tracks = Microsoft.FSharp.Collections.ListModule.Map<DalleNo.SharedKernel.Track, DalleNo.SharedKernel.Track>(new SettingsViewModel.IdentityTrackFunc(), Microsoft.FSharp.Collections.SeqModule.ToList<DalleNo.SharedKernel.Track>(tracks));
                 page.raisePropertyChanged("Tracks");
-                ((System.Collections.ObjectModel.Collection<SettingsViewModel.LocalizableTemperatureUnit>)availableTempUnits)[0] =
+                availableTempUnits[0] =
                     new SettingsViewModel.LocalizableTemperatureUnit(localizer, DalleNo.SharedKernel.TemperatureUnit.Celsius);
-                ((System.Collections.ObjectModel.Collection<SettingsViewModel.LocalizableTemperatureUnit>)availableTempUnits)[1] =
+                availableTempUnits[1] =
                     new SettingsViewModel.LocalizableTemperatureUnit(localizer, DalleNo.SharedKernel.TemperatureUnit.Fahrenheit);
-                ((System.Collections.ObjectModel.Collection<SettingsViewModel.LocalizableTemperatureUnit>)availableTempUnits)[2] =
+                availableTempUnits[2] =
                     new SettingsViewModel.LocalizableTemperatureUnit(localizer, DalleNo.SharedKernel.TemperatureUnit.Kelvin);
                 // The available units collection must already hold at least three entries. The
                 // indexed assignments replace entries and never add them, so a shorter collection
                 // throws ArgumentOutOfRangeException.
-                SettingsViewModel.SettingsPage current = this;
-                ObservableCollection<SettingsViewModel.LocalizableTemperatureUnit> observableCollection = availableTempUnits;
                 // Find throws KeyNotFoundException if no entry matches selectedTemperatureUnit.
                 // The field is written directly so that nothing is saved or broadcast while the
                 // labels are refreshed.
-                current.selectedLocalizableTempUnit = Microsoft.FSharp.Collections.SeqModule.Find<SettingsViewModel.LocalizableTemperatureUnit>(new SettingsViewModel.SelectedTempUnitFinder(this), observableCollection);
+                this.selectedLocalizableTempUnit = Microsoft.FSharp.Collections.SeqModule.Find<SettingsViewModel.LocalizableTemperatureUnit>(new SettingsViewModel.SelectedTempUnitFinder(this), availableTempUnits);
                 // The collection is announced before the selection, so the picker holds the new
                 // entries when it looks up the selected one.
                 page.raisePropertyChanged("AvailableTemperatureUnits");
@@ -930,7 +928,7 @@ namespace DalleNo.ViewModel
                 DalleNo.ViewModel.Dialogs.ShowInstructionDialog result;
                 // An F# None option is a null reference, so a null check is enough to tell whether
                 // the dialog has been created yet.
-                if ((object)fSharpOption != null)
+                if (fSharpOption != null)
                 {
                     result = fSharpOption.Value;
                 }
@@ -990,20 +988,19 @@ namespace DalleNo.ViewModel
             {
                 // The argument must be a Track. UnboxGeneric throws on any other type.
                 DalleNo.SharedKernel.Track savedTrack = Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<DalleNo.SharedKernel.Track>(track);
-                string text;
+                string oldName;
                 // A Track is handled as either RoadTrack or PointTrack. Any other case reaches the
                 // cast in the else branch and throws InvalidCastException.
-                if ((object)savedTrack is DalleNo.SharedKernel.Track.RoadTrack)
+                if (savedTrack is DalleNo.SharedKernel.Track.RoadTrack)
                 {
-                    DalleNo.SharedKernel.Track.RoadTrack roadTrack = (DalleNo.SharedKernel.Track.RoadTrack)(object)savedTrack;
-                    text = roadTrack.Item.name;
+                    DalleNo.SharedKernel.Track.RoadTrack roadTrack = (DalleNo.SharedKernel.Track.RoadTrack)savedTrack;
+                    oldName = roadTrack.Item.name;
                 }
                 else
                 {
-                    DalleNo.SharedKernel.Track.PointTrack pointTrack = (DalleNo.SharedKernel.Track.PointTrack)(object)savedTrack;
-                    text = pointTrack.Item.name;
+                    DalleNo.SharedKernel.Track.PointTrack pointTrack = (DalleNo.SharedKernel.Track.PointTrack)savedTrack;
+                    oldName = pointTrack.Item.name;
                 }
-                string oldName = text;
                 DalleNo.SharedKernel.Generic.ILocalize iLocalize = XLabs.Ioc.Resolver.Resolve<DalleNo.SharedKernel.Generic.ILocalize>();
                 IEntryPopupLoader iEntryPopupLoader = XLabs.Ioc.Resolver.Resolve<IEntryPopupLoader>();
                 string header = iLocalize.GetString("EditSavedTrackNameCommandHeaderText");
@@ -1059,7 +1056,7 @@ namespace DalleNo.ViewModel
             {
                 DalleNo.SharedKernel.TemperatureUnit tempUnit = x.tempUnit;
                 DalleNo.SharedKernel.TemperatureUnit selectedTemperatureUnit = this.@this.selectedTemperatureUnit;
-                return tempUnit.Equals((object)selectedTemperatureUnit, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
+                return tempUnit.Equals(selectedTemperatureUnit, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
             }
         }
 
@@ -1209,7 +1206,7 @@ namespace DalleNo.ViewModel
             {
                 DalleNo.SharedKernel.TemperatureUnit tempUnit = x.tempUnit;
                 DalleNo.SharedKernel.TemperatureUnit selectedTemperatureUnit = this.@this.selectedTemperatureUnit;
-                return tempUnit.Equals((object)selectedTemperatureUnit, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
+                return tempUnit.Equals(selectedTemperatureUnit, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
             }
         }
 
