@@ -28,7 +28,6 @@ namespace DalleNo.ViewModel.Dialogs
         public void InvalidateTextResources()
         {
             var title = this.FindByName<Label>("computeForecastLabel");
-            var translatedText = XLabs.Ioc.Resolver.Resolve<ILocalize>().GetString("ComputeForecast");
             title.Text = XLabs.Ioc.Resolver.Resolve<ILocalize>().GetString("ComputeForecast");
         }
 

@@ -57,11 +57,10 @@ namespace DalleNo.ViewModel.Dialogs
       }
       set
       {
-        ShowSearchDialogViewModel searchDialogViewModel = this;
         if (this.initStage < 1)
           LanguagePrimitives.IntrinsicFunctions.FailInit();
         this.watermark = value;
-        searchDialogViewModel.raisePropertyChanged("Watermark");
+        raisePropertyChanged("Watermark");
       }
     }
 
