@@ -219,7 +219,7 @@ namespace DialogCallbacks {
       }
       public override FSharpAsync<TResult> Invoke(Unit unit) {
         // Passing no timeout waits indefinitely for the next range message.
-        return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<System.Tuple<double,double,double>, TResult>(inbox.Receive((FSharpOption<int>)null),
+        return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<System.Tuple<double,double,double>, TResult>(inbox.Receive(null),
                                                                                                                             new SliderBindings.SliderUpdateHandler<TResult>(slider,
                                                                                                                                                                             inbox));
       }

@@ -38,8 +38,7 @@ namespace DalleNo.ViewModel.Dialogs
       if (this.initStage < 1)
         LanguagePrimitives.IntrinsicFunctions.FailInit();
       ILocalize localize = Resolver.Resolve<ILocalize>();
-      string str = "SelectTrackMode";
-      (this.FindByName<Label>("selectTrackModeLabel")).Text = localize.GetString(str);
+      (this.FindByName<Label>("selectTrackModeLabel")).Text = localize.GetString("SelectTrackMode");
     }
 
     public void landscapeSlider()
@@ -50,9 +49,9 @@ namespace DalleNo.ViewModel.Dialogs
       // end half switched.
       try
       {
-        Slider findByName1 = this.FindByName<Slider>("slider");
-        findByName1.Rotation = 0.0;
-        findByName1.HeightRequest = 40.0;
+        Slider sliderView = this.FindByName<Slider>("slider");
+        sliderView.Rotation = 0.0;
+        sliderView.HeightRequest = 40.0;
         (this.FindByName<StackLayout>("okStackLayout")).Spacing = 0.0;
         this.FindByName<StackLayout>("okStackLayout").Padding = new Thickness(20.0, 0.0, 20.0, 0.0);
         (this.FindByName<Label>("selectTrackModeLabel")).FontSize = 20.0;
@@ -69,11 +68,11 @@ namespace DalleNo.ViewModel.Dialogs
         LanguagePrimitives.IntrinsicFunctions.FailInit();
       try
       {
-        Slider findByName1 = this.FindByName<Slider>("slider");
+        Slider sliderView = this.FindByName<Slider>("slider");
         // -90 turns the slider upright in portrait, which is why it needs the taller 130 height
         // instead of 40.
-        findByName1.Rotation = -90.0;
-        findByName1.HeightRequest = 130.0;
+        sliderView.Rotation = -90.0;
+        sliderView.HeightRequest = 130.0;
         (this.FindByName<StackLayout>("okStackLayout")).Spacing = 6.0;
         this.FindByName<StackLayout>("okStackLayout").Padding = new Thickness(20.0, 0.0, 20.0, 10.0);
         (this.FindByName<Label>("selectTrackModeLabel")).FontSize = 22.0;
