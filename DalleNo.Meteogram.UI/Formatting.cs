@@ -97,16 +97,16 @@ namespace DalleNo.Meteogram.UI
             }
         }
         /// <summary>
-        /// Same bands, colour constants and gradients as getTemperatureColor, but the result is copied into a Color2
+        /// Same bands, colour constants and gradients as getTemperatureColor, but the result is copied into a ArgbColor
         /// with alpha passed first, then red, green and blue. A change to a band or a constant must
         /// be made in both methods.
         /// </summary>
-        public static DalleNo.Meteogram.UI.Color2 getTemperatureColorRef(int temp)
+        public static DalleNo.Meteogram.UI.ArgbColor getTemperatureColorRef(int temp)
         {
             if ((temp <= -15))
             {
                 DalleNo.SharedKernel.Color colorA = new DalleNo.SharedKernel.Color(1, 0.4117647111, 0.7058823705, 0.8235294223, 0.6176470518, 0.538461566, 0.5476190448);
-                return new DalleNo.Meteogram.UI.Color2(colorA.a, colorA.r, colorA.g, colorA.b);
+                return new DalleNo.Meteogram.UI.ArgbColor(colorA.a, colorA.r, colorA.g, colorA.b);
             }
             else
             {
@@ -114,7 +114,7 @@ namespace DalleNo.Meteogram.UI
                 if (moreThatMinus15AndLowerThat10)
                 {
                     DalleNo.SharedKernel.Color colorA = gradientBetweenColors(new DalleNo.SharedKernel.Color(1, 0.4117647111, 0.7058823705, 0.8235294223, 0.6176470518, 0.538461566, 0.5476190448), new DalleNo.SharedKernel.Color(1, 0.9058823586, 0.3686274588, 0.1960784346, 0.5509803891, 0.7903930545, 0.04051565379), 25, temp + 15);
-                    return new DalleNo.Meteogram.UI.Color2(colorA.a, colorA.r, colorA.g, colorA.b);
+                    return new DalleNo.Meteogram.UI.ArgbColor(colorA.a, colorA.r, colorA.g, colorA.b);
                 }
                 else
                 {
@@ -123,19 +123,19 @@ namespace DalleNo.Meteogram.UI
                         case 10:
                             {
                                 DalleNo.SharedKernel.Color colorA = new DalleNo.SharedKernel.Color(1, 0.9058823586, 0.3686274588, 0.1960784346, 0.5509803891, 0.7903930545, 0.04051565379);
-                                return new DalleNo.Meteogram.UI.Color2(colorA.a, colorA.r, colorA.g, colorA.b);
+                                return new DalleNo.Meteogram.UI.ArgbColor(colorA.a, colorA.r, colorA.g, colorA.b);
                             }
                         default:
                             bool moreThat10AndLowerThat30 = ((temp > 10) && (temp < 30));
                             if (moreThat10AndLowerThat30)
                             {
                                 DalleNo.SharedKernel.Color colorA = gradientBetweenColors(new DalleNo.SharedKernel.Color(1, 0.9058823586, 0.3686274588, 0.1960784346, 0.5509803891, 0.7903930545, 0.04051565379), new DalleNo.SharedKernel.Color(1, 0.7254902124, 0.1058823541, 0.1294117719, 0.4156862795, 0.7452830076, 0.9936708808), 20, temp - 10);
-                                return new DalleNo.Meteogram.UI.Color2(colorA.a, colorA.r, colorA.g, colorA.b);
+                                return new DalleNo.Meteogram.UI.ArgbColor(colorA.a, colorA.r, colorA.g, colorA.b);
                             }
                             else
                             {
                                 DalleNo.SharedKernel.Color colorA = new DalleNo.SharedKernel.Color(1, 0.7254902124, 0.1058823541, 0.1294117719, 0.4156862795, 0.7452830076, 0.9936708808);
-                                return new DalleNo.Meteogram.UI.Color2(colorA.a, colorA.r, colorA.g, colorA.b);
+                                return new DalleNo.Meteogram.UI.ArgbColor(colorA.a, colorA.r, colorA.g, colorA.b);
                             }
                     }
                 }

@@ -26,25 +26,25 @@ namespace DalleNo.Meteogram.UI
     }
 
     /// <summary>Plain ARGB copy (components 0..1) of a Color, for the widget.</summary>
-    public sealed class Color2 : IEquatable<Color2>, IStructuralEquatable, IComparable<Color2>, IComparable, IStructuralComparable
+    public sealed class ArgbColor : IEquatable<ArgbColor>, IStructuralEquatable, IComparable<ArgbColor>, IComparable, IStructuralComparable
     {
         internal readonly double a;
         internal readonly double r;
         internal readonly double g;
         internal readonly double b;
-        public Color2(double a, double r, double g, double b) { this.a = a; this.r = r; this.g = g; this.b = b; }
+        public ArgbColor(double a, double r, double g, double b) { this.a = a; this.r = r; this.g = g; this.b = b; }
         public double A => a;
         public double R => r;
         public double G => g;
         public double B => b;
         Tuple<double, double, double, double> Fields => Tuple.Create(a, r, g, b);
-        public int CompareTo(object obj, IComparer comp) => obj == null ? 1 : ((IStructuralComparable)Fields).CompareTo(((Color2)obj).Fields, comp);
-        public int CompareTo(Color2 obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
-        public int CompareTo(object obj) => CompareTo((Color2)obj);
-        public bool Equals(object obj, IEqualityComparer comp) => obj is Color2 c && ((IStructuralEquatable)Fields).Equals(c.Fields, comp);
+        public int CompareTo(object obj, IComparer comp) => obj == null ? 1 : ((IStructuralComparable)Fields).CompareTo(((ArgbColor)obj).Fields, comp);
+        public int CompareTo(ArgbColor obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
+        public int CompareTo(object obj) => CompareTo((ArgbColor)obj);
+        public bool Equals(object obj, IEqualityComparer comp) => obj is ArgbColor c && ((IStructuralEquatable)Fields).Equals(c.Fields, comp);
         public int GetHashCode(IEqualityComparer comp) => ((IStructuralEquatable)Fields).GetHashCode(comp);
-        public bool Equals(Color2 obj) => Equals(obj, LanguagePrimitives.GenericEqualityERComparer);
-        public override bool Equals(object obj) => Equals(obj as Color2);
+        public bool Equals(ArgbColor obj) => Equals(obj, LanguagePrimitives.GenericEqualityERComparer);
+        public override bool Equals(object obj) => Equals(obj as ArgbColor);
         public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
     }
 
@@ -66,16 +66,16 @@ namespace DalleNo.Meteogram.UI
         public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
     }
 
-    /// <summary>Temperature text with the colour of its band (Formatting.getTemperatureColor and its Color2 copy Formatting.getTemperatureColorRef).</summary>
+    /// <summary>Temperature text with the colour of its band (Formatting.getTemperatureColor and its ArgbColor copy Formatting.getTemperatureColorRef).</summary>
     public sealed class TemperatureEntryForUI : IEquatable<TemperatureEntryForUI>, IStructuralEquatable
     {
         internal readonly string temperatureText;
         internal readonly Color temperatureColor;
-        internal readonly Color2 temperatureColorRef;
-        public TemperatureEntryForUI(string temperatureText, Color temperatureColor, Color2 temperatureColorRef) { this.temperatureText = temperatureText; this.temperatureColor = temperatureColor; this.temperatureColorRef = temperatureColorRef; }
+        internal readonly ArgbColor temperatureColorRef;
+        public TemperatureEntryForUI(string temperatureText, Color temperatureColor, ArgbColor temperatureColorRef) { this.temperatureText = temperatureText; this.temperatureColor = temperatureColor; this.temperatureColorRef = temperatureColorRef; }
         public string TemperatureText => temperatureText;
         public Color TemperatureColor => temperatureColor;
-        public Color2 TemperatureColorRef => temperatureColorRef;
+        public ArgbColor TemperatureColorRef => temperatureColorRef;
         IStructuralEquatable Fields => Tuple.Create(temperatureText, temperatureColor, temperatureColorRef);
         public bool Equals(object obj, IEqualityComparer comp) => obj is TemperatureEntryForUI t && Fields.Equals(t.Fields, comp);
         public int GetHashCode(IEqualityComparer comp) => Fields.GetHashCode(comp);

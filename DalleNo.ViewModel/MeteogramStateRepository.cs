@@ -175,8 +175,8 @@ namespace DalleNo.ViewModel
                         decimal g = ((global::FSharp.Data.JsonValue.Number)colorRef.properties[2].Item2).Item;
                         decimal b = ((global::FSharp.Data.JsonValue.Number)colorRef.properties[3].Item2).Item;
                         decimal a = ((global::FSharp.Data.JsonValue.Number)colorRef.properties[0].Item2).Item;
-                        // Color2 takes alpha first. a is A even though it is extracted last.
-                        Color2 color = new Color2(Convert.ToDouble(a), Convert.ToDouble(r), Convert.ToDouble(g), Convert.ToDouble(b));
+                        // ArgbColor takes alpha first. a is A even though it is extracted last.
+                        ArgbColor color = new ArgbColor(Convert.ToDouble(a), Convert.ToDouble(r), Convert.ToDouble(g), Convert.ToDouble(b));
                         // The Color constructor takes luminosity, saturation, hue in that order,
                         // unlike the write order. Values are looked up by name, so the mismatch is
                         // harmless.

@@ -25,7 +25,7 @@ namespace DalleNo.Widget
             string weatherImage = x.WeatherImage;
             string temperatureText = x.Temperature.TemperatureText;
             Color temperatureColor = x.Temperature.TemperatureColor;
-            Color2 temperatureColorRef = x.Temperature.TemperatureColorRef;
+            ArgbColor temperatureColorRef = x.Temperature.TemperatureColorRef;
             Temperature temperature = x.Record.Temperature;
             // Casting to int truncates toward zero, so 21.9 becomes 21 and -3.7 becomes -3.
             int temperatureValue = (int)temperature.Item1;
@@ -50,7 +50,7 @@ namespace DalleNo.Widget
             string weatherImage = x.WeatherImage;
             string temperatureText = x.Temperature.TemperatureText;
             Color temperatureColor = x.Temperature.TemperatureColor;
-            Color2 temperatureColorRef = x.Temperature.TemperatureColorRef;
+            ArgbColor temperatureColorRef = x.Temperature.TemperatureColorRef;
             Temperature temperature = x.Record.Temperature;
             int temperatureValue = (int)temperature.Item1;
             temperature = x.Record.Temperature;

@@ -16,17 +16,17 @@ namespace DalleNo.Widget
     {
         internal readonly string temperatureText;
         internal readonly Color temperatureColor;
-        internal readonly Color2 temperatureColorRef;
+        internal readonly ArgbColor temperatureColorRef;
         internal readonly int temperatureValue;
         internal readonly int temperatureCelsius;
 
         public string TemperatureText => this.temperatureText;
         public Color TemperatureColor => this.temperatureColor;
-        public Color2 TemperatureColorRef => this.temperatureColorRef;
+        public ArgbColor TemperatureColorRef => this.temperatureColorRef;
         public int TemperatureValue => this.temperatureValue;
         public int TemperatureCelsius => this.temperatureCelsius;
 
-        public WidgetTemperatureEntry(string temperatureText, Color temperatureColor, Color2 temperatureColorRef, int temperatureValue, int temperatureCelsius)
+        public WidgetTemperatureEntry(string temperatureText, Color temperatureColor, ArgbColor temperatureColorRef, int temperatureValue, int temperatureCelsius)
         {
             this.temperatureText = temperatureText;
             this.temperatureColor = temperatureColor;

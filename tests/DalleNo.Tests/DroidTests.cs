@@ -74,7 +74,7 @@ namespace DalleNo.Tests
             var now = DateTime.Now;
             var next = now.Date.AddHours(now.Hour + 1);
             var entry = new WidgetWeatherEntry(new DateEntry("Mon", new Span[0], next), "sun.png",
-                new WidgetTemperatureEntry("21°", White, new Color2(1.0, 1.0, 0.5, 0.0), 21, 21), "wind_1_NE.png", "5", "m/s", 5, 1013, "1013 hPa", "umbrella.png", "0", "Kilometer", White);
+                new WidgetTemperatureEntry("21°", White, new ArgbColor(1.0, 1.0, 0.5, 0.0), 21, 21), "wind_1_NE.png", "5", "m/s", 5, 1013, "1013 hPa", "umbrella.png", "0", "Kilometer", White);
             WidgetRepository.saveWidgetData(WidgetData.NewPointWidget(new PointTrack(now, "Home", new Coordinate(52.1, 21.0)), new[] { entry }), new WidgetSettings(service));
 
             var views = service.buildUpdate(service);
@@ -98,7 +98,7 @@ namespace DalleNo.Tests
             var activity = new Activity();
             Xamarin.Forms.Forms.Init(activity, null);
             var forecast = new PointWeatherEntryForUI(new DateEntry("Mon", new[] { new Span("14", 12), new Span("00", 10) }, DateTime.Today.AddHours(14)),
-                new TemperatureEntryForUI("21°", White, new Color2(1.0, 1.0, 0.0, 0.0)), "rain.png", White, "1000 hPa", "cloud.png", "wind_1_N.png",
+                new TemperatureEntryForUI("21°", White, new ArgbColor(1.0, 1.0, 0.0, 0.0)), "rain.png", White, "1000 hPa", "cloud.png", "wind_1_N.png",
                 new PointMeteogramBuilder.PointWeatherRecord(DateTime.Today.AddHours(14), Temperature.NewTemperature(21.0, TemperatureUnit.Celsius), Pressure.NewPressure(1000.0),
                     WindSpeed.NewWindSpeed(7.9, WindSpeedUnit.MeterPerSecond), "N", "sun", TimeOfDay.Day, null));
 

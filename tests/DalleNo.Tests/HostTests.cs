@@ -94,7 +94,7 @@ namespace DalleNo.Tests
                 // The meteogram's row says 23 (°F, that is −5 °C).
                 var record = new PointMeteogramBuilder.PointWeatherRecord(next, Temperature.NewTemperature(23.0, TemperatureUnit.Fahrenheit), Pressure.NewPressure(1013), WindSpeed.NewWindSpeed(5, WindSpeedUnit.MeterPerSecond), "NE", "sun", TimeOfDay.Day, null);
                 saved = WidgetData.NewPointWidget(new PointTrack(now, "Home", new Coordinate(52.1, 21.0)), new[] { Services.toWidgetWeatherEntry(new PointWeatherEntryForUI(new DateEntry("Mon", new Span[0], next),
-                    new TemperatureEntryForUI("23", white, new Color2(1.0, 1.0, 0.5, 0.0)), "umbrella.png", white, "1013 hPa", "sun.png", "wind_1_NE.png", record)) });
+                    new TemperatureEntryForUI("23", white, new ArgbColor(1.0, 1.0, 0.5, 0.0)), "umbrella.png", white, "1013 hPa", "sun.png", "wind_1_NE.png", record)) });
             }
             WidgetRepository.saveWidgetData(saved, settings);
             using var phone = new Phone(typeof(MainActivity).Assembly, TextWriter.Null);

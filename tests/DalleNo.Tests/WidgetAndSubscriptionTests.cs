@@ -22,10 +22,10 @@ namespace DalleNo.Tests
 
         static WidgetWeatherEntry Entry(int hour, string distance = "0") =>
             new WidgetWeatherEntry(new DateEntry("Mon", new[] { new Span(hour + ".", 12), new Span("00", 10) }, At(hour)), "sun.png",
-                new WidgetTemperatureEntry(hour + "°", White, new Color2(1.0, 0.5, 0.25, 0.0), hour, hour), "n.png", "5", "m/s", 5, 1013, "1013 hPa", "rain.png", distance, "mph", White);
+                new WidgetTemperatureEntry(hour + "°", White, new ArgbColor(1.0, 0.5, 0.25, 0.0), hour, hour), "n.png", "5", "m/s", 5, 1013, "1013 hPa", "rain.png", distance, "mph", White);
 
         static PointWeatherEntryForUI Forecast(int hour, double celsius) =>
-            new PointWeatherEntryForUI(new DateEntry("Mon", new Span[0], At(hour)), new TemperatureEntryForUI(celsius + "°", White, new Color2(1.0, 1.0, 0.0, 0.0)), "rain.png", White, "1000 hPa", "cloud.png", "s.png",
+            new PointWeatherEntryForUI(new DateEntry("Mon", new Span[0], At(hour)), new TemperatureEntryForUI(celsius + "°", White, new ArgbColor(1.0, 1.0, 0.0, 0.0)), "rain.png", White, "1000 hPa", "cloud.png", "s.png",
                 new PointMeteogramBuilder.PointWeatherRecord(At(hour), Temperature.NewTemperature(celsius, TemperatureUnit.Celsius), Pressure.NewPressure(1000.0), WindSpeed.NewWindSpeed(5.0, WindSpeedUnit.MeterPerSecond), "S", "sun", TimeOfDay.Day, null));
 
         static WidgetData Point(params int[] hours) => WidgetData.NewPointWidget(new PointTrack(At(1), "Home", A), hours.Select(h => Entry(h)).ToArray());
